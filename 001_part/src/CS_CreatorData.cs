@@ -1,0 +1,7 @@
+using UnityEngine;
+using Edelweiss.CloudSystem;
+
+[System.Serializable] // This is needed to preserve all data, when Unity enters or leaves Play mode or colls an undo in Edit mode.
+public class CS_CreatorData : CreatorData<CS_Cloud, CS_ParticleData, CS_CreatorData>
+{
+}

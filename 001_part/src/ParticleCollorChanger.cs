@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ParticleCollorChanger : MonoBehaviour
+{
+	/// <summary>
+	/// Sets the start colour of this object's ParticleSystem, which must be present.
+	/// </summary>
+	public void ChangeColor(Color col)
+	{
+		gameObject.GetComponent<ParticleSystem>().startColor = col;
+	}
+}
