@@ -1,0 +1,42 @@
+// Stands in for the NGUI inventory example's InvEquipment: the items a character wears, one per slot.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class InvEquipment : MonoBehaviour
+{
+    private Dictionary<InvBaseItem.Slot, InvGameItem> mItems = new Dictionary<InvBaseItem.Slot, InvGameItem>();
+
+    /// <summary>
+    /// Puts the item in its kind's slot and returns what was there.
+    /// </summary>
+    public InvGameItem Equip(InvGameItem item)
+    {
+        if (item == null || item.baseItem == null)
+        {
+            return item;
+        }
+        return this.Replace(item.baseItem.slot, item);
+    }
+
+    /// <summary>
+    /// Puts the item (or nothing, for null) in the slot and returns what was there. An item that
+    /// does not belong in the slot, or the slot None, is refused: the item itself is returned.
+    /// </summary>
+    public InvGameItem Replace(InvBaseItem.Slot slot, InvGameItem item)
+    {
+        if (slot == InvBaseItem.Slot.None || (item != null && (item.baseItem == null || item.baseItem.slot != slot)))
+        {
+            return item;
+        }
+        InvGameItem previous = this.GetItem(slot);
+        this.mItems[slot] = item;
+        return previous;
+    }
+
+    public InvGameItem GetItem(InvBaseItem.Slot slot)
+    {
+        InvGameItem item;
+        this.mItems.TryGetValue(slot, out item);
+        return item;
+    }
+}

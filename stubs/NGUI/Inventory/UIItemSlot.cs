@@ -1,0 +1,27 @@
+// Stands in for the NGUI inventory example's UIItemSlot, the base of UIEquipmentSlot and UIStorageSlot:
+// a slot showing one item; clicking it swaps the item being carried with the slot's item.
+using UnityEngine;
+
+public abstract class UIItemSlot : MonoBehaviour
+{
+    /// <summary>
+    /// The item carried between slots, shared by all of them.
+    /// </summary>
+    private static InvGameItem mDraggedItem;
+
+    /// <summary>
+    /// The item the slot shows.
+    /// </summary>
+    protected abstract InvGameItem observedItem { get; }
+
+    /// <summary>
+    /// Puts the item in the slot and returns the one that was there (or the item itself if the slot
+    /// refuses it).
+    /// </summary>
+    protected abstract InvGameItem Replace(InvGameItem item);
+
+    private void OnClick()
+    {
+        mDraggedItem = this.Replace(mDraggedItem);
+    }
+}

@@ -1,0 +1,9 @@
+// Stands in for NGUI's UIPopupList: its items and the chosen one.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIPopupList : MonoBehaviour
+{
+    public List<string> items = new List<string>();
+    public string value;
+}
