@@ -1,0 +1,88 @@
+// Stand-in for UnityEngine.Resources and TextAsset (Unity 4 API): text assets are the files under Resources/;
+// assets the host registered come back as they are; other art is a blank placeholder made on demand.
+using System;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] data;
+
+        public TextAsset() : this(new byte[0]) { }
+
+        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
+
+        internal TextAsset(byte[] data) { this.data = data; }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(this.data).TrimStart('\uFEFF'); }
+        }
+
+        public byte[] bytes
+        {
+            get { return this.data; }
+        }
+
+        public override string ToString() { return this.text; }
+    }
+
+    public static class Resources
+    {
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Object registered = Engine.FindResource(path);
+            if (registered != null)
+            {
+                return systemTypeInstance.IsInstanceOfType(registered) ? registered : null;
+            }
+            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+            {
+                TextAsset text = LoadText(path);
+                if (text != null)
+                {
+                    return text;
+                }
+            }
+            Object placeholder = Placeholders.Make(systemTypeInstance, path);
+            if (placeholder != null)
+            {
+                placeholder.name = Path.GetFileName(path);
+            }
+            return placeholder;
+        }
+
+        static TextAsset LoadText(string path)
+        {
+            string folder = Path.Combine(Engine.ResourcesFolder, Path.GetDirectoryName(path) ?? "");
+            string file = Path.GetFileName(path);
+            if (!Directory.Exists(folder))
+            {
+                return null;
+            }
+            foreach (string candidate in Directory.GetFiles(folder))
+            {
+                if (string.Equals(Path.GetFileNameWithoutExtension(candidate), file, StringComparison.OrdinalIgnoreCase))
+                {
+                    TextAsset asset = new TextAsset(File.ReadAllBytes(candidate));
+                    asset.name = file;
+                    return asset;
+                }
+            }
+            return null;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            AsyncOperation op = new AsyncOperation();
+            op.done = true;
+            return op;
+        }
+    }
+}
