@@ -1,0 +1,159 @@
+// Stand-in for UnityEngine.Bounds (Unity 4 API), plain maths done for real.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    // An axis-aligned box held as centre and half size.
+    public struct Bounds
+    {
+        private Vector3 m_Center;
+        private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5f;
+        }
+
+        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+        public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
+        public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            m_Extents = (max - min) * 0.5f;
+            m_Center = min + m_Extents;
+        }
+
+        public void Encapsulate(Vector3 point)
+        {
+            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+        }
+
+        public void Encapsulate(Bounds bounds)
+        {
+            Encapsulate(bounds.center - bounds.extents);
+            Encapsulate(bounds.center + bounds.extents);
+        }
+
+        public void Expand(float amount)
+        {
+            amount *= 0.5f;
+            m_Extents += new Vector3(amount, amount, amount);
+        }
+
+        public void Expand(Vector3 amount)
+        {
+            m_Extents += amount * 0.5f;
+        }
+
+        // Edges count as inside.
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min;
+            Vector3 hi = max;
+            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+        }
+
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 lo = min;
+            Vector3 hi = max;
+            Vector3 otherLo = bounds.min;
+            Vector3 otherHi = bounds.max;
+            return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
+        }
+
+        public Vector3 ClosestPoint(Vector3 point)
+        {
+            return Vector3.Max(min, Vector3.Min(max, point));
+        }
+
+        public bool IntersectRay(Ray ray)
+        {
+            float distance;
+            return IntersectRay(ray, out distance);
+        }
+
+        // Slab test. The distance is where the ray enters the box along its direction;
+        // it is negative when the ray starts inside.
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            Vector3 origin = ray.origin;
+            Vector3 direction = ray.direction;
+            Vector3 lo = min;
+            Vector3 hi = max;
+            double tNear = double.NegativeInfinity;
+            double tFar = double.PositiveInfinity;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                double o = origin[axis];
+                double d = direction[axis];
+                if (Math.Abs(d) < 1E-12)
+                {
+                    if (o < lo[axis] || o > hi[axis])
+                    {
+                        distance = 0f;
+                        return false;
+                    }
+                    continue;
+                }
+                double t1 = (lo[axis] - o) / d;
+                double t2 = (hi[axis] - o) / d;
+                if (t1 > t2)
+                {
+                    double swap = t1;
+                    t1 = t2;
+                    t2 = swap;
+                }
+                tNear = Math.Max(tNear, t1);
+                tFar = Math.Min(tFar, t2);
+                if (tNear > tFar)
+                {
+                    distance = 0f;
+                    return false;
+                }
+            }
+            if (tFar < 0.0)
+            {
+                distance = 0f;
+                return false;
+            }
+            distance = (float)tNear;
+            return true;
+        }
+
+        public static bool operator ==(Bounds lhs, Bounds rhs)
+        {
+            return lhs.center == rhs.center && lhs.extents == rhs.extents;
+        }
+
+        public static bool operator !=(Bounds lhs, Bounds rhs)
+        {
+            return !(lhs == rhs);
+        }
+
+        public override bool Equals(object other)
+        {
+            if (!(other is Bounds))
+            {
+                return false;
+            }
+            Bounds b = (Bounds)other;
+            return center.Equals(b.center) && extents.Equals(b.extents);
+        }
+
+        public override int GetHashCode()
+        {
+            return center.GetHashCode() ^ extents.GetHashCode() << 2;
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents);
+        }
+    }
+}
