@@ -15,7 +15,7 @@ public class iTween : MonoBehaviour
     private float time;
     private float delay;
     private string loopType;
-    private bool started;
+    private bool delayOver;
     private float elapsed;
     private bool backwards;
 
@@ -117,14 +117,14 @@ public class iTween : MonoBehaviour
     private void Update()
     {
         float dt = Time.deltaTime;
-        if (!this.started)
+        if (!this.delayOver)
         {
             this.delay -= dt;
             if (this.delay > 0f)
             {
                 return;
             }
-            this.started = true;
+            this.delayOver = true;
             this.Begin();
         }
         this.elapsed += dt;
