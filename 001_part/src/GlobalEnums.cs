@@ -49,14 +49,48 @@ public enum AchievementID : uint
     ACHIEVEMENT_10M_DEEP_HOLE = 23,
     
     ACHIEVEMENT_MILLIONAIRE = 24,
-    ACHIEVEMENT_TOOL_CHANGED = 25
+    ACHIEVEMENT_TOOL_CHANGED = 25,
+
+    // The names StarGainer and Shop use, aliases of the ids above: _0 counts completed jobs, _1
+    // counts three-star jobs; the vehicle and tool names follow the order of their ids.
+    FIRST_JOB_0 = ACHIEVEMENT_1_MISSION_COMPLETED,
+    FIVE_JOBS_0 = ACHIEVEMENT_5_MISSION_COMPLETED,
+    TEN_JOBS_0 = ACHIEVEMENT_10_MISSION_COMPLETED,
+    ALL_JOBS_0 = ACHIEVEMENT_ALL_MISSIONS_COMPLETED,
+    FIRST_JOB_1 = ACHIEVEMENT_1_PERFECT_MISSION,
+    FIVE_JOBS_1 = ACHIEVEMENT_5_PERFECT_MISSION,
+    TEN_JOBS_1 = ACHIEVEMENT_10_PERFECT_MISSION,
+    ALL_JOBS_1 = ACHIEVEMENT_ONLY_PERFECT_MISSIONS,
+    VEHICLETOOLS_FIVE_NORMAL_VEHICLES = ACHIEVEMENT_1_VEHICLE_ACQUIRED,
+    VEHICLETOOLS_ALL_SMALL_VEHICLES = ACHIEVEMENT_ALL_SMALL_VEHICLES_ACQUIRED,
+    VEHICLETOOLS_ALL_MEDIUM_VEHICLES = ACHIEVEMENT_ALL_MEDIUM_VEHICLES_ACQUIRED,
+    VEHICLETOOLS_ALL_BIG_VEHICLES = ACHIEVEMENT_ALL_LARGE_VEHICLES_ACQUIRED,
+    VEHICLETOOLS_ALL_VEHICLES = ACHIEVEMENT_ALL_VEHICLES_ACQUIRED,
+    VEHICLETOOLS_FIVE_NORMAL_SUBTOOLS = ACHIEVEMENT_1_TOOL_ACQUIRED,
+    VEHICLETOOLS_ALL_REGULAR_SUBTOOLS = ACHIEVEMENT_5_TOOL_ACQUIRED,
+    VEHICLETOOLS_ALL_SUBTOOLS = ACHIEVEMENT_ALL_TOOLS_ACQUIRED,
+    MONEY_1_MILLION = ACHIEVEMENT_MILLIONAIRE
 };
 
 /// <summary>
 /// Implicit values start at 0 in declaration order. Inserting a member shifts every later number.
 /// </summary>
 public enum VehicleType { EXCAVATOR, EXCAVATOR_FORWARD, BULLDOZER, WHEELLOADER, HAULTRUCK };
-public enum ControlScheme { KEYBOARD_NONREAL, KEYBOARD_REAL_TOGGLE, XBOX_CONTROLLER_TOGGLE };
+public enum ControlScheme
+{
+    KEYBOARD_NONREAL,
+    KEYBOARD_REAL_TOGGLE,
+    XBOX_CONTROLLER_TOGGLE,
+    // The names the settings screens use for the same three schemes.
+    Simple = KEYBOARD_NONREAL,
+    Mixed = KEYBOARD_REAL_TOGGLE,
+    Controller = XBOX_CONTROLLER_TOGGLE,
+    // Other names of the simple scheme: it drives without the modifier toggle, uses the axes
+    // without "Real", and toggles the cab with the modifier.
+    KEYBOARD_NO_TOGGLE = KEYBOARD_NONREAL,
+    KEYBOARD_TOGGLE = KEYBOARD_NONREAL,
+    KEYBOARD_NO_REAL = KEYBOARD_NONREAL
+};
 public enum DigState 
 { 
     NONE, 
@@ -65,7 +99,8 @@ public enum DigState
     WILL_DEPOSIT, 
     CANNOT_DEPOSIT, 
     DEPOSITING, 
-    LIFTING 
+    LIFTING,
+    IDLE = NONE
 };
 public enum DigPointType 
 { 
@@ -80,10 +115,16 @@ public enum InputMode
 { 
     CAMERA, 
     MOVEMENT, 
-    DRIVE 
+    DRIVE,
+    MENU,
+    NONE,
+    // CameraController's name for the camera mode (joystick look and zoom while LB is held).
+    KEYBOARD_AND_MOUSE = CAMERA,
+    NO_INPUT = NONE
 };
 public enum PointType
 {
     MAIN,
-    SECONDARY
+    SECONDARY,
+    Main = MAIN
 };

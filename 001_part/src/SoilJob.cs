@@ -1,14 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Values start at 1, so a zero-initialised field matches neither type.
-/// </summary>
-public enum SoilJobType
-{
-	Default = 1,
-	Wall = 2, 
-}
-
 public class SoilJob
 {
 

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class Vehicle : Actor
 {
-    public enum VehicleTypes { Excavator, Dumper, Wheelloader, Bulldozer }
+    public enum VehicleTypes { Excavator, Dumper, Wheelloader, Bulldozer, Hauler, BackWheel }
     public VehicleTypes VehicleType;
 
     public enum MoveState { NONE, DRIVING, BREAKING }
