@@ -25,7 +25,7 @@ public class DirtLoadLayers : MonoBehaviour
 	/// Goes through all the layers and the capacity of the load
 	/// to set the starting load
 	/// </Summary>
-	public void Initialize(float capacity, float startLoad)
+	public void Initialize(float capacity, float startLoad = 0)
 	{
 		loadCapacity = capacity;
 		// Each layer holds capacity/count; 4 layers of 100 with a start load of 60 keep layers 0

@@ -1,4 +1,3 @@
-using Assets.Scripts.Handlers;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;

@@ -27,7 +27,7 @@ public class MouseDigger : Singleton<MouseDigger> {
 					isDigging = true;
 					// down selects lowering (-0.1) or raising (+0.1) the soil at the hit point,
 					// with radius 0.3.
-					Singleton<MeshDeformer>.Instance.AddSoilJobRelative (hit.point, 0.3f, down ? -0.1f : 0.1f ); }
+					Singleton<MeshDeformer>.Instance.AddSoilJobRelative (hit.point, 0.3f, down ? -0.1f : 0.1f, 0.3f ); }
 				else {
 					isDigging = false;
 				}

@@ -1,7 +1,6 @@
 using System;
 using AudioToolkit;
 using UnityEngine;
-using Vehicles;
 
 /// <summary>
 /// Scene bootstrap placed where the player starts. It spawns the player and camera, adds scene

@@ -143,7 +143,7 @@ public class GameState : Singleton<GameState>
     public void UnlockAchievementIfNotAlready(AchievementID achievement_id)
     {
         bool flag = false;
-        Singleton<Steamworks>.Instance.IsAchievementAchieved(achievement_id, out flag);
+        Singleton<Steamworks>.Instance.IsAchievementAchieved(achievement_id, ref flag);
         if (!flag)
         {
             Singleton<Steamworks>.Instance.AwardAchievement(achievement_id);
