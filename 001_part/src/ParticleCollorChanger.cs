@@ -3,7 +3,8 @@ using UnityEngine;
 public class ParticleCollorChanger : MonoBehaviour
 {
 	/// <summary>
-	/// Sets the start colour of this object's ParticleSystem, which must be present.
+	/// Sets the start colour of this object's ParticleSystem, which must be present. Only new
+	/// particles take the colour.
 	/// </summary>
 	public void ChangeColor(Color col)
 	{

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Picks one quadrant of a 2x2 texture atlas for a debris piece by soil depth.
+/// </summary>
 public class RockFallColoriser : MonoBehaviour {
 
 	public int Depth = 1;
@@ -26,18 +29,22 @@ public class RockFallColoriser : MonoBehaviour {
 		switch(Depth)
 		{
 			case 1:
+				// dark soil
 				this.renderer.material.mainTextureOffset = new Vector2(0,0);
 				break;
 				
 			case 2:
+				// bright soil
 				this.renderer.material.mainTextureOffset = new Vector2 (0.5f,0);
 				break;
 				
 			case 3:
+				// dark sand
 				this.renderer.material.mainTextureOffset = new Vector2 (0,0.5f);
 				break;
 				
 			case 4:
+				// bright sand
 				this.renderer.material.mainTextureOffset = new Vector2 (0.5f,0.5f);
 				break;
 
