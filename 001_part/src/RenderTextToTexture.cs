@@ -1,3 +1,4 @@
+using AssemblyCSharpfirstpass;
 using UnityEngine;
 
 /// <summary>
