@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using MouseAndControllerLook = MouseLook;
 
 /// <summary>
 /// Debug screenshot panel. While it is open, time nearly stops, the cursor is freed and camera
