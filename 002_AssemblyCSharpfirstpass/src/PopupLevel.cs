@@ -1,21 +1,31 @@
 using UnityEngine;
 
 /// <summary>
-/// A level popup on the map, named after its job's scene as the map's level objects are. Reload
-/// lights the stars the current profile holds for that job.
+/// A level popup on the map, on or under the level object named after its job's scene. Reload
+/// shows the current profile's view of that job: its shown labels read the profile again and its
+/// stars light the job's stars.
 /// </summary>
 public class PopupLevel : MonoBehaviour
 {
     public void Reload()
     {
-        Mission mission = Mission.FindJobBySceneName(this.name, GameGUI.Instance.Missions);
-        if (mission == null)
+        Mission mission = null;
+        for (Transform t = this.transform; t && mission == null; t = t.parent)
         {
-            return;
+            mission = Mission.FindJobBySceneName(t.name, GameGUI.Instance.Missions);
         }
-        foreach (StarCalculator stars in this.GetComponentsInChildren<StarCalculator>(true))
+        // Showing a label again re-runs its OnEnable; hidden labels read the profile when shown.
+        foreach (ChangeLabelOnPlayerCard label in this.GetComponentsInChildren<ChangeLabelOnPlayerCard>())
         {
-            stars.CalcStars(mission.scene, mission);
+            label.gameObject.SetActive(false);
+            label.gameObject.SetActive(true);
+        }
+        if (mission != null)
+        {
+            foreach (StarCalculator stars in this.GetComponentsInChildren<StarCalculator>(true))
+            {
+                stars.CalcStars(mission.scene, mission);
+            }
         }
     }
 }
