@@ -113,6 +113,37 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Unity's serializer gives a new script's serialized fields their empty values: "" for a
+        /// string, an empty array or list, a new instance of a serializable class (AnimationCurve too).</summary>
+        internal static void FillSerializedDefaults(Component c)
+        {
+            for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(InstanceFields))
+                {
+                    if (f.IsInitOnly || !IsSerialized(f) || f.GetValue(c) != null || typeof(Object).IsAssignableFrom(f.FieldType))
+                    {
+                        continue;
+                    }
+                    Type type = f.FieldType;
+                    if (type == typeof(string))
+                    {
+                        f.SetValue(c, "");
+                    }
+                    else if (type.IsArray)
+                    {
+                        f.SetValue(c, Array.CreateInstance(type.GetElementType(), 0));
+                    }
+                    else if ((type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                        || (type.IsClass && !type.IsAbstract && (IsEngineType(type) || type.IsDefined(typeof(SerializableAttribute), false))
+                            && type.GetConstructor(Type.EmptyTypes) != null))
+                    {
+                        f.SetValue(c, Activator.CreateInstance(type));
+                    }
+                }
+            }
+        }
+
         static bool IsSerialized(FieldInfo f)
         {
             if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))

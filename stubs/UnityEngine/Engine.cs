@@ -296,6 +296,7 @@ namespace UnityEngine
         internal static Component CreateComponent(GameObject go, Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillSerializedDefaults(c);
             c.go = go;
             c.creationOrder = ++creationCounter;
             go.components.Add(c);

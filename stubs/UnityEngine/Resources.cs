@@ -60,22 +60,31 @@ namespace UnityEngine
 
         static TextAsset LoadText(string path)
         {
-            string folder = Path.Combine(Engine.ResourcesFolder, Path.GetDirectoryName(path) ?? "");
-            string file = Path.GetFileName(path);
-            if (!Directory.Exists(folder))
+            string folder = Engine.ResourcesFolder;
+            string[] parts = path.Split('/');
+            for (int i = 0; i < parts.Length && folder != null; i++)
+            {
+                string match = null;
+                string[] entries = !Directory.Exists(folder) ? new string[0]
+                    : i < parts.Length - 1 ? Directory.GetDirectories(folder) : Directory.GetFiles(folder);
+                foreach (string candidate in entries)
+                {
+                    string name = i < parts.Length - 1 ? Path.GetFileName(candidate) : Path.GetFileNameWithoutExtension(candidate);
+                    if (string.Equals(name, parts[i], StringComparison.OrdinalIgnoreCase))
+                    {
+                        match = candidate;
+                        break;
+                    }
+                }
+                folder = match;
+            }
+            if (folder == null)
             {
                 return null;
             }
-            foreach (string candidate in Directory.GetFiles(folder))
-            {
-                if (string.Equals(Path.GetFileNameWithoutExtension(candidate), file, StringComparison.OrdinalIgnoreCase))
-                {
-                    TextAsset asset = new TextAsset(File.ReadAllBytes(candidate));
-                    asset.name = file;
-                    return asset;
-                }
-            }
-            return null;
+            TextAsset asset = new TextAsset(File.ReadAllBytes(folder));
+            asset.name = parts[parts.Length - 1];
+            return asset;
         }
 
         public static AsyncOperation UnloadUnusedAssets()

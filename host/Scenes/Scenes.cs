@@ -1,0 +1,18 @@
+// The scene builders, registered by name in build order: each creates only the objects and inspector
+// values that the scripts look up, with blank placeholder art.
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        public static void RegisterAll()
+        {
+            Engine.RegisterScene("boot", Boot);
+        }
+
+        static void Boot()
+        {
+        }
+    }
+}

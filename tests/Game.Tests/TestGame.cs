@@ -1,0 +1,56 @@
+// Starts the game through the host, as the program does, on a fresh data folder; tests then drive it with
+// the host's commands and read what they print.
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public sealed class TestGame : IDisposable
+    {
+        readonly StringWriter printed = new StringWriter();
+        readonly Commands commands;
+
+        public string DataFolder { get; }
+
+        public TestGame(bool debug = false, string dataFolder = null)
+        {
+            this.DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Engine.Output = line => this.printed.WriteLine(line);
+            Host.Game.Start(this.DataFolder, debug, 1);
+            this.commands = new Commands(this.printed);
+        }
+
+        /// <summary>Runs host commands, one a line; returns what they printed.</summary>
+        public string Run(string script)
+        {
+            int start = this.printed.GetStringBuilder().Length;
+            foreach (string line in script.Split('\n'))
+            {
+                this.commands.Run(line);
+            }
+            return this.printed.GetStringBuilder().ToString(start, this.printed.GetStringBuilder().Length - start);
+        }
+
+        /// <summary>The value `get PATH COMPONENT.MEMBER` prints.</summary>
+        public string Get(string path, string member)
+        {
+            string line = this.Run("get " + path + " " + member).Trim();
+            return line.Substring(line.IndexOf(" = ", StringComparison.Ordinal) + 3);
+        }
+
+        /// <summary>The same data folder started again, as after quitting the program.</summary>
+        public TestGame Restart(bool debug = false)
+        {
+            return new TestGame(debug, this.DataFolder);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
