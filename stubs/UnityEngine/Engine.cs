@@ -454,6 +454,64 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>A message taking exactly `parameterCount` arguments (OnRenderImage takes two), most derived first.</summary>
+        internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
+        {
+            string key = name + "/" + parameterCount;
+            Dictionary<string, MethodInfo> byName;
+            if (!methodCache.TryGetValue(type, out byName))
+            {
+                byName = new Dictionary<string, MethodInfo>();
+                methodCache[type] = byName;
+            }
+            MethodInfo found;
+            if (byName.TryGetValue(key, out found))
+            {
+                return found;
+            }
+            for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == parameterCount)
+                    {
+                        found = m;
+                        break;
+                    }
+                }
+            }
+            byName[key] = found;
+            return found;
+        }
+
+        /// <summary>Calls a message with several arguments if the behaviour has one taking that many.</summary>
+        internal static bool CallWithArgs(MonoBehaviour mb, string name, object[] args)
+        {
+            MethodInfo m = FindMethod(mb.GetType(), name, args.Length);
+            if (m == null)
+            {
+                return false;
+            }
+            MonoBehaviour previous = CurrentBehaviour;
+            CurrentBehaviour = mb;
+            try
+            {
+                m.Invoke(mb, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                LogException(e.InnerException ?? e);
+            }
+            finally
+            {
+                CurrentBehaviour = previous;
+            }
+            return true;
+        }
+
+        /// <summary>The behaviour whose message is running (IMGUI records it as the owner of what OnGUI draws).</summary>
+        internal static MonoBehaviour CurrentBehaviour;
+
         /// <summary>Calls a message on a behaviour if it has one; a returned IEnumerator runs as a coroutine.</summary>
         internal static bool Call(MonoBehaviour mb, string name, object arg)
         {
@@ -462,7 +520,17 @@ namespace UnityEngine
             {
                 return false;
             }
-            object result = Invoke(mb, m, arg);
+            MonoBehaviour previous = CurrentBehaviour;
+            CurrentBehaviour = mb;
+            object result;
+            try
+            {
+                result = Invoke(mb, m, arg);
+            }
+            finally
+            {
+                CurrentBehaviour = previous;
+            }
             IEnumerator routine = result as IEnumerator;
             if (routine != null && !mb.destroyed)
             {
