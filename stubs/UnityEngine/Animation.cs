@@ -1,0 +1,76 @@
+// Stand-in for UnityEngine.Animation (Unity 4 API, legacy animation): clips by name, each with its
+// AnimationState; nothing moves. A name not met before gets a placeholder clip (1 s), as missing art does.
+// A clip plays until its length has passed at its speed (a speed of 0 or less plays on).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Animation : Behaviour
+    {
+        List<AnimationState> states = new List<AnimationState>();
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                foreach (AnimationState s in this.states)
+                {
+                    if (s.clipName == name)
+                    {
+                        return s;
+                    }
+                }
+                AnimationState state = new AnimationState { clipName = name };
+                this.states.Add(state);
+                return state;
+            }
+        }
+
+        /// <summary>Plays the default clip (the first one the animation has); false when it has none.</summary>
+        public bool Play()
+        {
+            return this.states.Count > 0 && this.Play(this.states[0].clipName);
+        }
+
+        public bool Play(string animation)
+        {
+            AnimationState state = this[animation];
+            foreach (AnimationState s in this.states)
+            {
+                if (s.layer == state.layer)
+                {
+                    s.playing = false;
+                }
+            }
+            state.playing = true;
+            state.playStart = Time.time;
+            return true;
+        }
+
+        public bool isPlaying
+        {
+            get { return this.states.Exists(Runs); }
+        }
+
+        public bool IsPlaying(string name)
+        {
+            foreach (AnimationState s in this.states)
+            {
+                if (s.clipName == name)
+                {
+                    return Runs(s);
+                }
+            }
+            return false;
+        }
+
+        static bool Runs(AnimationState s)
+        {
+            if (!s.playing)
+            {
+                return false;
+            }
+            return s.speed <= 0f || Time.time < s.playStart + (s.clipLength - s.time) / s.speed;
+        }
+    }
+}
