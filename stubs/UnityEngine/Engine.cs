@@ -90,6 +90,14 @@ namespace UnityEngine
             Input.Reset();
             Random.seed = seed;
             PlayerPrefs.Load();
+            GUI.Reset();
+            Screen.Reset();
+            Camera.Reset();
+            RenderTexture.Reset();
+            RenderSettings.Reset();
+            QualitySettings.Reset();
+            Shader.Reset();
+            AudioListener.Reset();
             ResetHooks?.Invoke();
         }
 
