@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.Animation (Unity 4 API, legacy animation): clips by name, each with its
-// AnimationState; nothing moves. A name not met before gets a placeholder clip (1 s), as missing art does.
-// A clip plays until its length has passed at its speed (a speed of 0 or less plays on).
+// Stand-in for UnityEngine.Animation (Unity 4 API, legacy): clips by name, each with its AnimationState (a name
+// not met before gets a 1 s placeholder clip); a clip plays until its length has passed at its speed.
 using System.Collections.Generic;
 
 namespace UnityEngine

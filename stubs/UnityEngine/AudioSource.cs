@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.AudioSource (Unity 4 API): holds what is set; nothing is heard. isPlaying follows
-// Play/PlayScheduled/Stop and turns false once a non-looping clip has run its length (at its pitch) in
-// unscaled time, as audio ignores Time.timeScale.
+// Stand-in for UnityEngine.AudioSource (Unity 4 API): holds what is set, plays nothing; isPlaying follows Play,
+// PlayScheduled and Stop, and ends when a non-looping clip has run its length (at its pitch, in unscaled time).
 using System;
 
 namespace UnityEngine

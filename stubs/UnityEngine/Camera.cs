@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.Camera (Unity 4 API): the camera list (main, current, allCameras), the view values
-// and real perspective/orthographic maths over the screen or the target texture. Nothing is drawn: a render
-// calls OnPreRender, OnRenderImage(source, destination) and OnPostRender on the camera object's behaviours.
+// Stand-in for UnityEngine.Camera (Unity 4 API): main, current, allCameras, view values, real screen maths; a
+// render draws nothing but calls OnPreRender, OnRenderImage(source, destination) and OnPostRender.
 using System;
 using System.Collections.Generic;
 

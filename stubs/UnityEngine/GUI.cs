@@ -1,7 +1,5 @@
-// Stand-in for UnityEngine.GUI (Unity 4 API, immediate-mode GUI): nothing is drawn; each OnGUI pass records
-// what it would draw (GUI.Drawn, for the host's `show`). The host presses a button or toggle by its text
-// (GUI.PressButton) and types into a text field by its number (GUI.TypeText); both act on the next OnGUI pass.
-using System;
+// Stand-in for UnityEngine.GUI (Unity 4 API): each OnGUI pass records what it would draw (GUI.Drawn); the host
+// presses a button or toggle by its text (PressButton) and types into a text field by number (TypeText).
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,6 +1,5 @@
-// Blank placeholder art for the engine stand-in (no Unity type): what Resources.Load gives for a missing asset.
-// Textures are 64x64 opaque white and readable; materials use the "Diffuse" shader; sounds last 1 s.
-// Other types (prefabs, text the Resources folder lacks) are null: the host registers the prefabs it builds.
+// Blank placeholder art for the engine stand-in (no Unity type): what Resources.Load gives for a missing asset
+// (64x64 white textures, "Diffuse" materials, 1 s sounds); null for prefabs and other types.
 using System;
 
 namespace UnityEngine
