@@ -90,6 +90,7 @@ namespace UnityEngine
             Input.Reset();
             Random.seed = seed;
             PlayerPrefs.Load();
+            Physics.ResetState();
             ResetHooks?.Invoke();
         }
 

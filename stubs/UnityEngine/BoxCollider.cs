@@ -1,0 +1,63 @@
+// Stand-in for UnityEngine.BoxCollider (Unity 4 API): an oriented box in the object's local space.
+namespace UnityEngine
+{
+    public class BoxCollider : Collider
+    {
+        internal BoxCollider()
+        {
+            this.size = Vector3.one;
+        }
+
+        public Vector3 center { get; set; }
+
+        public Vector3 size { get; set; }
+
+        internal override Bounds WorldBounds()
+        {
+            Vector3 half = this.size * 0.5f;
+            return TransformBounds(this.transform.localToWorldMatrix, this.center - half, this.center + half);
+        }
+
+        internal override bool CastRay(Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
+        {
+            Vector3 point;
+            return this.Cast(origin, direction, 0f, maxDistance, out distance, out point, out normal);
+        }
+
+        /// <summary>The sphere's centre against the box grown by the radius (corners stay square).</summary>
+        internal override bool CastSphere(Vector3 origin, Vector3 direction, float radius, float maxDistance, out float distance, out Vector3 point, out Vector3 normal)
+        {
+            return this.Cast(origin, direction, radius, maxDistance, out distance, out point, out normal);
+        }
+
+        bool Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, out float distance, out Vector3 point, out Vector3 normal)
+        {
+            point = Vector3.zero;
+            normal = Vector3.zero;
+            Matrix4x4 toWorld = this.transform.localToWorldMatrix;
+            Matrix4x4 toLocal = toWorld.inverse;
+            Vector3 grow = Vector3.zero;
+            for (int i = 0; i < 3 && radius > 0f; i++)
+            {
+                float scale = ((Vector3)toWorld.GetColumn(i)).magnitude;
+                grow[i] = scale > 0f ? radius / scale : 0f;
+            }
+            Vector3 half = Abs(this.size * 0.5f) + grow;
+            int axis;
+            if (!RayBox(toLocal.MultiplyPoint3x4(origin), toLocal.MultiplyVector(direction), this.center - half, this.center + half, maxDistance, out distance, out axis))
+            {
+                return false;
+            }
+            Vector3 localNormal = Vector3.zero;
+            localNormal[axis % 3] = axis < 3 ? -1f : 1f;
+            normal = WorldNormal(toLocal, localNormal);
+            point = origin + direction * distance - normal * radius;
+            return true;
+        }
+
+        static Vector3 Abs(Vector3 v)
+        {
+            return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Unity 4 physics shortcuts of UnityEngine.Component: rigidbody, collider.
+namespace UnityEngine
+{
+    public partial class Component
+    {
+        public Rigidbody rigidbody
+        {
+            get { return this.go == null ? null : this.go.GetComponent<Rigidbody>(); }
+        }
+
+        public Collider collider
+        {
+            get { return this.go == null ? null : this.go.GetComponent<Collider>(); }
+        }
+    }
+}
