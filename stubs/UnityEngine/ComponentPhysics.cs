@@ -1,4 +1,4 @@
-// Stand-in for the Unity 4 physics shortcuts of UnityEngine.Component: rigidbody, collider.
+// Stand-in for the Unity 4 physics shortcuts of UnityEngine.Component: rigidbody, collider, hingeJoint.
 namespace UnityEngine
 {
     public partial class Component
@@ -11,6 +11,11 @@ namespace UnityEngine
         public Collider collider
         {
             get { return this.go == null ? null : this.go.GetComponent<Collider>(); }
+        }
+
+        public HingeJoint hingeJoint
+        {
+            get { return this.go == null ? null : this.go.GetComponent<HingeJoint>(); }
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics (Unity 4 API), plain: ray, sphere and capsule casts against the enabled box,
-// sphere and mesh colliders of active objects, layer filtering, and the physics step (bodies).
+// sphere and mesh colliders of active objects, layer filtering, and the physics step (bodies, joints).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -239,7 +239,7 @@ namespace UnityEngine
             gravity = new Vector3(0f, -9.81f, 0f);
         }
 
-        /// <summary>One physics step: bodies move.</summary>
+        /// <summary>One physics step: bodies move, joints turn.</summary>
         internal static void Simulate(float step)
         {
             foreach (Rigidbody body in Engine.AllComponents<Rigidbody>())
@@ -247,6 +247,13 @@ namespace UnityEngine
                 if (body.IsMoving)
                 {
                     body.Step(step);
+                }
+            }
+            foreach (Joint joint in Engine.AllComponents<Joint>())
+            {
+                if (joint.CanMove)
+                {
+                    joint.Step(step);
                 }
             }
         }
