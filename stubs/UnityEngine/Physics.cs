@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics (Unity 4 API), plain: ray, sphere and capsule casts against the enabled box,
-// sphere and mesh colliders of active objects, layer filtering, and the physics step (bodies, joints).
+// sphere and mesh colliders of active objects, layer filtering, and the physics step (wheels, bodies, joints).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -105,7 +105,7 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        /// <summary>One hit per collider, nearest first. Colliders under skipUnder are not hit.</summary>
+        /// <summary>One hit per collider, nearest first. Wheel colliders are never hit, nor colliders under skipUnder.</summary>
         static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, Transform skipUnder, bool hitTriggers)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
@@ -116,7 +116,7 @@ namespace UnityEngine
             direction = direction.normalized;
             foreach (Collider collider in Engine.AllComponents<Collider>())
             {
-                if (!collider.IsLive || (layerMask & (1 << collider.gameObject.layer)) == 0)
+                if (collider is WheelCollider || !collider.IsLive || (layerMask & (1 << collider.gameObject.layer)) == 0)
                 {
                     continue;
                 }
@@ -239,9 +239,10 @@ namespace UnityEngine
             gravity = new Vector3(0f, -9.81f, 0f);
         }
 
-        /// <summary>One physics step: bodies move, joints turn.</summary>
+        /// <summary>One physics step: wheels drive their bodies, bodies move, joints turn.</summary>
         internal static void Simulate(float step)
         {
+            WheelCollider.StepAll(step);
             foreach (Rigidbody body in Engine.AllComponents<Rigidbody>())
             {
                 if (body.IsMoving)
