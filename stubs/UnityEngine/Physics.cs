@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics (Unity 4 API), plain: ray, sphere and capsule casts against the enabled box,
-// sphere and mesh colliders of active objects, layer filtering, and the physics step (wheels, bodies, joints).
+// sphere and mesh colliders of active objects, layer filtering, and the physics step (wheels, bodies, joints, contacts).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -228,7 +228,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- the step
 
-        /// <summary>Clears the collision filters (Engine.Reset).</summary>
+        /// <summary>Clears the collision filters and contacts (Engine.Reset).</summary>
         internal static void ResetState()
         {
             for (int i = 0; i < ignoredLayers.Length; i++)
@@ -237,9 +237,10 @@ namespace UnityEngine
             }
             ignoredPairs.Clear();
             gravity = new Vector3(0f, -9.81f, 0f);
+            Contacts.Clear();
         }
 
-        /// <summary>One physics step: wheels drive their bodies, bodies move, joints turn.</summary>
+        /// <summary>One physics step: wheels drive their bodies, bodies move, joints turn, then contact messages.</summary>
         internal static void Simulate(float step)
         {
             WheelCollider.StepAll(step);
@@ -257,6 +258,7 @@ namespace UnityEngine
                     joint.Step(step);
                 }
             }
+            Contacts.Step();
         }
     }
 }
