@@ -98,11 +98,8 @@ namespace UnityEngine
             QualitySettings.Reset();
             Shader.Reset();
             AudioListener.Reset();
-            ResetHooks?.Invoke();
+            Physics.ResetState();
         }
-
-        /// <summary>Other parts of the stand-in clear their static state here (physics, GUI, ...).</summary>
-        internal static event Action ResetHooks;
 
         public static void RegisterScene(string name, Action builder)
         {
