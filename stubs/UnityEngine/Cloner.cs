@@ -146,11 +146,29 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))
+            if (f.IsNotSerialized || !IsSerializableType(f.FieldType, true))
             {
                 return false;
             }
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+        }
+
+        /// <summary>Unity serializes no delegates, no multi-dimensional arrays and no collections of collections.</summary>
+        static bool IsSerializableType(Type type, bool allowCollection)
+        {
+            if (typeof(Delegate).IsAssignableFrom(type))
+            {
+                return false;
+            }
+            if (type.IsArray)
+            {
+                return allowCollection && type.GetArrayRank() == 1 && IsSerializableType(type.GetElementType(), false);
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return allowCollection && IsSerializableType(type.GetGenericArguments()[0], false);
+            }
+            return !type.IsGenericType || type.IsValueType;
         }
 
         static bool TryCopyValue(object value, Type declared, bool engine, Dictionary<object, object> map, int depth, out object copied)
@@ -175,7 +193,7 @@ namespace UnityEngine
                 return engine;
             }
             Type type = value.GetType();
-            if (type.IsArray)
+            if (type.IsArray && type.GetArrayRank() == 1)
             {
                 Array source = (Array)value;
                 Array array = Array.CreateInstance(type.GetElementType(), source.Length);

@@ -3,5 +3,6 @@ namespace UnityEngine
 {
     public class Font : Object
     {
+        public Material material { get; set; }
     }
 }

@@ -98,6 +98,14 @@ namespace UnityEngine
             return block;
         }
 
+        public void SetPixels(Color[] colors)
+        {
+            for (int i = 0; i < this.pixels.Length && i < colors.Length; i++)
+            {
+                this.SetPixel(i % this.textureWidth, i / this.textureWidth, colors[i]);
+            }
+        }
+
         /// <summary>Bilinear sample at normalized coordinates; texel centres sit at (i + 0.5) / size.</summary>
         public Color GetPixelBilinear(float u, float v)
         {
