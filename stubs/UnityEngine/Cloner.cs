@@ -113,13 +113,62 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Unity's serializer gives a new script's serialized fields their empty values: "" for a
+        /// string, an empty array or list, a new instance of a serializable class (AnimationCurve too).</summary>
+        internal static void FillSerializedDefaults(Component c)
+        {
+            for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(InstanceFields))
+                {
+                    if (f.IsInitOnly || !IsSerialized(f) || f.GetValue(c) != null || typeof(Object).IsAssignableFrom(f.FieldType))
+                    {
+                        continue;
+                    }
+                    Type type = f.FieldType;
+                    if (type == typeof(string))
+                    {
+                        f.SetValue(c, "");
+                    }
+                    else if (type.IsArray)
+                    {
+                        f.SetValue(c, Array.CreateInstance(type.GetElementType(), 0));
+                    }
+                    else if ((type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                        || (type.IsClass && !type.IsAbstract && (IsEngineType(type) || type.IsDefined(typeof(SerializableAttribute), false))
+                            && type.GetConstructor(Type.EmptyTypes) != null))
+                    {
+                        f.SetValue(c, Activator.CreateInstance(type));
+                    }
+                }
+            }
+        }
+
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))
+            if (f.IsNotSerialized || !IsSerializableType(f.FieldType, true))
             {
                 return false;
             }
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+        }
+
+        /// <summary>Unity serializes no delegates, no multi-dimensional arrays and no collections of collections.</summary>
+        static bool IsSerializableType(Type type, bool allowCollection)
+        {
+            if (typeof(Delegate).IsAssignableFrom(type))
+            {
+                return false;
+            }
+            if (type.IsArray)
+            {
+                return allowCollection && type.GetArrayRank() == 1 && IsSerializableType(type.GetElementType(), false);
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return allowCollection && IsSerializableType(type.GetGenericArguments()[0], false);
+            }
+            return !type.IsGenericType || type.IsValueType;
         }
 
         static bool TryCopyValue(object value, Type declared, bool engine, Dictionary<object, object> map, int depth, out object copied)
@@ -144,7 +193,7 @@ namespace UnityEngine
                 return engine;
             }
             Type type = value.GetType();
-            if (type.IsArray)
+            if (type.IsArray && type.GetArrayRank() == 1)
             {
                 Array source = (Array)value;
                 Array array = Array.CreateInstance(type.GetElementType(), source.Length);
