@@ -167,9 +167,9 @@ namespace Host
                     this.output.WriteLine(PathOf(go.transform) + " [input]: " + input.value);
                 }
             }
-            foreach (string entry in GUI.DrawnTexts())
+            foreach (GUI.Entry entry in GUI.Drawn)
             {
-                this.output.WriteLine("gui: " + entry);
+                this.output.WriteLine(entry.ToString());
             }
         }
 

@@ -146,7 +146,7 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsNotSerialized || !IsSerializableType(f.FieldType, true))
+            if (f.IsDefined(typeof(NonSerializedAttribute), false) || !IsSerializableType(f.FieldType, true))
             {
                 return false;
             }
