@@ -9,10 +9,19 @@ namespace Host
         public static void RegisterAll()
         {
             Engine.RegisterScene("boot", Boot);
+            Engine.RegisterScene("Empty", Empty);
+            RegisterShop();
+            RegisterSites();
+            RegisterHome();
+            RegisterSamples();
         }
 
-        static void Boot()
-        {
-        }
+        static partial void RegisterShop();
+
+        static partial void RegisterSites();
+
+        static partial void RegisterHome();
+
+        static partial void RegisterSamples();
     }
 }
