@@ -1,6 +1,6 @@
-// Stands in for NGUI's UICamera: the selected object, the control scheme in use, the pointer position
-// and the camera the UI is seen through, and what a click on a UI object does (UICamera.Click, called
-// by the host).
+// Stands in for NGUI's UICamera: the selected object, the control scheme in use (from the device last
+// used), the pointer position and the camera the UI is seen through, and what a click on a UI object does
+// (UICamera.Click, called by the host).
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -46,6 +46,21 @@ public class UICamera : MonoBehaviour
     public static GameObject GetNextSelection()
     {
         return null;
+    }
+
+    /// <summary>
+    /// The scheme follows the device last used: the stick's axes make it Controller, a mouse press Mouse.
+    /// </summary>
+    private void Update()
+    {
+        if (Input.GetAxis("Horizontal") != 0f || Input.GetAxis("Vertical") != 0f)
+        {
+            currentScheme = ControlScheme.Controller;
+        }
+        else if (Input.GetMouseButtonDown(0))
+        {
+            currentScheme = ControlScheme.Mouse;
+        }
     }
 
     /// <summary>
