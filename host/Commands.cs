@@ -124,8 +124,21 @@ namespace Host
         {
             int split = LongestPathPrefix(rest);
             GameObject go = Visible(rest.Substring(0, split));
-            UIInput field = go.GetComponent<UIInput>();
-            field.value = split < rest.Length ? rest.Substring(split + 1) : "";
+            string text = split < rest.Length ? rest.Substring(split + 1) : "";
+            UIPopupList popup = go.GetComponent<UIPopupList>();
+            UISlider slider = go.GetComponent<UISlider>();
+            if (popup != null)
+            {
+                popup.value = popup.items.Contains(text) ? text : throw new ArgumentException("no item " + text);
+            }
+            else if (slider != null)
+            {
+                slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+            }
+            else
+            {
+                go.GetComponent<UIInput>().value = text;
+            }
         }
 
         /// <summary>Object names may hold spaces ("UI Root"): the path is the longest prefix that names an object.</summary>
