@@ -144,6 +144,18 @@ public class InputHandler : Singleton<InputHandler>
 	{
 	}
 
+	/// <summary>
+	/// The saved settings take effect as soon as the handler exists, as the settings screen applies them.
+	/// </summary>
+	protected override void Awake()
+	{
+		base.Awake();
+		this.BoomInverted = Singleton<GameState>.Instance.GetKeyInt("setting_invert_innerarm") != 0;
+		this.StickInverted = Singleton<GameState>.Instance.GetKeyInt("setting_invert_outerarm") != 0;
+		this.GrabInverted = Singleton<GameState>.Instance.GetKeyInt("setting_invert_bucket") != 0;
+		this.AZERTY = Singleton<GameState>.Instance.GetKeyInt("setting_azerty") != 0;
+	}
+
 	protected override void Start()
 	{
 		this.InputMode = InputMode.MOVEMENT;
