@@ -75,7 +75,9 @@ namespace Host
             Info(gui.PopupGuiElements[6].transform.GetChild(0).gameObject, "Stage", Kind.PlayerHomeStage);
             Panel(camera, "PopupCantExitVehicle", new[] { "popup_cant_exit" });
             Panel(camera, "PopupTestDriveVehicle", new[] { "popup_test_drive" });
+            // The banner of a finished job, with the last task's key hint to finish it.
             gui.CompleatMissionGUI = Panel(camera, "CompleatMissionGUI", new[] { "hud_job_complete" });
+            Info(gui.CompleatMissionGUI.transform.GetChild(0).gameObject, "TaskButton", Kind.CurrentLevelTaskBtn);
 
             GameObject tutorial = Panel(camera, "Tutorial", new string[0]).transform.GetChild(0).gameObject;
             Build.Label(tutorial, "Label", "");

@@ -108,7 +108,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The in-game HUD: the job and its tasks with their check icons, the task button hint, timer, tidiness and
+        /// The in-game HUD: the job and its tasks with their check icons, timer, tidiness and
         /// bucket and truck loads (InfoHolder), progress (InGameStats), and the help and status sheets that F5 steps.
         /// </summary>
         static GameObject InGameGUI(GameObject camera)
@@ -133,7 +133,6 @@ namespace Host
                 Info(row, "Money", Kind.MonyPrTask, i);
             }
             Info(status, "Total", Kind.FinalMony);
-            Info(info, "TaskButton", Kind.CurrentLevelTaskBtn);
             foreach (var (name, key, kind, fill) in new[] { ("Time", "hud_time", Kind.CurrentLevelTimer, null), ("Tidiness", "hud_tidiness", Kind.CurrentTidyness, null),
                 ("Bucket", "hud_bucket", Kind.CurrentBucketLoad, "BucketFill"), ("Truck", "hud_truck", Kind.CurrentTruckLoad, "HaulTruckFill") })
             {
