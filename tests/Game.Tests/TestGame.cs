@@ -21,6 +21,10 @@ namespace Game.Tests
         {
             this.DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Engine.Output = line => this.printed.WriteLine(line);
+            // A fresh program start: the counters that price the catalogues' unpriced items start at zero, the UI at the mouse.
+            DiggerTool.num_vehicles = DiggerTool.num_tools = 0;
+            Mission.num_WFH_missions = 0;
+            UICamera.currentScheme = UICamera.ControlScheme.Mouse;
             Host.Game.Start(this.DataFolder, debug, 1);
             this.commands = new Commands(this.printed);
         }
