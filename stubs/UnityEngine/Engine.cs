@@ -430,37 +430,11 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- messages
 
-        internal static MethodInfo FindMethod(Type type, string name)
-        {
-            Dictionary<string, MethodInfo> byName;
-            if (!methodCache.TryGetValue(type, out byName))
-            {
-                byName = new Dictionary<string, MethodInfo>();
-                methodCache[type] = byName;
-            }
-            MethodInfo found;
-            if (byName.TryGetValue(name, out found))
-            {
-                return found;
-            }
-            for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1)
-                    {
-                        if (found == null || m.GetParameters().Length < found.GetParameters().Length)
-                        {
-                            found = m;
-                        }
-                    }
-                }
-            }
-            byName[name] = found;
-            return found;
-        }
+        internal static MethodInfo FindMethod(Type type, string name) { return FindMethod(type, name, -1); }
 
-        /// <summary>A message taking exactly `parameterCount` arguments (OnRenderImage takes two), most derived first.</summary>
+        /// <summary>A message by name, most derived first, private ones included: with exactly
+        /// <paramref name="parameterCount"/> parameters (OnRenderImage takes two), or, for -1, the one with the
+        /// fewest parameters up to one.</summary>
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
             string key = name + "/" + parameterCount;
@@ -479,10 +453,11 @@ namespace UnityEngine
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == parameterCount)
+                    int count = m.GetParameters().Length;
+                    if (m.Name == name && !m.IsGenericMethodDefinition && (parameterCount < 0 ? count <= 1 : count == parameterCount)
+                        && (found == null || count < found.GetParameters().Length))
                     {
                         found = m;
-                        break;
                     }
                 }
             }
@@ -490,33 +465,19 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>The behaviour whose message is running (IMGUI records it as the owner of what OnGUI draws).</summary>
+        internal static MonoBehaviour CurrentBehaviour;
+
         /// <summary>Calls a message with several arguments if the behaviour has one taking that many.</summary>
         internal static bool CallWithArgs(MonoBehaviour mb, string name, object[] args)
         {
             MethodInfo m = FindMethod(mb.GetType(), name, args.Length);
-            if (m == null)
+            if (m != null)
             {
-                return false;
+                Run(mb, m, args);
             }
-            MonoBehaviour previous = CurrentBehaviour;
-            CurrentBehaviour = mb;
-            try
-            {
-                m.Invoke(mb, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                LogException(e.InnerException ?? e);
-            }
-            finally
-            {
-                CurrentBehaviour = previous;
-            }
-            return true;
+            return m != null;
         }
-
-        /// <summary>The behaviour whose message is running (IMGUI records it as the owner of what OnGUI draws).</summary>
-        internal static MonoBehaviour CurrentBehaviour;
 
         /// <summary>Calls a message on a behaviour if it has one; a returned IEnumerator runs as a coroutine.</summary>
         internal static bool Call(MonoBehaviour mb, string name, object arg)
@@ -526,18 +487,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            MonoBehaviour previous = CurrentBehaviour;
-            CurrentBehaviour = mb;
-            object result;
-            try
-            {
-                result = Invoke(mb, m, arg);
-            }
-            finally
-            {
-                CurrentBehaviour = previous;
-            }
-            IEnumerator routine = result as IEnumerator;
+            IEnumerator routine = Run(mb, m, Arguments(m, arg)) as IEnumerator;
             if (routine != null && !mb.destroyed)
             {
                 StartCoroutine(mb, routine, name);
@@ -553,18 +503,24 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + name + "' couldn't be started!");
                 return null;
             }
-            return Invoke(mb, m, arg);
+            return Run(mb, m, Arguments(m, arg));
         }
 
-        static object Invoke(MonoBehaviour mb, MethodInfo m, object arg)
+        static object[] Arguments(MethodInfo m, object arg)
         {
             ParameterInfo[] parameters = m.GetParameters();
-            object[] args = null;
-            if (parameters.Length == 1)
+            if (parameters.Length == 0)
             {
-                Type p = parameters[0].ParameterType;
-                args = new[] { arg == null && p.IsValueType ? Activator.CreateInstance(p) : arg };
+                return null;
             }
+            Type p = parameters[0].ParameterType;
+            return new[] { arg == null && p.IsValueType ? Activator.CreateInstance(p) : arg };
+        }
+
+        static object Run(MonoBehaviour mb, MethodInfo m, object[] args)
+        {
+            MonoBehaviour previous = CurrentBehaviour;
+            CurrentBehaviour = mb;
             try
             {
                 return m.Invoke(mb, args);
@@ -576,6 +532,10 @@ namespace UnityEngine
             catch (ArgumentException e)
             {
                 LogException(e);
+            }
+            finally
+            {
+                CurrentBehaviour = previous;
             }
             return null;
         }
