@@ -469,7 +469,7 @@ public class Vehicle : Actor
 
         foreach (var t in tools)
         {
-            if (t != CurrentTool)
+            if (!CurrentTool || t != CurrentTool.gameObject)
             {
                 var resetToolScript = t.GetComponent<ResetTools>();
 

@@ -166,7 +166,7 @@ public class WheeledVehicle : Vehicle {
                 forward.stiffness = initialForwardFriction[index];
             } else {
                 sideways.stiffness = initialSidewaysFriction[index] * 8f;
-                forward.stiffness = initialSidewaysFriction[index] * 8f;
+                forward.stiffness = initialForwardFriction[index] * 8f;
             }
 
             Col.sidewaysFriction = sideways;
