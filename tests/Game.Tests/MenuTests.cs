@@ -244,6 +244,10 @@ namespace Game.Tests
             game.Run(string.Format(stick, -1) + "click " + UI + "Settings/Background/btn_Select\nframes 1");
             Assert.Equal(ControlScheme.Mixed, GameHandler.Instance.controlScheme);
             Assert.Equal("Mixed", Show(game, "Controls/Scheme"));
+            // The excavator's joints heard it: the mixed scheme reads the "Real" axes.
+            DiggerJointController[] joints = Object.FindObjectsOfType<DiggerJointController>();
+            Assert.NotEmpty(joints);
+            Assert.All(joints, joint => Assert.EndsWith("Real", joint.inputAxis));
             // Cancel puts back the AZERTY setting of when the chooser opened.
             game.Run("click " + UI + "Settings/Background/Options/btn_InputScheme\nframes 1\n"
                 + "click " + UI + "Settings/Background/Controls/CheckboxToggle/CheckboxOff\nframes 1");
@@ -253,6 +257,7 @@ namespace Game.Tests
             // In play, a pad's D-pad switches to the pad's scheme, a key back to the keyboard's.
             game.Run("key Escape\nframes 2\naxis DPadX 1\nframes 1\naxis DPadX 0\nframes 1");
             Assert.Equal(ControlScheme.Controller, GameHandler.Instance.controlScheme);
+            Assert.All(joints, joint => Assert.DoesNotContain("Real", joint.inputAxis));
             game.Run("key K\nframes 1");
             Assert.Equal(ControlScheme.Mixed, GameHandler.Instance.controlScheme);
             Assert.Empty(Engine.Errors);
