@@ -27,6 +27,8 @@ public class ParkingTask : MonoBehaviour {
 		enterColider = collider;
 		vehiclesParked = 0;
 		enabled = false;
+		// A switched-off behaviour gets no Update, so the check below runs by Invoke until the zone is on.
+		InvokeRepeating("Update", 0.0f, 0.1f);
 		GetComponent<Renderer>().enabled = false;
 
 		if(this.previousSubtasks == null) {
