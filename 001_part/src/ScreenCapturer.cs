@@ -55,6 +55,11 @@ public class ScreenCapturer : Singleton<ScreenCapturer>
             return;
         }
 
+        if (Input.GetKeyDown(KeyCode.Print))
+        {
+            ShowScreenshotScreen();
+        }
+
         if (showPrintScreen)
         {
             // A near-zero time scale stalls the simulation while IMGUI keeps responding to input.
