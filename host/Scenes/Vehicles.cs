@@ -384,7 +384,7 @@ namespace Host
         }
 
         /// <summary>A start-loop-stop sound with its two sources.</summary>
-        static StartLoopStopScript Loop(GameObject parent, string name)
+        public static StartLoopStopScript Loop(GameObject parent, string name)
         {
             GameObject go = Build.Child(parent, name);
             StartLoopStopScript loop = go.AddComponent<StartLoopStopScript>();
