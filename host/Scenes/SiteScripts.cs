@@ -1,0 +1,328 @@
+// The mission scripts and the scenery of a job site, placed where the job's subtasks call for them: for a drive
+// subtask the truck's bay at the dump site (ParkingTask, or with a choice of trucks a CleanupScript zone per
+// truck), a fine on the way and the gate with its cut-scene camera that open once the truck is loaded; for a
+// barrels subtask the barrels and their collection zone; for a placing subtask the finish popup's pipe, the final
+// and panning camera and the other fading pipe parts; the pulsing projection over a dump site; rocks on the XL
+// quarries; traffic where haul trucks drive. Every site has the fence that fines, the ambient and collision
+// sounds, a lamp, a fan, a floodlight, a dust cloud, the screenshot tool, the dig and dump sounds of its
+// diggers and the excavators' boom cylinders.
+using System.Collections.Generic;
+using MiniJSON;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        /// <summary>Where the trucks drive and tip (SiteGround's dump site), and where the road runs.</summary>
+        static readonly Vector3 driveSpot = new Vector3(18f, 0f, -8f);
+        static readonly Vector3 roadStart = new Vector3(-60f, 0f, 40f);
+
+        static partial void SiteScripts(string scene)
+        {
+            Scenery();
+            if (scene == TestDriveScene)
+            {
+                return;
+            }
+            List<string> types = JobSubtaskTypes(scene);
+            List<Vehicle> trucks = new List<Vehicle>();
+            foreach (Vehicle vehicle in Object.FindObjectsOfType<Vehicle>())
+            {
+                if (vehicle.VehicleType == Vehicle.VehicleTypes.Dumper)
+                {
+                    trucks.Add(vehicle);
+                }
+            }
+            int drive = types.IndexOf("drive");
+            if (drive > 0)
+            {
+                DriveScripts(drive, trucks);
+            }
+            if (types.Contains("barrels"))
+            {
+                Barrels(types.IndexOf("barrels"));
+            }
+            if (types.Contains("placing"))
+            {
+                PipeLaying(types.IndexOf("placing"));
+            }
+            if (types.Contains("dump"))
+            {
+                DumpAreaProjection projection = Build.Child(null, "DumpAreaProjection", driveSpot + new Vector3(0f, 10f, 0f)).AddComponent<DumpAreaProjection>();
+                projection.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+                projection.gameObject.AddComponent<Projector>().material = new Material(Shader.Find("Projector/Multiply"));
+                projection.PulsePower = new AnimationCurve(new Keyframe(0f, 0.2f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0.2f));
+                projection.PulseSpeed = 2f;
+            }
+            if (scene.StartsWith("MISSION_XL"))
+            {
+                Spawner("RockPile", new Vector3(12f, 0f, 14f), Prefab("Rock", null, false), 6, 4f, 0.5f);
+            }
+            if (trucks.Count > 0)
+            {
+                Traffic();
+            }
+        }
+
+        /// <summary>The subtask types of the scene's job, in order.</summary>
+        static List<string> JobSubtaskTypes(string scene)
+        {
+            List<string> types = new List<string>();
+            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
+            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
+            {
+                if ((string)mission["scene"] == scene)
+                {
+                    foreach (Dictionary<string, object> task in (List<object>)mission["subtasks"])
+                    {
+                        types.Add((string)task["type"]);
+                    }
+                }
+            }
+            return types;
+        }
+
+        /// <summary>What every site has; the machines' dig and dump sounds and boom cylinders.</summary>
+        static void Scenery()
+        {
+            GameObject fences = Build.Child(null, "Fences");
+            MassPointDeduction fines = fences.AddComponent<MassPointDeduction>();
+            fines.deductionColliders = new GameObject[4];
+            for (int i = 0; i < 4; i++)
+            {
+                fines.deductionColliders[i] = Zone(fences, "Fence" + i, new Vector3(-30f + 15f * i, 0f, -24f), new Vector3(14f, 2f, 0.5f));
+            }
+            fines.deductionInPoint = new[] { 50f };
+            fines.timesYouCanDeduct = new[] { -1 };
+
+            AmbientAudioController ambience = Build.Child(null, "Ambience").AddComponent<AmbientAudioController>();
+            ambience.LoopingSound = Clip("Ambience/Birds");
+            ambience.AmbientSounds = new[] { Clip("Ambience/Dog"), Clip("Ambience/Plane") };
+            ambience.MinChanse = new float[2];
+            ambience.MaxChanse = new float[2];
+            ambience.Volume = new float[2];
+
+            FXHandlerScript fx = Build.Child(null, "FXHandler").AddComponent<FXHandlerScript>();
+            fx.sndFence = Shuffler(fx, "Fence");
+            fx.sndLamp = Shuffler(fx, "Lamp");
+            fx.sndPole = Shuffler(fx, "Pole");
+            fx.sndHouse = Shuffler(fx, "House");
+            fx.sndVehicle = Shuffler(fx, "Vehicle");
+            fx.sndGeneric = Shuffler(fx, "Generic");
+            fx.sndHeavy = Shuffler(fx, "Heavy");
+
+            GameObject hut = Shown(null, "SiteHut", new Vector3(-30f, 0f, -30f));
+            Shown(hut, "AirVent", new Vector3(0f, 3f, 2f)).AddComponent<AirVents>();
+            GameObject floodlight = Build.Child(hut, "Floodlight", new Vector3(2f, 5f, 0f));
+            floodlight.AddComponent<Light>();
+            floodlight.AddComponent<Animation>();
+            floodlight.AddComponent<LightController>().playAni = true;
+            GameObject lamp = Build.Child(hut, "LampFlare", new Vector3(-2f, 5f, 0f));
+            lamp.AddComponent<LensFlare>();
+            lamp.AddComponent<SpriteRenderer>();
+            lamp.AddComponent<lookAtoneAxis>().DistanceActivate = 40f;
+            GameObject dust = Build.Child(null, "StartDust", new Vector3(0f, 1f, -12f));
+            dust.AddComponent<ParticleSystem>();
+            dust.AddComponent<DieTimer>().SecondsToDie = 3f;
+            Build.Child(null, "ScreenCapturer").AddComponent<ScreenCapturer>();
+
+            foreach (MeshDigger digger in Object.FindObjectsOfType<MeshDigger>())
+            {
+                MeshDiggerAudioController sounds = digger.gameObject.AddComponent<MeshDiggerAudioController>();
+                sounds.audioScript_Digging = Vehicles.Loop(digger.gameObject, "DigAudio");
+                sounds.audioScript_Dumping = Vehicles.Loop(digger.gameObject, "DumpAudio");
+            }
+            foreach (Excavator excavator in Object.FindObjectsOfType<Excavator>())
+            {
+                if (excavator.VehicleType != Vehicle.VehicleTypes.Excavator)
+                {
+                    continue;
+                }
+                Transform cab = excavator.transform.Find("Cab"), arm = cab.Find("Boom/Arm");
+                Build.Child(cab.gameObject, "BoomCylinder", new Vector3(0f, 0.4f, 0.3f)).AddComponent<LookAtConstrained>().target = arm;
+                GameObject rod = Build.Child(excavator.transform.parent.gameObject, "BoomCylinderRod");
+                rod.AddComponent<Rigidbody>();
+                rod.AddComponent<AlignToPoint>().AttachPoint = Build.Child(arm.gameObject, "RodPoint");
+            }
+        }
+
+        /// <summary>A drive subtask: each truck's bay at the dump site, shown once the truck is loaded (a ParkingTask
+        /// when the job has one truck; with a choice of trucks a CleanupScript zone for each); a flower bed that
+        /// fines on the way; the gate and the cut-scene camera round it once the loading is done.</summary>
+        static void DriveScripts(int drive, List<Vehicle> trucks)
+        {
+            foreach (Vehicle truck in trucks)
+            {
+                GameObject bay = Zone(null, "ParkingBay_" + truck.transform.parent.name, driveSpot, new Vector3(6f, 3f, 8f));
+                if (trucks.Count == 1)
+                {
+                    ParkingTask parking = bay.AddComponent<ParkingTask>();
+                    parking.vehiclesToPark = new List<Vehicle> { truck };
+                    parking.subtaskNumber = drive;
+                    parking.previousSubtasks = new List<int>();
+                    for (int i = 0; i < drive; i++)
+                    {
+                        parking.previousSubtasks.Add(i);
+                    }
+                }
+                else
+                {
+                    CleanupScript zone = bay.AddComponent<CleanupScript>();
+                    zone.VehiclesToPark = new[] { truck.gameObject };
+                    zone.Suptask = drive;
+                    zone.CompleationAmount = 100;
+                    zone.EnableSubtask = drive - 1;
+                    zone.EnableProcent = 75f;
+                }
+                Build.Child(null, "BayMarker", driveSpot).AddComponent<ProjectionIndicator>().ShadowMat = new Material(Shader.Find("Diffuse"));
+                GameObject flowerbed = Zone(null, "Flowerbed_" + truck.transform.parent.name, truck.transform.position + new Vector3(0f, 0f, 8f), new Vector3(3f, 1f, 2f));
+                PointDeduction fine = Build.Child(null, "FlowerbedFine").AddComponent<PointDeduction>();
+                fine.deductionColider = flowerbed;
+                fine.deductionInPoint = 100f;
+            }
+            GameObject gate = Shown(null, "Gate", driveSpot + new Vector3(-6f, 0f, 0f));
+            GateOpener opener = gate.AddComponent<GateOpener>();
+            opener.PositiveGate = Shown(gate, "GateLeft", new Vector3(0f, 0f, 3f)).transform;
+            opener.NegativeGamte = Shown(gate, "GateRight", new Vector3(0f, 0f, -3f)).transform;
+            opener.OpeningAmount = 90f;
+            opener.Curve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+            opener.Suptask = drive - 1;
+            opener.Procent = 75f;
+            Zone(gate, "GateTrigger", Vector3.zero, new Vector3(1f, 3f, 6f)).AddComponent<GateTrigger>();
+            GameObject cutScene = Build.Child(null, "CutSceneCamera", gate.transform.position + new Vector3(0f, 6f, -10f));
+            cutScene.tag = "MainCamera";
+            CutSceneCam cam = cutScene.AddComponent<CutSceneCam>();
+            cam.CutSceenCamera = cutScene.AddComponent<Camera>();
+            cam.CenterPoint = Shown(gate, "CutSceneCentre", Vector3.zero);
+            cam.RotationTime = 5f;
+            cam.Suptask = drive - 1;
+            cam.Procent = 75f;
+        }
+
+        /// <summary>A barrels subtask: a pile of barrels to bring in (RockSpawner), one barrel already in the
+        /// collection zone, and the barrels kept awake.</summary>
+        static void Barrels(int subtask)
+        {
+            GameObject barrel = Prefab("Barrel", "Barrel", true);
+            Spawner("BarrelPile", new Vector3(10f, -1.5f, 0f), barrel, 5, 3f, 0f);
+            GameObject zone = Zone(null, "CollectionZone", new Vector3(-10f, 0f, 10f), new Vector3(8f, 4f, 8f));
+            Vehicles.Place(barrel, zone.transform.position + Vector3.up, 0f);
+            zone.AddComponent<CollectionMissionScript>().subtask = subtask;
+            Build.Child(null, "BarrelPhysics").AddComponent<KeepRigidBodiesAwake>();
+        }
+
+        /// <summary>A placing subtask: the finish popup of the subtask before it (AppearDisappear: the pipe laid in
+        /// the trench, the stack it came from), the final camera that pans; a pipe joint that fades in over its
+        /// marker (PipeAppearing) and a manhole ring that grows (AppearDisappearBounce).</summary>
+        static void PipeLaying(int placing)
+        {
+            AppearDisappear finish = Build.Child(null, "LayPipes").AddComponent<AppearDisappear>();
+            finish.Apear = Shown(null, "Pipe", new Vector3(-6f, -0.5f, 6f));
+            finish.Disapear = Shown(null, "PipeStack", new Vector3(-12f, 0.5f, 14f));
+            finish.FadeTime = 2f;
+            finish.subtaskNeeded = new List<int> { placing - 1 };
+            GameObject final = Build.Child(null, "FinalCamera", new Vector3(-6f, 8f, -8f));
+            final.transform.rotation = Quaternion.Euler(30f, 0f, 0f);
+            final.AddComponent<Camera>().enabled = false;
+            final.AddComponent<FinalCamera>();
+            final.AddComponent<CameraPan>().movingSpeed = new Vector3(0.5f, 0f, 0.5f);
+
+            PipeAppearing joint = Shown(null, "PipeJoint", new Vector3(-6f, -0.5f, 10f)).AddComponent<PipeAppearing>();
+            joint.Replacement = Shown(null, "PipeJointMarker", new Vector3(-6f, -0.5f, 10f));
+            joint.FadeTime = 2f;
+            AppearDisappearBounce manhole = Build.Child(null, "Manhole").AddComponent<AppearDisappearBounce>();
+            manhole.Apear = Shown(null, "ManholeRing", new Vector3(-6f, 0f, 2f));
+            manhole.Disapear = Shown(null, "ManholeCover", new Vector3(-6f, 0f, 2f));
+            manhole.FadeTime = 2f;
+            manhole.GrowCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+            manhole.Suptask = placing - 1;
+        }
+
+        /// <summary>The road beyond the site: cars of two kinds with their night lights, now and then a horn.</summary>
+        static void Traffic()
+        {
+            CarSystem road = Build.Child(null, "Road", roadStart).AddComponent<CarSystem>();
+            road.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            road.Cars = new[] { Car("Car_Sedan"), Car("Car_Van") };
+            road.Speed = 50f;
+            road.Business = 4f;
+            road.RoadLenght = 120f;
+            road.HornChance = 5;
+            road.Horns = new[] { Clip("Traffic/Horn") };
+        }
+
+        static GameObject Car(string name)
+        {
+            return Vehicles.Cached(name, () =>
+            {
+                GameObject car = Shown(null, name, Vector3.zero);
+                Build.Child(car, "NightLights").tag = "Night";
+                car.transform.Find("NightLights").gameObject.AddComponent<Light>();
+                return car;
+            });
+        }
+
+        /// <summary>A RockSpawner of `count` copies of `source`.</summary>
+        static void Spawner(string name, Vector3 position, GameObject source, int count, float radius, float sizeFactor)
+        {
+            RockSpawner spawner = Build.Child(null, name, position).AddComponent<RockSpawner>();
+            Build.Serialized(spawner, "sourceObjects", new List<GameObject> { source });
+            Build.Serialized(spawner, "nbChildren", count);
+            Build.Serialized(spawner, "spawnRadius", radius);
+            Build.Serialized(spawner, "randomSizeFactor", sizeFactor);
+        }
+
+        /// <summary>A shown loose object (a barrel or a rock): a box with a renderer, a body if it moves.</summary>
+        static GameObject Prefab(string name, string tag, bool body)
+        {
+            return Vehicles.Cached(name, () =>
+            {
+                GameObject go = Shown(null, name, Vector3.zero);
+                go.tag = tag ?? "Untagged";
+                go.AddComponent<BoxCollider>();
+                if (body)
+                {
+                    go.AddComponent<Rigidbody>().mass = 200f;
+                }
+                return go;
+            });
+        }
+
+        /// <summary>A trigger box with a shown marker (the mesh gives its renderer's bounds).</summary>
+        static GameObject Zone(GameObject parent, string name, Vector3 position, Vector3 size)
+        {
+            GameObject zone = Shown(parent, name, position);
+            zone.transform.localScale = size;
+            BoxCollider box = zone.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.center = new Vector3(0f, 0.5f, 0f);
+            return zone;
+        }
+
+        /// <summary>A shown object: a unit box mesh with a renderer and a material of its own.</summary>
+        static GameObject Shown(GameObject parent, string name, Vector3 position)
+        {
+            GameObject go = Build.Child(parent, name, position);
+            Mesh box = new Mesh();
+            box.vertices = new[] { new Vector3(-0.5f, 0f, -0.5f), new Vector3(0.5f, 1f, 0.5f) };
+            go.AddComponent<MeshFilter>().sharedMesh = box;
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+            return go;
+        }
+
+        static AudioShuffler Shuffler(FXHandlerScript fx, string name)
+        {
+            GameObject go = Build.Child(fx.gameObject, name);
+            go.AddComponent<AudioSource>();
+            AudioShuffler shuffler = go.AddComponent<AudioShuffler>();
+            shuffler.clips = new[] { Clip("FX/" + name) };
+            return shuffler;
+        }
+
+        static AudioClip Clip(string path)
+        {
+            return Resources.Load<AudioClip>(path);
+        }
+    }
+}
