@@ -113,6 +113,10 @@ namespace Host
             fx.sndHeavy = Shuffler(fx, "Heavy");
 
             GameObject hut = Shown(null, "SiteHut", new Vector3(-30f, 0f, -30f));
+            hut.layer = LayerMask.NameToLayer("CollideWithCamera");
+            BoxCollider walls = hut.AddComponent<BoxCollider>();
+            walls.size = new Vector3(6f, 4f, 6f);
+            walls.center = new Vector3(0f, 2f, 0f);
             Shown(hut, "AirVent", new Vector3(0f, 3f, 2f)).AddComponent<AirVents>();
             GameObject floodlight = Build.Child(hut, "Floodlight", new Vector3(2f, 5f, 0f));
             floodlight.AddComponent<Light>();
@@ -195,7 +199,7 @@ namespace Host
             CutSceneCam cam = cutScene.AddComponent<CutSceneCam>();
             cam.CutSceenCamera = cutScene.AddComponent<Camera>();
             cam.CenterPoint = Shown(gate, "CutSceneCentre", Vector3.zero);
-            cam.RotationTime = 5f;
+            cam.RotationTime = 4f;
             cam.Suptask = drive - 1;
             cam.Procent = 75f;
         }

@@ -1,0 +1,143 @@
+// Jobs J22-J25 on the job sites: a truck driven into its bay past a fine, the pipe-laying finish popup, the cameras
+// following the actor, a screenshot from the debug panel, and the traffic on the road beyond a night site.
+using System.Collections.Generic;
+using System.IO;
+using MiniJSON;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SceneryTests
+    {
+        /// <summary>From the start: a new player (who owns the small excavator) takes `level` of the first region.</summary>
+        static TestGame Job(string level, bool debug = false)
+        {
+            TestGame game = new TestGame(debug);
+            const string ui = "click UI Root/Camera/";
+            game.Run("frames 2\n" + ui + "MainMenu/Background/btn_Play\nframes 2\n" + ui + "SelectProfile/Background/PlayerCard_01\nframes 2\n"
+                + ui + "CreateProfile/Background/btn_Start\nframes 2\n" + ui + "LevelMap/Scroll View/World_S/" + level + "\nframes 2\n"
+                + ui + "JobBriefing/Background/btn_Continue\nframes 5");
+            Assert.Equal(level, Application.loadedLevelName);
+            return game;
+        }
+
+        /// <summary>A site whose machines a new player doesn't own: its job set up with these vehicles, then loaded.</summary>
+        static TestGame Site(string scene, bool debug, params string[] usable)
+        {
+            TestGame game = new TestGame(debug);
+            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
+            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
+            {
+                if ((string)mission["scene"] == scene)
+                {
+                    Mission job = new Mission(mission);
+                    job.UsableVehicles = usable;
+                    GameState.Instance.InitMission(job);
+                }
+            }
+            game.Run("frames 2\nload " + scene + "\nframes 2");
+            return game;
+        }
+
+        [Fact]
+        public void J22_LoadedTruckDrivesPastAFineIntoItsBay()
+        {
+            TestGame game = Site("MISSION_M2", true, "Excavator M", "Dumper M");
+            const string bay = "ParkingBay_HaulTruck_Medium_Root";
+            game.Run("frames 10");
+            Assert.Equal("False", game.Get(bay, "MeshRenderer.enabled"));
+            // The debug cheat finishes the loading: the bay shows, the gate opens, the cut-scene camera circles it.
+            game.Run("key N\nframes 30");
+            Assert.Equal("True", game.Get(bay, "MeshRenderer.enabled"));
+            Assert.Equal("90", game.Get("Gate/GateLeft", "Transform.localEulerAngles.y"));
+            Assert.Equal("True", game.Get("CutSceneCamera", "Camera.enabled"));
+            int money = GameState.Instance.money;
+            game.Run("key Tab\nframes 2\nkey Tab\nframes 2\naxis CarForward 1\naxis HaulTruckTurn 1\nframes 120\naxis CarForward 0\naxis HaulTruckTurn 0\nframes 70");
+            Assert.Equal(100f, GameState.Instance.task_progress[1]);
+            Assert.Equal(money - 100, GameState.Instance.money);
+            Assert.Equal("False", game.Get(bay, "MeshRenderer.enabled"));
+            Assert.Equal("False", game.Get("CutSceneCamera", "Camera.enabled"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J22_TrenchDugSpaceLaysThePipeUnderTheFinalCamera()
+        {
+            TestGame game = Job("MISSION_S5", debug: true);
+            game.Run("key N\nframes 2");
+            Assert.Equal("True", game.Get("UI Root/Camera/PopupFadeInObjects", "Transform.gameObject.activeSelf"));
+            game.Run("key Space\nframes 2");
+            Assert.Equal("4", game.Get("FinalCamera", "Camera.depth"));
+            Assert.Equal("True", game.Get("FinalCamera", "Camera.enabled"));
+            Assert.Equal("False", game.Get("UI Root/Camera/PopupFadeInObjects", "Transform.gameObject.activeSelf"));
+            // Two seconds on the fade starts: the pipe shows, the stack goes, the camera pans; the fade lays the pipe.
+            game.Run("frames 210");
+            Assert.Equal("True", game.Get("Pipe", "Transform.gameObject.activeSelf"));
+            Assert.Equal("False", game.Get("PipeStack", "Transform.gameObject.activeSelf"));
+            Assert.Equal("True", game.Get("FinalCamera", "CameraPan.started"));
+            Assert.Equal(100f, GameState.Instance.task_progress[1]);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J23_CamerasFollowTheActorAndF4CyclesTheDrivingViews()
+        {
+            TestGame game = Job("MISSION_S1");
+            CameraHandler cameras = CameraHandler.Instance;
+            Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_WALKING, cameras.CurrentCameraState);
+            game.Run("key Return\nframes 2");
+            Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING, cameras.CurrentCameraState);
+            Assert.Equal("Main Camera(Clone)", Camera.main.name);
+            // The mouse turns the camera round the machine, the wheel brings it closer.
+            float yaw = Camera.main.transform.eulerAngles.y, distance = Vector3.Distance(Camera.main.transform.position, Object.FindObjectOfType<Excavator>().camPivot.transform.position);
+            game.Run("axis Mouse X 1\naxis Mouse ScrollWheel 1\nframes 10\naxis Mouse X 0\naxis Mouse ScrollWheel 0\nframes 20");
+            Assert.NotEqual(yaw, Camera.main.transform.eulerAngles.y);
+            Assert.True(Vector3.Distance(Camera.main.transform.position, Object.FindObjectOfType<Excavator>().camPivot.transform.position) < distance - 1f);
+            game.Run("key F4\nframes 2");
+            Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_DRIVING, cameras.CurrentCameraState);
+            Assert.Equal("First Person Inside Camera", Camera.main.name);
+            game.Run("key F4\nframes 2");
+            Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING_FOLLOWING, cameras.CurrentCameraState);
+            Assert.True(Camera.main.GetComponent<CameraController>().rotateToBackWhenDriving);
+            game.Run("key F4\nframes 2\nkey Return\nframes 2");
+            Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_WALKING, cameras.CurrentCameraState);
+            Assert.Equal("First Person Camera", Camera.main.name);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J24_PrintScreenPanelCapturesAPngWithTheLookOff()
+        {
+            TestGame game = Job("MISSION_S1", debug: true);
+            string shown = game.Run("key Print\nframes 2\nshow");
+            Assert.Contains("\"Save Screen Shot\"", shown);
+            Assert.All(Object.FindObjectsOfType<MouseLook>(), look => Assert.False(look.enabled));
+            game.Run("gui Save Screen Shot\nframes 2");
+            string[] files = Directory.GetFiles(Path.Combine(Application.dataPath, "Screenshots"), "*.png");
+            Assert.Single(files);
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(files[0])[..4]);
+            Assert.All(Object.FindObjectsOfType<MouseLook>(), look => Assert.True(look.enabled));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J25_NightTrafficSpawnsCarsWithLightsAndRemovesThemAtTheRoadsEnd()
+        {
+            TestGame game = Site(Host.Scenes.NightScene, false, "Excavator L", "Dumper L");
+            Assert.Equal("True", game.Get("Road", "CarSystem.Night"));
+            Assert.Equal("8", game.Get("Road", "CarSystem.Business"));
+            Transform road = GameObject.Find("Road").transform;
+            Assert.Equal(1, road.childCount);
+            GameObject car = road.GetChild(0).gameObject;
+            Assert.True(car.transform.Find("NightLights").gameObject.activeSelf);
+            // 120 m at 50 km/h: gone after 8.6 s.
+            game.Run("frames 400");
+            Assert.True(car != null);
+            game.Run("frames 50");
+            Assert.True(car == null);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
