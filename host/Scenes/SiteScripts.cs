@@ -14,8 +14,9 @@ namespace Host
 {
     public static partial class Scenes
     {
-        /// <summary>Where the trucks drive and tip (SiteGround's dump site), and where the road runs.</summary>
-        static readonly Vector3 driveSpot = new Vector3(18f, 0f, -8f);
+        /// <summary>Where the trucks drive and tip (the far side of SiteGround's dump site, clear of the machines'
+        /// row), and where the road runs.</summary>
+        static readonly Vector3 driveSpot = new Vector3(20f, 0f, -7f);
         static readonly Vector3 roadStart = new Vector3(-60f, 0f, 40f);
 
         static partial void SiteScripts(string scene)
@@ -120,7 +121,7 @@ namespace Host
             Shown(hut, "AirVent", new Vector3(0f, 3f, 2f)).AddComponent<AirVents>();
             GameObject floodlight = Build.Child(hut, "Floodlight", new Vector3(2f, 5f, 0f));
             floodlight.AddComponent<Light>();
-            floodlight.AddComponent<Animation>();
+            floodlight.AddComponent<Animation>()["Flicker"].speed = 1f;
             floodlight.AddComponent<LightController>().playAni = true;
             GameObject lamp = Build.Child(hut, "LampFlare", new Vector3(-2f, 5f, 0f));
             lamp.AddComponent<LensFlare>();
@@ -158,7 +159,7 @@ namespace Host
         {
             foreach (Vehicle truck in trucks)
             {
-                GameObject bay = Zone(null, "ParkingBay_" + truck.transform.parent.name, driveSpot, new Vector3(6f, 3f, 8f));
+                GameObject bay = Zone(null, "ParkingBay_" + truck.transform.parent.name, driveSpot, new Vector3(4f, 3f, 6f));
                 if (trucks.Count == 1)
                 {
                     ParkingTask parking = bay.AddComponent<ParkingTask>();
@@ -185,7 +186,7 @@ namespace Host
                 fine.deductionColider = flowerbed;
                 fine.deductionInPoint = 100f;
             }
-            GameObject gate = Shown(null, "Gate", driveSpot + new Vector3(-6f, 0f, 0f));
+            GameObject gate = Shown(null, "Gate", driveSpot + new Vector3(-10f, 0f, 0f));
             GateOpener opener = gate.AddComponent<GateOpener>();
             opener.PositiveGate = Shown(gate, "GateLeft", new Vector3(0f, 0f, 3f)).transform;
             opener.NegativeGamte = Shown(gate, "GateRight", new Vector3(0f, 0f, -3f)).transform;

@@ -53,7 +53,7 @@ namespace Game.Tests
             Assert.Equal("90", game.Get("Gate/GateLeft", "Transform.localEulerAngles.y"));
             Assert.Equal("True", game.Get("CutSceneCamera", "Camera.enabled"));
             int money = GameState.Instance.money;
-            game.Run("key Tab\nframes 2\nkey Tab\nframes 2\naxis CarForward 1\naxis HaulTruckTurn 1\nframes 120\naxis CarForward 0\naxis HaulTruckTurn 0\nframes 70");
+            game.Run("key Tab\nframes 2\nkey Tab\nframes 2\naxis CarForward 1\naxis HaulTruckTurn 1\nframes 100\naxis HaulTruckTurn 0\nframes 50\naxis CarForward 0\nframes 60");
             Assert.Equal(100f, GameState.Instance.task_progress[1]);
             Assert.Equal(money - 100, GameState.Instance.money);
             Assert.Equal("False", game.Get(bay, "MeshRenderer.enabled"));
