@@ -8,8 +8,8 @@ using UnityEngine;
 public class ResultCalculator : Singleton<ResultCalculator>
 {
     /// <summary>
-    /// Largest over-limit count seen so far; it is only reset on level load and is the denominator
-    /// for planing progress.
+    /// Largest over-limit count of a planing box seen so far; it is only reset on level load and is
+    /// the denominator for planing progress.
     /// </summary>
     private int maxUnfinishedVertices = 0;
     // debug
@@ -180,24 +180,24 @@ public class ResultCalculator : Singleton<ResultCalculator>
             else
                 digresult.Add(which, new int[] { maxD, total, maxDnS, tooDsU, correctMat });
 
-            if (digresult[which][3] > maxUnfinishedVertices)
+            // Only planing boxes set the planing denominator.
+            if (task_frame.type == "planing" && digresult[which][3] > maxUnfinishedVertices)
                 maxUnfinishedVertices = digresult[which][3];
 
-            // correctMat is not reset here, so it keeps adding across boxes.
             total = 0;
             maxD = 0;
             maxDnS = 0;
             tooDsU = 0;
+            correctMat = 0;
         }
 
-        // task_frame is the one left from the last box, so every entry is scored with that task
-        // type.
+        // Each entry is scored by the rule of its own subtask.
         foreach (var dig in digresult)
         {
             if (dig.Value[1] > 0 && task_frame != null)
             {
                 float progress = 0;
-                if (task_frame.type == "planing")
+                if (GameState.Instance.current_job.subtasks[dig.Key].type == "planing")
                 {
                     // slightly redundant values will now be in range [0, 100] for planing
                     progress = Mathf.CeilToInt(100 - ((float)dig.Value[3] / (float)maxUnfinishedVertices) * 100);

@@ -644,8 +644,8 @@ public class GameState : Singleton<GameState>
     }
 
     /// <summary>
-    /// A subtask counts as complete at 75 percent progress or more. The loop leaves current_subtask
-    /// equal to the subtask count, not at the first unfinished task.
+    /// A subtask counts as complete at 75 percent progress or more. current_subtask is left at the
+    /// first unfinished subtask, the one in hand, or at the subtask count when all are complete.
     /// </summary>
     public void UpdateCurrentSubtask()
     {
@@ -665,6 +665,7 @@ public class GameState : Singleton<GameState>
         {
             if (!boolArrays[i])
             {
+                this.current_subtask = flag ? i : this.current_subtask;
                 flag = false;
             }
         }

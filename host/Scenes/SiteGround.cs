@@ -1,0 +1,294 @@
+// The ground of a job site: the dig area (chunk meshes with mesh colliders) and MeshDeformer, the grass
+// terrain, the job's DigRestriction/DumpRestriction boxes with their piles (one box for each digging, filling
+// and planing subtask of the jobs JSON), the dump site with its DumpCounter, the drive-and-dump mission
+// controller, the truck unloader, and the prefabs the dirt and particle scripts load by Resources.
+using System.Collections.Generic;
+using System.Reflection;
+using MiniJSON;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        /// <summary>The dig area: ChunksX by ChunksZ chunks of ChunkCells one-unit cells, centred on the origin.</summary>
+        const int ChunkCells = 16, ChunksX = 3, ChunksZ = 2;
+
+        /// <summary>Where the job's boxes lie (the first scored subtask at the first spot), the dump area, the
+        /// dump site where trucks tip and the truck unloader.</summary>
+        public static readonly Vector3[] WorkSpots = { new Vector3(-6f, 0f, 6f), new Vector3(6f, 0f, 6f), new Vector3(-6f, 0f, -6f) };
+        public static readonly Vector3 DumpAreaSpot = new Vector3(-16f, 0f, 8f);
+        public static readonly Vector3 DumpSiteSpot = new Vector3(18f, 0f, -8f);
+        public static readonly Vector3 UnloaderSpot = new Vector3(18f, 0f, 8f);
+
+        static partial void SiteGround(string scene)
+        {
+            RegisterGroundResources();
+            GameObject area = DigGround();
+            new GameObject("MeshDeformer").AddComponent<MeshDeformer>();
+            new GameObject("MouseDigger").AddComponent<MouseDigger>();
+            GrassTerrain();
+            List<string> types = SubtaskTypes(scene);
+            int spot = 0;
+            for (int i = 0; i < types.Count; i++)
+            {
+                if (types[i] == "digging" || types[i] == "filling" || types[i] == "planing")
+                {
+                    JobBox(types[i], i, WorkSpots[spot++]);
+                }
+            }
+            if (spot > 0)
+            {
+                GameObject dumpArea = Box("DumpArea", DumpAreaSpot, new Vector3(6f, 1f, 6f));
+                dumpArea.AddComponent<DumpRestriction>();
+                if (types.Contains("filling"))
+                {
+                    MakePile(dumpArea, 2.5f, 0.4f);
+                }
+            }
+            if (types.Contains("loading") || types.Contains("dump"))
+            {
+                DumpSite(types);
+            }
+            if (types.Contains("loading") && !types.Contains("dump"))
+            {
+                TruckUnloaderStation();
+            }
+        }
+
+        /// <summary>The subtask types of the job played in this scene (none on a test drive).</summary>
+        static List<string> SubtaskTypes(string scene)
+        {
+            List<string> types = new List<string>();
+            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
+            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
+            {
+                if ((string)mission["scene"] == scene)
+                {
+                    foreach (Dictionary<string, object> task in (List<object>)mission["subtasks"])
+                    {
+                        types.Add((string)task["type"]);
+                    }
+                }
+            }
+            return types;
+        }
+
+        /// <summary>The DigArea object with its renderer and the terrain material (over the whole area, for the
+        /// restrictions' bounds), and the chunks under it, tagged and layered "DigArea".</summary>
+        static GameObject DigGround()
+        {
+            int sizeX = ChunksX * ChunkCells, sizeZ = ChunksZ * ChunkCells;
+            GameObject go = new GameObject("DigArea");
+            go.layer = LayerMask.NameToLayer("DigArea");
+            go.AddComponent<MeshFilter>().sharedMesh = GridMesh(new Vector3(-sizeX / 2f, 0f, -sizeZ / 2f), 1, 1, sizeX, sizeZ);
+            Material material = new Material(Shader.Find("DigArea"));
+            go.AddComponent<MeshRenderer>().sharedMaterial = material;
+            DigArea area = go.AddComponent<DigArea>();
+            area.chunkCountX = ChunksX;
+            area.chunkCountZ = ChunksZ;
+            area.allowedDigDepthPerDig = 0.25f;
+            for (int x = 0; x < ChunksX; x++)
+            {
+                for (int z = 0; z < ChunksZ; z++)
+                {
+                    GameObject chunk = Build.Child(go, "Chunk" + x + "_" + z);
+                    chunk.tag = "DigArea";
+                    chunk.layer = go.layer;
+                    Mesh mesh = GridMesh(new Vector3(x * ChunkCells - sizeX / 2f, 0f, z * ChunkCells - sizeZ / 2f), ChunkCells, ChunkCells, 1f, 1f);
+                    chunk.AddComponent<MeshFilter>().sharedMesh = mesh;
+                    chunk.AddComponent<MeshCollider>().sharedMesh = mesh;
+                    chunk.AddComponent<MeshRenderer>().sharedMaterial = material;
+                }
+            }
+            return go;
+        }
+
+        /// <summary>A flat grid of cellsX by cellsZ cells from corner, faces up, with vertex colours (the soil
+        /// jobs keep the depth in red).</summary>
+        static Mesh GridMesh(Vector3 corner, int cellsX, int cellsZ, float cellX, float cellZ)
+        {
+            Vector3[] vertices = new Vector3[(cellsX + 1) * (cellsZ + 1)];
+            int[] triangles = new int[cellsX * cellsZ * 6];
+            for (int z = 0, t = 0; z <= cellsZ; z++)
+            {
+                for (int x = 0; x <= cellsX; x++)
+                {
+                    int a = z * (cellsX + 1) + x;
+                    vertices[a] = corner + new Vector3(x * cellX, 0f, z * cellZ);
+                    if (x < cellsX && z < cellsZ)
+                    {
+                        int b = a + cellsX + 1;
+                        foreach (int v in new[] { a, b, a + 1, a + 1, b, b + 1 })
+                        {
+                            triangles[t++] = v;
+                        }
+                    }
+                }
+            }
+            Mesh mesh = new Mesh();
+            mesh.vertices = vertices;
+            mesh.triangles = triangles;
+            mesh.colors = new Color[vertices.Length];
+            mesh.RecalculateNormals();
+            return mesh;
+        }
+
+        /// <summary>The grass around and on the dig area: a terrain on the "Terrain" layer whose one detail layer
+        /// is grown everywhere (RemoveGrass clears it), one detail cell a unit.</summary>
+        static void GrassTerrain()
+        {
+            const int size = 64;
+            GameObject go = new GameObject("Terrain");
+            go.layer = LayerMask.NameToLayer("Terrain");
+            go.transform.position = new Vector3(-size / 2f, 0f, -size / 2f);
+            TerrainData data = new TerrainData();
+            data.size = new Vector3(size, 0f, size);
+            data.SetDetailResolution(size, 8);
+            data.detailPrototypes = new[] { new DetailPrototype() };
+            int[,] grass = new int[size, size];
+            for (int i = 0; i < grass.Length; i++)
+            {
+                grass[i / size, i % size] = 1;
+            }
+            data.SetDetailLayer(0, 0, 0, grass);
+            go.AddComponent<Terrain>().terrainData = data;
+        }
+
+        /// <summary>A box the restriction scripts measure: a unit square mesh (their bounds) with a renderer,
+        /// scaled to size.</summary>
+        static GameObject Box(string name, Vector3 position, Vector3 size)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.position = position;
+            go.transform.localScale = size;
+            go.AddComponent<MeshFilter>().sharedMesh = GridMesh(new Vector3(-0.5f, 0f, -0.5f), 1, 1, 1f, 1f);
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse"));
+            return go;
+        }
+
+        /// <summary>The box of a digging, filling or planing subtask and its band: dig one to two units deep;
+        /// fill the pond stamped under it up to the ground; plane the mounds in it down to the ground.</summary>
+        static void JobBox(string type, int subtask, Vector3 position)
+        {
+            GameObject go = Box("DigRestriction" + subtask, position, new Vector3(4f, 1f, 4f));
+            DigRestriction box = go.AddComponent<DigRestriction>();
+            box.subtask = subtask;
+            box.minDepth = -1f;
+            box.maxDepth = -2f;
+            box.minHeight = type == "filling" ? -0.25f : -0.3f;
+            box.maxHeight = type == "filling" ? 0.5f : 0.3f;
+            if (type == "filling")
+            {
+                MakePile(Build.Child(go, "Pond"), 3f, -0.4f);
+            }
+            else if (type == "planing")
+            {
+                MakePile(Build.Child(go, "Mound", new Vector3(-0.25f, 0f, 0f)), 1.5f, 0.2f);
+                MakePile(Build.Child(go, "Mound", new Vector3(0.25f, 0f, 0f)), 1.5f, 0.2f);
+            }
+        }
+
+        /// <summary>A Pile stamps amount (four times it at the middle) into the ground within radius at start.</summary>
+        static void MakePile(GameObject go, float radius, float amount)
+        {
+            Pile pile = go.AddComponent<Pile>();
+            pile.radius = radius;
+            pile.amount = amount;
+        }
+
+        /// <summary>Where trucks tip: a DumpCounter area that dumps are not stopped by (tagged "DontStopDump");
+        /// with a drive subtask the DumpTrigger of Mission_02_City_a, else a DumpCounterTask for the dump subtask.</summary>
+        static void DumpSite(List<string> types)
+        {
+            GameObject site = Box("DumpSite", DumpSiteSpot, new Vector3(8f, 1f, 8f));
+            site.tag = "DontStopDump";
+            site.AddComponent<BoxCollider>().isTrigger = true;
+            DumpCounter counter = site.AddComponent<DumpCounter>();
+            if (types.Contains("drive"))
+            {
+                Mission_02_City_a mission = new GameObject("MissionController").AddComponent<Mission_02_City_a>();
+                mission.Gate = new GameObject("Gate");
+                mission.Gate.AddComponent<Animation>();
+                mission.Traffic = new GameObject("Traffic");
+                MeshDepositor truck = Object.FindObjectOfType<MeshDepositor>();
+                mission.Dumper = truck ? truck.gameObject : null;
+                site.AddComponent<DumpTrigger>()._MissionController = mission.gameObject;
+            }
+            else if (types.Contains("dump"))
+            {
+                DumpCounterTask task = site.AddComponent<DumpCounterTask>();
+                SetField(task, "dumpCounter", counter);
+                SetField(task, "completionAmount", 10f);
+                SetField(task, "subtask", types.IndexOf("dump"));
+            }
+        }
+
+        /// <summary>A trigger a loaded truck drives into to be emptied; its child 0 faces the way in, and a
+        /// truck facing that way is turned to drive out.</summary>
+        static void TruckUnloaderStation()
+        {
+            GameObject go = Box("TruckUnloader", UnloaderSpot, new Vector3(6f, 1f, 8f));
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            Build.Child(go, "WayIn");
+            go.AddComponent<TruckUnloader>().removeGrass = false;
+        }
+
+        /// <summary>An inspector value the script keeps private.</summary>
+        static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        /// <summary>The prefabs loaded by Resources: dirt pieces (DirtPieceHandler), dust and rock particles
+        /// (ParticleHandler), rubble (EarthDropController) and the shared soil particles (EarthSharedParticles).
+        /// Registered once; they outlive scene loads.</summary>
+        static void RegisterGroundResources()
+        {
+            if (Resources.Load("SharedSoilParticles") != null)
+            {
+                return;
+            }
+            List<GameObject> assets = new List<GameObject>();
+            foreach (string path in new[] { "Prefabs/Dirt1", "Prefabs/DirtPiece0" })
+            {
+                GameObject piece = Asset(assets, path, true);
+                piece.layer = LayerMask.NameToLayer("CollisionDirt");
+                piece.AddComponent<SphereCollider>();
+                piece.AddComponent<Rigidbody>();
+                piece.AddComponent<DirtPiece>().type = path.EndsWith("1") ? DirtPiece.Type.LARGE : DirtPiece.Type.SMALL;
+                Build.Child(piece, "particles").AddComponent<ParticleSystem>();
+            }
+            Asset(assets, "Particles/DustParticles", false).AddComponent<ParticleSystem>();
+            Asset(assets, "Particles/RocksParticles", false).AddComponent<ParticleSystem>();
+            for (int i = 1; i <= 4; i++)
+            {
+                GameObject rubble = Asset(assets, "Particles/Smush_0" + i, true);
+                rubble.AddComponent<Rigidbody>();
+                rubble.AddComponent<EarthFallingPiece>();
+            }
+            GameObject shared = Asset(assets, "SharedSoilParticles", false);
+            shared.AddComponent<EarthSharedParticles>();
+            foreach (string name in new[] { "Soil", "Dust" })
+            {
+                GameObject system = Build.Child(shared, name);
+                system.AddComponent<ParticleSystem>();
+                system.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Particles/Additive"));
+            }
+            assets.ForEach(asset => Engine.MakePrefab(asset));
+        }
+
+        /// <summary>A prefab-to-be registered under its Resources path, with a renderer and material where wanted.</summary>
+        static GameObject Asset(List<GameObject> assets, string path, bool rendered)
+        {
+            GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+            if (rendered)
+            {
+                go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+            }
+            Engine.RegisterResource(path, go);
+            assets.Add(go);
+            return go;
+        }
+    }
+}
