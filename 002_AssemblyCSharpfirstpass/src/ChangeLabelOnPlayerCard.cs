@@ -379,8 +379,8 @@ public class ChangeLabelOnPlayerCard : MonoBehaviour
 		
 		case PlayerInfo.CurrentLevelTaskBtn:			
     	{
-			// current_subtask is treated as one-based here, and the localization keys count tasks
-			// from zero.
+			// current_subtask is the subtask in hand (the count once all are done), so the one before
+			// it is the subtask just finished, whose button text the popup shows.
 			int idx = GameState.Instance.current_subtask-1;
 			string text = "level_"+GameState.Instance.current_job.scene+"_task"+idx+"_btn";
 			string label = Localization.Exists(text) ? Localization.Get(text) : text;
