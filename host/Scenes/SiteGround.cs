@@ -234,6 +234,53 @@ namespace Host
             go.AddComponent<TruckUnloader>().removeGrass = false;
         }
 
+        /// <summary>What a machine's MeshDigger shows while it digs and dumps: under its tool the earth shower that
+        /// takes the colour of the depth dug (with its rock fall) and, for a bucket, the falling earth of a dump;
+        /// on the owner of the DirtLoadLayers the load layers.</summary>
+        public static void DigParts(GameObject owner, GameObject tool, bool bucket)
+        {
+            MeshDigger digger = owner.GetComponent<MeshDigger>();
+            GameObject shower = Build.Child(tool, "EarthShower");
+            digger.sanddropParticleSystem = shower.AddComponent<ParticleSystem>();
+            shower.AddComponent<EarthShowerController>();
+            Rendered(Build.Child(shower, "RockFall")).AddComponent<RockFallColoriser>();
+            if (bucket)
+            {
+                GameObject drop = Build.Child(tool, "EarthDrop");
+                digger.earthDrop = drop.AddComponent<EarthDropController>();
+                digger.earthDrop.emitAreaCube = Rendered(Build.Child(drop, "EmitArea")).transform;
+            }
+            LoadLayers(owner);
+        }
+
+        /// <summary>A haul truck's load layers, the collider tagged and named "Truck" that the truck unloader and the
+        /// dump trigger know it by, and the undercarriage turned with it.</summary>
+        public static void BedParts(GameObject body)
+        {
+            LoadLayers(body);
+            GameObject truck = Build.Child(body, "Truck");
+            truck.tag = "Truck";
+            BoxCollider hull = body.GetComponent<BoxCollider>(), box = truck.AddComponent<BoxCollider>();
+            box.center = hull.center;
+            box.size = hull.size;
+            Build.Child(body.transform.parent.gameObject, "ANM_UnderCarriage");
+        }
+
+        static void LoadLayers(GameObject owner)
+        {
+            DirtLoadLayers layers = owner.GetComponent<DirtLoadLayers>();
+            for (int i = 0; i < 3; i++)
+            {
+                layers.loadLayers.Add(Rendered(Build.Child(owner, "LoadLayer" + i)));
+            }
+        }
+
+        static GameObject Rendered(GameObject go)
+        {
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+            return go;
+        }
+
         /// <summary>An inspector value the script keeps private.</summary>
         static void SetField(object target, string name, object value)
         {
@@ -284,7 +331,7 @@ namespace Host
             GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
             if (rendered)
             {
-                go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+                Rendered(go);
             }
             Engine.RegisterResource(path, go);
             assets.Add(go);
