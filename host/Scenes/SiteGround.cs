@@ -11,7 +11,8 @@ namespace Host
 {
     public static partial class Scenes
     {
-        /// <summary>The dig area: ChunksX by ChunksZ chunks of ChunkCells one-unit cells, centred on the origin.</summary>
+        /// <summary>The dig area: ChunksX by ChunksZ chunks of ChunkCells one-unit cells of the soil map (four
+        /// vertices to a cell, so that a bucket's dig radius meets some), centred on the origin.</summary>
         const int ChunkCells = 16, ChunksX = 3, ChunksZ = 2;
 
         /// <summary>Where the job's boxes lie (the first scored subtask at the first spot), the dump area, the
@@ -95,7 +96,7 @@ namespace Host
                     GameObject chunk = Build.Child(go, "Chunk" + x + "_" + z);
                     chunk.tag = "DigArea";
                     chunk.layer = go.layer;
-                    Mesh mesh = GridMesh(new Vector3(x * ChunkCells - sizeX / 2f, 0f, z * ChunkCells - sizeZ / 2f), ChunkCells, ChunkCells, 1f, 1f);
+                    Mesh mesh = GridMesh(new Vector3(x * ChunkCells - sizeX / 2f, 0f, z * ChunkCells - sizeZ / 2f), ChunkCells * 2, ChunkCells * 2, 0.5f, 0.5f);
                     chunk.AddComponent<MeshFilter>().sharedMesh = mesh;
                     chunk.AddComponent<MeshCollider>().sharedMesh = mesh;
                     chunk.AddComponent<MeshRenderer>().sharedMaterial = material;
