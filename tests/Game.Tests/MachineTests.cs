@@ -1,0 +1,108 @@
+// Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, driving on
+// tracks, and a joint turned by its axis.
+using System.Collections.Generic;
+using System.Globalization;
+using MiniJSON;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MachineTests
+    {
+        const string Excavator = "XSmall_Excavator_Root/Excavator";
+
+        /// <summary>The job of a site chosen with one of its vehicle sets, then its site loaded.</summary>
+        static TestGame Site(string scene, params string[] usable)
+        {
+            TestGame game = new TestGame();
+            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
+            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
+            {
+                if ((string)mission["scene"] == scene)
+                {
+                    Mission job = new Mission(mission);
+                    job.UsableVehicles = usable;
+                    GameState.Instance.InitMission(job);
+                }
+            }
+            game.Run("frames 2\nload " + scene + "\nframes 2");
+            return game;
+        }
+
+        static float Number(TestGame game, string path, string member)
+        {
+            return float.Parse(game.Get(path, member), CultureInfo.InvariantCulture);
+        }
+
+        static bool Exists(TestGame game, string path)
+        {
+            return !game.Run("get " + path + " Transform.name").StartsWith("!");
+        }
+
+        [Fact]
+        public void SiteStartUpKeepsOnlyTheMachinesOfTheChosenSet()
+        {
+            TestGame game = Site("MISSION_S8", "Excavator S", "Bulldozer S");
+            Assert.True(Exists(game, "Small_Excavator_Root") && Exists(game, "Small_Bulldozer"));
+            Assert.False(Exists(game, "WheelLoader_Small_Root"), "StartUpMustHave removes the types the set lacks");
+            Assert.False(Exists(game, "XSmall_Excavator_Root"), "DespawnVehicels removes the names the set lacks");
+            Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.Player.name"));
+            Assert.Equal("True", game.Get("StartUpMustHave", "CameraHandler.enabled"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void TestDriveSeatsThePlayerInTheMachineOfItsWeightClass()
+        {
+            TestGame game = new TestGame();
+            game.Run("load " + Host.Scenes.TestDriveScene + "\nframes 3");
+            Assert.Equal("Small_Excavator_Root(Clone)", game.Get("GameHandler", "GameHandler.currentActor.transform.parent.name"));
+            Assert.True(Exists(game, "Small_Wide_Bucket(Clone)") && Exists(game, "HaulTruck_Medium_Root(Clone)"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void EnterGetsInAndEnterAgainGetsOutNextToTheMachine()
+        {
+            TestGame game = Site("MISSION_S1", "Excavator XS");
+            Assert.Equal("True", game.Get("First Person Controller(Clone)", "Actor.CloseToEnter"));
+            game.Run("key Return\nframes 2");
+            Assert.Equal("Excavator", game.Get("GameHandler", "GameHandler.currentActor.name"));
+            Assert.Equal("True", game.Get(Excavator, "Excavator.enabled"));
+            Assert.Equal("True", game.Get(Excavator + "/Cab/Driver", "Transform.gameObject.activeSelf"));
+            Assert.Equal("IDLE", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.engineState"));
+            Assert.Equal("False", game.Get("First Person Controller(Clone)", "Transform.gameObject.activeSelf"));
+            game.Run("key Return\nframes 2");
+            Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
+            Assert.Equal("False", game.Get(Excavator, "Excavator.enabled"));
+            Assert.Equal("OFF", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.engineState"));
+            Assert.Equal("True", game.Get("First Person Controller(Clone)", "Actor.CloseToEnter"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void TracksTakeTheirTorqueFromTheDriveAxes()
+        {
+            TestGame game = Site("MISSION_S1", "Excavator XS");
+            game.Run("key Return\nframes 2\naxis Movement 1\nframes 5");
+            Assert.True(Number(game, Excavator + "/Wheel_L1", "WheelCollider.motorTorque") < 0f);
+            Assert.True(Number(game, Excavator + "/Wheel_R2", "WheelCollider.motorTorque") < 0f);
+            game.Run("axis Movement 0\naxis Rotation 1\nframes 5");
+            Assert.True(Number(game, Excavator + "/Wheel_L1", "WheelCollider.motorTorque") > 0f);
+            Assert.True(Number(game, Excavator + "/Wheel_R1", "WheelCollider.motorTorque") < 0f);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void TheBoomTurnsByItsAxisUpToItsLimit()
+        {
+            TestGame game = Site("MISSION_S1", "Excavator XS");
+            game.Run("key Return\nframes 2\naxis Boom 1\nframes 20");
+            Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -29f, -1f);
+            game.Run("frames 100");
+            Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -30.01f, -29.99f);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
