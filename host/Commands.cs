@@ -55,7 +55,7 @@ namespace Host
                     Input.HoldKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true), args.Length > 1 ? int.Parse(args[1]) : 1);
                     break;
                 case "axis":
-                    Input.SetAxis(args[0], float.Parse(args[1], CultureInfo.InvariantCulture));
+                    Input.SetAxis(rest.Substring(0, rest.LastIndexOf(' ')), float.Parse(args[args.Length - 1], CultureInfo.InvariantCulture));
                     break;
                 case "mouse":
                     Input.SetMousePosition(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture));
