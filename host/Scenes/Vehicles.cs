@@ -242,9 +242,9 @@ namespace Host
             rotate.max = max;
             rotate.speed = 30f;
             rotate.vehicleGameObject = vehicle;
-            rotate.sndRotatePos = part.AddComponent<AudioSource>();
-            rotate.sndRotateNeg = part.AddComponent<AudioSource>();
-            rotate.sndShake = part.AddComponent<AudioSource>();
+            rotate.sndRotatePos = Sound(part, false);
+            rotate.sndRotateNeg = Sound(part, false);
+            rotate.sndShake = Sound(part, false);
         }
 
         /// <summary>The bulldozer's blade (Shovel axis) with the machine's own Shovel and MeshDigger.</summary>
@@ -361,25 +361,23 @@ namespace Host
         {
             GameObject audio = Build.Child(body, "Audio");
             GameObject engine = Build.Child(audio, "EngineAudio");
-            AudioSource rpm = engine.AddComponent<AudioSource>();
-            rpm.clip = Clip();
-            rpm.loop = true;
+            Sound(engine, true);
             engine.AddComponent<Animation>();
             DynamicEngineController dynamicEngine = engine.AddComponent<DynamicEngineController>();
             dynamicEngine.valveLoops = new[] { Clip() };
             dynamicEngine.strainLoops = new[] { Clip() };
-            Build.Child(Loop(audio, "StrainAudioSources").gameObject, "strainAudioObject").AddComponent<AudioSource>();
+            Sound(Build.Child(Loop(audio, "StrainAudioSources").gameObject, "strainAudioObject"), true);
             GameObject misc = Build.Child(audio, "MiscAudioSources");
-            Build.Child(misc, "valvesAudioObject").AddComponent<AudioSource>().loop = true;
-            Build.Child(misc, "caterpillarAudioObject").AddComponent<AudioSource>().loop = true;
+            Sound(Build.Child(misc, "valvesAudioObject"), true);
+            Sound(Build.Child(misc, "caterpillarAudioObject"), true);
             DiggerAudioController strain = audio.AddComponent<DiggerAudioController>();
             strain.dynamicEngine = dynamicEngine;
             strain.jointStrainWeights = new[] { 0.4f, 0.3f, 0.3f, 0f };
             Build.Serialized(vehicle, "dynamicEngine", dynamicEngine);
             Build.Serialized(vehicle, "sndIdle_StartLoopStop", Loop(audio, "IdleAudio"));
             Build.Serialized(vehicle, "sndDrive_StartLoopStop", Loop(audio, "DriveAudio"));
-            Build.Serialized(vehicle, "sndEnter", Build.Child(audio, "EnterSound").AddComponent<AudioSource>());
-            Build.Serialized(vehicle, "sndExit", Build.Child(audio, "ExitSound").AddComponent<AudioSource>());
+            Build.Serialized(vehicle, "sndEnter", Sound(Build.Child(audio, "EnterSound"), false));
+            Build.Serialized(vehicle, "sndExit", Sound(Build.Child(audio, "ExitSound"), false));
             return strain;
         }
 
@@ -391,9 +389,17 @@ namespace Host
             loop.audioStarts = new[] { Clip(), Clip() };
             loop.audioLoops = new[] { Clip() };
             loop.audioStops = new[] { Clip() };
-            Build.Child(go, "audio_startloopend_source_1").AddComponent<AudioSource>();
-            Build.Child(go, "audio_startloopend_source_2").AddComponent<AudioSource>();
+            Sound(Build.Child(go, "audio_startloopend_source_1"), false);
+            Sound(Build.Child(go, "audio_startloopend_source_2"), false);
             return loop;
+        }
+
+        static AudioSource Sound(GameObject go, bool loop)
+        {
+            AudioSource source = go.AddComponent<AudioSource>();
+            source.clip = Clip();
+            source.loop = loop;
+            return source;
         }
 
         static AudioClip Clip()
