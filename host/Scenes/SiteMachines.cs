@@ -26,6 +26,7 @@ namespace Host
         {
             GameObject ground = new GameObject("Ground");
             ground.transform.position = new Vector3(0f, -0.5f, 0f);
+            ground.layer = LayerMask.NameToLayer("Terrain");
             ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
             new GameObject("GameHandler").AddComponent<GameHandler>();
             new GameObject("InputHandler").AddComponent<InputHandler>();

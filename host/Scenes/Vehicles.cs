@@ -287,6 +287,7 @@ namespace Host
             depositor.bedCapacity = 10f * s;
             Build.Serialized(depositor, "unloadPoint", unload.transform);
             Build.Serialized(depositor, "dirtSpawnPoint", unload.transform);
+            Scenes.BedParts(body);
         }
 
         /// <summary>A MeshDigger on `owner` whose dig points (of one type) sit under `tool`; a bucket also has its
@@ -307,6 +308,7 @@ namespace Host
             {
                 Build.Serialized(digger, "clawCenter", Build.Child(tool, "ClawCenter").transform);
             }
+            Scenes.DigParts(owner, tool, claw);
         }
 
         /// <summary>What every machine has: the selection trigger and the spot where the player gets out, the driver,
@@ -421,8 +423,8 @@ namespace Host
             box.isTrigger = true;
             box.size = Vector3.one * s;
             Bucket bucket = tool.AddComponent<Bucket>();
-            bucket.digRadius = 0.5f * s;
-            bucket.bucketCapacity = (name.Contains("Wide") ? 0.6f : 0.4f) * s;
+            bucket.digRadius = 0.8f * s;
+            bucket.bucketCapacity = (name.Contains("Wide") ? 3f : 2.5f) * s;
             tool.AddComponent<ResetTools>();
             GameObject point = Build.Child(tool, "ToolPoint");
             point.AddComponent<SphereCollider>().isTrigger = true;
