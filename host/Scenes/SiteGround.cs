@@ -15,9 +15,7 @@ namespace Host
         /// vertices to a cell, so that a bucket's dig radius meets some), centred on the origin.</summary>
         const int ChunkCells = 16, ChunksX = 3, ChunksZ = 2;
 
-        /// <summary>Where the job's boxes lie (the first scored subtask at the first spot), the dump area, the
-        /// dump site where trucks tip and the truck unloader.</summary>
-        public static readonly Vector3[] WorkSpots = { new Vector3(-6f, 0f, 6f), new Vector3(6f, 0f, 6f), new Vector3(-6f, 0f, -6f) };
+        /// <summary>Where the dump area, a far dump site (for a drive to it) and the truck unloader lie.</summary>
         public static readonly Vector3 DumpAreaSpot = new Vector3(-16f, 0f, 8f);
         public static readonly Vector3 DumpSiteSpot = new Vector3(18f, 0f, -8f);
         public static readonly Vector3 UnloaderSpot = new Vector3(18f, 0f, 8f);
@@ -30,13 +28,26 @@ namespace Host
             new GameObject("MouseDigger").AddComponent<MouseDigger>();
             GrassTerrain();
             List<string> types = SubtaskTypes(scene);
+            List<GameObject> machines = new List<GameObject>();
+            foreach (DespawnVehicels machine in Object.FindObjectsOfType<DespawnVehicels>())
+            {
+                if (machine.GetComponentInChildren<DigPoint>())
+                {
+                    machines.Add(machine.gameObject);
+                }
+            }
             int spot = 0;
             for (int i = 0; i < types.Count; i++)
             {
                 if (types[i] == "digging" || types[i] == "filling" || types[i] == "planing")
                 {
-                    JobBox(types[i], i, WorkSpots[spot++]);
+                    JobBox(types[i], i, Reach(machines[spot++ % machines.Count]));
                 }
+            }
+            MeshDepositor truck = Object.FindObjectOfType<MeshDepositor>();
+            if (truck && types.Contains("loading"))
+            {
+                ParkForLoading(truck, machines[0]);
             }
             if (spot > 0)
             {
@@ -49,7 +60,7 @@ namespace Host
             }
             if (types.Contains("loading") || types.Contains("dump"))
             {
-                DumpSite(types);
+                DumpSite(types, truck && !types.Contains("drive") ? UnloadSpot(truck) : DumpSiteSpot);
             }
             if (types.Contains("loading") && !types.Contains("dump"))
             {
@@ -73,6 +84,37 @@ namespace Host
                 }
             }
             return types;
+        }
+
+        /// <summary>Where a machine's dig points meet the ground as it stands: its boxes lie there, on the
+        /// half-unit grid.</summary>
+        static Vector3 Reach(GameObject machine)
+        {
+            Vector3 sum = Vector3.zero;
+            DigPoint[] points = machine.GetComponentsInChildren<DigPoint>();
+            foreach (DigPoint point in points)
+            {
+                sum += point.transform.position;
+            }
+            return new Vector3(Mathf.Round(sum.x / points.Length * 2f) / 2f, 0f, Mathf.Round(sum.z / points.Length * 2f) / 2f);
+        }
+
+        /// <summary>The truck stands to the right of the machine that loads it, its bed where that machine's dig
+        /// points come when it turns a quarter.</summary>
+        static void ParkForLoading(MeshDepositor truck, GameObject loader)
+        {
+            Transform body = loader.GetComponentInChildren<Vehicle>().transform, root = truck.transform.parent;
+            Vector3 reach = Reach(loader) - body.position;
+            reach.y = 0f;
+            Vector3 bed = truck.GetComponentInChildren<LoadableBed>().transform.position - root.position;
+            root.position = body.position + body.right * reach.magnitude - new Vector3(bed.x, 0f, bed.z);
+        }
+
+        /// <summary>The ground under the truck's unload point.</summary>
+        static Vector3 UnloadSpot(MeshDepositor truck)
+        {
+            Transform unload = (Transform)typeof(MeshDepositor).GetField("unloadPoint", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(truck);
+            return new Vector3(unload.position.x, 0f, unload.position.z);
         }
 
         /// <summary>The DigArea object with its renderer and the terrain material (over the whole area, for the
@@ -172,11 +214,11 @@ namespace Host
         /// fill the pond stamped under it up to the ground; plane the mounds in it down to the ground.</summary>
         static void JobBox(string type, int subtask, Vector3 position)
         {
-            GameObject go = Box("DigRestriction" + subtask, position, new Vector3(4f, 1f, 4f));
+            GameObject go = Box("DigRestriction" + subtask, position, new Vector3(2f, 1f, 2f));
             DigRestriction box = go.AddComponent<DigRestriction>();
             box.subtask = subtask;
-            box.minDepth = -1f;
-            box.maxDepth = -2f;
+            box.minDepth = -0.4f;
+            box.maxDepth = -1.4f;
             box.minHeight = type == "filling" ? -0.25f : -0.3f;
             box.maxHeight = type == "filling" ? 0.5f : 0.3f;
             if (type == "filling")
@@ -198,11 +240,12 @@ namespace Host
             pile.amount = amount;
         }
 
-        /// <summary>Where trucks tip: a DumpCounter area that dumps are not stopped by (tagged "DontStopDump");
-        /// with a drive subtask the DumpTrigger of Mission_02_City_a, else a DumpCounterTask for the dump subtask.</summary>
-        static void DumpSite(List<string> types)
+        /// <summary>Where trucks tip, behind the truck where it is loaded or, for a drive to it, far off: a
+        /// DumpCounter area that dumps are not stopped by (tagged "DontStopDump"); with a drive subtask the
+        /// DumpTrigger of Mission_02_City_a, else a DumpCounterTask for the dump subtask.</summary>
+        static void DumpSite(List<string> types, Vector3 position)
         {
-            GameObject site = Box("DumpSite", DumpSiteSpot, new Vector3(8f, 1f, 8f));
+            GameObject site = Box("DumpSite", position, new Vector3(4f, 1f, 4f));
             site.tag = "DontStopDump";
             site.AddComponent<BoxCollider>().isTrigger = true;
             DumpCounter counter = site.AddComponent<DumpCounter>();

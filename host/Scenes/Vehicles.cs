@@ -186,6 +186,7 @@ namespace Host
             GameObject arm = Joint(boom, "Arm", new Vector3(0f, 2f * s, 2.5f * s), "Arm", -40f, 60f, excavator, audio, 1);
             GameObject coupler = Joint(arm, "Coupler", new Vector3(0f, -2f * s, 0.6f * s), "Grab", -60f, 80f, excavator, audio, 2);
             GameObject detector = Build.Child(coupler, "ToolDetector");
+            detector.layer = LayerMask.NameToLayer("GrabCollisionDirt");
             detector.AddComponent<BoxCollider>().isTrigger = true;
             detector.AddComponent<ToolDetector>();
             GameObject bucket = BuildTool(sizeWords[size] + "_" + toolKinds[size][0]);
@@ -418,6 +419,7 @@ namespace Host
             float s = scales[Array.IndexOf(sizeWords, name.Substring(0, name.IndexOf('_')))];
             GameObject tool = new GameObject(name);
             tool.tag = "Tool";
+            tool.layer = LayerMask.NameToLayer("GrabCollisionDirt");
             tool.AddComponent<Rigidbody>().mass = 300f * s;
             BoxCollider box = tool.AddComponent<BoxCollider>();
             box.isTrigger = true;
@@ -427,6 +429,7 @@ namespace Host
             bucket.bucketCapacity = (name.Contains("Wide") ? 3f : 2.5f) * s;
             tool.AddComponent<ResetTools>();
             GameObject point = Build.Child(tool, "ToolPoint");
+            point.layer = tool.layer;
             point.AddComponent<SphereCollider>().isTrigger = true;
             point.AddComponent<ToolPoint>();
             GameObject grab = Build.Child(tool, "GrabCollider");
