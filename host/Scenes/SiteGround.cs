@@ -217,8 +217,8 @@ namespace Host
             GameObject go = Box("DigRestriction" + subtask, position, new Vector3(2f, 1f, 2f));
             DigRestriction box = go.AddComponent<DigRestriction>();
             box.subtask = subtask;
-            box.minDepth = -0.4f;
-            box.maxDepth = -1.4f;
+            box.minDepth = -0.3f;
+            box.maxDepth = -1.3f;
             box.minHeight = type == "filling" ? -0.25f : -0.3f;
             box.maxHeight = type == "filling" ? 0.5f : 0.3f;
             if (type == "filling")

@@ -309,7 +309,7 @@ namespace Host
             {
                 Build.Serialized(digger, "clawCenter", Build.Child(tool, "ClawCenter").transform);
             }
-            Scenes.DigParts(owner, tool, claw);
+            Scenes.DigParts(owner, tool, claw && tool.name.Contains("General"));
         }
 
         /// <summary>What every machine has: the selection trigger and the spot where the player gets out, the driver,
@@ -427,6 +427,7 @@ namespace Host
             Bucket bucket = tool.AddComponent<Bucket>();
             bucket.digRadius = 0.8f * s;
             bucket.bucketCapacity = (name.Contains("Wide") ? 3f : 2.5f) * s;
+            bucket.dumpCapacityScale = 5f;
             tool.AddComponent<ResetTools>();
             GameObject point = Build.Child(tool, "ToolPoint");
             point.layer = tool.layer;

@@ -1,8 +1,6 @@
 // Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, driving on
 // tracks, and a joint turned by its axis.
-using System.Collections.Generic;
 using System.Globalization;
-using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -11,24 +9,6 @@ namespace Game.Tests
     public class MachineTests
     {
         const string Excavator = "XSmall_Excavator_Root/Excavator";
-
-        /// <summary>The job of a site chosen with one of its vehicle sets, then its site loaded.</summary>
-        static TestGame Site(string scene, params string[] usable)
-        {
-            TestGame game = new TestGame();
-            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
-            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
-            {
-                if ((string)mission["scene"] == scene)
-                {
-                    Mission job = new Mission(mission);
-                    job.UsableVehicles = usable;
-                    GameState.Instance.InitMission(job);
-                }
-            }
-            game.Run("frames 2\nload " + scene + "\nframes 2");
-            return game;
-        }
 
         static float Number(TestGame game, string path, string member)
         {
@@ -43,7 +23,7 @@ namespace Game.Tests
         [Fact]
         public void SiteStartUpKeepsOnlyTheMachinesOfTheChosenSet()
         {
-            TestGame game = Site("MISSION_S8", "Excavator S", "Bulldozer S");
+            TestGame game = TestGame.Site("MISSION_S8", "Excavator S", "Bulldozer S");
             Assert.True(Exists(game, "Small_Excavator_Root") && Exists(game, "Small_Bulldozer"));
             Assert.False(Exists(game, "WheelLoader_Small_Root"), "StartUpMustHave removes the types the set lacks");
             Assert.False(Exists(game, "XSmall_Excavator_Root"), "DespawnVehicels removes the names the set lacks");
@@ -65,7 +45,7 @@ namespace Game.Tests
         [Fact]
         public void EnterGetsInAndEnterAgainGetsOutNextToTheMachine()
         {
-            TestGame game = Site("MISSION_S1", "Excavator XS");
+            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
             Assert.Equal("True", game.Get("First Person Controller(Clone)", "Actor.CloseToEnter"));
             game.Run("key Return\nframes 2");
             Assert.Equal("Excavator", game.Get("GameHandler", "GameHandler.currentActor.name"));
@@ -84,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void TracksTakeTheirTorqueFromTheDriveAxes()
         {
-            TestGame game = Site("MISSION_S1", "Excavator XS");
+            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
             game.Run("key Return\nframes 2\naxis Movement 1\nframes 5");
             Assert.True(Number(game, Excavator + "/Wheel_L1", "WheelCollider.motorTorque") < 0f);
             Assert.True(Number(game, Excavator + "/Wheel_R2", "WheelCollider.motorTorque") < 0f);
@@ -97,7 +77,7 @@ namespace Game.Tests
         [Fact]
         public void TheBoomTurnsByItsAxisUpToItsLimit()
         {
-            TestGame game = Site("MISSION_S1", "Excavator XS");
+            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
             game.Run("key Return\nframes 2\naxis Boom 1\nframes 20");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -29f, -1f);
             game.Run("frames 100");

@@ -1,8 +1,10 @@
 // Starts the game through the host, as the program does, on a fresh data folder; tests then drive it with
 // the host's commands and read what they print.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Host;
+using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -45,6 +47,25 @@ namespace Game.Tests
         {
             string line = this.Run("get " + path + " " + member).Trim();
             return line.Substring(line.IndexOf(" = ", StringComparison.Ordinal) + 3);
+        }
+
+        /// <summary>A job site as GameGUI.LoadCurrentLevel starts it (InitMission with one of the job's vehicle
+        /// sets, then the load), on a fresh start.</summary>
+        public static TestGame Site(string scene, params string[] usable)
+        {
+            TestGame game = new TestGame();
+            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
+            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
+            {
+                if ((string)mission["scene"] == scene)
+                {
+                    Mission job = new Mission(mission);
+                    job.UsableVehicles = usable;
+                    GameState.Instance.InitMission(job);
+                }
+            }
+            game.Run("frames 2\nload " + scene + "\nframes 2");
+            return game;
         }
 
         /// <summary>The same data folder started again, as after quitting the program.</summary>

@@ -1,0 +1,109 @@
+// J17–J21 on the job sites as the host builds them, driven by the machines' axes and keys: digging, dumping,
+// trucks, tools and the scoring of the job's boxes.
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GroundTests
+    {
+        const string Bucket = "XSmall_Excavator_Root/Excavator/Cab/Boom/Arm/Coupler/ToolDetector/XSmall_General_Bucket";
+
+        /// <summary>An excavator's moves: the boom lowers the bucket into the ground and the arm drags it in; the
+        /// bucket curls to hold its load and the boom lifts it; the cab turns a quarter right; the bucket tips.</summary>
+        const string Dig = "axis Boom -1\nframes 60\naxis Boom 0\naxis Arm 1\nframes 70\naxis Arm 0";
+        const string Hold = "axis Grab 1\nframes 30\naxis Grab 0\naxis Boom 1\nframes 80\naxis Boom 0";
+        const string Turn = "axis Modifier 1\naxis Cap 1\nframes 150\naxis Cap 0\naxis Modifier 0";
+        const string Tip = "axis Grab -1\nframes 80\naxis Arm -1\nframes 20\naxis Arm 0\naxis Grab 0\nframes 60";
+
+        static bool Achieved(AchievementID id)
+        {
+            bool achieved = false;
+            Steamworks.Instance.IsAchievementAchieved(id, ref achieved);
+            return achieved;
+        }
+
+        /// <summary>The ground height at a vertex of the dig area.</summary>
+        static float Height(float x, float z)
+        {
+            MeshDeformer deformer = MeshDeformer.Instance;
+            int ix, iz;
+            deformer.GetSoilMapCoordinates(new Vector3(x, 0f, z), out ix, out iz);
+            foreach (VertexRef v in deformer.soilMap[ix, iz])
+            {
+                Vector3 vertex = deformer.terrainChunkMeshVertices[v.meshFilterIdx][v.vertexid];
+                if (Mathf.Approximately(vertex.x, x) && Mathf.Approximately(vertex.z, z))
+                {
+                    return vertex.y;
+                }
+            }
+            return float.NaN;
+        }
+
+        [Fact]
+        public void DiggingLowersTheGroundAndFillsTheBucket()
+        {
+            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
+            game.Run("key Return\nframes 2\n" + Dig);
+            Assert.True(Height(0f, -9.5f) < -0.3f, "MeshDeformer lowers the chunk vertices under the dig points");
+            MeshDigger digger = GameObject.Find(Bucket).GetComponent<MeshDigger>();
+            Assert.InRange(digger.GetRelativeLoadedAmount(), 0.5f, 1.75f);
+            Assert.Equal(digger.GetLoadedAmount() / 1.75f, GameHandler.Instance.CurrentBucketLoad, 3);
+            Assert.True(GameObject.Find(Bucket + "/LoadLayer0").activeSelf);
+            Assert.Equal(0, GameObject.Find("Terrain").GetComponent<Terrain>().terrainData.GetDetailLayer(32, 22, 1, 1, 0)[0, 0]);
+            Assert.Empty(Engine.Errors);
+        }
+    
+        [Fact]
+        public void TippingTheBucketBuildsAPileAndCountsTheDigging()
+        {
+            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
+            game.Run("key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn);
+            float load = GameObject.Find(Bucket).GetComponent<MeshDigger>().GetLoadedAmount();
+            Vector3 claw = GameObject.Find(Bucket + "/ClawCenter").transform.position;
+            game.Run(Tip + "\nframes 100");
+            Assert.True(Height(Mathf.Round(claw.x * 2f) / 2f, Mathf.Round(claw.z * 2f) / 2f) > 0.1f, "the load builds a pile under the bucket");
+            Assert.Equal(load, GameState.Instance.totalDigAmount, 3);
+            Assert.Equal(0f, GameHandler.Instance.CurrentBucketLoad);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void AFullBedRaisedPoursItsLoadIntoTheDumpCounter()
+        {
+            TestGame game = TestGame.Site("MISSION_M3", "Excavator M", "Dumper M");
+            game.Run("key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip);
+            MeshDepositor truck = Object.FindObjectOfType<MeshDepositor>();
+            Assert.Equal(10f, truck.GetLoadedAmount());
+            Assert.Equal(1f, GameHandler.Instance.CurrentTruckLoad);
+            Assert.Equal(100f, GameState.Instance.task_progress[1]);
+            Assert.True(Achieved(AchievementID.ACHIEVEMENT_FULL_DUMP_LOAD));
+            game.Run("key Tab\nframes 2\naxis Dumper 1\nframes 120\naxis Dumper 0\nframes 200");
+            GameObject site = GameObject.Find("DumpSite");
+            Assert.Equal(10f, site.GetComponent<DumpCounter>().GetAmount());
+            Assert.True(truck.GetLoadedAmount() < 10f && Height(Mathf.Round(site.transform.position.x * 2f) / 2f, Mathf.Round(site.transform.position.z * 2f) / 2f) > 0.1f, "the load pours out as a pile");
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ABoxDugToItsBandIsDone()
+        {
+            TestGame game = TestGame.Site("MISSION_L2", "Excavator L");
+            game.Run("key Return\nframes 2\n" + Dig + "\n" + Hold);
+            Assert.Equal(100f, GameState.Instance.task_progress[0]);
+            Assert.Equal(0f, GameState.Instance.task_too_deep_or_high[0]);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void EachBoxIsScoredByTheRuleOfItsOwnSubtask()
+        {
+            TestGame game = TestGame.Site("MISSION_L7", "Bulldozer L", "Wheelloader M");
+            game.Run("key Tab\nframes 2\nkey Tab\nframes 300");
+            Assert.Equal("WheelLoader", GameHandler.Instance.GetCurrentActor().name);
+            Assert.Equal(0f, GameState.Instance.task_progress[0]);
+            Assert.Equal(100f, GameState.Instance.task_too_deep_or_high[0]);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
