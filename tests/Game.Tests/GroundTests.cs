@@ -105,5 +105,22 @@ namespace Game.Tests
             Assert.Equal(100f, GameState.Instance.task_too_deep_or_high[0]);
             Assert.Empty(Engine.Errors);
         }
+    
+        [Fact]
+        public void F9DropsTheToolOverTheDigAreaAndTheCouplerFastensItAgain()
+        {
+            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
+            Excavator excavator = Object.FindObjectOfType<Excavator>();
+            game.Run("key Return\nframes 2\nkey F9\nframes 2");
+            Assert.Null(excavator.CurrentTool);
+            GameObject bucket = GameObject.Find("XSmall_General_Bucket");
+            Assert.Null(bucket.transform.parent);
+            Assert.False(Achieved(AchievementID.ACHIEVEMENT_TOOL_CHANGED));
+            game.Run("axis Modifier 1\naxis Cap 1\nframes 60\naxis Cap 0\nframes 40\naxis Cap -1\nframes 60\naxis Cap 0\naxis Modifier 0\nframes 2");
+            Assert.Equal(bucket, excavator.CurrentTool.gameObject);
+            Assert.Equal("ToolDetector", bucket.transform.parent.name);
+            Assert.True(Achieved(AchievementID.ACHIEVEMENT_TOOL_CHANGED));
+            Assert.Empty(Engine.Errors);
+        }
     }
 }
