@@ -1,6 +1,7 @@
-// Stands in for the NGUI inventory example's InvBaseItem: an item kind in a database, with its id, the
-// equipment slot it goes in and the range of levels a drawn item of this kind gets.
+// Stands in for the NGUI inventory example's InvBaseItem: an item kind in a database, with its id, name, the
+// equipment slot it goes in, the model shown where it is worn and the range of levels a drawn item gets.
 using System;
+using UnityEngine;
 
 [Serializable]
 public class InvBaseItem
@@ -18,7 +19,9 @@ public class InvBaseItem
     }
 
     public int id;
+    public string name;
     public Slot slot;
+    public GameObject attachment;
     public int minItemLevel = 1;
     public int maxItemLevel = 10;
 }

@@ -45,4 +45,12 @@ public class InvGameItem
     {
         get { return this.mBaseItem; }
     }
+
+    /// <summary>
+    /// The kind's name after the quality ("Superior Sword"), as slots show it.
+    /// </summary>
+    public string name
+    {
+        get { return this.mBaseItem != null ? this.quality + " " + this.mBaseItem.name : null; }
+    }
 }

@@ -1,9 +1,16 @@
 // Stands in for the NGUI inventory example's UIItemSlot, the base of UIEquipmentSlot and UIStorageSlot:
-// a slot showing one item; clicking it swaps the item being carried with the slot's item.
+// a slot showing one item's name on its label; clicking it swaps the item being carried with the slot's item.
 using UnityEngine;
 
 public abstract class UIItemSlot : MonoBehaviour
 {
+    public UILabel label;
+
+    /// <summary>
+    /// The label's own text, shown while the slot is empty.
+    /// </summary>
+    private string mText;
+
     /// <summary>
     /// The item carried between slots, shared by all of them.
     /// </summary>
@@ -19,6 +26,16 @@ public abstract class UIItemSlot : MonoBehaviour
     /// refuses it).
     /// </summary>
     protected abstract InvGameItem Replace(InvGameItem item);
+
+    private void Update()
+    {
+        if (this.label != null)
+        {
+            InvGameItem item = this.observedItem;
+            this.mText = this.mText ?? this.label.text;
+            this.label.text = item != null ? item.name : this.mText;
+        }
+    }
 
     private void OnClick()
     {
