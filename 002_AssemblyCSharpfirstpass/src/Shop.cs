@@ -910,11 +910,20 @@ public class Shop : MonoBehaviour
                     // Marked STILL_DOWN before the purchase call, so the OK press that opens the
                     // popup can't confirm it in the same frame.
                     joystate_ok = JoystickButtonState.STILL_DOWN;
-                    PurchaseTool();
+                    UIButton toolBuyButton = currentToolLine.Find("Tool"+(currentToolIdx+1)+"/Button_Buy").GetComponent<UIButton>();
+                    if (toolBuyButton.gameObject.activeInHierarchy && toolBuyButton.isEnabled)
+                        PurchaseTool();
                 }
             }
             else
             {
+                if (joystate_down == JoystickButtonState.PRESSED && currentToolLine)
+                {
+                    toolFocused = true;
+                    currentToolIdx = firstVisibleTool;
+                    SetCurrentTool(currentToolIdx);
+                }
+
                 if (joystate_left == JoystickButtonState.PRESSED)
                 {
                     Prev();
