@@ -92,7 +92,13 @@ namespace Host
             GameObject clipboard = Build.Child(Build.Child(shop.objPopupCongrats, "Window"), "Clipboard");
             Build.Child(clipboard, "VehicleImage").AddComponent<UITexture>();
             Caption(clipboard, "Congrats", "shop_congrats");
-            foreach (ChangeLabelOnPlayerCard.PlayerInfo kind in new[] { ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleName, ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleWeight, ChangeLabelOnPlayerCard.PlayerInfo.ShopVehiclePower, ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleFuel, ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleCapacity })
+            ChangeLabelOnPlayerCard.PlayerInfo[] stats =
+            {
+                ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleName, ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleWeight,
+                ChangeLabelOnPlayerCard.PlayerInfo.ShopVehiclePower, ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleFuel,
+                ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleCapacity,
+            };
+            foreach (ChangeLabelOnPlayerCard.PlayerInfo kind in stats)
             {
                 Build.Label(clipboard, kind.ToString(), "").gameObject.AddComponent<ChangeLabelOnPlayerCard>().playerInfo = kind;
             }
