@@ -1,0 +1,47 @@
+// J9, the shop, from the start: a new player opens the shop from the map, buys a vehicle (with its bundled tool)
+// and a tool for it, is refused what the code refuses, and finds it all again after quitting and restarting.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ShopTests
+    {
+        const string UI = "UI Root/Camera/";
+
+        /// <summary>Play, the first profile card (a new player, or the saved one loaded), Start, then the map's shop button.</summary>
+        const string ToShop = "frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nclick " + UI + "SelectProfile/Background/PlayerCard_01\n"
+            + "frames 2\nclick " + UI + "CreateProfile/Background/btn_Start\nframes 2\nclick " + UI + "LevelMap/Background/btn_Shop\nframes 5";
+
+        [Fact]
+        public void J9_BuyAVehicleWithItsToolAndATool_RefusalsAndTheyLast()
+        {
+            TestGame game = new TestGame();
+            // Next: Excavator S. Its tools need the vehicle first: the click is refused.
+            game.Run(ToShop + "\nclick ShopGUI/Next\nframes 60\nclick ShopGUI/ToolLineBG/ScrollView/ToolLine/excavator_s/Tool2/Button_Buy\nframes 1");
+            Assert.Equal("IDLE", game.Get("Shop", "Shop.state"));
+            game.Run("click ShopGUI/VehicleInfo/PurchaseVehicle\nframes 1");
+            Assert.Equal("Buy Excavator S for 9000?", game.Get("ShopGUI/PopupPurchase/Text", "UILabel.text"));
+            game.Run("click ShopGUI/PopupPurchase/PurchaseConfirmed\nframes 1");
+            Assert.Equal("EXCAVATOR S", game.Get("ShopGUI/PopupCongrats/Window/Clipboard/ShopVehicleName", "UILabel.text"));
+            game.Run("click ShopGUI/PopupCongrats/PurchaseViewed\nclick ShopGUI/ToolLineBG/ScrollView/ToolLine/excavator_s/Tool2/Button_Buy\nframes 1\n"
+                + "click ShopGUI/PopupPurchase/PurchaseConfirmed\nframes 1");
+            // Next: Bulldozer S for 8000 with 100 left: refused.
+            game.Run("click ShopGUI/Next\nframes 60\nclick ShopGUI/VehicleInfo/PurchaseVehicle\nframes 1");
+            Assert.Equal(("IDLE", "Bulldozer S"), (game.Get("Shop", "Shop.state"), game.Get("ShopGUI/VehicleInfo/Name", "UILabel.text")));
+            game.Run("click ShopGUI/Quit\nframes 3");
+            Assert.Equal("Map", game.Get("GUIController", "GameGUI.background"));
+
+            game = game.Restart();
+            game.Run(ToShop + "\nclick ShopGUI/Next\nframes 60");
+            Assert.Equal(100, GameState.Instance.money);
+            Assert.Equal(new[] { "excavator_xs", "bucket_xs_general", "excavator_s", "bucket_s_general", "bucket_s_wide" }, GameState.Instance.tool_inventory.Select(t => t.id));
+            Assert.True(game.Run("show").Contains("ShopGUI/VehicleInfo/Owned: Owned"));
+            bool achieved = false;
+            Steamworks.Instance.IsAchievementAchieved(AchievementID.VEHICLETOOLS_FIVE_NORMAL_VEHICLES, ref achieved);
+            Assert.True(achieved);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
