@@ -37,7 +37,7 @@ namespace Game.Tests
             game.Run(ToShop + "\nclick ShopGUI/Next\nframes 60");
             Assert.Equal(100, GameState.Instance.money);
             Assert.Equal(new[] { "excavator_xs", "bucket_xs_general", "excavator_s", "bucket_s_general", "bucket_s_wide" }, GameState.Instance.tool_inventory.Select(t => t.id));
-            Assert.True(game.Run("show").Contains("ShopGUI/VehicleInfo/Owned: Owned"));
+            Assert.Contains("ShopGUI/VehicleInfo/Owned: Owned", game.Run("show"));
             bool achieved = false;
             Steamworks.Instance.IsAchievementAchieved(AchievementID.VEHICLETOOLS_FIVE_NORMAL_VEHICLES, ref achieved);
             Assert.True(achieved);
