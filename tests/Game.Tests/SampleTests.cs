@@ -13,14 +13,22 @@ namespace Game.Tests
         public void CompanySignDrawsTheLoadedProfilesCompanyName()
         {
             TestGame game = new TestGame();
-            foreach (string company in new[] { "Acme Digging", "Big Holes Ltd" })
-            {
-                GameState.Instance.companyName = company;
-                game.Run("frames 1");
-                Assert.Equal(company, DrawnText(game, "CompanySign"));
-            }
+            game.Run("frames 2\n" + Profile(1, "Acme Digging"));
+            Assert.Equal("Acme Digging", DrawnText(game, "CompanySign"));
             Assert.Equal("NO ENTRY", DrawnText(game, "DoorDecal"));
+            game.Run("click UI Root/Camera/LevelMap/Background/btn_Quit\nframes 2\n" + Profile(2, "Big Holes"));
+            Assert.Equal("Big Holes", DrawnText(game, "CompanySign"));
+            game.Run("click UI Root/Camera/LevelMap/Background/btn_Quit\nframes 2\n" + Profile(1, null));
+            Assert.Equal("Acme Digging", DrawnText(game, "CompanySign"));
             Assert.Empty(Engine.Errors);
+        }
+
+        /// <summary>From the main menu: a new player with this company name on the card, or the saved one (null).</summary>
+        static string Profile(int card, string company)
+        {
+            const string create = "UI Root/Camera/CreateProfile/Background/";
+            return "click UI Root/Camera/MainMenu/Background/btn_Play\nframes 2\nclick UI Root/Camera/SelectProfile/Background/PlayerCard_0" + card
+                + "\nframes 2\n" + (company == null ? "" : "type " + create + "Card/CompanyName " + company + "\n") + "click " + create + "btn_Start\nframes 2";
         }
 
         /// <summary>
