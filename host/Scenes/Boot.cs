@@ -14,6 +14,11 @@ namespace Host
 
         static void Boot()
         {
+            // Loaded again (the rope demo's LogicGlobal loads scene 0), the kept GUIController and UI Root carry on alone.
+            if (GameObject.Find("GUIController") != null)
+            {
+                return;
+            }
             GameObject controller = new GameObject("GUIController");
             controller.AddComponent<AudioSource>();
             gui = controller.AddComponent<GameGUI>();
