@@ -103,6 +103,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RopeDemoKeysLoadTheFirstScenesAndBootKeepsOneGui()
+        {
+            TestGame game = new TestGame();
+            game.Run("frames 2\nload Samples\nframes 2\nkey Alpha2\nframes 2");
+            Assert.Equal("Empty", Application.loadedLevelName);
+            game.Run("load Samples\nframes 2\nkey Alpha1\nframes 2");
+            Assert.Equal("boot", Application.loadedLevelName);
+            Assert.Single(Object.FindObjectsOfType<GameGUI>());
+            Assert.Single(GameObject.FindObjectsOfType<UICamera>());
+        }
+
+        [Fact]
         public void JobBoardJobBoughtToolsWorkedThroughAndPaid()
         {
             TestGame game = new TestGame();
