@@ -186,6 +186,7 @@ namespace Host
             GameObject arm = Joint(boom, "Arm", new Vector3(0f, 2f * s, 2.5f * s), "Arm", -40f, 60f, excavator, audio, 1);
             GameObject coupler = Joint(arm, "Coupler", new Vector3(0f, -2f * s, 0.6f * s), "Grab", -60f, 80f, excavator, audio, 2);
             GameObject detector = Build.Child(coupler, "ToolDetector");
+            detector.layer = LayerMask.NameToLayer("GrabCollisionDirt");
             detector.AddComponent<BoxCollider>().isTrigger = true;
             detector.AddComponent<ToolDetector>();
             GameObject bucket = BuildTool(sizeWords[size] + "_" + toolKinds[size][0]);
@@ -242,9 +243,9 @@ namespace Host
             rotate.max = max;
             rotate.speed = 30f;
             rotate.vehicleGameObject = vehicle;
-            rotate.sndRotatePos = part.AddComponent<AudioSource>();
-            rotate.sndRotateNeg = part.AddComponent<AudioSource>();
-            rotate.sndShake = part.AddComponent<AudioSource>();
+            rotate.sndRotatePos = Sound(part, false);
+            rotate.sndRotateNeg = Sound(part, false);
+            rotate.sndShake = Sound(part, false);
         }
 
         /// <summary>The bulldozer's blade (Shovel axis) with the machine's own Shovel and MeshDigger.</summary>
@@ -287,6 +288,7 @@ namespace Host
             depositor.bedCapacity = 10f * s;
             Build.Serialized(depositor, "unloadPoint", unload.transform);
             Build.Serialized(depositor, "dirtSpawnPoint", unload.transform);
+            Scenes.BedParts(body);
         }
 
         /// <summary>A MeshDigger on `owner` whose dig points (of one type) sit under `tool`; a bucket also has its
@@ -307,6 +309,7 @@ namespace Host
             {
                 Build.Serialized(digger, "clawCenter", Build.Child(tool, "ClawCenter").transform);
             }
+            Scenes.DigParts(owner, tool, claw && tool.name.Contains("General"));
         }
 
         /// <summary>What every machine has: the selection trigger and the spot where the player gets out, the driver,
@@ -361,25 +364,23 @@ namespace Host
         {
             GameObject audio = Build.Child(body, "Audio");
             GameObject engine = Build.Child(audio, "EngineAudio");
-            AudioSource rpm = engine.AddComponent<AudioSource>();
-            rpm.clip = Clip();
-            rpm.loop = true;
+            Sound(engine, true);
             engine.AddComponent<Animation>();
             DynamicEngineController dynamicEngine = engine.AddComponent<DynamicEngineController>();
             dynamicEngine.valveLoops = new[] { Clip() };
             dynamicEngine.strainLoops = new[] { Clip() };
-            Build.Child(Loop(audio, "StrainAudioSources").gameObject, "strainAudioObject").AddComponent<AudioSource>();
+            Sound(Build.Child(Loop(audio, "StrainAudioSources").gameObject, "strainAudioObject"), true);
             GameObject misc = Build.Child(audio, "MiscAudioSources");
-            Build.Child(misc, "valvesAudioObject").AddComponent<AudioSource>().loop = true;
-            Build.Child(misc, "caterpillarAudioObject").AddComponent<AudioSource>().loop = true;
+            Sound(Build.Child(misc, "valvesAudioObject"), true);
+            Sound(Build.Child(misc, "caterpillarAudioObject"), true);
             DiggerAudioController strain = audio.AddComponent<DiggerAudioController>();
             strain.dynamicEngine = dynamicEngine;
             strain.jointStrainWeights = new[] { 0.4f, 0.3f, 0.3f, 0f };
             Build.Serialized(vehicle, "dynamicEngine", dynamicEngine);
             Build.Serialized(vehicle, "sndIdle_StartLoopStop", Loop(audio, "IdleAudio"));
             Build.Serialized(vehicle, "sndDrive_StartLoopStop", Loop(audio, "DriveAudio"));
-            Build.Serialized(vehicle, "sndEnter", Build.Child(audio, "EnterSound").AddComponent<AudioSource>());
-            Build.Serialized(vehicle, "sndExit", Build.Child(audio, "ExitSound").AddComponent<AudioSource>());
+            Build.Serialized(vehicle, "sndEnter", Sound(Build.Child(audio, "EnterSound"), false));
+            Build.Serialized(vehicle, "sndExit", Sound(Build.Child(audio, "ExitSound"), false));
             return strain;
         }
 
@@ -391,9 +392,17 @@ namespace Host
             loop.audioStarts = new[] { Clip(), Clip() };
             loop.audioLoops = new[] { Clip() };
             loop.audioStops = new[] { Clip() };
-            Build.Child(go, "audio_startloopend_source_1").AddComponent<AudioSource>();
-            Build.Child(go, "audio_startloopend_source_2").AddComponent<AudioSource>();
+            Sound(Build.Child(go, "audio_startloopend_source_1"), false);
+            Sound(Build.Child(go, "audio_startloopend_source_2"), false);
             return loop;
+        }
+
+        static AudioSource Sound(GameObject go, bool loop)
+        {
+            AudioSource source = go.AddComponent<AudioSource>();
+            source.clip = Clip();
+            source.loop = loop;
+            return source;
         }
 
         static AudioClip Clip()
@@ -410,15 +419,18 @@ namespace Host
             float s = scales[Array.IndexOf(sizeWords, name.Substring(0, name.IndexOf('_')))];
             GameObject tool = new GameObject(name);
             tool.tag = "Tool";
+            tool.layer = LayerMask.NameToLayer("GrabCollisionDirt");
             tool.AddComponent<Rigidbody>().mass = 300f * s;
             BoxCollider box = tool.AddComponent<BoxCollider>();
             box.isTrigger = true;
             box.size = Vector3.one * s;
             Bucket bucket = tool.AddComponent<Bucket>();
-            bucket.digRadius = 0.5f * s;
-            bucket.bucketCapacity = (name.Contains("Wide") ? 0.6f : 0.4f) * s;
+            bucket.digRadius = 0.8f * s;
+            bucket.bucketCapacity = (name.Contains("Wide") ? 3f : 2.5f) * s;
+            bucket.dumpCapacityScale = 5f;
             tool.AddComponent<ResetTools>();
             GameObject point = Build.Child(tool, "ToolPoint");
+            point.layer = tool.layer;
             point.AddComponent<SphereCollider>().isTrigger = true;
             point.AddComponent<ToolPoint>();
             GameObject grab = Build.Child(tool, "GrabCollider");
