@@ -7,16 +7,13 @@
 // sounds, a lamp, a fan, a floodlight, a dust cloud, the screenshot tool, the dig and dump sounds of its
 // diggers and the excavators' boom cylinders.
 using System.Collections.Generic;
-using MiniJSON;
 using UnityEngine;
 
 namespace Host
 {
     public static partial class Scenes
     {
-        /// <summary>Where the trucks drive and tip (the far side of SiteGround's dump site, clear of the machines'
-        /// row), and where the road runs.</summary>
-        static readonly Vector3 driveSpot = new Vector3(20f, 0f, -7f);
+        /// <summary>Where the road runs.</summary>
         static readonly Vector3 roadStart = new Vector3(-60f, 0f, 40f);
 
         static partial void SiteScripts(string scene)
@@ -26,7 +23,7 @@ namespace Host
             {
                 return;
             }
-            List<string> types = JobSubtaskTypes(scene);
+            List<string> types = SubtaskTypes(scene);
             List<Vehicle> trucks = new List<Vehicle>();
             foreach (Vehicle vehicle in Object.FindObjectsOfType<Vehicle>())
             {
@@ -35,10 +32,11 @@ namespace Host
                     trucks.Add(vehicle);
                 }
             }
+            DumpCounter dumpSite = Object.FindObjectOfType<DumpCounter>();
             int drive = types.IndexOf("drive");
             if (drive > 0)
             {
-                DriveScripts(drive, trucks);
+                DriveScripts(drive, trucks, dumpSite.transform.position);
             }
             if (types.Contains("barrels"))
             {
@@ -50,7 +48,7 @@ namespace Host
             }
             if (types.Contains("dump"))
             {
-                DumpAreaProjection projection = Build.Child(null, "DumpAreaProjection", driveSpot + new Vector3(0f, 10f, 0f)).AddComponent<DumpAreaProjection>();
+                DumpAreaProjection projection = Build.Child(null, "DumpAreaProjection", dumpSite.transform.position + new Vector3(0f, 10f, 0f)).AddComponent<DumpAreaProjection>();
                 projection.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
                 projection.gameObject.AddComponent<Projector>().material = new Material(Shader.Find("Projector/Multiply"));
                 projection.PulsePower = new AnimationCurve(new Keyframe(0f, 0.2f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0.2f));
@@ -64,24 +62,6 @@ namespace Host
             {
                 Traffic();
             }
-        }
-
-        /// <summary>The subtask types of the scene's job, in order.</summary>
-        static List<string> JobSubtaskTypes(string scene)
-        {
-            List<string> types = new List<string>();
-            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
-            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
-            {
-                if ((string)mission["scene"] == scene)
-                {
-                    foreach (Dictionary<string, object> task in (List<object>)mission["subtasks"])
-                    {
-                        types.Add((string)task["type"]);
-                    }
-                }
-            }
-            return types;
         }
 
         /// <summary>What every site has; the machines' dig and dump sounds and boom cylinders.</summary>
@@ -155,11 +135,11 @@ namespace Host
         /// <summary>A drive subtask: each truck's bay at the dump site, shown once the truck is loaded (a ParkingTask
         /// when the job has one truck; with a choice of trucks a CleanupScript zone for each); a flower bed that
         /// fines on the way; the gate and the cut-scene camera round it once the loading is done.</summary>
-        static void DriveScripts(int drive, List<Vehicle> trucks)
+        static void DriveScripts(int drive, List<Vehicle> trucks, Vector3 dumpSite)
         {
             foreach (Vehicle truck in trucks)
             {
-                GameObject bay = Zone(null, "ParkingBay_" + truck.transform.parent.name, driveSpot, new Vector3(4f, 3f, 6f));
+                GameObject bay = Zone(null, "ParkingBay_" + truck.transform.parent.name, dumpSite, new Vector3(4f, 3f, 4f));
                 if (trucks.Count == 1)
                 {
                     ParkingTask parking = bay.AddComponent<ParkingTask>();
@@ -180,13 +160,13 @@ namespace Host
                     zone.EnableSubtask = drive - 1;
                     zone.EnableProcent = 75f;
                 }
-                Build.Child(null, "BayMarker", driveSpot).AddComponent<ProjectionIndicator>().ShadowMat = new Material(Shader.Find("Diffuse"));
-                GameObject flowerbed = Zone(null, "Flowerbed_" + truck.transform.parent.name, truck.transform.position + new Vector3(0f, 0f, 8f), new Vector3(3f, 1f, 2f));
+                Build.Child(null, "BayMarker", dumpSite).AddComponent<ProjectionIndicator>().ShadowMat = new Material(Shader.Find("Diffuse"));
+                GameObject flowerbed = Zone(null, "Flowerbed_" + truck.transform.parent.name, (truck.transform.position + dumpSite) / 2f, new Vector3(2f, 1f, 2f));
                 PointDeduction fine = Build.Child(null, "FlowerbedFine").AddComponent<PointDeduction>();
                 fine.deductionColider = flowerbed;
                 fine.deductionInPoint = 100f;
             }
-            GameObject gate = Shown(null, "Gate", driveSpot + new Vector3(-10f, 0f, 0f));
+            GameObject gate = Shown(null, "SiteGate", dumpSite + new Vector3(-5f, 0f, 0f));
             GateOpener opener = gate.AddComponent<GateOpener>();
             opener.PositiveGate = Shown(gate, "GateLeft", new Vector3(0f, 0f, 3f)).transform;
             opener.NegativeGamte = Shown(gate, "GateRight", new Vector3(0f, 0f, -3f)).transform;

@@ -1,8 +1,6 @@
 // Jobs J22-J25 on the job sites: a truck driven into its bay past a fine, the pipe-laying finish popup, the cameras
 // following the actor, a screenshot from the debug panel, and the traffic on the road beyond a night site.
-using System.Collections.Generic;
 using System.IO;
-using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -22,38 +20,20 @@ namespace Game.Tests
             return game;
         }
 
-        /// <summary>A site whose machines a new player doesn't own: its job set up with these vehicles, then loaded.</summary>
-        static TestGame Site(string scene, bool debug, params string[] usable)
-        {
-            TestGame game = new TestGame(debug);
-            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
-            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
-            {
-                if ((string)mission["scene"] == scene)
-                {
-                    Mission job = new Mission(mission);
-                    job.UsableVehicles = usable;
-                    GameState.Instance.InitMission(job);
-                }
-            }
-            game.Run("frames 2\nload " + scene + "\nframes 2");
-            return game;
-        }
-
         [Fact]
         public void J22_LoadedTruckDrivesPastAFineIntoItsBay()
         {
-            TestGame game = Site("MISSION_M2", true, "Excavator M", "Dumper M");
+            TestGame game = TestGame.Site(true, "MISSION_M2", "Excavator M", "Dumper M");
             const string bay = "ParkingBay_HaulTruck_Medium_Root";
             game.Run("frames 10");
             Assert.Equal("False", game.Get(bay, "MeshRenderer.enabled"));
             // The debug cheat finishes the loading: the bay shows, the gate opens, the cut-scene camera circles it.
             game.Run("key N\nframes 30");
             Assert.Equal("True", game.Get(bay, "MeshRenderer.enabled"));
-            Assert.Equal("90", game.Get("Gate/GateLeft", "Transform.localEulerAngles.y"));
+            Assert.Equal("90", game.Get("SiteGate/GateLeft", "Transform.localEulerAngles.y"));
             Assert.Equal("True", game.Get("CutSceneCamera", "Camera.enabled"));
             int money = GameState.Instance.money;
-            game.Run("key Tab\nframes 2\nkey Tab\nframes 2\naxis CarForward 1\naxis HaulTruckTurn 1\nframes 100\naxis HaulTruckTurn 0\nframes 50\naxis CarForward 0\nframes 60");
+            game.Run("key Tab\nframes 2\nkey Tab\nframes 2\naxis CarForward 1\naxis HaulTruckTurn 1\nframes 160\naxis HaulTruckTurn 0\nframes 50\naxis CarForward 0\nframes 60");
             Assert.Equal(100f, GameState.Instance.task_progress[1]);
             Assert.Equal(money - 100, GameState.Instance.money);
             Assert.Equal("False", game.Get(bay, "MeshRenderer.enabled"));
@@ -125,7 +105,7 @@ namespace Game.Tests
         [Fact]
         public void J25_NightTrafficSpawnsCarsWithLightsAndRemovesThemAtTheRoadsEnd()
         {
-            TestGame game = Site(Host.Scenes.NightScene, false, "Excavator L", "Dumper L");
+            TestGame game = TestGame.Site(Host.Scenes.NightScene, "Excavator L", "Dumper L");
             Assert.Equal("True", game.Get("Road", "CarSystem.Night"));
             Assert.Equal("8", game.Get("Road", "CarSystem.Business"));
             Transform road = GameObject.Find("Road").transform;

@@ -53,7 +53,13 @@ namespace Game.Tests
         /// sets, then the load), on a fresh start.</summary>
         public static TestGame Site(string scene, params string[] usable)
         {
-            TestGame game = new TestGame();
+            return Site(false, scene, usable);
+        }
+
+        /// <summary>The same, in a debug build or not.</summary>
+        public static TestGame Site(bool debug, string scene, params string[] usable)
+        {
+            TestGame game = new TestGame(debug);
             Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
             foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
             {
