@@ -56,7 +56,7 @@ namespace Host
             }
             if (scene.StartsWith("MISSION_XL"))
             {
-                Spawner("RockPile", new Vector3(12f, 0f, 14f), Prefab("Rock", null, false), 6, 4f, 0.5f);
+                Spawner("RockPile", new Vector3(12f, 0f, 14f), Prefab("Rock", "Untagged", false), 6, 4f, 0.5f);
             }
             if (trucks.Count > 0)
             {
@@ -134,7 +134,8 @@ namespace Host
 
         /// <summary>A drive subtask: each truck's bay at the dump site, shown once the truck is loaded (a ParkingTask
         /// when the job has one truck; with a choice of trucks a CleanupScript zone for each); a flower bed that
-        /// fines on the way; the gate and the cut-scene camera round it once the loading is done.</summary>
+        /// fines on the way; the marker on the ground; the gate and the cut-scene camera round it once the loading is
+        /// done.</summary>
         static void DriveScripts(int drive, List<Vehicle> trucks, Vector3 dumpSite)
         {
             foreach (Vehicle truck in trucks)
@@ -160,12 +161,12 @@ namespace Host
                     zone.EnableSubtask = drive - 1;
                     zone.EnableProcent = 75f;
                 }
-                Build.Child(null, "BayMarker", dumpSite).AddComponent<ProjectionIndicator>().ShadowMat = new Material(Shader.Find("Diffuse"));
                 GameObject flowerbed = Zone(null, "Flowerbed_" + truck.transform.parent.name, (truck.transform.position + dumpSite) / 2f, new Vector3(2f, 1f, 2f));
                 PointDeduction fine = Build.Child(null, "FlowerbedFine").AddComponent<PointDeduction>();
                 fine.deductionColider = flowerbed;
                 fine.deductionInPoint = 100f;
             }
+            Build.Child(null, "BayMarker", dumpSite).AddComponent<ProjectionIndicator>().ShadowMat = new Material(Shader.Find("Diffuse"));
             GameObject gate = Shown(null, "SiteGate", dumpSite + new Vector3(-5f, 0f, 0f));
             GateOpener opener = gate.AddComponent<GateOpener>();
             opener.PositiveGate = Shown(gate, "GateLeft", new Vector3(0f, 0f, 3f)).transform;
@@ -264,7 +265,7 @@ namespace Host
             return Vehicles.Cached(name, () =>
             {
                 GameObject go = Shown(null, name, Vector3.zero);
-                go.tag = tag ?? "Untagged";
+                go.tag = tag;
                 go.AddComponent<BoxCollider>();
                 if (body)
                 {
