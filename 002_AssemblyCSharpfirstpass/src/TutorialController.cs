@@ -115,6 +115,8 @@ public class TutorialController : Singleton<TutorialController>
     // Use this for initialization
     void Start()
     {
+        // The tutorial belongs to its scene and ends with it, as the window it shows does.
+        dontDestroyOnLoad = false;
         evaluationIndex = 0;
         // One below the first step, so step 0 is displayed as soon as its enter condition holds.
         displayIndex = evaluationIndex - 1;
@@ -460,7 +462,7 @@ public class TutorialController : Singleton<TutorialController>
             // Further keys are localized and used as format arguments for the first one.
             for(int i = 1; i < steps[evaluationIndex].localizationKey.Length; i++)
             {
-                additionalFormat[i-1] = Localization.Get(steps[evaluationIndex].localizationKey[1]);
+                additionalFormat[i-1] = Localization.Get(steps[evaluationIndex].localizationKey[i]);
             }
             label.text = (additionalFormat.Length > 0) ? string.Format(localized, additionalFormat) : localized;
         }
