@@ -53,7 +53,7 @@ namespace Host
             gui.FrontGuiElements = new[]
             {
                 pause, SelectProfile(camera), CreateProfile(camera), loading, JobBriefing(camera), JobComplete(camera), settings,
-                Panel(camera, "Sandbox", new[] { "sandbox_title", "sandbox_text" }, back),
+                SandboxPanel(camera),
                 Panel(camera, "Help", new[] { "help_title", "help_text" }, back),
                 Panel(camera, "ConfirmQuitJob", new[] { "confirm_quit_job" }, ("btn_Yes", "btn_yes", "OnConfirmQuitJob"), ("btn_No", "btn_no", "OnCancelQuitJob")),
                 Panel(camera, "ConfirmRestartJob", new[] { "confirm_restart_job" }, ("btn_Yes", "btn_yes", "OnConfirmRestartJob"), ("btn_No", "btn_no", "OnCancelRestartJob")),
