@@ -14,7 +14,7 @@ namespace Game.Tests
         const string UI = "UI Root/Camera/";
 
         /// <summary>Play, a new player on the card of slot `card` (1 to 6), named if a name is given, Start: the map.</summary>
-        static string NewProfile(int card, string name = null)
+        internal static string NewProfile(int card, string name = null)
         {
             return "frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nclick " + UI + "SelectProfile/Background/PlayerCard_0" + card
                 + "\nframes 2\n" + (name == null ? "" : "type " + UI + "CreateProfile/Background/Card/PlayerName " + name + "\n")
@@ -22,19 +22,19 @@ namespace Game.Tests
         }
 
         /// <summary>The level's briefing opened from the map, then Continue: the job scene loads.</summary>
-        static string StartJob(string level)
+        internal static string StartJob(string level)
         {
             return "click " + UI + "LevelMap/Scroll View/" + level + "\nframes 2\nclick " + UI + "JobBriefing/Background/btn_Continue\nframes 5";
         }
 
         /// <summary>The text `show` printed for the object whose path ends with `path`, or null.</summary>
-        static string Shown(string printed, string path)
+        internal static string Shown(string printed, string path)
         {
             string line = printed.Split('\n').FirstOrDefault(l => l.Contains(path + ": "));
             return line == null ? null : line.Substring(line.IndexOf(path + ": ") + path.Length + 2).TrimEnd('\r');
         }
 
-        static string Show(TestGame game, string path)
+        internal static string Show(TestGame game, string path)
         {
             return Shown(game.Run("show"), path);
         }

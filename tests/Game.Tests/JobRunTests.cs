@@ -1,0 +1,146 @@
+// Jobs J10-J12 from the start: a job run to its results, quit, restarted and its machine reset; the home base
+// upgraded and the sandbox; the tutorial's steps and their conditions.
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.MenuTests;
+
+namespace Game.Tests
+{
+    public class JobRunTests
+    {
+        const string UI = "UI Root/Camera/";
+
+        static string Pause(string button)
+        {
+            return "key Escape\nframes 2\nclick " + UI + "PauseGame/Background/" + button + "\nframes 2";
+        }
+
+        [Fact]
+        public void J10_JobsCompletedPayTheirResultsRaiseTheHomeBaseAndAreSaved()
+        {
+            TestGame game = new TestGame(debug: true);
+            game.Run(NewProfile(1));
+            // N (debug build) completes the next subtask: the check and the banner show, Space opens the results.
+            foreach (var (level, pay) in new[] { ("MISSION_S1", "1000"), ("MISSION_S2", "1125"), ("MISSION_S6", "2012") })
+            {
+                game.Run(StartJob("World_S/" + level) + "\nframes 50\nkey N\nframes 2");
+                Assert.Equal("True", game.Get(UI + "InGameGUI/InfoHolder/Icon_SubtaskCheck1", "UISprite.enabled"));
+                Assert.Equal("True", game.Get(UI + "CompleatMissionGUI", "Transform.gameObject.activeSelf"));
+                Assert.InRange(GameState.Instance.job_timer, 1f, 2f);
+                string results = game.Run("key Space\nframes 2\nshow");
+                Assert.Equal(new[] { "100%", "Accurate digging", "Tidy site", "Done within 15 minutes", pay, pay },
+                    new[] { "Result_progress/Value", "Result_accuracy/Value", "Result_tidiness/Value", "Result_time/Value", "Task1/Money", "Total/Money" }.Select(path => Shown(results, "JobComplete/Background/" + path)));
+                Assert.Equal("True", game.Get(UI + "JobComplete/Background/Stars/Star3", "Transform.gameObject.activeSelf"));
+                game.Run("click " + UI + "JobComplete/Background/btn_Continue\nframes 3");
+                Assert.Equal("Map", game.Get("GUIController", "GameGUI.background"));
+            }
+            // The third job's stars pass the first threshold (8): the upgraded popup instead of the saved one.
+            Assert.Equal("HomeBaseUpgraded", game.Get("GUIController", "GameGUI.popup"));
+            bool firstJob = false, firstPerfect = false;
+            Steamworks.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_0, ref firstJob);
+            Steamworks.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_1, ref firstPerfect);
+            Assert.True(firstJob && firstPerfect);
+            // Saved: after a restart the profile holds the pay, the stars and the stage.
+            game = game.Restart();
+            string map = game.Run(NewProfile(1) + "\nshow");
+            Assert.Equal(new[] { "14137", "9", "Small depot" }, new[] { "PlayerMony", "PlayerStars", "PlayerHomeStage" }.Select(kind => Shown(map, "LevelMap/Background/" + kind)));
+            Assert.Equal(3, GameGUI.Instance.Missions[0].num_stars);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J10_QuitCancelledResetPutsTheMachineBackAndRestartStartsTheJobAndItsTutorialAgain()
+        {
+            TestGame game = new TestGame();
+            string excavator = "XSmall_Excavator_Root/Excavator";
+            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\n" + Pause("btn_QuitJob") + "\nclick " + UI + "ConfirmQuitJob/Background/btn_No\nframes 2");
+            Assert.Equal("IngameGUI", game.Get("GUIController", "GameGUI.background"));
+            Assert.Equal("NONE", game.Get("GUIController", "GameGUI.forground"));
+            // F8 skips the tutorial; in the excavator, drive off, then reset from the pause menu.
+            game.Run("key F8\nframes 2\nkey Return\nframes 2\naxis Movement 1\nframes 100\naxis Movement 0");
+            Assert.Null(Show(game, "Tutorial/Background/Label"));
+            Assert.True(float.Parse(game.Get(excavator, "Transform.position.z"), CultureInfo.InvariantCulture) > -10f);
+            game.Run(Pause("btn_ResetVehicle"));
+            Assert.InRange(float.Parse(game.Get(excavator, "Transform.position.z"), CultureInfo.InvariantCulture), -12.05f, -11.95f);
+            Assert.Equal("NONE", game.Get("GUIController", "GameGUI.forground"));
+            game.Run(Pause("btn_Restart") + "\nclick " + UI + "ConfirmRestartJob/Background/btn_Yes\nframes 6");
+            Assert.Equal("IngameGUI", game.Get("GUIController", "GameGUI.background"));
+            Assert.True(GameState.Instance.job_timer < 0.2f);
+            Assert.StartsWith("Welcome to Digger!", Show(game, "Tutorial/Background/Label"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J11_HomeBaseUpgradeTakesTheCostRaisesTheStageAndShowsTheNextBuilding()
+        {
+            TestGame game = new TestGame();
+            game.Run(NewProfile(1) + "\nclick " + UI + "LevelMap/Background/btn_HomeBase\nframes 5");
+            Assert.Equal("Home01", Application.loadedLevelName);
+            Assert.Equal("Homebase", game.Get("GUIController", "GameGUI.background"));
+            // The player stands in the sign's trigger: the prompt; Upgrade pays and fades the next building in.
+            Assert.Contains("label \"Do you want to upgrade your home base for: 5000\"", game.Run("show"));
+            game.Run("gui Upgrade\nframes 120");
+            Assert.Equal((5000, 2), (GameState.Instance.money, GameState.Instance.HomeBaseStage));
+            Assert.Equal(("True", "False"), (game.Get("Building_Stage2", "Transform.gameObject.activeSelf"), game.Get("Building_Stage1", "Transform.gameObject.activeSelf")));
+            Assert.DoesNotContain("Upgrade", game.Run("show"));
+            // Leaving saves on the map; the home base is now the next stage's.
+            game.Run("key Escape\nframes 2\nclick " + UI + "PauseGameHome/Background/btn_Leave\nframes 2\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3");
+            Assert.Equal("Small depot", Show(game, "LevelMap/Background/PlayerHomeStage"));
+            Assert.Contains("\"player0_home_base_stage\":\"2\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "steam_cloud.json")));
+            game.Run("click " + UI + "LevelMap/Background/btn_HomeBase\nframes 5");
+            Assert.Equal("Home02", Application.loadedLevelName);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J11_SandboxKeepsItsMachinesAfterAJobHasNoJobHudAndSavesNothing()
+        {
+            TestGame game = new TestGame();
+            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\n" + Pause("btn_QuitJob") + "\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3\n"
+                + "click " + UI + "LevelMap/Background/btn_Quit\nframes 2\nclick " + UI + "MainMenu/Background/btn_Sandbox\nframes 2");
+            string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "steam_cloud.json"));
+            game.Run("click " + UI + "Sandbox/Background/btn_Sandbox_S\nframes 5");
+            Assert.Equal(("Sandbox_S", "True", "Homebase"), (Application.loadedLevelName, game.Get("GUIController", "GameGUI.SandboxLevel"), game.Get("GUIController", "GameGUI.background")));
+            Assert.Equal("512", game.Get("GUIController", "GameGUI.CompanyNameTexture2D.width"));
+            Assert.Equal("Small_Bulldozer", game.Get("Small_Bulldozer", "Transform.name"));
+            game.Run("key Escape\nframes 2\nclick " + UI + "PauseGameNoSave/Background/btn_QuitJob\nframes 2\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3");
+            Assert.Equal(("MainMenu", "Sandbox", "False"), (game.Get("GUIController", "GameGUI.background"), game.Get("GUIController", "GameGUI.forground"), game.Get("GUIController", "GameGUI.SandboxLevel")));
+            Assert.Equal(saved, File.ReadAllText(Path.Combine(Application.persistentDataPath, "steam_cloud.json")));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J12_TutorialStepsAdvanceOnTheirConditionsFollowLanguageAndSchemeAndEndWithTheJob()
+        {
+            TestGame game = new TestGame(debug: true);
+            string label = "Tutorial/Background/Label", hint = "Tutorial/Background/ContinueLabel";
+            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\nkey Return\nframes 2");
+            Assert.Equal("Welcome to Digger! This first job teaches you how to use an excavator.", Show(game, label));
+            Assert.Equal("Press U to continue", Show(game, hint));
+            Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
+            // Four U presses reach the step that asks to get in (its key in its text), which Enter then meets.
+            game.Run("key U\nframes 2\nkey U\nframes 2\nkey U\nframes 2\nkey U\nframes 2");
+            Assert.Equal(("Walk up to the excavator and press Enter to get in.", "Get in the vehicle"), (Show(game, label), Show(game, hint)));
+            game.Run("key Return\nframes 3");
+            Assert.Equal("Excavator", game.Get("GameHandler", "GameHandler.currentActor.name"));
+            // A language change (PageDown, debug build) and a control scheme change (the pad) redo the texts.
+            game.Run("key PageDown\nframes 2");
+            Assert.Equal("Weiter mit U", Show(game, hint));
+            game.Run("axis DPadX 1\nframes 1\naxis DPadX 0\nframes 1");
+            Assert.Equal("Weiter mit LB", Show(game, hint));
+            // The dig step ends when its box's subtask passes 1%.
+            game.Run("key U\nframes 2");
+            Assert.Equal("Weiter graben", Show(game, hint));
+            game.Run("key N\nframes 2");
+            Assert.Equal("Erde abladen", Show(game, hint));
+            // The tutorial ends with its job.
+            game.Run(Pause("btn_QuitJob") + "\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3");
+            Assert.Null(Show(game, hint));
+            Assert.Null(GameObject.Find("TutorialController"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
