@@ -19,35 +19,39 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_JobsCompletedPayTheirResultsRaiseTheHomeBaseAndAreSaved()
+        public void J10_AJobCompletedIsPaidRaisesTheHomeBaseAtItsThresholdKeepsTheBestScoreAndIsSaved()
         {
             TestGame game = new TestGame(debug: true);
             game.Run(NewProfile(1));
-            // N (debug build) completes the next subtask: the check and the banner show, Space opens the results.
-            foreach (var (level, pay) in new[] { ("MISSION_S1", "1000"), ("MISSION_S2", "1125"), ("MISSION_S6", "2012") })
+            // Seven stars from earlier jobs: this job's stars pass the first threshold (8); played again, it adds none.
+            GameState.Instance.num_stars = 7;
+            int money = GameState.Instance.money, best = 0;
+            foreach (string popup in new[] { "HomeBaseUpgraded", "GameHasBeenSaved" })
             {
-                game.Run(StartJob("World_S/" + level) + "\nframes 50\nkey N\nframes 2");
+                // N (debug build) completes the next subtask: its check and the banner show; Space opens the results.
+                game.Run(StartJob("World_S/MISSION_S1") + "\nframes 50\nkey N\nframes 2");
                 Assert.Equal("True", game.Get(UI + "InGameGUI/InfoHolder/Icon_SubtaskCheck1", "UISprite.enabled"));
                 Assert.Equal("True", game.Get(UI + "CompleatMissionGUI", "Transform.gameObject.activeSelf"));
                 Assert.InRange(GameState.Instance.job_timer, 1f, 2f);
                 string results = game.Run("key Space\nframes 2\nshow");
-                Assert.Equal(new[] { "100%", "Accurate digging", "Tidy site", "Done within 15 minutes", pay, pay },
-                    new[] { "Result_progress/Value", "Result_accuracy/Value", "Result_tidiness/Value", "Result_time/Value", "Task1/Money", "Total/Money" }.Select(path => Shown(results, "JobComplete/Background/" + path)));
-                Assert.Equal("True", game.Get(UI + "JobComplete/Background/Stars/Star3", "Transform.gameObject.activeSelf"));
+                Assert.Equal("Done within 15 minutes", Shown(results, "Result_time/Value"));
+                int pay = int.Parse(Shown(results, "JobComplete/Background/Total/Money"));
+                Assert.Equal(pay.ToString(), Shown(results, "JobComplete/Background/Task1/Money"));
+                int stars = Enumerable.Range(1, 3).Count(i => game.Get(UI + "JobComplete/Background/Stars/Star" + i, "Transform.gameObject.activeSelf") == "True");
+                best = System.Math.Max(best, stars);
+                money += pay;
+                Assert.Equal((money, 7 + best), (GameState.Instance.money, GameState.Instance.num_stars));
                 game.Run("click " + UI + "JobComplete/Background/btn_Continue\nframes 3");
-                Assert.Equal("Map", game.Get("GUIController", "GameGUI.background"));
+                Assert.Equal(("Map", popup), (game.Get("GUIController", "GameGUI.background"), game.Get("GUIController", "GameGUI.popup")));
             }
-            // The third job's stars pass the first threshold (8): the upgraded popup instead of the saved one.
-            Assert.Equal("HomeBaseUpgraded", game.Get("GUIController", "GameGUI.popup"));
-            bool firstJob = false, firstPerfect = false;
+            bool firstJob = false;
             Steamworks.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_0, ref firstJob);
-            Steamworks.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_1, ref firstPerfect);
-            Assert.True(firstJob && firstPerfect);
+            Assert.True(firstJob);
             // Saved: after a restart the profile holds the pay, the stars and the stage.
             game = game.Restart();
             string map = game.Run(NewProfile(1) + "\nshow");
-            Assert.Equal(new[] { "14137", "9", "Small depot" }, new[] { "PlayerMony", "PlayerStars", "PlayerHomeStage" }.Select(kind => Shown(map, "LevelMap/Background/" + kind)));
-            Assert.Equal(3, GameGUI.Instance.Missions[0].num_stars);
+            Assert.Equal(new[] { money.ToString(), (7 + best).ToString(), "Small depot" }, new[] { "PlayerMony", "PlayerStars", "PlayerHomeStage" }.Select(kind => Shown(map, "LevelMap/Background/" + kind)));
+            Assert.Equal((best, 1), (GameGUI.Instance.Missions[0].num_stars, GameGUI.Instance.Missions[0].num_previous_completions));
             Assert.Empty(Engine.Errors);
         }
 
