@@ -128,6 +128,7 @@ namespace UnityEngine
                 }
             }
             prefabs.Add(go);
+            componentsVersion++;
             return go;
         }
 
@@ -247,10 +248,21 @@ namespace UnityEngine
             return found;
         }
 
-        /// <summary>Every live component of a type in the scene, active or not (physics and rendering use it).</summary>
+        /// <summary>The lists AllComponents gave, kept until a component is made or destroyed.</summary>
+        static readonly Dictionary<Type, KeyValuePair<int, object>> componentLists = new Dictionary<Type, KeyValuePair<int, object>>();
+        static int componentsVersion;
+
+        /// <summary>Every live component of a type in the scene, active or not (physics and rendering use it);
+        /// the list is shared: callers only read it.</summary>
         internal static List<T> AllComponents<T>() where T : Component
         {
+            KeyValuePair<int, object> cached;
+            if (componentLists.TryGetValue(typeof(T), out cached) && cached.Key == componentsVersion)
+            {
+                return (List<T>)cached.Value;
+            }
             List<T> found = new List<T>();
+            componentLists[typeof(T)] = new KeyValuePair<int, object>(componentsVersion, found);
             foreach (GameObject go in SceneObjects())
             {
                 foreach (Component c in go.components)
@@ -301,6 +313,7 @@ namespace UnityEngine
         internal static Component CreateComponent(GameObject go, Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
+            componentsVersion++;
             Cloner.FillSerializedDefaults(c);
             c.go = go;
             c.creationOrder = ++creationCounter;
@@ -779,6 +792,7 @@ namespace UnityEngine
             {
                 return;
             }
+            componentsVersion++;
             GameObject go = obj as GameObject;
             Component component = obj as Component;
             if (go != null)
@@ -845,6 +859,7 @@ namespace UnityEngine
 
         static void MarkDestroyed(GameObject go)
         {
+            componentsVersion++;
             List<GameObject> tree = new List<GameObject>();
             go.CollectTree(tree);
             foreach (GameObject g in tree)
