@@ -50,7 +50,8 @@ namespace Game.Tests
         }
 
         /// <summary>A job site as GameGUI.LoadCurrentLevel starts it (InitMission with one of the job's vehicle
-        /// sets, then the load), on a fresh start.</summary>
+        /// sets, then the load), on a fresh start; its tutorial, where it has one, skipped (F8), as its steps
+        /// keep the player out of the machines.</summary>
         public static TestGame Site(string scene, params string[] usable)
         {
             TestGame game = new TestGame();
@@ -64,7 +65,7 @@ namespace Game.Tests
                     GameState.Instance.InitMission(job);
                 }
             }
-            game.Run("frames 2\nload " + scene + "\nframes 2");
+            game.Run("frames 2\nload " + scene + "\nframes 2\nkey F8\nframes 1");
             return game;
         }
 
