@@ -98,8 +98,7 @@ public class AppearDisappear : MonoBehaviour {
 				return;
 			}
 		bool ready = true;
-			// The arrays stay empty until InitMission sets up a job; the home base may come first.
-			if(Singleton<GameState>.Instance.task_progress!=null && Singleton<GameState>.Instance.task_progress.Length > 0 && Singleton<GameState>.Instance.is_task_complete != null){
+			if(Singleton<GameState>.Instance.task_progress!=null && Singleton<GameState>.Instance.is_task_complete != null){
 		foreach(int i in subtaskNeeded){
 			// Progress of Procent (75) or more counts as ready before the subtask is marked
 			// complete.

@@ -113,8 +113,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Unity's serializer gives a new script's serialized fields their empty values: "" for a
-        /// string, an empty array or list, a new instance of a serializable class (AnimationCurve too).</summary>
+        /// <summary>Unity's serializer gives the serialized fields of a script loaded with a scene or a prefab
+        /// their empty values: "" for a string, an empty array or list, a new instance of a serializable class
+        /// (AnimationCurve too). A script added at run time keeps the values its constructor gives.</summary>
         internal static void FillSerializedDefaults(Component c)
         {
             for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)

@@ -314,7 +314,10 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             componentsVersion++;
-            Cloner.FillSerializedDefaults(c);
+            if (building > 0)
+            {
+                Cloner.FillSerializedDefaults(c);
+            }
             c.go = go;
             c.creationOrder = ++creationCounter;
             go.components.Add(c);

@@ -55,6 +55,8 @@ namespace Game.Tests
         public static TestGame Site(string scene, params string[] usable)
         {
             TestGame game = new TestGame();
+            game.Run("frames 2");
+            GameState.Instance.StartNewGame(GameGUI.Instance.Missions, GameGUI.Instance.tools, 10000, new[] { "excavator_xs" }, new string[0]);
             Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
             foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
             {
@@ -65,7 +67,7 @@ namespace Game.Tests
                     GameState.Instance.InitMission(job);
                 }
             }
-            game.Run("frames 2\nload " + scene + "\nframes 2\nkey F8\nframes 1");
+            game.Run("load " + scene + "\nframes 2\nkey F8\nframes 1");
             return game;
         }
 
