@@ -50,7 +50,8 @@ namespace Game.Tests
         }
 
         /// <summary>A job site as GameGUI.LoadCurrentLevel starts it (InitMission with one of the job's vehicle
-        /// sets, then the load), on a fresh start.</summary>
+        /// sets, then the load), on a fresh start; its tutorial, where it has one, skipped (F8), as its steps
+        /// keep the player out of the machines.</summary>
         public static TestGame Site(string scene, params string[] usable)
         {
             return Site(false, scene, usable);
@@ -60,6 +61,8 @@ namespace Game.Tests
         public static TestGame Site(bool debug, string scene, params string[] usable)
         {
             TestGame game = new TestGame(debug);
+            game.Run("frames 2");
+            GameState.Instance.StartNewGame(GameGUI.Instance.Missions, GameGUI.Instance.tools, 10000, new[] { "excavator_xs" }, new string[0]);
             Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
             foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
             {
@@ -70,7 +73,7 @@ namespace Game.Tests
                     GameState.Instance.InitMission(job);
                 }
             }
-            game.Run("frames 2\nload " + scene + "\nframes 2");
+            game.Run("load " + scene + "\nframes 2\nkey F8\nframes 1");
             return game;
         }
 
