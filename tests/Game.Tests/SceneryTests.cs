@@ -8,14 +8,15 @@ namespace Game.Tests
 {
     public class SceneryTests
     {
-        /// <summary>From the start: a new player (who owns the small excavator) takes `level` of the first region.</summary>
+        /// <summary>From the start: a new player (who owns the small excavator) takes `level` of the first region and
+        /// skips its tutorial (F8).</summary>
         static TestGame Job(string level, bool debug = false)
         {
             TestGame game = new TestGame(debug);
             const string ui = "click UI Root/Camera/";
             game.Run("frames 2\n" + ui + "MainMenu/Background/btn_Play\nframes 2\n" + ui + "SelectProfile/Background/PlayerCard_01\nframes 2\n"
                 + ui + "CreateProfile/Background/btn_Start\nframes 2\n" + ui + "LevelMap/Scroll View/World_S/" + level + "\nframes 2\n"
-                + ui + "JobBriefing/Background/btn_Continue\nframes 5");
+                + ui + "JobBriefing/Background/btn_Continue\nframes 5\nkey F8\nframes 1");
             Assert.Equal(level, Application.loadedLevelName);
             return game;
         }
