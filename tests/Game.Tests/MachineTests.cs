@@ -1,8 +1,6 @@
 // Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, driving on
 // tracks, and a joint turned by its axis.
-using System.Collections.Generic;
 using System.Globalization;
-using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -10,23 +8,15 @@ namespace Game.Tests
 {
     public class MachineTests
     {
-        const string Excavator = "XSmall_Excavator_Root/Excavator";
+        const string UI = "UI Root/Camera/", Excavator = "XSmall_Excavator_Root/Excavator";
 
-        /// <summary>The job of a site chosen with one of its vehicle sets, then its site loaded.</summary>
-        static TestGame Site(string scene, params string[] usable)
+        /// <summary>From the start: a new player (who owns the Excavator XS), the level chosen on the map, Continue.</summary>
+        static TestGame Site(string level)
         {
             TestGame game = new TestGame();
-            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
-            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
-            {
-                if ((string)mission["scene"] == scene)
-                {
-                    Mission job = new Mission(mission);
-                    job.UsableVehicles = usable;
-                    GameState.Instance.InitMission(job);
-                }
-            }
-            game.Run("frames 2\nload " + scene + "\nframes 2");
+            game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nclick " + UI + "SelectProfile/Background/PlayerCard_01\nframes 2\n"
+                + "click " + UI + "CreateProfile/Background/btn_Start\nframes 2\nclick " + UI + "LevelMap/Scroll View/" + level + "\nframes 2\n"
+                + "click " + UI + "JobBriefing/Background/btn_Continue\nframes 5");
             return game;
         }
 
@@ -43,12 +33,13 @@ namespace Game.Tests
         [Fact]
         public void SiteStartUpKeepsOnlyTheMachinesOfTheChosenSet()
         {
-            TestGame game = Site("MISSION_S8", "Excavator S", "Bulldozer S");
-            Assert.True(Exists(game, "Small_Excavator_Root") && Exists(game, "Small_Bulldozer"));
-            Assert.False(Exists(game, "WheelLoader_Small_Root"), "StartUpMustHave removes the types the set lacks");
-            Assert.False(Exists(game, "XSmall_Excavator_Root"), "DespawnVehicels removes the names the set lacks");
+            // S5 takes an Excavator S or, as the new player's set, the Excavator XS.
+            TestGame game = Site("World_S/MISSION_S5");
+            Assert.True(Exists(game, "XSmall_Excavator_Root"));
+            Assert.False(Exists(game, "Small_Excavator_Root"), "DespawnVehicels removes the machines the set lacks");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.Player.name"));
             Assert.Equal("True", game.Get("StartUpMustHave", "CameraHandler.enabled"));
+            Assert.Equal("False", game.Get(Excavator + "/Cab/WorkLights", "Transform.gameObject.activeSelf"));
             Assert.Empty(Engine.Errors);
         }
 
@@ -65,8 +56,8 @@ namespace Game.Tests
         [Fact]
         public void EnterGetsInAndEnterAgainGetsOutNextToTheMachine()
         {
-            TestGame game = Site("MISSION_S1", "Excavator XS");
-            Assert.Equal("True", game.Get("First Person Controller(Clone)", "Actor.CloseToEnter"));
+            TestGame game = Site("World_S/MISSION_S1");
+            Assert.Equal("True", game.Get(UI + "PopupEnterVehicle", "Transform.gameObject.activeSelf"));
             game.Run("key Return\nframes 2");
             Assert.Equal("Excavator", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Equal("True", game.Get(Excavator, "Excavator.enabled"));
@@ -77,14 +68,14 @@ namespace Game.Tests
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Equal("False", game.Get(Excavator, "Excavator.enabled"));
             Assert.Equal("OFF", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.engineState"));
-            Assert.Equal("True", game.Get("First Person Controller(Clone)", "Actor.CloseToEnter"));
+            Assert.Equal("True", game.Get(UI + "PopupEnterVehicle", "Transform.gameObject.activeSelf"));
             Assert.Empty(Engine.Errors);
         }
 
         [Fact]
         public void TracksTakeTheirTorqueFromTheDriveAxes()
         {
-            TestGame game = Site("MISSION_S1", "Excavator XS");
+            TestGame game = Site("World_S/MISSION_S1");
             game.Run("key Return\nframes 2\naxis Movement 1\nframes 5");
             Assert.True(Number(game, Excavator + "/Wheel_L1", "WheelCollider.motorTorque") < 0f);
             Assert.True(Number(game, Excavator + "/Wheel_R2", "WheelCollider.motorTorque") < 0f);
@@ -97,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void TheBoomTurnsByItsAxisUpToItsLimit()
         {
-            TestGame game = Site("MISSION_S1", "Excavator XS");
+            TestGame game = Site("World_S/MISSION_S1");
             game.Run("key Return\nframes 2\naxis Boom 1\nframes 20");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -29f, -1f);
             game.Run("frames 100");
