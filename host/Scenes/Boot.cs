@@ -14,6 +14,11 @@ namespace Host
 
         static void Boot()
         {
+            // Loaded again (the rope demo's LogicGlobal loads scene 0), the kept GUIController and UI Root carry on alone.
+            if (GameObject.Find("GUIController") != null)
+            {
+                return;
+            }
             GameObject controller = new GameObject("GUIController");
             controller.AddComponent<AudioSource>();
             gui = controller.AddComponent<GameGUI>();
@@ -53,7 +58,7 @@ namespace Host
             gui.FrontGuiElements = new[]
             {
                 pause, SelectProfile(camera), CreateProfile(camera), loading, JobBriefing(camera), JobComplete(camera), settings,
-                Panel(camera, "Sandbox", new[] { "sandbox_title", "sandbox_text" }, back),
+                SandboxPanel(camera),
                 Panel(camera, "Help", new[] { "help_title", "help_text" }, back),
                 Panel(camera, "ConfirmQuitJob", new[] { "confirm_quit_job" }, ("btn_Yes", "btn_yes", "OnConfirmQuitJob"), ("btn_No", "btn_no", "OnCancelQuitJob")),
                 Panel(camera, "ConfirmRestartJob", new[] { "confirm_restart_job" }, ("btn_Yes", "btn_yes", "OnConfirmRestartJob"), ("btn_No", "btn_no", "OnCancelRestartJob")),

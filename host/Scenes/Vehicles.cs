@@ -186,6 +186,7 @@ namespace Host
             GameObject arm = Joint(boom, "Arm", new Vector3(0f, 2f * s, 2.5f * s), "Arm", -40f, 60f, excavator, audio, 1);
             GameObject coupler = Joint(arm, "Coupler", new Vector3(0f, -2f * s, 0.6f * s), "Grab", -60f, 80f, excavator, audio, 2);
             GameObject detector = Build.Child(coupler, "ToolDetector");
+            detector.layer = LayerMask.NameToLayer("GrabCollisionDirt");
             detector.AddComponent<BoxCollider>().isTrigger = true;
             detector.AddComponent<ToolDetector>();
             GameObject bucket = BuildTool(sizeWords[size] + "_" + toolKinds[size][0]);
@@ -287,6 +288,7 @@ namespace Host
             depositor.bedCapacity = 10f * s;
             Build.Serialized(depositor, "unloadPoint", unload.transform);
             Build.Serialized(depositor, "dirtSpawnPoint", unload.transform);
+            Scenes.BedParts(body);
         }
 
         /// <summary>A MeshDigger on `owner` whose dig points (of one type) sit under `tool`; a bucket also has its
@@ -307,6 +309,7 @@ namespace Host
             {
                 Build.Serialized(digger, "clawCenter", Build.Child(tool, "ClawCenter").transform);
             }
+            Scenes.DigParts(owner, tool, claw && tool.name.Contains("General"));
         }
 
         /// <summary>What every machine has: the selection trigger and the spot where the player gets out, the driver,
@@ -416,15 +419,18 @@ namespace Host
             float s = scales[Array.IndexOf(sizeWords, name.Substring(0, name.IndexOf('_')))];
             GameObject tool = new GameObject(name);
             tool.tag = "Tool";
+            tool.layer = LayerMask.NameToLayer("GrabCollisionDirt");
             tool.AddComponent<Rigidbody>().mass = 300f * s;
             BoxCollider box = tool.AddComponent<BoxCollider>();
             box.isTrigger = true;
             box.size = Vector3.one * s;
             Bucket bucket = tool.AddComponent<Bucket>();
-            bucket.digRadius = 0.5f * s;
-            bucket.bucketCapacity = (name.Contains("Wide") ? 0.6f : 0.4f) * s;
+            bucket.digRadius = 0.8f * s;
+            bucket.bucketCapacity = (name.Contains("Wide") ? 3f : 2.5f) * s;
+            bucket.dumpCapacityScale = 5f;
             tool.AddComponent<ResetTools>();
             GameObject point = Build.Child(tool, "ToolPoint");
+            point.layer = tool.layer;
             point.AddComponent<SphereCollider>().isTrigger = true;
             point.AddComponent<ToolPoint>();
             GameObject grab = Build.Child(tool, "GrabCollider");

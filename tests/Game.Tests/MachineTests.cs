@@ -10,13 +10,14 @@ namespace Game.Tests
     {
         const string UI = "UI Root/Camera/", Excavator = "XSmall_Excavator_Root/Excavator";
 
-        /// <summary>From the start: a new player (who owns the Excavator XS), the level chosen on the map, Continue.</summary>
+        /// <summary>From the start: a new player (who owns the Excavator XS), the level chosen on the map, Continue, and
+        /// F8 to skip a tutorial.</summary>
         static TestGame Site(string level)
         {
             TestGame game = new TestGame();
             game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nclick " + UI + "SelectProfile/Background/PlayerCard_01\nframes 2\n"
                 + "click " + UI + "CreateProfile/Background/btn_Start\nframes 2\nclick " + UI + "LevelMap/Scroll View/" + level + "\nframes 2\n"
-                + "click " + UI + "JobBriefing/Background/btn_Continue\nframes 5");
+                + "click " + UI + "JobBriefing/Background/btn_Continue\nframes 5\nkey F8\nframes 1");
             return game;
         }
 

@@ -1,8 +1,10 @@
 // Starts the game through the host, as the program does, on a fresh data folder; tests then drive it with
 // the host's commands and read what they print.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Host;
+using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -45,6 +47,28 @@ namespace Game.Tests
         {
             string line = this.Run("get " + path + " " + member).Trim();
             return line.Substring(line.IndexOf(" = ", StringComparison.Ordinal) + 3);
+        }
+
+        /// <summary>A job site as GameGUI.LoadCurrentLevel starts it (InitMission with one of the job's vehicle
+        /// sets, then the load), on a fresh start; its tutorial, where it has one, skipped (F8), as its steps
+        /// keep the player out of the machines.</summary>
+        public static TestGame Site(string scene, params string[] usable)
+        {
+            TestGame game = new TestGame();
+            game.Run("frames 2");
+            GameState.Instance.StartNewGame(GameGUI.Instance.Missions, GameGUI.Instance.tools, 10000, new[] { "excavator_xs" }, new string[0]);
+            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
+            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
+            {
+                if ((string)mission["scene"] == scene)
+                {
+                    Mission job = new Mission(mission);
+                    job.UsableVehicles = usable;
+                    GameState.Instance.InitMission(job);
+                }
+            }
+            game.Run("load " + scene + "\nframes 2\nkey F8\nframes 1");
+            return game;
         }
 
         /// <summary>The same data folder started again, as after quitting the program.</summary>
