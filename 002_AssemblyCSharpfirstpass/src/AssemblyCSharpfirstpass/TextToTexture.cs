@@ -27,7 +27,7 @@ namespace AssemblyCSharpfirstpass
             this.customFont = customFont;
             this.fontCountX = fontCountX;
             this.fontCountY = fontCountY;
-            this.perCharacterKerning = perCharacterKerning ?? new PerCharacterKerning[0];
+            this.perCharacterKerning = perCharacterKerning;
         }
 
         /// <summary>
