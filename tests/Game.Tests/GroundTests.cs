@@ -16,13 +16,6 @@ namespace Game.Tests
         const string Turn = "axis Modifier 1\naxis Cap 1\nframes 150\naxis Cap 0\naxis Modifier 0";
         const string Tip = "axis Grab -1\nframes 80\naxis Arm -1\nframes 20\naxis Arm 0\naxis Grab 0\nframes 60";
 
-        static bool Achieved(AchievementID id)
-        {
-            bool achieved = false;
-            Steamworks.Instance.IsAchievementAchieved(id, ref achieved);
-            return achieved;
-        }
-
         /// <summary>The ground height at a vertex of the dig area.</summary>
         static float Height(float x, float z)
         {
@@ -41,7 +34,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DiggingLowersTheGroundAndFillsTheBucket()
+        public void DiggingLowersTheGroundAndFillsTheBucketTippingItBuildsAPile()
         {
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
             game.Run("key Return\nframes 2\n" + Dig);
@@ -51,15 +44,8 @@ namespace Game.Tests
             Assert.Equal(digger.GetLoadedAmount() / 1.75f, GameHandler.Instance.CurrentBucketLoad, 3);
             Assert.True(GameObject.Find(Bucket + "/LoadLayer0").activeSelf);
             Assert.Equal(0, GameObject.Find("Terrain").GetComponent<Terrain>().terrainData.GetDetailLayer(32, 22, 1, 1, 0)[0, 0]);
-            Assert.Empty(Engine.Errors);
-        }
-    
-        [Fact]
-        public void TippingTheBucketBuildsAPileAndCountsTheDigging()
-        {
-            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
-            game.Run("key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn);
-            float load = GameObject.Find(Bucket).GetComponent<MeshDigger>().GetLoadedAmount();
+            game.Run(Hold + "\n" + Turn);
+            float load = digger.GetLoadedAmount();
             Vector3 claw = GameObject.Find(Bucket + "/ClawCenter").transform.position;
             game.Run(Tip + "\nframes 100");
             Assert.True(Height(Mathf.Round(claw.x * 2f) / 2f, Mathf.Round(claw.z * 2f) / 2f) > 0.1f, "the load builds a pile under the bucket");
@@ -77,7 +63,7 @@ namespace Game.Tests
             Assert.Equal(10f, truck.GetLoadedAmount());
             Assert.Equal(1f, GameHandler.Instance.CurrentTruckLoad);
             Assert.Equal(100f, GameState.Instance.task_progress[1]);
-            Assert.True(Achieved(AchievementID.ACHIEVEMENT_FULL_DUMP_LOAD));
+            Assert.True(TestGame.Achieved(AchievementID.ACHIEVEMENT_FULL_DUMP_LOAD));
             game.Run("key Tab\nframes 2\naxis Dumper 1\nframes 120\naxis Dumper 0\nframes 200");
             GameObject site = GameObject.Find("DumpSite");
             Assert.Equal(10f, site.GetComponent<DumpCounter>().GetAmount());
@@ -115,11 +101,11 @@ namespace Game.Tests
             Assert.Null(excavator.CurrentTool);
             GameObject bucket = GameObject.Find("XSmall_General_Bucket");
             Assert.Null(bucket.transform.parent);
-            Assert.False(Achieved(AchievementID.ACHIEVEMENT_TOOL_CHANGED));
+            Assert.False(TestGame.Achieved(AchievementID.ACHIEVEMENT_TOOL_CHANGED));
             game.Run("axis Modifier 1\naxis Cap 1\nframes 60\naxis Cap 0\nframes 40\naxis Cap -1\nframes 60\naxis Cap 0\naxis Modifier 0\nframes 2");
             Assert.Equal(bucket, excavator.CurrentTool.gameObject);
             Assert.Equal("ToolDetector", bucket.transform.parent.name);
-            Assert.True(Achieved(AchievementID.ACHIEVEMENT_TOOL_CHANGED));
+            Assert.True(TestGame.Achieved(AchievementID.ACHIEVEMENT_TOOL_CHANGED));
             Assert.Empty(Engine.Errors);
         }
     }

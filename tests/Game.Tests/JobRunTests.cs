@@ -44,9 +44,7 @@ namespace Game.Tests
                 game.Run("click " + UI + "JobComplete/Background/btn_Continue\nframes 3");
                 Assert.Equal(("Map", popup), (game.Get("GUIController", "GameGUI.background"), game.Get("GUIController", "GameGUI.popup")));
             }
-            bool firstJob = false;
-            Steamworks.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_0, ref firstJob);
-            Assert.True(firstJob);
+            Assert.True(TestGame.Achieved(AchievementID.FIRST_JOB_0));
             // Saved: after a restart the profile holds the pay, the stars and the stage.
             game = game.Restart();
             string map = game.Run(NewProfile(1) + "\nshow");
@@ -58,13 +56,13 @@ namespace Game.Tests
         [Fact]
         public void J10_QuitCancelledResetPutsTheMachineBackAndRestartStartsTheJobAndItsTutorialAgain()
         {
-            TestGame game = new TestGame();
+            TestGame game = Job("World_S/MISSION_S1");
             string excavator = "XSmall_Excavator_Root/Excavator";
-            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\n" + Pause("btn_QuitJob") + "\nclick " + UI + "ConfirmQuitJob/Background/btn_No\nframes 2");
+            game.Run(Pause("btn_QuitJob") + "\nclick " + UI + "ConfirmQuitJob/Background/btn_No\nframes 2");
             Assert.Equal("IngameGUI", game.Get("GUIController", "GameGUI.background"));
             Assert.Equal("NONE", game.Get("GUIController", "GameGUI.forground"));
-            // F8 skips the tutorial; in the excavator, drive off, then reset from the pause menu.
-            game.Run("key F8\nframes 2\nkey Return\nframes 2\naxis Movement 1\nframes 100\naxis Movement 0");
+            // F8 skipped the tutorial; in the excavator, drive off, then reset from the pause menu.
+            game.Run("key Return\nframes 2\naxis Movement 1\nframes 100\naxis Movement 0");
             Assert.Null(Show(game, "Tutorial/Background/Label"));
             Assert.True(float.Parse(game.Get(excavator, "Transform.position.z"), CultureInfo.InvariantCulture) > -10f);
             game.Run(Pause("btn_ResetVehicle"));

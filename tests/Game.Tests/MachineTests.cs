@@ -3,23 +3,13 @@
 using System.Globalization;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.MenuTests;
 
 namespace Game.Tests
 {
     public class MachineTests
     {
         const string UI = "UI Root/Camera/", Excavator = "XSmall_Excavator_Root/Excavator";
-
-        /// <summary>From the start: a new player (who owns the Excavator XS), the level chosen on the map, Continue, and
-        /// F8 to skip a tutorial.</summary>
-        static TestGame Site(string level)
-        {
-            TestGame game = new TestGame();
-            game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nclick " + UI + "SelectProfile/Background/PlayerCard_01\nframes 2\n"
-                + "click " + UI + "CreateProfile/Background/btn_Start\nframes 2\nclick " + UI + "LevelMap/Scroll View/" + level + "\nframes 2\n"
-                + "click " + UI + "JobBriefing/Background/btn_Continue\nframes 5\nkey F8\nframes 1");
-            return game;
-        }
 
         static float Number(TestGame game, string path, string member)
         {
@@ -35,7 +25,7 @@ namespace Game.Tests
         public void SiteStartUpKeepsOnlyTheMachinesOfTheChosenSet()
         {
             // S5 takes an Excavator S or, as the new player's set, the Excavator XS.
-            TestGame game = Site("World_S/MISSION_S5");
+            TestGame game = Job("World_S/MISSION_S5");
             Assert.True(Exists(game, "XSmall_Excavator_Root"));
             Assert.False(Exists(game, "Small_Excavator_Root"), "DespawnVehicels removes the machines the set lacks");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.Player.name"));
@@ -57,7 +47,7 @@ namespace Game.Tests
         [Fact]
         public void EnterGetsInAndEnterAgainGetsOutNextToTheMachine()
         {
-            TestGame game = Site("World_S/MISSION_S1");
+            TestGame game = Job("World_S/MISSION_S1");
             Assert.Equal("True", game.Get(UI + "PopupEnterVehicle", "Transform.gameObject.activeSelf"));
             game.Run("key Return\nframes 2");
             Assert.Equal("Excavator", game.Get("GameHandler", "GameHandler.currentActor.name"));
@@ -76,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void TracksTakeTheirTorqueFromTheDriveAxes()
         {
-            TestGame game = Site("World_S/MISSION_S1");
+            TestGame game = Job("World_S/MISSION_S1");
             game.Run("key Return\nframes 2\naxis Movement 1\nframes 5");
             Assert.True(Number(game, Excavator + "/Wheel_L1", "WheelCollider.motorTorque") < 0f);
             Assert.True(Number(game, Excavator + "/Wheel_R2", "WheelCollider.motorTorque") < 0f);
@@ -89,7 +79,7 @@ namespace Game.Tests
         [Fact]
         public void TheBoomTurnsByItsAxisUpToItsLimit()
         {
-            TestGame game = Site("World_S/MISSION_S1");
+            TestGame game = Job("World_S/MISSION_S1");
             game.Run("key Return\nframes 2\naxis Boom 1\nframes 20");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -29f, -1f);
             game.Run("frames 100");

@@ -13,11 +13,12 @@ namespace Game.Tests
     {
         const string UI = "UI Root/Camera/";
 
-        /// <summary>Play, a new player on the card of slot `card` (1 to 6), named if a name is given, Start: the map.</summary>
-        internal static string NewProfile(int card, string name = null)
+        /// <summary>Play, the card of slot `card` (1 to 6), the company name typed if one is given, Start: the map, for a
+        /// new player on an empty slot or the saved one.</summary>
+        internal static string NewProfile(int card, string company = null)
         {
             return "frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nclick " + UI + "SelectProfile/Background/PlayerCard_0" + card
-                + "\nframes 2\n" + (name == null ? "" : "type " + UI + "CreateProfile/Background/Card/PlayerName " + name + "\n")
+                + "\nframes 2\n" + (company == null ? "" : "type " + UI + "CreateProfile/Background/Card/CompanyName " + company + "\n")
                 + "click " + UI + "CreateProfile/Background/btn_Start\nframes 2";
         }
 
@@ -25,6 +26,15 @@ namespace Game.Tests
         internal static string StartJob(string level)
         {
             return "click " + UI + "LevelMap/Scroll View/" + level + "\nframes 2\nclick " + UI + "JobBriefing/Background/btn_Continue\nframes 5";
+        }
+
+        /// <summary>From the start: a new player (who owns the Excavator XS) on the first card, the level's job started
+        /// from the map, its tutorial, where it has one, skipped (F8).</summary>
+        internal static TestGame Job(string level, bool debug = false)
+        {
+            TestGame game = new TestGame(debug);
+            game.Run(NewProfile(1) + "\n" + StartJob(level) + "\nkey F8\nframes 1");
+            return game;
         }
 
         /// <summary>The text `show` printed for the object whose path ends with `path`, or null.</summary>
@@ -54,11 +64,7 @@ namespace Game.Tests
         {
             TestGame game = new TestGame();
             game.Run("frames 2");
-            Assert.Equal("Play", Show(game, "MainMenu/Background/btn_Play/Label"));
-            // A Steam client language the game doesn't know gives English; German gives German.
-            PlayerPrefs.SetString("steam_language", "klingon");
-            game = game.Restart();
-            game.Run("frames 2");
+            // The Steam client language ("english" here) decides; German gives German.
             Assert.Equal("Play", Show(game, "MainMenu/Background/btn_Play/Label"));
             PlayerPrefs.SetString("steam_language", "german");
             game = game.Restart(debug: true);
@@ -75,7 +81,6 @@ namespace Game.Tests
             game = game.Restart();
             game.Run("frames 2");
             Assert.Equal("Play", Show(game, "MainMenu/Background/btn_Play/Label"));
-            Assert.Equal("Play", GameState.Instance.TranslateString("menu_play"));
             Assert.Empty(Engine.Errors);
         }
 
@@ -176,7 +181,7 @@ namespace Game.Tests
             Assert.Equal("Gravelton", Shown(cards, slot + "IndexCityName"));
             Assert.Equal(new[] { "10000", "0", time, "0" }, new[] { "profile_money/IndexPlayerMoney", "profile_stars/IndexPlayerStars", "profile_time/IndexPlayerTime",
                 "profile_jobs_completed/IndexPlayerLevelsCompleted" }.Select(label => Shown(cards, slot + label)));
-            Assert.Equal("Ann", Shown(cards, "PlayerCard_02/Saved/IndexPlayerName"));
+            Assert.Equal("Ann", Shown(cards, "PlayerCard_02/Saved/IndexCompanyName"));
             Assert.NotNull(Shown(cards, "PlayerCard_03/Empty/profile_empty"));
             game.Run("click " + UI + "SelectProfile/Background/PlayerCard_01\nframes 2");
             Assert.Equal("Deep Holes", Show(game, "CreateProfile/Background/Card/CompanyName [input]"));

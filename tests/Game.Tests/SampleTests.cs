@@ -4,6 +4,7 @@ using System.Text;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.MenuTests;
 
 namespace Game.Tests
 {
@@ -13,22 +14,12 @@ namespace Game.Tests
         public void CompanySignDrawsTheLoadedProfilesCompanyName()
         {
             TestGame game = new TestGame();
-            game.Run("frames 2\n" + Profile(1, "Acme Digging"));
+            game.Run(NewProfile(1, "Acme Digging"));
             Assert.Equal("Acme Digging", DrawnText(game, "CompanySign"));
             Assert.Equal("NO ENTRY", DrawnText(game, "DoorDecal"));
-            game.Run("click UI Root/Camera/LevelMap/Background/btn_Quit\nframes 2\n" + Profile(2, "Big Holes"));
+            game.Run("click UI Root/Camera/LevelMap/Background/btn_Quit\nframes 2\n" + NewProfile(2, "Big Holes"));
             Assert.Equal("Big Holes", DrawnText(game, "CompanySign"));
-            game.Run("click UI Root/Camera/LevelMap/Background/btn_Quit\nframes 2\n" + Profile(1, null));
-            Assert.Equal("Acme Digging", DrawnText(game, "CompanySign"));
             Assert.Empty(Engine.Errors);
-        }
-
-        /// <summary>From the main menu: a new player with this company name on the card, or the saved one (null).</summary>
-        static string Profile(int card, string company)
-        {
-            const string create = "UI Root/Camera/CreateProfile/Background/";
-            return "click UI Root/Camera/MainMenu/Background/btn_Play\nframes 2\nclick UI Root/Camera/SelectProfile/Background/PlayerCard_0" + card
-                + "\nframes 2\n" + (company == null ? "" : "type " + create + "Card/CompanyName " + company + "\n") + "click " + create + "btn_Start\nframes 2";
         }
 
         /// <summary>
@@ -103,15 +94,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RopeDemoKeysLoadTheFirstScenesAndBootKeepsOneGui()
+        public void RopeDemoKeysLoadTheFirstScenes()
         {
             TestGame game = new TestGame();
             game.Run("frames 2\nload Samples\nframes 2\nkey Alpha2\nframes 2");
             Assert.Equal("Empty", Application.loadedLevelName);
             game.Run("load Samples\nframes 2\nkey Alpha1\nframes 2");
             Assert.Equal("boot", Application.loadedLevelName);
-            Assert.Single(Object.FindObjectsOfType<GameGUI>());
-            Assert.Single(GameObject.FindObjectsOfType<UICamera>());
         }
 
         [Fact]

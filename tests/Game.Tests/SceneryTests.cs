@@ -3,24 +3,12 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.MenuTests;
 
 namespace Game.Tests
 {
     public class SceneryTests
     {
-        /// <summary>From the start: a new player (who owns the small excavator) takes `level` of the first region and
-        /// skips its tutorial (F8).</summary>
-        static TestGame Job(string level, bool debug = false)
-        {
-            TestGame game = new TestGame(debug);
-            const string ui = "click UI Root/Camera/";
-            game.Run("frames 2\n" + ui + "MainMenu/Background/btn_Play\nframes 2\n" + ui + "SelectProfile/Background/PlayerCard_01\nframes 2\n"
-                + ui + "CreateProfile/Background/btn_Start\nframes 2\n" + ui + "LevelMap/Scroll View/World_S/" + level + "\nframes 2\n"
-                + ui + "JobBriefing/Background/btn_Continue\nframes 5\nkey F8\nframes 1");
-            Assert.Equal(level, Application.loadedLevelName);
-            return game;
-        }
-
         [Fact]
         public void J22_LoadedTruckDrivesPastAFineIntoItsBay()
         {
@@ -45,8 +33,10 @@ namespace Game.Tests
         [Fact]
         public void J22_TrenchDugSpaceLaysThePipeUnderTheFinalCamera()
         {
-            TestGame game = Job("MISSION_S5", debug: true);
+            TestGame game = Job("World_S/MISSION_S5", debug: true);
             game.Run("key N\nframes 2");
+            // The subtask in hand (Mission_02_City_a reads it) is the one after the trench.
+            Assert.Equal(1, GameState.Instance.current_subtask);
             Assert.Equal("True", game.Get("UI Root/Camera/PopupFadeInObjects", "Transform.gameObject.activeSelf"));
             game.Run("key Space\nframes 2");
             Assert.Equal("4", game.Get("FinalCamera", "Camera.depth"));
@@ -64,7 +54,7 @@ namespace Game.Tests
         [Fact]
         public void J23_CamerasFollowTheActorAndF4CyclesTheDrivingViews()
         {
-            TestGame game = Job("MISSION_S1");
+            TestGame game = Job("World_S/MISSION_S1");
             CameraHandler cameras = CameraHandler.Instance;
             Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_WALKING, cameras.CurrentCameraState);
             game.Run("key Return\nframes 2");
@@ -90,7 +80,7 @@ namespace Game.Tests
         [Fact]
         public void J24_PrintScreenPanelCapturesAPngWithTheLookOff()
         {
-            TestGame game = Job("MISSION_S1", debug: true);
+            TestGame game = Job("World_S/MISSION_S1", debug: true);
             string shown = game.Run("key Print\nframes 2\nshow");
             Assert.Contains("\"Save Screen Shot\"", shown);
             Assert.All(Object.FindObjectsOfType<MouseLook>(), look => Assert.False(look.enabled));

@@ -3,6 +3,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.MenuTests;
 
 namespace Game.Tests
 {
@@ -10,9 +11,8 @@ namespace Game.Tests
     {
         const string UI = "UI Root/Camera/";
 
-        /// <summary>Play, the first profile card (a new player, or the saved one loaded), Start, then the map's shop button.</summary>
-        const string ToShop = "frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nclick " + UI + "SelectProfile/Background/PlayerCard_01\n"
-            + "frames 2\nclick " + UI + "CreateProfile/Background/btn_Start\nframes 2\nclick " + UI + "LevelMap/Background/btn_Shop\nframes 5";
+        /// <summary>The first profile card (a new player, or the saved one loaded), then the map's shop button.</summary>
+        static readonly string ToShop = NewProfile(1) + "\nclick " + UI + "LevelMap/Background/btn_Shop\nframes 5";
 
         [Fact]
         public void J9_BuyAVehicleWithItsToolAndATool_RefusalsAndTheyLast()
@@ -38,9 +38,7 @@ namespace Game.Tests
             Assert.Equal(100, GameState.Instance.money);
             Assert.Equal(new[] { "excavator_xs", "bucket_xs_general", "excavator_s", "bucket_s_general", "bucket_s_wide" }, GameState.Instance.tool_inventory.Select(t => t.id));
             Assert.Contains("ShopGUI/VehicleInfo/Owned: Owned", game.Run("show"));
-            bool achieved = false;
-            Steamworks.Instance.IsAchievementAchieved(AchievementID.VEHICLETOOLS_FIVE_NORMAL_VEHICLES, ref achieved);
-            Assert.True(achieved);
+            Assert.True(TestGame.Achieved(AchievementID.VEHICLETOOLS_FIVE_NORMAL_VEHICLES));
             Assert.Empty(Engine.Errors);
         }
     }

@@ -12,22 +12,22 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public sealed class TestGame : IDisposable
+    public sealed class TestGame
     {
         readonly StringWriter printed = new StringWriter();
         readonly Commands commands;
 
-        public string DataFolder { get; }
+        readonly string dataFolder;
 
         public TestGame(bool debug = false, string dataFolder = null)
         {
-            this.DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            this.dataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Engine.Output = line => this.printed.WriteLine(line);
             // A fresh program start: the counters that price the catalogues' unpriced items start at zero, the UI at the mouse.
             DiggerTool.num_vehicles = DiggerTool.num_tools = 0;
             Mission.num_WFH_missions = 0;
             UICamera.currentScheme = UICamera.ControlScheme.Mouse;
-            Host.Game.Start(this.DataFolder, debug, 1);
+            Host.Game.Start(this.dataFolder, debug, 1);
             this.commands = new Commands(this.printed);
         }
 
@@ -80,11 +80,15 @@ namespace Game.Tests
         /// <summary>The same data folder started again, as after quitting the program.</summary>
         public TestGame Restart(bool debug = false)
         {
-            return new TestGame(debug, this.DataFolder);
+            return new TestGame(debug, this.dataFolder);
         }
 
-        public void Dispose()
+        /// <summary>Whether the Steam stand-in holds the achievement.</summary>
+        public static bool Achieved(AchievementID id)
         {
+            bool achieved = false;
+            Steamworks.Instance.IsAchievementAchieved(id, ref achieved);
+            return achieved;
         }
     }
 }
