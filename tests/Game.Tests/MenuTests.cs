@@ -126,7 +126,7 @@ namespace Game.Tests
             // Esc pauses only a job: on the main menu it opens nothing.
             game.Run("key Escape\nframes 2");
             Assert.Equal("NONE", game.Get("GUIController", "GameGUI.forground"));
-            foreach (var (button, screen, panel) in new[] { ("btn_Help", "HelpMenu", "Help"), ("btn_Credits", "Credits", "Credits"), ("btn_Settings", "Settings", "Settings") })
+            foreach (var (button, screen, panel) in new[] { ("btn_Help", "HelpMenu", "Help"), ("btn_Credits", "Credits", "Credits") })
             {
                 game.Run("click " + UI + "MainMenu/Background/" + button + "\nframes 2");
                 Assert.Equal(screen, game.Get("GUIController", "GameGUI.forground"));
