@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Bounds (Unity 4 API), plain maths done for real.
-using System;
 using System.Globalization;
 
 namespace UnityEngine
@@ -45,11 +44,6 @@ namespace UnityEngine
             m_Extents += new Vector3(amount, amount, amount);
         }
 
-        public void Expand(Vector3 amount)
-        {
-            m_Extents += amount * 0.5f;
-        }
-
         // Edges count as inside.
         public bool Contains(Vector3 point)
         {
@@ -65,65 +59,6 @@ namespace UnityEngine
             Vector3 otherLo = bounds.min;
             Vector3 otherHi = bounds.max;
             return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            return Vector3.Max(min, Vector3.Min(max, point));
-        }
-
-        public bool IntersectRay(Ray ray)
-        {
-            float distance;
-            return IntersectRay(ray, out distance);
-        }
-
-        // Slab test. The distance is where the ray enters the box along its direction;
-        // it is negative when the ray starts inside.
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 origin = ray.origin;
-            Vector3 direction = ray.direction;
-            Vector3 lo = min;
-            Vector3 hi = max;
-            double tNear = double.NegativeInfinity;
-            double tFar = double.PositiveInfinity;
-            for (int axis = 0; axis < 3; axis++)
-            {
-                double o = origin[axis];
-                double d = direction[axis];
-                if (Math.Abs(d) < 1E-12)
-                {
-                    if (o < lo[axis] || o > hi[axis])
-                    {
-                        distance = 0f;
-                        return false;
-                    }
-                    continue;
-                }
-                double t1 = (lo[axis] - o) / d;
-                double t2 = (hi[axis] - o) / d;
-                if (t1 > t2)
-                {
-                    double swap = t1;
-                    t1 = t2;
-                    t2 = swap;
-                }
-                tNear = Math.Max(tNear, t1);
-                tFar = Math.Min(tFar, t2);
-                if (tNear > tFar)
-                {
-                    distance = 0f;
-                    return false;
-                }
-            }
-            if (tFar < 0.0)
-            {
-                distance = 0f;
-                return false;
-            }
-            distance = (float)tNear;
-            return true;
         }
 
         public static bool operator ==(Bounds lhs, Bounds rhs)

@@ -95,22 +95,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 result = new Matrix4x4();
-                for (int row = 0; row < 4; row++)
-                {
-                    for (int column = 0; column < 4; column++)
-                    {
-                        result[row, column] = this[column, row];
-                    }
-                }
-                return result;
-            }
-        }
-
         // Gauss-Jordan elimination in double precision; the zero matrix when this one cannot be inverted.
         public Matrix4x4 inverse
         {
@@ -187,25 +171,12 @@ namespace UnityEngine
             return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
         }
 
-        public Vector4 GetRow(int i)
-        {
-            return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
-        }
-
         public void SetColumn(int i, Vector4 v)
         {
             this[0, i] = v.x;
             this[1, i] = v.y;
             this[2, i] = v.z;
             this[3, i] = v.w;
-        }
-
-        public void SetRow(int i, Vector4 v)
-        {
-            this[i, 0] = v.x;
-            this[i, 1] = v.y;
-            this[i, 2] = v.z;
-            this[i, 3] = v.w;
         }
 
         // Full projective transform: divides by the resulting w.
@@ -246,16 +217,6 @@ namespace UnityEngine
             m.SetColumn(1, new Vector4(up.x, up.y, up.z, 0f));
             m.SetColumn(2, new Vector4(forward.x, forward.y, forward.z, 0f));
             m.SetColumn(3, new Vector4(pos.x, pos.y, pos.z, 1f));
-            return m;
-        }
-
-        public static Matrix4x4 Scale(Vector3 v)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = v.x;
-            m.m11 = v.y;
-            m.m22 = v.z;
-            m.m33 = 1f;
             return m;
         }
 

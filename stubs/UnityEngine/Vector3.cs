@@ -19,13 +19,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = 0f;
-        }
-
         public float this[int index]
         {
             get
@@ -75,13 +68,6 @@ namespace UnityEngine
             this = Normalize(this);
         }
 
-        public void Scale(Vector3 scale)
-        {
-            x *= scale.x;
-            y *= scale.y;
-            z *= scale.z;
-        }
-
         public static Vector3 Normalize(Vector3 value)
         {
             float length = Magnitude(value);
@@ -113,47 +99,6 @@ namespace UnityEngine
             return new Vector3(from.x + (to.x - from.x) * t, from.y + (to.y - from.y) * t, from.z + (to.z - from.z) * t);
         }
 
-        // Turns the direction by angle and interpolates the length linearly; t is clamped.
-        public static Vector3 Slerp(Vector3 from, Vector3 to, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float fromLength = from.magnitude;
-            float toLength = to.magnitude;
-            if (fromLength < kEpsilon || toLength < kEpsilon)
-            {
-                return Lerp(from, to, t);
-            }
-            Vector3 a = from / fromLength;
-            Vector3 b = to / toLength;
-            double cos = Math.Max(-1.0, Math.Min(1.0, (double)a.x * b.x + (double)a.y * b.y + (double)a.z * b.z));
-            double angle = Math.Acos(cos);
-            float length = fromLength + (toLength - fromLength) * t;
-            if (angle < 1E-04)
-            {
-                return Lerp(a, b, t).normalized * length;
-            }
-            Vector3 direction;
-            if (Math.PI - angle < 1E-04)
-            {
-                // Opposite directions: turn about any axis at right angles to them.
-                Vector3 axis = Cross(a, right);
-                if (axis.sqrMagnitude < 1E-06f)
-                {
-                    axis = Cross(a, up);
-                }
-                axis = axis.normalized;
-                direction = Quaternion.AngleAxis((float)(angle * t) * Mathf.Rad2Deg, axis) * a;
-            }
-            else
-            {
-                double sin = Math.Sin(angle);
-                float wa = (float)(Math.Sin((1.0 - t) * angle) / sin);
-                float wb = (float)(Math.Sin(t * angle) / sin);
-                direction = a * wa + b * wb;
-            }
-            return direction.normalized * length;
-        }
-
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             Vector3 delta = target - current;
@@ -163,11 +108,6 @@ namespace UnityEngine
                 return target;
             }
             return current + delta / length * maxDistanceDelta;
-        }
-
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            return Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
         }
 
         public static Vector3 Project(Vector3 vector, Vector3 onNormal)
@@ -183,20 +123,6 @@ namespace UnityEngine
         public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
         {
             return vector - Project(vector, planeNormal);
-        }
-
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-        {
-            return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            if (vector.sqrMagnitude > maxLength * maxLength)
-            {
-                return vector.normalized * maxLength;
-            }
-            return vector;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -227,11 +153,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
-        }
-
-        public string ToString(string format)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture), z.ToString(format, CultureInfo.InvariantCulture));
         }
     }
 }
