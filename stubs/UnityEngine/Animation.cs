@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Animation (Unity 4 API, legacy): clips by name, each with its AnimationState (a name
-// not met before gets a 1 s placeholder clip); a clip plays until its length has passed at its speed.
+// not met before gets a 1 s placeholder clip). Nothing asks whether a clip plays, so Play only makes its state.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,43 +33,7 @@ namespace UnityEngine
 
         public bool Play(string animation)
         {
-            AnimationState state = this[animation];
-            foreach (AnimationState s in this.states)
-            {
-                if (s.layer == state.layer)
-                {
-                    s.playing = false;
-                }
-            }
-            state.playing = true;
-            state.playStart = Time.time;
-            return true;
-        }
-
-        public bool isPlaying
-        {
-            get { return this.states.Exists(Runs); }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            foreach (AnimationState s in this.states)
-            {
-                if (s.clipName == name)
-                {
-                    return Runs(s);
-                }
-            }
-            return false;
-        }
-
-        static bool Runs(AnimationState s)
-        {
-            if (!s.playing)
-            {
-                return false;
-            }
-            return s.speed <= 0f || Time.time < s.playStart + (s.clipLength - s.time) / s.speed;
+            return this[animation] != null;
         }
     }
 }

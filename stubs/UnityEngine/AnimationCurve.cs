@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.AnimationCurve (Unity 4 API), plain maths done for real.
-using System;
 using System.Linq;
 
 namespace UnityEngine
@@ -24,13 +23,6 @@ namespace UnityEngine
         {
             get { return (Keyframe[])m_Keys.Clone(); }
             set { m_Keys = Sorted(value); }
-        }
-
-        public int length { get { return m_Keys.Length; } }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Keys[index]; }
         }
 
         public float Evaluate(float time)
@@ -69,36 +61,6 @@ namespace UnityEngine
             float h01 = -2f * s3 + 3f * s2;
             float h11 = s3 - s2;
             return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
-        }
-
-        // The index of the new key, or -1 when a key already sits at that time.
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Length && m_Keys[index].time < key.time)
-            {
-                index++;
-            }
-            if (index < m_Keys.Length && m_Keys[index].time == key.time)
-            {
-                return -1;
-            }
-            Keyframe[] grown = new Keyframe[m_Keys.Length + 1];
-            Array.Copy(m_Keys, 0, grown, 0, index);
-            grown[index] = key;
-            Array.Copy(m_Keys, index, grown, index + 1, m_Keys.Length - index);
-            m_Keys = grown;
-            return index;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-            {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            }
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)

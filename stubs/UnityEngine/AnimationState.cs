@@ -6,8 +6,6 @@ namespace UnityEngine
     {
         internal string clipName;
         internal float clipLength = 1f;
-        internal bool playing;
-        internal float playStart;
 
         public float time { get; set; }
 

@@ -10,31 +10,6 @@ namespace UnityEngine
             get { return Engine.loadedLevelName; }
         }
 
-        public static int loadedLevel
-        {
-            get { return Engine.loadedLevel; }
-        }
-
-        public static int levelCount
-        {
-            get { return Engine.SceneCount; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isLoadingLevel
-        {
-            get { return false; }
-        }
-
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.WindowsPlayer; }
@@ -49,20 +24,6 @@ namespace UnityEngine
         {
             get { return Folder("persistent"); }
         }
-
-        public static string temporaryCachePath
-        {
-            get { return Folder("cache"); }
-        }
-
-        public static string unityVersion
-        {
-            get { return "4.6.0f3"; }
-        }
-
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         static string Folder(string name)
         {

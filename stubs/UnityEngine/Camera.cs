@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
-
         public float depth { get; set; }
 
         public bool orthographic { get; set; }

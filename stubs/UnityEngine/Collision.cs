@@ -4,8 +4,6 @@ namespace UnityEngine
     public class Collision
     {
         internal Collider colliderValue;
-        internal Vector3 relativeVelocityValue;
-        internal ContactPoint[] contactsValue = new ContactPoint[0];
 
         public Collider collider
         {
@@ -15,26 +13,6 @@ namespace UnityEngine
         public GameObject gameObject
         {
             get { return this.colliderValue == null ? null : this.colliderValue.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return this.colliderValue == null ? null : this.colliderValue.transform; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return this.colliderValue == null ? null : this.colliderValue.attachedRigidbody; }
-        }
-
-        public Vector3 relativeVelocity
-        {
-            get { return this.relativeVelocityValue; }
-        }
-
-        public ContactPoint[] contacts
-        {
-            get { return this.contactsValue; }
         }
     }
 }

@@ -135,7 +135,7 @@ namespace UnityEngine
             {
                 return;
             }
-            object argument = trigger ? (object)other : Describe(self, other);
+            object argument = trigger ? (object)other : new Collision { colliderValue = other };
             GameObject own = self.gameObject;
             Rigidbody body = self.attachedRigidbody;
             Deliver(own, message, argument);
@@ -159,29 +159,6 @@ namespace UnityEngine
                     Engine.Call(mb, message, argument);
                 }
             }
-        }
-
-        static Collision Describe(Collider self, Collider other)
-        {
-            Bounds mine = self.WorldBounds(), theirs = other.WorldBounds();
-            Vector3 lo = Vector3.Max(mine.min, theirs.min), hi = Vector3.Min(mine.max, theirs.max);
-            Vector3 normal = (mine.center - theirs.center).normalized;
-            Rigidbody selfBody = self.attachedRigidbody, otherBody = other.attachedRigidbody;
-            Vector3 selfVelocity = selfBody != null ? selfBody.velocity : Vector3.zero;
-            Vector3 otherVelocity = otherBody != null ? otherBody.velocity : Vector3.zero;
-            ContactPoint contact = new ContactPoint
-            {
-                pointValue = (lo + hi) * 0.5f,
-                normalValue = normal == Vector3.zero ? Vector3.up : normal,
-                thisColliderValue = self,
-                otherColliderValue = other
-            };
-            return new Collision
-            {
-                colliderValue = other,
-                relativeVelocityValue = otherVelocity - selfVelocity,
-                contactsValue = new[] { contact }
-            };
         }
     }
 }

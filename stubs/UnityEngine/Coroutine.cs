@@ -43,14 +43,5 @@ namespace UnityEngine
         {
             get { return this.done; }
         }
-
-        public float progress
-        {
-            get { return this.done ? 1f : 0f; }
-        }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
     }
 }

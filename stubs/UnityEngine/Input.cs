@@ -96,11 +96,7 @@ namespace UnityEngine
             return axes.TryGetValue(axisName, out value) ? value : 0f;
         }
 
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-
         public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
-
-        public static bool GetButtonDown(string buttonName) { return GetButton(buttonName) && !WasButton(buttonName); }
 
         public static bool GetButtonUp(string buttonName) { return !GetButton(buttonName) && WasButton(buttonName); }
 
@@ -108,11 +104,6 @@ namespace UnityEngine
         {
             float value;
             return axesBefore.TryGetValue(name, out value) && value != 0f;
-        }
-
-        public static bool anyKey
-        {
-            get { return held.Count > 0 || mouseNow[0] || mouseNow[1] || mouseNow[2]; }
         }
 
         public static bool anyKeyDown

@@ -72,12 +72,6 @@ namespace UnityEngine
 
         public void SetFloat(string propertyName, float value) { this.floats[propertyName] = value; }
 
-        public float GetFloat(string propertyName)
-        {
-            float value;
-            return this.floats.TryGetValue(propertyName, out value) ? value : 0f;
-        }
-
         public void SetColor(string propertyName, Color color) { this.colors[propertyName] = color; }
 
         public Color GetColor(string propertyName)

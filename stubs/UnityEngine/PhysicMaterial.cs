@@ -6,10 +6,5 @@ namespace UnityEngine
         public PhysicMaterial()
         {
         }
-
-        public PhysicMaterial(string name)
-        {
-            this.name = name;
-        }
     }
 }

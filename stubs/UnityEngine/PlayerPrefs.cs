@@ -39,16 +39,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            values.Clear();
-            Save();
-        }
-
-        public static void SetInt(string key, int value) { Set(key, value); }
-
-        public static void SetFloat(string key, float value) { Set(key, value); }
-
         public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }

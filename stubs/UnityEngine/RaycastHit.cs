@@ -35,10 +35,5 @@ namespace UnityEngine
         {
             get { return this.colliderValue == null ? null : this.colliderValue.transform; }
         }
-
-        public Rigidbody rigidbody
-        {
-            get { return this.colliderValue == null ? null : this.colliderValue.attachedRigidbody; }
-        }
     }
 }

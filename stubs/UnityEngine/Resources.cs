@@ -12,18 +12,11 @@ namespace UnityEngine
 
         public TextAsset() : this(new byte[0]) { }
 
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
-
         internal TextAsset(byte[] data) { this.data = data; }
 
         public string text
         {
             get { return Encoding.UTF8.GetString(this.data).TrimStart('\uFEFF'); }
-        }
-
-        public byte[] bytes
-        {
-            get { return this.data; }
         }
 
         public override string ToString() { return this.text; }
@@ -85,13 +78,6 @@ namespace UnityEngine
             TextAsset asset = new TextAsset(File.ReadAllBytes(folder));
             asset.name = parts[parts.Length - 1];
             return asset;
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.done = true;
-            return op;
         }
     }
 }

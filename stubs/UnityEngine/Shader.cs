@@ -34,13 +34,6 @@ namespace UnityEngine
 
         public static void SetGlobalFloat(string propertyName, float value) { globalFloats[propertyName] = value; }
 
-        /// <summary>The engine's own read of a global (tests, host): 0 when never set.</summary>
-        internal static float GetGlobalFloat(string propertyName)
-        {
-            float value;
-            return globalFloats.TryGetValue(propertyName, out value) ? value : 0f;
-        }
-
         internal static void Reset()
         {
             globalFloats.Clear();

@@ -1,5 +1,5 @@
 // Stand-in for the Unity 4 shortcut properties of Component and GameObject (renderer, rigidbody, collider,
-// camera, animation, audio, particleSystem, hingeJoint, light): the first such component on the object.
+// camera, animation, particleSystem, hingeJoint): the first such component on the object.
 namespace UnityEngine
 {
     public partial class Component
@@ -14,13 +14,9 @@ namespace UnityEngine
 
         public Animation animation { get { return this.go == null ? null : this.go.animation; } }
 
-        public AudioSource audio { get { return this.go == null ? null : this.go.audio; } }
-
         public ParticleSystem particleSystem { get { return this.go == null ? null : this.go.particleSystem; } }
 
         public HingeJoint hingeJoint { get { return this.go == null ? null : this.go.hingeJoint; } }
-
-        public Light light { get { return this.go == null ? null : this.go.light; } }
     }
 
     public sealed partial class GameObject
@@ -35,12 +31,8 @@ namespace UnityEngine
 
         public Animation animation { get { return this.GetComponent<Animation>(); } }
 
-        public AudioSource audio { get { return this.GetComponent<AudioSource>(); } }
-
         public ParticleSystem particleSystem { get { return this.GetComponent<ParticleSystem>(); } }
 
         public HingeJoint hingeJoint { get { return this.GetComponent<HingeJoint>(); } }
-
-        public Light light { get { return this.GetComponent<Light>(); } }
     }
 }

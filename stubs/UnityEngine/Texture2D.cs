@@ -28,11 +28,6 @@ namespace UnityEngine
             }
         }
 
-        public TextureFormat format
-        {
-            get { return this.textureFormat; }
-        }
-
         internal override Object CloneAsset()
         {
             Texture2D copy = (Texture2D)base.CloneAsset();

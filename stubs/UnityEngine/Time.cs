@@ -18,11 +18,6 @@ namespace UnityEngine
 
         public static float unscaledTime { get; private set; }
 
-        public static float smoothDeltaTime
-        {
-            get { return frameDelta; }
-        }
-
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static float fixedTime { get; private set; }
@@ -40,10 +35,6 @@ namespace UnityEngine
         }
 
         public static int frameCount { get; private set; }
-
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-
-        public static int captureFramerate { get; set; }
 
         internal static void Reset()
         {

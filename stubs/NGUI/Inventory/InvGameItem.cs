@@ -27,18 +27,11 @@ public class InvGameItem
     public Quality quality = Quality.Plain;
     public int itemLevel = 1;
 
-    private int mID;
     private InvBaseItem mBaseItem;
 
     public InvGameItem(int id, InvBaseItem bi)
     {
-        this.mID = id;
         this.mBaseItem = bi;
-    }
-
-    public int id
-    {
-        get { return this.mID; }
     }
 
     public InvBaseItem baseItem
