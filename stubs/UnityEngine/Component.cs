@@ -39,8 +39,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag) { return this.go.CompareTag(tag); }
-
         public T GetComponent<T>() where T : class { return this.go.GetComponent<T>(); }
 
         public Component GetComponent(Type type) { return this.go.GetComponent(type); }
@@ -49,11 +47,7 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() where T : class { return this.go.GetComponents<T>(); }
 
-        public Component[] GetComponents(Type type) { return this.go.GetComponents(type); }
-
         public T GetComponentInChildren<T>() where T : class { return this.go.GetComponentInChildren<T>(); }
-
-        public Component GetComponentInChildren(Type type) { return this.go.GetComponentInChildren(type); }
 
         public T[] GetComponentsInChildren<T>() where T : class { return this.go.GetComponentsInChildren<T>(); }
 
@@ -61,11 +55,7 @@ namespace UnityEngine
 
         public Component[] GetComponentsInChildren(Type type) { return this.go.GetComponentsInChildren(type); }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return this.go.GetComponentsInChildren(type, includeInactive); }
-
         public T GetComponentInParent<T>() where T : class { return this.go.GetComponentInParent<T>(); }
-
-        public Component GetComponentInParent(Type type) { return this.go.GetComponentInParent(type); }
 
         public T[] GetComponentsInParent<T>() where T : class { return this.go.GetComponentsInParent<T>(); }
 

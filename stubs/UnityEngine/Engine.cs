@@ -40,7 +40,6 @@ namespace UnityEngine
         static float fixedAccumulator;
 
         internal static string loadedLevelName = "";
-        internal static int loadedLevel = -1;
 
         sealed class InvokeEntry
         {
@@ -81,7 +80,6 @@ namespace UnityEngine
             pendingOperation = null;
             fixedAccumulator = 0f;
             loadedLevelName = "";
-            loadedLevel = -1;
             QuitRequested = false;
             DebugBuild = debugBuild;
             DataFolder = dataFolder;
@@ -105,11 +103,6 @@ namespace UnityEngine
         {
             scenes.RemoveAll(s => s.Key == name);
             scenes.Add(new KeyValuePair<string, Action>(name, builder));
-        }
-
-        public static int SceneCount
-        {
-            get { return scenes.Count; }
         }
 
         /// <summary>Makes a GameObject tree an asset: out of the scene, kept across loads, never awake; Instantiate copies it.</summary>
@@ -294,12 +287,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (go.GetComponent(require.m_Type0) == null)
                 {
-                    if (required != null && go.GetComponent(required) == null)
-                    {
-                        AddComponent(go, required);
-                    }
+                    AddComponent(go, require.m_Type0);
                 }
             }
             Component c = CreateComponent(go, type);
@@ -506,7 +496,7 @@ namespace UnityEngine
             IEnumerator routine = Run(mb, m, Arguments(m, arg)) as IEnumerator;
             if (routine != null && !mb.destroyed)
             {
-                StartCoroutine(mb, routine, name);
+                StartCoroutine(mb, routine);
             }
             return true;
         }
@@ -616,9 +606,9 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- coroutines and Invoke
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            Coroutine co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -738,11 +728,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(e => e.owner == (object)owner && (method == null || e.method == method));
         }
 
         static void RunInvokes()
@@ -927,8 +912,6 @@ namespace UnityEngine
                 }
             }
             loadedLevelName = scenes[index].Key;
-            loadedLevel = index;
-            Time.LevelLoaded();
             BeginBuild();
             try
             {

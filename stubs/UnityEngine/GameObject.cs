@@ -68,12 +68,6 @@ namespace UnityEngine
             }
         }
 
-        public bool active
-        {
-            get { return this.activeInHierarchy; }
-            set { this.SetActive(value); }
-        }
-
         public void SetActive(bool value)
         {
             if (this.activeSelfFlag == value)
@@ -82,8 +76,6 @@ namespace UnityEngine
             }
             Engine.ChangeActivation(this, () => this.activeSelfFlag = value);
         }
-
-        public bool CompareTag(string tag) { return this.objectTag == tag; }
 
         public T AddComponent<T>() where T : Component { return (T)this.AddComponent(typeof(T)); }
 

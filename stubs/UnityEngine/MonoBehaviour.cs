@@ -8,14 +8,14 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
         public Coroutine StartCoroutine(string methodName) { return this.StartCoroutine(methodName, null); }
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
             IEnumerator routine = Engine.CallByName(this, methodName, value) as IEnumerator;
-            return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
+            return routine == null ? null : Engine.StartCoroutine(this, routine);
         }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }

@@ -18,8 +18,6 @@ namespace UnityEngine
             set { this.SetName(value); }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         internal virtual string GetName() { return this.objectName; }
 
         internal virtual void SetName(string value) { this.objectName = value; }
@@ -95,10 +93,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyObject(Object obj) { Destroy(obj); }
-
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -142,16 +136,5 @@ namespace UnityEngine
         {
             return (T[])FindObjectsOfType(typeof(T));
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSave = 4,
-        NotEditable = 8,
-        HideAndDontSave = 13
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         static float frameDelta;
         static bool inFixedStep;
-        static float levelLoadTime;
 
         public static float time { get; private set; }
 
@@ -29,16 +28,11 @@ namespace UnityEngine
             get { return unscaledTime; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return time - levelLoadTime; }
-        }
-
         public static int frameCount { get; private set; }
 
         internal static void Reset()
         {
-            time = unscaledTime = fixedTime = frameDelta = unscaledDeltaTime = levelLoadTime = 0f;
+            time = unscaledTime = fixedTime = frameDelta = unscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
@@ -63,11 +57,6 @@ namespace UnityEngine
         internal static void EndFixedStep()
         {
             inFixedStep = false;
-        }
-
-        internal static void LevelLoaded()
-        {
-            levelLoadTime = time;
         }
     }
 }

@@ -111,8 +111,6 @@ namespace UnityEngine
             set { this.SetParent(value, true); }
         }
 
-        public void SetParent(Transform newParent) { this.SetParent(newParent, true); }
-
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (this.parentTransform == newParent)
@@ -213,60 +211,19 @@ namespace UnityEngine
             return false;
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in new List<Transform>(this.children))
-            {
-                child.parent = null;
-            }
-        }
-
-        public int GetSiblingIndex() { return this.parentTransform == null ? 0 : this.parentTransform.children.IndexOf(this); }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (this.parentTransform != null)
-            {
-                List<Transform> list = this.parentTransform.children;
-                list.Remove(this);
-                list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-            }
-        }
-
-        public void SetAsFirstSibling() { this.SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { this.SetSiblingIndex(int.MaxValue); }
-
         public Vector3 TransformPoint(Vector3 position) { return this.localToWorldMatrix.MultiplyPoint3x4(position); }
-
-        public Vector3 TransformPoint(float x, float y, float z) { return this.TransformPoint(new Vector3(x, y, z)); }
 
         public Vector3 InverseTransformPoint(Vector3 position) { return this.worldToLocalMatrix.MultiplyPoint3x4(position); }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return this.InverseTransformPoint(new Vector3(x, y, z)); }
-
         public Vector3 TransformDirection(Vector3 direction) { return this.rotation * direction; }
 
-        public Vector3 TransformDirection(float x, float y, float z) { return this.TransformDirection(new Vector3(x, y, z)); }
-
         public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(this.rotation) * direction; }
-
-        public Vector3 InverseTransformDirection(float x, float y, float z) { return this.InverseTransformDirection(new Vector3(x, y, z)); }
 
         public void Translate(Vector3 translation) { this.Translate(translation, Space.Self); }
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
             this.position += relativeTo == Space.World ? translation : this.TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) { this.Translate(new Vector3(x, y, z), Space.Self); }
-
-        public void Translate(float x, float y, float z, Space relativeTo) { this.Translate(new Vector3(x, y, z), relativeTo); }
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            this.position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
         }
 
         public void Rotate(Vector3 eulerAngles) { this.Rotate(eulerAngles, Space.Self); }
@@ -288,30 +245,12 @@ namespace UnityEngine
 
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { this.Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
 
-        public void Rotate(Vector3 axis, float angle) { this.Rotate(axis, angle, Space.Self); }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-            {
-                this.localRotation = this.localRot * Quaternion.AngleAxis(angle, axis);
-            }
-            else
-            {
-                this.rotation = Quaternion.AngleAxis(angle, axis) * this.rotation;
-            }
-        }
-
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             this.position = point + q * (this.position - point);
             this.rotation = q * this.rotation;
         }
-
-        public void LookAt(Transform target) { this.LookAt(target.position, Vector3.up); }
-
-        public void LookAt(Transform target, Vector3 worldUp) { this.LookAt(target.position, worldUp); }
 
         public void LookAt(Vector3 worldPosition) { this.LookAt(worldPosition, Vector3.up); }
 
