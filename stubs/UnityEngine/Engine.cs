@@ -417,7 +417,7 @@ namespace UnityEngine
                         }
                         if (mb != null)
                         {
-                            StopCoroutines(mb, co => true);
+                            StopCoroutines(mb);
                         }
                     }
                 }
@@ -708,11 +708,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (co.owner == (object)owner && match(co))
+                if (co.owner == (object)owner)
                 {
                     co.done = true;
                     coroutines.Remove(co);
@@ -836,7 +836,7 @@ namespace UnityEngine
                 if (mb != null)
                 {
                     behaviours.Remove(mb);
-                    StopCoroutines(mb, co => true);
+                    StopCoroutines(mb);
                 }
             }
             else
@@ -860,7 +860,7 @@ namespace UnityEngine
                     if (mb != null)
                     {
                         behaviours.Remove(mb);
-                        StopCoroutines(mb, co => true);
+                        StopCoroutines(mb);
                     }
                 }
             }
