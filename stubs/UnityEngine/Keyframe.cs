@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Keyframe (Unity 4 API), plain maths done for real.
-
+// Stand-in for UnityEngine.Keyframe (Unity 4 API): one key of an AnimationCurve, its time, value and tangents.
 namespace UnityEngine
 {
     public struct Keyframe

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Space (Unity 4 API), plain maths done for real.
-
+// Stand-in for UnityEngine.Space (Unity 4 API): the space Transform.Translate and Rotate work in.
 namespace UnityEngine
 {
     public enum Space
