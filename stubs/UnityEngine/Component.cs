@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         internal GameObject go;
         internal bool awoken;
-        internal int creationOrder;
 
         public GameObject gameObject
         {

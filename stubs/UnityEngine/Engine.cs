@@ -32,7 +32,6 @@ namespace UnityEngine
         static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
-        static int creationCounter;
         static int building;
         static bool inFrame;
         static int pendingLevel = -1;
@@ -191,7 +190,6 @@ namespace UnityEngine
 
         internal static void RegisterGameObject(GameObject go)
         {
-            go.creationOrder = ++creationCounter;
             gameObjects.Add(go);
         }
 
@@ -309,7 +307,6 @@ namespace UnityEngine
                 Cloner.FillSerializedDefaults(c);
             }
             c.go = go;
-            c.creationOrder = ++creationCounter;
             go.components.Add(c);
             if (!go.isPrefab)
             {

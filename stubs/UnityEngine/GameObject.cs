@@ -10,7 +10,6 @@ namespace UnityEngine
         internal bool activeSelfFlag = true;
         internal bool keepOnLoad;
         internal bool isPrefab;
-        internal int creationOrder;
         string objectTag = "Untagged";
 
         public GameObject() : this("New Game Object") { }

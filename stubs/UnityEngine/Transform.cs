@@ -19,22 +19,20 @@ namespace UnityEngine
         public Vector3 localPosition
         {
             get { return this.localPos; }
-            set { this.localPos = value; this.hasChanged = true; }
+            set { this.localPos = value; }
         }
 
         public Quaternion localRotation
         {
             get { return this.localRot; }
-            set { this.localRot = value; this.hasChanged = true; }
+            set { this.localRot = value; }
         }
 
         public Vector3 localScale
         {
             get { return this.localScl; }
-            set { this.localScl = value; this.hasChanged = true; }
+            set { this.localScl = value; }
         }
-
-        public bool hasChanged { get; set; }
 
         public Vector3 position
         {
