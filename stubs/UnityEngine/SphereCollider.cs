@@ -34,15 +34,10 @@ namespace UnityEngine
         internal override bool CastRay(Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
         {
             Vector3 point;
-            return this.Cast(origin, direction, 0f, maxDistance, out distance, out point, out normal);
+            return this.CastSphere(origin, direction, 0f, maxDistance, out distance, out point, out normal);
         }
 
         internal override bool CastSphere(Vector3 origin, Vector3 direction, float radius, float maxDistance, out float distance, out Vector3 point, out Vector3 normal)
-        {
-            return this.Cast(origin, direction, radius, maxDistance, out distance, out point, out normal);
-        }
-
-        bool Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, out float distance, out Vector3 point, out Vector3 normal)
         {
             distance = 0f;
             point = Vector3.zero;
