@@ -64,7 +64,7 @@ namespace UnityEngine
 
         static List<Camera> Enabled()
         {
-            List<Camera> cameras = Engine.AllComponents<Camera>();
+            List<Camera> cameras = new List<Camera>(Engine.AllComponents<Camera>());
             cameras.RemoveAll(c => !c.enabled || !c.gameObject.activeInHierarchy);
             return cameras;
         }
