@@ -79,14 +79,7 @@ namespace UnityEngine
                     return new Bounds(this.transform.position, Vector3.zero);
                 }
                 Bounds local = mesh.bounds;
-                Matrix4x4 m = this.transform.localToWorldMatrix;
-                Vector3 min = local.min, max = local.max;
-                Bounds world = new Bounds(m.MultiplyPoint3x4(min), Vector3.zero);
-                for (int i = 1; i < 8; i++)
-                {
-                    world.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
-                }
-                return world;
+                return Collider.TransformBounds(this.transform.localToWorldMatrix, local.min, local.max);
             }
         }
     }
