@@ -142,6 +142,27 @@ namespace UnityEngine
             return axis >= 0 && entry >= 0f && entry <= exit && entry <= maxDistance;
         }
 
+        /// <summary>Narrows [enter, exit] (distances along a ray) to the stretch inside a box (min, max) in some space;
+        /// false when no part of it is inside.</summary>
+        internal static bool ClipToBox(Vector3 origin, Vector3 direction, Vector3 min, Vector3 max, ref float enter, ref float exit)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(direction[i]) < 1e-12f)
+                {
+                    if (origin[i] < min[i] || origin[i] > max[i])
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (min[i] - origin[i]) / direction[i], t2 = (max[i] - origin[i]) / direction[i];
+                enter = Mathf.Max(enter, Mathf.Min(t1, t2));
+                exit = Mathf.Min(exit, Mathf.Max(t1, t2));
+            }
+            return enter <= exit;
+        }
+
         /// <summary>The world box around a local box under a matrix.</summary>
         internal static Bounds TransformBounds(Matrix4x4 matrix, Vector3 min, Vector3 max)
         {

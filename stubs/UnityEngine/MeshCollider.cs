@@ -77,21 +77,7 @@ namespace UnityEngine
             Vector3 d = toLocal.MultiplyVector(direction);
             // The part of the ray inside the mesh's box; triangles whose boxes miss that segment's box are skipped.
             float enter = 0f, exit = maxDistance;
-            for (int i = 0; i < 3; i++)
-            {
-                if (Mathf.Abs(d[i]) < 1e-12f)
-                {
-                    if (o[i] < this.localMin[i] || o[i] > this.localMax[i])
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (this.localMin[i] - o[i]) / d[i], t2 = (this.localMax[i] - o[i]) / d[i];
-                enter = Mathf.Max(enter, Mathf.Min(t1, t2));
-                exit = Mathf.Min(exit, Mathf.Max(t1, t2));
-            }
-            if (enter > exit)
+            if (!ClipToBox(o, d, this.localMin, this.localMax, ref enter, ref exit))
             {
                 return false;
             }

@@ -126,7 +126,8 @@ namespace UnityEngine
                 }
                 Bounds box = collider.WorldBounds();
                 box.Expand(radius * 2f + 1e-3f);
-                if (!SegmentTouches(box, origin, direction, maxDistance))
+                float enter = 0f, exit = maxDistance;
+                if (!Collider.ClipToBox(origin, direction, box.min, box.max, ref enter, ref exit))
                 {
                     continue;
                 }
@@ -149,28 +150,6 @@ namespace UnityEngine
             }
             hits.Sort((a, b) => a.distanceValue.CompareTo(b.distanceValue));
             return hits;
-        }
-
-        /// <summary>Whether the ray's first maxDistance units pass through (or start in) a box.</summary>
-        static bool SegmentTouches(Bounds box, Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            Vector3 min = box.min, max = box.max;
-            float enter = 0f, exit = maxDistance;
-            for (int i = 0; i < 3; i++)
-            {
-                if (Mathf.Abs(direction[i]) < 1e-12f)
-                {
-                    if (origin[i] < min[i] || origin[i] > max[i])
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (min[i] - origin[i]) / direction[i], t2 = (max[i] - origin[i]) / direction[i];
-                enter = Mathf.Max(enter, Mathf.Min(t1, t2));
-                exit = Mathf.Min(exit, Mathf.Max(t1, t2));
-            }
-            return enter <= exit;
         }
 
         // ---------------------------------------------------------------- collision filters
