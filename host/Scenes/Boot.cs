@@ -104,7 +104,7 @@ namespace Host
             GameObject background = Build.Child(panel, "Background");
             foreach (string key in texts)
             {
-                Text(background, key, key);
+                Build.Text(background, key, key);
             }
             foreach (var button in buttons)
             {
@@ -120,21 +120,13 @@ namespace Host
             return go;
         }
 
-        /// <summary>A fixed text: a label showing its key's text in the current language.</summary>
-        static UILabel Text(GameObject parent, string name, string key)
-        {
-            UILabel label = Build.Label(parent, name, "");
-            label.gameObject.AddComponent<UILocalize>().key = key;
-            return label;
-        }
-
         /// <summary>A button with its caption (none for a null key), calling a method of GameGUI or of the target.</summary>
         static UIButton Button(GameObject parent, string name, string key, string method, MonoBehaviour target = null)
         {
             UIButton button = Build.Button(parent, name, method == null ? null : target ?? gui, method);
             if (key != null)
             {
-                Text(button.gameObject, "Label", key);
+                Build.Text(button.gameObject, "Label", key);
             }
             return button;
         }
@@ -202,14 +194,14 @@ namespace Host
                 check.SaveSlot = slot;
                 check.savedPlayer = Build.Child(card, "Saved");
                 check.emptySlot = Build.Child(card, "Empty");
-                Text(check.emptySlot, "profile_empty", "profile_empty");
-                Text(check.emptySlot, "profile_new", "profile_new");
+                Build.Text(check.emptySlot, "profile_empty", "profile_empty");
+                Build.Text(check.emptySlot, "profile_new", "profile_new");
                 for (int i = 0; i < kinds.Length; i++)
                 {
                     GameObject row = i < 4 ? check.savedPlayer : Build.Child(check.savedPlayer, captions[i - 4]);
                     if (i >= 4)
                     {
-                        Text(row, "Caption", captions[i - 4]);
+                        Build.Text(row, "Caption", captions[i - 4]);
                     }
                     Info(row, kinds[i].ToString(), kinds[i], slot);
                 }
@@ -231,7 +223,7 @@ namespace Host
             string[] fields = { "PlayerName", "CompanyName", "CityName" };
             for (int i = 0; i < fields.Length; i++)
             {
-                Text(card, fields[i] + "Caption", "create_" + fields[i].Replace("Name", "_name").ToLowerInvariant());
+                Build.Text(card, fields[i] + "Caption", "create_" + fields[i].Replace("Name", "_name").ToLowerInvariant());
                 Build.Child(card, fields[i]).AddComponent<UIInput>().gameObject.AddComponent<ChangeLabelOnPlayerCard>().playerInfo = (Kind)i;
             }
             GameObject photo = Info(card, "Photo", Kind.CurrentPlayerPhoto).gameObject;
@@ -239,7 +231,7 @@ namespace Host
             // The colour strip spans 430 x 62 units from its top-left corner, here the middle of the screen.
             GameObject colors = Build.Child(card, "ColorPicker");
             colors.AddComponent<UISprite>();
-            Text(colors, "Caption", "create_color");
+            Build.Text(colors, "Caption", "create_color");
             ColorPicker picker = colors.AddComponent<ColorPicker>();
             picker.texColorPicker = Build.Child(colors, "Colors", new Vector3(-215f, 31f, 0f)).AddComponent<UITexture>();
             picker.texColorPicker.mainTexture = Resources.Load<Texture2D>("Interface/color_picker");
@@ -259,19 +251,19 @@ namespace Host
             GameObject panel = Panel(camera, "Settings", new[] { "settings_title" }, ("btn_Back", "btn_back", "ForgroundUnloadForground"));
             GameObject background = panel.transform.GetChild(0).gameObject;
             GameObject options = Build.Child(background, "Options");
-            Text(options, "settings_volume", "settings_volume");
+            Build.Text(options, "settings_volume", "settings_volume");
             SettingControl(options, "Volume", Setting.MasterVol).gameObject.AddComponent<UISlider>();
             foreach (var (name, type) in new[] { ("InnerArm", Setting.InvertAxisInnerArm), ("OuterArm", Setting.InvertAxisOuterArm), ("Bucket", Setting.InvertAxisBucket) })
             {
                 GameObject row = Build.Child(options, name);
-                Text(row, "Caption", "settings_invert_" + name.Replace("Arm", "_arm").ToLowerInvariant());
+                Build.Text(row, "Caption", "settings_invert_" + name.Replace("Arm", "_arm").ToLowerInvariant());
                 OnOffPair(row, "ButtonOn", "ButtonOff", type);
             }
-            Text(options, "settings_language", "settings_language");
+            Build.Text(options, "settings_language", "settings_language");
             UIPopupList language = SettingControl(options, "Language", Setting.Language).gameObject.AddComponent<UIPopupList>();
             language.items = new List<string> { "English", "Deutsch", "Français" };
             language.value = language.items[0];
-            Text(options, "settings_graphics", "settings_graphics");
+            Build.Text(options, "settings_graphics", "settings_graphics");
             UIPopupList graphics = SettingControl(options, "Graphics", Setting.GraphicsQuality).gameObject.AddComponent<UIPopupList>();
             graphics.items = new List<string>(QualitySettings.names);
             graphics.value = graphics.items[QualitySettings.GetQualityLevel()];
@@ -295,12 +287,12 @@ namespace Host
             }
             help.labelExtrasKeyboardTitle = Build.Label(help.objExtrasKeyboard, "Title", "");
             help.objAzertyCheckBox = Build.Child(controls, "CheckboxToggle");
-            Text(help.objAzertyCheckBox, "Caption", "settings_azerty");
+            Build.Text(help.objAzertyCheckBox, "Caption", "settings_azerty");
             OnOffPair(help.objAzertyCheckBox, "CheckboxOn", "CheckboxOff", Setting.AzertyCheckBox);
             Info(controls, "Scheme", Kind.CurrentInputScheme);
             help.objInputSchemePopup = Build.Child(controls, "SchemePopup");
             help.objInputSchemePopup.SetActive(false);
-            Text(help.objInputSchemePopup, "controls_title", "controls_title");
+            Build.Text(help.objInputSchemePopup, "controls_title", "controls_title");
             Button(help.objInputSchemePopup, "btn_Prev", null, "OnPrevScheme", help);
             Button(help.objInputSchemePopup, "btn_Next", null, "OnNextScheme", help);
             Button(help.objInputSchemePopup, "btn_Cancel", "btn_cancel", "OnCancelInputScheme", help);

@@ -2,7 +2,6 @@
 // briefing with its vehicle sets, the in-game HUD and sheets, and the results.
 using System.Collections.Generic;
 using System.Linq;
-using MiniJSON;
 using UnityEngine;
 using Kind = ChangeLabelOnPlayerCard.PlayerInfo;
 
@@ -36,7 +35,7 @@ namespace Host
             for (int i = 0; i < regions.Length; i++)
             {
                 GameObject world = Build.Child(scroll, "World_" + regions[i], new Vector3(Screen.width * i, 0f, 0f));
-                Text(world, "Region", "map_region_" + regions[i].ToLowerInvariant());
+                Build.Text(world, "Region", "map_region_" + regions[i].ToLowerInvariant());
                 cities.pivotRegions[i] = world.transform;
             }
             foreach (string scene in MissionScenes())
@@ -73,7 +72,7 @@ namespace Host
             Info(background, "TimeLimit", Kind.CurrentLevelTime);
             LevelStars(background, false);
             Build.Child(background, "Picture").AddComponent<UITexture>().gameObject.AddComponent<SetLevelTexture>();
-            List<string> vehicles = Catalogue("db_tools", "Vehicles", "name");
+            List<string> vehicles = Build.JsonList("db_tools", "Vehicles").Select(vehicle => (string)vehicle["name"]).ToList();
             VehicleCheck[] sets = new VehicleCheck[3];
             foreach (int number in new[] { 2, 1, 0 })
             {
@@ -84,9 +83,9 @@ namespace Host
                 GameObject[] selection = Marks(set.gameObject, "Selected", "NotSelected");
                 set.ActiveSelection = selection[0];
                 set.InActiveSelection = selection[1];
-                set.CantSelectError = Text(set.gameObject, "CantSelect", "briefing_cant_select").gameObject;
-                set.labelSelectVehicleSet = Text(set.gameObject, "SelectSet", "briefing_select_set").gameObject;
-                set.labelVehicleSet = Text(set.gameObject, "VehicleSet", "briefing_vehicle_set").gameObject;
+                set.CantSelectError = Build.Text(set.gameObject, "CantSelect", "briefing_cant_select").gameObject;
+                set.labelSelectVehicleSet = Build.Text(set.gameObject, "SelectSet", "briefing_select_set").gameObject;
+                set.labelVehicleSet = Build.Text(set.gameObject, "VehicleSet", "briefing_vehicle_set").gameObject;
                 set.VehicalSpots = new VehicleSpot[4];
                 for (int i = 0; i < 4; i++)
                 {
@@ -119,8 +118,8 @@ namespace Host
             GameObject help = Hidden(hud, "Sheet_Help");
             GameObject status = Hidden(hud, "Sheet_Status");
             Info(info, "Name", Kind.CurrentLevelName);
-            Text(stats, "Caption", "hud_progress");
-            Text(status, "Caption", "hud_status");
+            Build.Text(stats, "Caption", "hud_progress");
+            Build.Text(status, "Caption", "hud_status");
             for (int i = 0; i < 3; i++)
             {
                 Info(info, "Task" + (i + 1), Kind.CurrentLevelTask, i);
@@ -137,14 +136,14 @@ namespace Host
                 ("Bucket", "hud_bucket", Kind.CurrentBucketLoad, "BucketFill"), ("Truck", "hud_truck", Kind.CurrentTruckLoad, "HaulTruckFill") })
             {
                 GameObject row = Build.Child(info, name);
-                Text(row, "Caption", key);
+                Build.Text(row, "Caption", key);
                 GameObject value = Info(row, "Value", kind).gameObject;
                 if (fill != null)
                 {
                     Build.Child(value, fill).AddComponent<UISprite>();
                 }
             }
-            Text(help, "Caption", "hud_help");
+            Build.Text(help, "Caption", "hud_help");
             Info(help, "Help", Kind.CurrentLevelHelp);
             Info(help, "Ctrl", Kind.CtrlOrCmd);
             return hud;
@@ -162,7 +161,7 @@ namespace Host
             gainer.OverstandingInfo = new[] { "progress", "accuracy", "tidiness", "time" }.Select(name =>
             {
                 GameObject row = Build.Child(background, "Result_" + name);
-                Text(row, "Caption", "result_" + name);
+                Build.Text(row, "Caption", "result_" + name);
                 return Build.Label(row, "Value", "").gameObject;
             }).ToArray();
             gainer.labelTaskMoney = new UILabel[3];
@@ -173,16 +172,9 @@ namespace Host
                 gainer.labelTaskMoney[i] = Build.Label(task, "Money", "");
             }
             GameObject total = Build.Child(background, "Total");
-            Text(total, "Caption", "result_total");
+            Build.Text(total, "Caption", "result_total");
             gainer.labelTotalMoney = Build.Label(total, "Money", "");
             return panel;
-        }
-
-        /// <summary>One field of every item of a list in a JSON text asset (e.g. the vehicles' names).</summary>
-        static List<string> Catalogue(string asset, string list, string field)
-        {
-            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>(asset).text) as Dictionary<string, object>;
-            return ((List<object>)root[list]).Select(item => (string)((Dictionary<string, object>)item)[field]).ToList();
         }
     }
 }

@@ -46,9 +46,7 @@ namespace Host
             appearance.FadeTime = 2f;
             appearance.NotASubtsk = true;
             GameObject sign = Build.Child(null, "UpgradeHomeBase", new Vector3(0f, 1.5f, 0f));
-            BoxCollider trigger = sign.AddComponent<BoxCollider>();
-            trigger.isTrigger = true;
-            trigger.size = new Vector3(4f, 2f, 4f);
+            Build.Trigger(sign).size = new Vector3(4f, 2f, 4f);
             sign.AddComponent<Rigidbody>().isKinematic = true;
             UpgradeHomeBase upgrade = sign.AddComponent<UpgradeHomeBase>();
             upgrade.Cost = upgradeCosts[stage - 1];

@@ -31,7 +31,7 @@ namespace Host
         static void TextDecal(string name, Font font, RenderTextToTexture.TypeOfText type, string text)
         {
             GameObject board = new GameObject(name);
-            board.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse"));
+            Build.Rendered(board, "Transparent/Diffuse");
             RenderTextToTexture decal = board.AddComponent<RenderTextToTexture>();
             decal.customFont = font;
             decal.fontCountX = 10;

@@ -2,8 +2,8 @@
 // moves between, and the shop's NGUI root: the sliding vehicle info panel, the tool strip (a child per vehicle id
 // with tools, holding Tool1..N), the buttons wired to Shop's methods and the purchase and congratulation popups.
 using System.Collections.Generic;
-using MiniJSON;
 using UnityEngine;
+using Kind = ChangeLabelOnPlayerCard.PlayerInfo;
 
 namespace Host
 {
@@ -16,11 +16,10 @@ namespace Host
 
         static void ShopScene()
         {
-            TextAsset tools = Resources.Load<TextAsset>("db_tools");
-            List<object> vehicles = (List<object>)((Dictionary<string, object>)Json.Deserialize(tools.text))["Vehicles"];
+            List<Dictionary<string, object>> vehicles = Build.JsonList("db_tools", "Vehicles");
             GameObject showroom = new GameObject("Shop");
             Shop shop = showroom.AddComponent<Shop>();
-            shop.db_tools = tools;
+            shop.db_tools = Resources.Load<TextAsset>("db_tools");
             shop.numVehicles = vehicles.Count;
             shop.transitionTime = 1f;
             for (int i = 1; i <= vehicles.Count; i++)
@@ -48,9 +47,9 @@ namespace Host
             shop.labelVehiclePower = Build.Label(info, "Power", "");
             shop.labelVehicleFuel = Build.Label(info, "Fuel", "");
             shop.labelVehicleCapacity = Build.Label(info, "Capacity", "");
-            shop.labelVehicleStarsNeeded = Build.Label(Caption(info, "StarsNeeded", "shop_stars_needed"), "Stars", "");
+            shop.labelVehicleStarsNeeded = Build.Label(Build.Text(info, "StarsNeeded", "shop_stars_needed").gameObject, "Stars", "");
             shop.buttonBuyVehicle = BuyButton(info, "PurchaseVehicle", shop, "PurchaseVehicle");
-            shop.buttonVehicleOwned = Caption(info, "Owned", "btn_owned");
+            shop.buttonVehicleOwned = Build.Text(info, "Owned", "btn_owned").gameObject;
 
             GameObject toolLineBG = Build.Child(root, "ToolLineBG");
             shop.pivotToolLineBG = toolLineBG.transform;
@@ -62,9 +61,8 @@ namespace Host
             shop.scrollView.canMoveVertically = false;
             GameObject toolLine = Build.Child(scroll, "ToolLine");
             shop.pivotToolLine = toolLine.transform;
-            foreach (object item in vehicles)
+            foreach (Dictionary<string, object> vehicle in vehicles)
             {
-                Dictionary<string, object> vehicle = (Dictionary<string, object>)item;
                 string subtools = vehicle.ContainsKey("possible_subtools") ? (string)vehicle["possible_subtools"] : "";
                 if (subtools == "")
                 {
@@ -78,7 +76,7 @@ namespace Host
                     tool.AddComponent<UISprite>();
                     Build.Label(tool, "ToolName", "");
                     Build.Label(tool, "ToolDesc", "");
-                    Caption(tool, "Owned", "btn_owned");
+                    Build.Text(tool, "Owned", "btn_owned");
                     BuyButton(tool, "Button_Buy", shop, "PurchaseTool").transform.Find("Highlight").gameObject.SetActive(false);
                 }
             }
@@ -91,16 +89,10 @@ namespace Host
             shop.objPopupCongrats = Build.Child(root, "PopupCongrats");
             GameObject clipboard = Build.Child(Build.Child(shop.objPopupCongrats, "Window"), "Clipboard");
             Build.Child(clipboard, "VehicleImage").AddComponent<UITexture>();
-            Caption(clipboard, "Congrats", "shop_congrats");
-            ChangeLabelOnPlayerCard.PlayerInfo[] stats =
+            Build.Text(clipboard, "Congrats", "shop_congrats");
+            foreach (Kind kind in new[] { Kind.ShopVehicleName, Kind.ShopVehicleWeight, Kind.ShopVehiclePower, Kind.ShopVehicleFuel, Kind.ShopVehicleCapacity })
             {
-                ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleName, ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleWeight,
-                ChangeLabelOnPlayerCard.PlayerInfo.ShopVehiclePower, ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleFuel,
-                ChangeLabelOnPlayerCard.PlayerInfo.ShopVehicleCapacity,
-            };
-            foreach (ChangeLabelOnPlayerCard.PlayerInfo kind in stats)
-            {
-                Build.Label(clipboard, kind.ToString(), "").gameObject.AddComponent<ChangeLabelOnPlayerCard>().playerInfo = kind;
+                Info(clipboard, kind.ToString(), kind);
             }
             Build.Button(shop.objPopupCongrats, "PurchaseViewed", shop, "PurchaseViewed");
             shop.objPopupCongrats.SetActive(false);
@@ -114,14 +106,6 @@ namespace Host
             Build.Child(button.gameObject, "Highlight");
             Build.Label(button.gameObject, "Price", "");
             return button;
-        }
-
-        /// <summary>A label showing a translation key's text (NGUI's UILocalize).</summary>
-        static GameObject Caption(GameObject parent, string name, string key)
-        {
-            GameObject caption = Build.Label(parent, name, "").gameObject;
-            caption.AddComponent<UILocalize>().key = key;
-            return caption;
         }
     }
 }

@@ -3,8 +3,7 @@
 // and planing subtask of the jobs JSON), the dump site with its DumpCounter, the drive-and-dump mission
 // controller, the truck unloader, and the prefabs the dirt and particle scripts load by Resources.
 using System.Collections.Generic;
-using System.Reflection;
-using MiniJSON;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -71,19 +70,8 @@ namespace Host
         /// <summary>The subtask types of the job played in this scene (none on a test drive).</summary>
         static List<string> SubtaskTypes(string scene)
         {
-            List<string> types = new List<string>();
-            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
-            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
-            {
-                if ((string)mission["scene"] == scene)
-                {
-                    foreach (Dictionary<string, object> task in (List<object>)mission["subtasks"])
-                    {
-                        types.Add((string)task["type"]);
-                    }
-                }
-            }
-            return types;
+            Dictionary<string, object> mission = MissionData(scene);
+            return mission == null ? new List<string>() : ((List<object>)mission["subtasks"]).Select(task => (string)((Dictionary<string, object>)task)["type"]).ToList();
         }
 
         /// <summary>Where a machine's dig points meet the ground as it stands: its boxes lie there, on the
@@ -113,8 +101,8 @@ namespace Host
         /// <summary>The ground under the truck's unload point.</summary>
         static Vector3 UnloadSpot(MeshDepositor truck)
         {
-            Transform unload = (Transform)typeof(MeshDepositor).GetField("unloadPoint", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(truck);
-            return new Vector3(unload.position.x, 0f, unload.position.z);
+            Vector3 unload = truck.transform.Find("Bed/UnloadPoint").position;
+            return new Vector3(unload.x, 0f, unload.z);
         }
 
         /// <summary>The DigArea object with its renderer and the terrain material (over the whole area, for the
@@ -206,7 +194,7 @@ namespace Host
             go.transform.position = position;
             go.transform.localScale = size;
             go.AddComponent<MeshFilter>().sharedMesh = GridMesh(new Vector3(-0.5f, 0f, -0.5f), 1, 1, 1f, 1f);
-            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse"));
+            Build.Rendered(go, "Transparent/Diffuse");
             return go;
         }
 
@@ -247,7 +235,7 @@ namespace Host
         {
             GameObject site = Box("DumpSite", position, new Vector3(4f, 1f, 4f));
             site.tag = "DontStopDump";
-            site.AddComponent<BoxCollider>().isTrigger = true;
+            Build.Trigger(site);
             DumpCounter counter = site.AddComponent<DumpCounter>();
             if (types.Contains("drive"))
             {
@@ -262,9 +250,9 @@ namespace Host
             else if (types.Contains("dump"))
             {
                 DumpCounterTask task = site.AddComponent<DumpCounterTask>();
-                SetField(task, "dumpCounter", counter);
-                SetField(task, "completionAmount", 10f);
-                SetField(task, "subtask", types.IndexOf("dump"));
+                Build.Serialized(task, "dumpCounter", counter);
+                Build.Serialized(task, "completionAmount", 10f);
+                Build.Serialized(task, "subtask", types.IndexOf("dump"));
             }
         }
 
@@ -273,7 +261,7 @@ namespace Host
         static void TruckUnloaderStation()
         {
             GameObject go = Box("TruckUnloader", UnloaderSpot, new Vector3(6f, 1f, 8f));
-            go.AddComponent<BoxCollider>().isTrigger = true;
+            Build.Trigger(go);
             Build.Child(go, "WayIn");
             go.AddComponent<TruckUnloader>().removeGrass = false;
         }
@@ -287,12 +275,12 @@ namespace Host
             GameObject shower = Build.Child(tool, "EarthShower");
             digger.sanddropParticleSystem = shower.AddComponent<ParticleSystem>();
             shower.AddComponent<EarthShowerController>();
-            Rendered(Build.Child(shower, "RockFall")).AddComponent<RockFallColoriser>();
+            Build.Rendered(Build.Child(shower, "RockFall")).gameObject.AddComponent<RockFallColoriser>();
             if (bucket)
             {
                 GameObject drop = Build.Child(tool, "EarthDrop");
                 digger.earthDrop = drop.AddComponent<EarthDropController>();
-                digger.earthDrop.emitAreaCube = Rendered(Build.Child(drop, "EmitArea")).transform;
+                digger.earthDrop.emitAreaCube = Build.Rendered(Build.Child(drop, "EmitArea")).transform;
             }
             LoadLayers(owner);
         }
@@ -315,20 +303,8 @@ namespace Host
             DirtLoadLayers layers = owner.GetComponent<DirtLoadLayers>();
             for (int i = 0; i < 3; i++)
             {
-                layers.loadLayers.Add(Rendered(Build.Child(owner, "LoadLayer" + i)));
+                layers.loadLayers.Add(Build.Rendered(Build.Child(owner, "LoadLayer" + i)).gameObject);
             }
-        }
-
-        static GameObject Rendered(GameObject go)
-        {
-            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
-            return go;
-        }
-
-        /// <summary>An inspector value the script keeps private.</summary>
-        static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
         /// <summary>The prefabs loaded by Resources: dirt pieces (DirtPieceHandler), dust and rock particles
@@ -364,7 +340,7 @@ namespace Host
             {
                 GameObject system = Build.Child(shared, name);
                 system.AddComponent<ParticleSystem>();
-                system.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Particles/Additive"));
+                Build.Rendered(system, "Particles/Additive");
             }
             assets.ForEach(asset => Engine.MakePrefab(asset));
         }
@@ -375,7 +351,7 @@ namespace Host
             GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
             if (rendered)
             {
-                Rendered(go);
+                Build.Rendered(go);
             }
             Engine.RegisterResource(path, go);
             assets.Add(go);

@@ -3,7 +3,6 @@
 // for the test drive the weight-class spawners; then the StartUpMustHave spawn point with the walking player and the
 // main camera. Machines stand in a row at z = -12 facing +z, towards the middle of the site.
 using System.Collections.Generic;
-using MiniJSON;
 using UnityEngine;
 
 namespace Host
@@ -64,21 +63,14 @@ namespace Host
         static List<string> MissionMachines(string scene)
         {
             List<string> machines = new List<string>();
-            Dictionary<string, object> root = Json.Deserialize(Resources.Load<TextAsset>("db_jobs").text) as Dictionary<string, object>;
-            foreach (Dictionary<string, object> mission in (List<object>)root["Missions"])
+            Dictionary<string, object> mission = MissionData(scene);
+            foreach (string set in mission == null ? new string[0] : new[] { "required_tools", "diploma" })
             {
-                if ((string)mission["scene"] != scene)
+                foreach (string name in ((string)mission[set]).Split(','))
                 {
-                    continue;
-                }
-                foreach (string set in new[] { "required_tools", "diploma" })
-                {
-                    foreach (string name in ((string)mission[set]).Split(','))
+                    if (name.Length > 0 && !machines.Contains(name))
                     {
-                        if (name.Length > 0 && !machines.Contains(name))
-                        {
-                            machines.Add(name);
-                        }
+                        machines.Add(name);
                     }
                 }
             }

@@ -1,5 +1,5 @@
-// The tutorial of the tutorial scenes: the TutorialController object, and the objects its steps look up by name
-// that the other layers of the site hold under another name or not at all. The machines and tools its steps name
+// The tutorial of the tutorial scenes: the TutorialController object, the site's task boxes renamed as its steps
+// look them up, and the DumpCounter of the first tutorial's dump step. The machines and tools its steps name
 // (XSmall_Excavator_Root, Small_Bulldozer, HaulTruck_Medium_Root, XSmall_Wide_Bucket...) are the machines' own.
 using UnityEngine;
 
@@ -18,49 +18,20 @@ namespace Host
             new GameObject("TutorialController").AddComponent<TutorialController>();
             if (scene == "MISSION_S1" || scene == "MISSION_S2")
             {
-                DigRestriction box = TutorialTarget<DigRestriction>(scene == "MISSION_S1" ? "_DigRestriction" : "DigRestriction");
-                box.subtask = System.Math.Max(box.subtask, 0);
+                Object.FindObjectOfType<DigRestriction>().gameObject.name = scene == "MISSION_S1" ? "_DigRestriction" : "DigRestriction";
             }
             if (scene == "MISSION_S1")
             {
-                DumpTarget();
+                // What the dump step counts: a DumpCounter over the dump area that does not stop dumps.
+                GameObject counter = Build.Child(Object.FindObjectOfType<DumpRestriction>().gameObject, "DumpCounter");
+                counter.tag = "DontStopDump";
+                Build.Trigger(counter);
+                counter.AddComponent<DumpCounter>();
             }
             if (scene == "MISSION_S4")
             {
-                TutorialTarget<CollectionMissionScript>("BarrelDestinationArea");
+                Object.FindObjectOfType<CollectionMissionScript>().gameObject.name = "BarrelDestinationArea";
             }
-        }
-
-        /// <summary>
-        /// The object a step looks up by name, with the component its condition reads (for subtask 0): the site's
-        /// own one of that kind, given that name, or else a new one (a trigger with a renderer, as a task box has).
-        /// </summary>
-        static T TutorialTarget<T>(string name) where T : Component
-        {
-            T target = Object.FindObjectOfType<T>();
-            if (target == null)
-            {
-                GameObject go = new GameObject(name);
-                go.AddComponent<MeshRenderer>();
-                go.AddComponent<BoxCollider>().isTrigger = true;
-                target = go.AddComponent<T>();
-            }
-            target.gameObject.name = name;
-            return target;
-        }
-
-        /// <summary>What the dump step counts: a DumpCounter over the site's dump area, not stopping dumps.</summary>
-        static void DumpTarget()
-        {
-            if (GameObject.Find("DumpCounter") != null)
-            {
-                return;
-            }
-            DumpRestriction dumpArea = Object.FindObjectOfType<DumpRestriction>();
-            GameObject counter = Build.Child(dumpArea != null ? dumpArea.gameObject : null, "DumpCounter");
-            counter.tag = "DontStopDump";
-            counter.AddComponent<BoxCollider>().isTrigger = true;
-            counter.AddComponent<DumpCounter>();
         }
     }
 }

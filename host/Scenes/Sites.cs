@@ -2,7 +2,7 @@
 // layers: the machines and the start-up (SiteMachines), the ground that is dug (SiteGround), the mission's
 // own scripts and scenery (SiteScripts) and the tutorial where the scene has one (SiteTutorial).
 using System.Collections.Generic;
-using MiniJSON;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -23,14 +23,13 @@ namespace Host
 
         public static List<string> MissionScenes()
         {
-            List<string> scenes = new List<string>();
-            TextAsset jobs = Resources.Load<TextAsset>("db_jobs");
-            Dictionary<string, object> root = Json.Deserialize(jobs.text) as Dictionary<string, object>;
-            foreach (object mission in (List<object>)root["Missions"])
-            {
-                scenes.Add((string)((Dictionary<string, object>)mission)["scene"]);
-            }
-            return scenes;
+            return Build.JsonList("db_jobs", "Missions").Select(mission => (string)mission["scene"]).ToList();
+        }
+
+        /// <summary>The mission of the jobs JSON played in this scene; null for a scene that plays none.</summary>
+        static Dictionary<string, object> MissionData(string scene)
+        {
+            return Build.JsonList("db_jobs", "Missions").Find(mission => (string)mission["scene"] == scene);
         }
 
         static void JobSite(string scene)
