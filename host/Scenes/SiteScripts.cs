@@ -85,22 +85,21 @@ namespace Host
             ambience.Volume = new float[2];
 
             FXHandlerScript fx = Build.Child(null, "FXHandler").AddComponent<FXHandlerScript>();
-            fx.sndFence = Shuffler(fx, "Fence");
-            fx.sndLamp = Shuffler(fx, "Lamp");
-            fx.sndPole = Shuffler(fx, "Pole");
-            fx.sndHouse = Shuffler(fx, "House");
-            fx.sndVehicle = Shuffler(fx, "Vehicle");
-            fx.sndGeneric = Shuffler(fx, "Generic");
-            fx.sndHeavy = Shuffler(fx, "Heavy");
+            foreach (string name in new[] { "Fence", "Lamp", "Pole", "House", "Vehicle", "Generic", "Heavy" })
+            {
+                AudioShuffler shuffler = Build.Child(fx.gameObject, name).AddComponent<AudioShuffler>();
+                shuffler.gameObject.AddComponent<AudioSource>();
+                shuffler.clips = new[] { Clip("FX/" + name) };
+                typeof(FXHandlerScript).GetField("snd" + name).SetValue(fx, shuffler);
+            }
 
-            GameObject hut = Shown(null, "SiteHut", new Vector3(-30f, 0f, -30f));
+            GameObject hut = Build.Child(null, "SiteHut", new Vector3(-30f, 0f, -30f));
             hut.layer = LayerMask.NameToLayer("CollideWithCamera");
             BoxCollider walls = hut.AddComponent<BoxCollider>();
             walls.size = new Vector3(6f, 4f, 6f);
             walls.center = new Vector3(0f, 2f, 0f);
-            Shown(hut, "AirVent", new Vector3(0f, 3f, 2f)).AddComponent<AirVents>();
+            Build.Child(hut, "AirVent", new Vector3(0f, 3f, 2f)).AddComponent<AirVents>();
             GameObject floodlight = Build.Child(hut, "Floodlight", new Vector3(2f, 5f, 0f));
-            floodlight.AddComponent<Light>();
             floodlight.AddComponent<Animation>()["Flicker"].speed = 1f;
             floodlight.AddComponent<LightController>().playAni = true;
             GameObject lamp = Build.Child(hut, "LampFlare", new Vector3(-2f, 5f, 0f));
@@ -140,7 +139,7 @@ namespace Host
         {
             foreach (Vehicle truck in trucks)
             {
-                GameObject bay = Zone(null, "ParkingBay_" + truck.transform.parent.name, dumpSite, new Vector3(4f, 3f, 4f));
+                GameObject bay = Shown(Zone(null, "ParkingBay_" + truck.transform.parent.name, dumpSite, new Vector3(4f, 3f, 4f)));
                 if (trucks.Count == 1)
                 {
                     ParkingTask parking = bay.AddComponent<ParkingTask>();
@@ -167,10 +166,10 @@ namespace Host
                 fine.deductionInPoint = 100f;
             }
             Build.Child(null, "BayMarker", dumpSite).AddComponent<ProjectionIndicator>().ShadowMat = new Material(Shader.Find("Diffuse"));
-            GameObject gate = Shown(null, "SiteGate", dumpSite + new Vector3(-5f, 0f, 0f));
+            GameObject gate = Build.Child(null, "SiteGate", dumpSite + new Vector3(-5f, 0f, 0f));
             GateOpener opener = gate.AddComponent<GateOpener>();
-            opener.PositiveGate = Shown(gate, "GateLeft", new Vector3(0f, 0f, 3f)).transform;
-            opener.NegativeGamte = Shown(gate, "GateRight", new Vector3(0f, 0f, -3f)).transform;
+            opener.PositiveGate = Build.Child(gate, "GateLeft", new Vector3(0f, 0f, 3f)).transform;
+            opener.NegativeGamte = Build.Child(gate, "GateRight", new Vector3(0f, 0f, -3f)).transform;
             opener.OpeningAmount = 90f;
             opener.Curve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
             opener.Suptask = drive - 1;
@@ -180,7 +179,7 @@ namespace Host
             cutScene.tag = "MainCamera";
             CutSceneCam cam = cutScene.AddComponent<CutSceneCam>();
             cam.CutSceenCamera = cutScene.AddComponent<Camera>();
-            cam.CenterPoint = Shown(gate, "CutSceneCentre", Vector3.zero);
+            cam.CenterPoint = Shown(Build.Child(gate, "CutSceneCentre"));
             cam.RotationTime = 4f;
             cam.Suptask = drive - 1;
             cam.Procent = 75f;
@@ -192,7 +191,7 @@ namespace Host
         {
             GameObject barrel = Prefab("Barrel", "Barrel", true);
             Spawner("BarrelPile", new Vector3(10f, -1.5f, 0f), barrel, 5, 3f, 0f);
-            GameObject zone = Zone(null, "CollectionZone", new Vector3(-10f, 0f, 10f), new Vector3(8f, 4f, 8f));
+            GameObject zone = Shown(Zone(null, "CollectionZone", new Vector3(-10f, 0f, 10f), new Vector3(8f, 4f, 8f)));
             Vehicles.Place(barrel, zone.transform.position + Vector3.up, 0f);
             zone.AddComponent<CollectionMissionScript>().subtask = subtask;
             Build.Child(null, "BarrelPhysics").AddComponent<KeepRigidBodiesAwake>();
@@ -204,8 +203,8 @@ namespace Host
         static void PipeLaying(int placing)
         {
             AppearDisappear finish = Build.Child(null, "LayPipes").AddComponent<AppearDisappear>();
-            finish.Apear = Shown(null, "Pipe", new Vector3(-6f, -0.5f, 6f));
-            finish.Disapear = Shown(null, "PipeStack", new Vector3(-12f, 0.5f, 14f));
+            finish.Apear = Build.Child(null, "Pipe", new Vector3(-6f, -0.5f, 6f));
+            finish.Disapear = Build.Child(null, "PipeStack", new Vector3(-12f, 0.5f, 14f));
             finish.FadeTime = 2f;
             finish.subtaskNeeded = new List<int> { placing - 1 };
             GameObject final = Build.Child(null, "FinalCamera", new Vector3(-6f, 8f, -8f));
@@ -214,18 +213,18 @@ namespace Host
             final.AddComponent<FinalCamera>();
             final.AddComponent<CameraPan>().movingSpeed = new Vector3(0.5f, 0f, 0.5f);
 
-            PipeAppearing joint = Shown(null, "PipeJoint", new Vector3(-6f, -0.5f, 10f)).AddComponent<PipeAppearing>();
-            joint.Replacement = Shown(null, "PipeJointMarker", new Vector3(-6f, -0.5f, 10f));
+            PipeAppearing joint = Shown(Build.Child(null, "PipeJoint", new Vector3(-6f, -0.5f, 10f))).AddComponent<PipeAppearing>();
+            joint.Replacement = Shown(Build.Child(null, "PipeJointMarker", new Vector3(-6f, -0.5f, 10f)));
             joint.FadeTime = 2f;
             AppearDisappearBounce manhole = Build.Child(null, "Manhole").AddComponent<AppearDisappearBounce>();
-            manhole.Apear = Shown(null, "ManholeRing", new Vector3(-6f, 0f, 2f));
-            manhole.Disapear = Shown(null, "ManholeCover", new Vector3(-6f, 0f, 2f));
+            manhole.Apear = Shown(Build.Child(null, "ManholeRing", new Vector3(-6f, 0f, 2f)));
+            manhole.Disapear = Shown(Build.Child(null, "ManholeCover", new Vector3(-6f, 0f, 2f)));
             manhole.FadeTime = 2f;
             manhole.GrowCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
             manhole.Suptask = placing - 1;
         }
 
-        /// <summary>The road beyond the site: cars of two kinds with their night lights, now and then a horn.</summary>
+        /// <summary>The road beyond the site: cars of two kinds with their night lights (shown at night), now and then a horn.</summary>
         static void Traffic()
         {
             CarSystem road = Build.Child(null, "Road", roadStart).AddComponent<CarSystem>();
@@ -242,9 +241,8 @@ namespace Host
         {
             return Vehicles.Cached(name, () =>
             {
-                GameObject car = Shown(null, name, Vector3.zero);
+                GameObject car = new GameObject(name);
                 Build.Child(car, "NightLights").tag = "Night";
-                car.transform.Find("NightLights").gameObject.AddComponent<Light>();
                 return car;
             });
         }
@@ -259,12 +257,12 @@ namespace Host
             Build.Serialized(spawner, "randomSizeFactor", sizeFactor);
         }
 
-        /// <summary>A shown loose object (a barrel or a rock): a box with a renderer, a body if it moves.</summary>
+        /// <summary>A loose object (a barrel or a rock): a box, a body if it moves.</summary>
         static GameObject Prefab(string name, string tag, bool body)
         {
             return Vehicles.Cached(name, () =>
             {
-                GameObject go = Shown(null, name, Vector3.zero);
+                GameObject go = new GameObject(name);
                 go.tag = tag;
                 go.AddComponent<BoxCollider>();
                 if (body)
@@ -275,35 +273,24 @@ namespace Host
             });
         }
 
-        /// <summary>A trigger box with a shown marker (the mesh gives its renderer's bounds).</summary>
+        /// <summary>A trigger box of `size` standing on its position.</summary>
         static GameObject Zone(GameObject parent, string name, Vector3 position, Vector3 size)
         {
-            GameObject zone = Shown(parent, name, position);
+            GameObject zone = Build.Child(parent, name, position);
             zone.transform.localScale = size;
-            BoxCollider box = zone.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.center = new Vector3(0f, 0.5f, 0f);
+            Build.Trigger(zone).center = new Vector3(0f, 0.5f, 0f);
             return zone;
         }
 
-        /// <summary>A shown object: a unit box mesh with a renderer and a material of its own.</summary>
-        static GameObject Shown(GameObject parent, string name, Vector3 position)
+        /// <summary>An object whose script switches, fades or measures its renderer: a unit box mesh (the renderer's
+        /// bounds) and a renderer with a material of its own.</summary>
+        static GameObject Shown(GameObject go)
         {
-            GameObject go = Build.Child(parent, name, position);
             Mesh box = new Mesh();
             box.vertices = new[] { new Vector3(-0.5f, 0f, -0.5f), new Vector3(0.5f, 1f, 0.5f) };
             go.AddComponent<MeshFilter>().sharedMesh = box;
-            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+            Build.Rendered(go);
             return go;
-        }
-
-        static AudioShuffler Shuffler(FXHandlerScript fx, string name)
-        {
-            GameObject go = Build.Child(fx.gameObject, name);
-            go.AddComponent<AudioSource>();
-            AudioShuffler shuffler = go.AddComponent<AudioShuffler>();
-            shuffler.clips = new[] { Clip("FX/" + name) };
-            return shuffler;
         }
 
         static AudioClip Clip(string path)

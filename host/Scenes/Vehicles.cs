@@ -126,8 +126,8 @@ namespace Host
                 Build.Serialized(vehicle, "movementSpeed", 3f * s);
                 Build.Serialized(vehicle, "trackForce", 10f);
                 Build.Serialized(vehicle, "brakeForce", 50f);
-                Build.Serialized(vehicle, "leftTrack", Part(body, "Track_L", new Vector3(-width / 2f, 0.5f * s, 0f)));
-                Build.Serialized(vehicle, "rightTrack", Part(body, "Track_R", new Vector3(width / 2f, 0.5f * s, 0f)));
+                Build.Serialized(vehicle, "leftTrack", Build.Rendered(Build.Child(body, "Track_L", new Vector3(-width / 2f, 0.5f * s, 0f))));
+                Build.Serialized(vehicle, "rightTrack", Build.Rendered(Build.Child(body, "Track_R", new Vector3(width / 2f, 0.5f * s, 0f))));
             }
             vehicle.VehicleType = (Vehicle.VehicleTypes)Enum.Parse(typeof(Vehicle.VehicleTypes), parts[0]);
             vehicle.vehicleSize = parts[1].ToLowerInvariant();
@@ -169,7 +169,7 @@ namespace Host
                 wheel.AddComponent<WheelCollider>().radius = radius;
                 if (visuals)
                 {
-                    shown[i] = Part(Build.Child(body, "Steer" + name, at), "WheelVisual" + name, Vector3.zero).transform;
+                    shown[i] = Build.Child(Build.Child(body, "Steer" + name, at), "WheelVisual" + name).transform;
                 }
             }
             return shown;
@@ -187,7 +187,7 @@ namespace Host
             GameObject coupler = Joint(arm, "Coupler", new Vector3(0f, -2f * s, 0.6f * s), "Grab", -60f, 80f, excavator, audio, 2);
             GameObject detector = Build.Child(coupler, "ToolDetector");
             detector.layer = LayerMask.NameToLayer("GrabCollisionDirt");
-            detector.AddComponent<BoxCollider>().isTrigger = true;
+            Build.Trigger(detector);
             detector.AddComponent<ToolDetector>();
             GameObject bucket = BuildTool(sizeWords[size] + "_" + toolKinds[size][0]);
             bucket.transform.SetParent(root.transform, false);
@@ -317,22 +317,20 @@ namespace Host
         static void Fittings(GameObject body, GameObject cab, float s, float width, float length)
         {
             GameObject trigger = Build.Child(body, "VehicleSelectionTrigger", new Vector3(0f, 1.1f, 0f));
-            BoxCollider area = trigger.AddComponent<BoxCollider>();
-            area.isTrigger = true;
-            area.size = new Vector3(width + 6f, 2f, length + 6f);
+            Build.Trigger(trigger).size = new Vector3(width + 6f, 2f, length + 6f);
             trigger.AddComponent<VehicleSelectionTrigger>();
             Build.Child(body, "FirstPersonSpawn", new Vector3(-width / 2f - 1.5f, 1f, 0f));
             GameObject driver = Build.Child(cab, "Driver");
-            Part(Build.Child(driver, "Female"), "Worker", Vector3.zero);
-            Part(Build.Child(driver, "Male"), "Worker", Vector3.zero);
+            Build.Rendered(Build.Child(Build.Child(driver, "Female"), "Worker"));
+            Build.Rendered(Build.Child(Build.Child(driver, "Male"), "Worker"));
             GameObject inside = Build.Child(Build.Child(cab, "FirstPersonController", new Vector3(0f, 0.6f * s, 0f)), "First Person Inside Camera");
             inside.tag = "MainCamera";
             inside.AddComponent<Camera>();
-            Lamp(body, "HeadLights", "Headlight", new Vector3(0f, 1.8f * s, length / 2f));
-            Lamp(body, "RearLamps", "Rearlight", new Vector3(0f, 1.2f * s, -length / 2f));
-            Lamp(body, "RearLights", "Untagged", new Vector3(0f, 1.2f * s, -length / 2f));
-            Build.Child(body, "LightFlare_RearLights", new Vector3(0f, 1.2f * s, -length / 2f)).AddComponent<LensFlare>();
-            Lamp(cab, "WorkLights", "Night", new Vector3(0f, 1f * s, 0f));
+            Build.Child(body, "HeadLights", new Vector3(0f, 1.8f * s, length / 2f)).tag = "Headlight";
+            Build.Child(body, "RearLamps", new Vector3(0f, 1.2f * s, -length / 2f)).tag = "Rearlight";
+            Build.Child(body, "RearLights", new Vector3(0f, 1.2f * s, -length / 2f));
+            Build.Child(body, "LightFlare_RearLights", new Vector3(0f, 1.2f * s, -length / 2f));
+            Build.Child(cab, "WorkLights", new Vector3(0f, 1f * s, 0f)).tag = "Night";
             GameObject smoke = Build.Child(body, "ExhaustSmoke", new Vector3(width / 3f, 2.6f * s, -length / 4f));
             smoke.AddComponent<ParticleSystem>();
             smoke.AddComponent<ExhaustSmokeController>();
@@ -340,22 +338,7 @@ namespace Host
             antiJump.AddComponent<SphereCollider>().radius = 0.5f * s;
             Material lamps = new Material(Shader.Find("Specular"));
             lamps.SetTexture("_AlphaMask", Resources.Load<Texture2D>("Vehicles/Lightmask"));
-            Part(body, "Hull", Vector3.zero).sharedMaterials = new[] { new Material(Shader.Find("Custom/HeroShaderDirty")), lamps };
-        }
-
-        static void Lamp(GameObject parent, string name, string tag, Vector3 position)
-        {
-            GameObject light = Build.Child(parent, name, position);
-            light.tag = tag;
-            light.AddComponent<Light>();
-        }
-
-        /// <summary>A shown part: a renderer with a material of its own (scripts scroll or swap it).</summary>
-        static MeshRenderer Part(GameObject parent, string name, Vector3 position)
-        {
-            MeshRenderer renderer = Build.Child(parent, name, position).AddComponent<MeshRenderer>();
-            renderer.sharedMaterial = new Material(Shader.Find("Diffuse"));
-            return renderer;
+            Build.Rendered(Build.Child(body, "Hull")).sharedMaterials = new[] { new Material(Shader.Find("Custom/HeroShaderDirty")), lamps };
         }
 
         /// <summary>The sounds: the engine with its rpm animation, strain, valves and tracks (as DynamicEngineController
@@ -421,9 +404,7 @@ namespace Host
             tool.tag = "Tool";
             tool.layer = LayerMask.NameToLayer("GrabCollisionDirt");
             tool.AddComponent<Rigidbody>().mass = 300f * s;
-            BoxCollider box = tool.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = Vector3.one * s;
+            Build.Trigger(tool).size = Vector3.one * s;
             Bucket bucket = tool.AddComponent<Bucket>();
             bucket.digRadius = 0.8f * s;
             bucket.bucketCapacity = (name.Contains("Wide") ? 3f : 2.5f) * s;
@@ -436,7 +417,6 @@ namespace Host
             GameObject grab = Build.Child(tool, "GrabCollider");
             grab.tag = "Grab";
             grab.AddComponent<MeshCollider>();
-            Part(tool, "Shell", Vector3.zero);
             Digger(tool, tool, s, DigPointType.DIG, true);
             return tool;
         }
