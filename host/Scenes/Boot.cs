@@ -27,7 +27,6 @@ namespace Host
             gui.StarsRecruiredToEnterLevels = new[] { 0, 8, 20, 35 };
             gui.startMoney = 10000;
             gui.startTools = new[] { "excavator_xs" };
-            gui.startCertificates = new string[0];
             gui.CompanyNameFontFntFile = Resources.Load<TextAsset>("interface/company_name_font");
             gui.CompanyNameFontTexture = new Texture2D(256, 256);
 

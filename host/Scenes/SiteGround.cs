@@ -1,7 +1,8 @@
 // The ground of a job site: the dig area (chunk meshes with mesh colliders) and MeshDeformer, the grass
-// terrain, the job's DigRestriction/DumpRestriction boxes with their piles (one box for each digging, filling
-// and planing subtask of the jobs JSON), the dump site with its DumpCounter, the drive-and-dump mission
-// controller, the truck unloader, and the prefabs the dirt and particle scripts load by Resources.
+// terrain, the light, the job's DigRestriction/DumpRestriction boxes with their piles (one box for each
+// digging, filling and planing subtask of the jobs JSON), the dump site with its DumpCounter, the
+// drive-and-dump mission controller, the truck unloader, and the prefabs the dirt and particle scripts load
+// by Resources.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -26,6 +27,8 @@ namespace Host
             new GameObject("MeshDeformer").AddComponent<MeshDeformer>();
             new GameObject("MouseDigger").AddComponent<MouseDigger>();
             GrassTerrain();
+            // The scene's light, whose colour tints the soil particles (EarthSharedParticles finds it by name).
+            Build.Child(null, "Lighting").AddComponent<Light>();
             List<string> types = SubtaskTypes(scene);
             List<GameObject> machines = new List<GameObject>();
             foreach (DespawnVehicels machine in Object.FindObjectsOfType<DespawnVehicels>())
@@ -190,9 +193,7 @@ namespace Host
         /// scaled to size.</summary>
         static GameObject Box(string name, Vector3 position, Vector3 size)
         {
-            GameObject go = new GameObject(name);
-            go.transform.position = position;
-            go.transform.localScale = size;
+            GameObject go = Build.Child(null, name, position, size);
             go.AddComponent<MeshFilter>().sharedMesh = GridMesh(new Vector3(-0.5f, 0f, -0.5f), 1, 1, 1f, 1f);
             Build.Rendered(go, "Transparent/Diffuse");
             return go;
@@ -233,7 +234,7 @@ namespace Host
         /// DumpTrigger of Mission_02_City_a, else a DumpCounterTask for the dump subtask.</summary>
         static void DumpSite(List<string> types, Vector3 position)
         {
-            GameObject site = Box("DumpSite", position, new Vector3(4f, 1f, 4f));
+            GameObject site = Build.Child(null, "DumpSite", position, new Vector3(4f, 1f, 4f));
             site.tag = "DontStopDump";
             Build.Trigger(site);
             DumpCounter counter = site.AddComponent<DumpCounter>();
@@ -260,7 +261,7 @@ namespace Host
         /// truck facing that way is turned to drive out.</summary>
         static void TruckUnloaderStation()
         {
-            GameObject go = Box("TruckUnloader", UnloaderSpot, new Vector3(6f, 1f, 8f));
+            GameObject go = Build.Child(null, "TruckUnloader", UnloaderSpot, new Vector3(6f, 1f, 8f));
             Build.Trigger(go);
             Build.Child(go, "WayIn");
             go.AddComponent<TruckUnloader>().removeGrass = false;

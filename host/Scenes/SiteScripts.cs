@@ -145,7 +145,6 @@ namespace Host
                     ParkingTask parking = bay.AddComponent<ParkingTask>();
                     parking.vehiclesToPark = new List<Vehicle> { truck };
                     parking.subtaskNumber = drive;
-                    parking.previousSubtasks = new List<int>();
                     for (int i = 0; i < drive; i++)
                     {
                         parking.previousSubtasks.Add(i);
@@ -276,8 +275,7 @@ namespace Host
         /// <summary>A trigger box of `size` standing on its position.</summary>
         static GameObject Zone(GameObject parent, string name, Vector3 position, Vector3 size)
         {
-            GameObject zone = Build.Child(parent, name, position);
-            zone.transform.localScale = size;
+            GameObject zone = Build.Child(parent, name, position, size);
             Build.Trigger(zone).center = new Vector3(0f, 0.5f, 0f);
             return zone;
         }
