@@ -106,9 +106,7 @@ namespace Host
             lamp.AddComponent<LensFlare>();
             lamp.AddComponent<SpriteRenderer>();
             lamp.AddComponent<lookAtoneAxis>().DistanceActivate = 40f;
-            GameObject dust = Build.Child(null, "StartDust", new Vector3(0f, 1f, -12f));
-            dust.AddComponent<ParticleSystem>();
-            dust.AddComponent<DieTimer>().SecondsToDie = 3f;
+            Build.Child(null, "StartDust", new Vector3(0f, 1f, -12f)).AddComponent<DieTimer>().SecondsToDie = 3f;
             Build.Child(null, "ScreenCapturer").AddComponent<ScreenCapturer>();
 
             foreach (MeshDigger digger in Object.FindObjectsOfType<MeshDigger>())

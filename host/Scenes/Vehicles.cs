@@ -155,8 +155,8 @@ namespace Host
         }
 
         /// <summary>Four wheel colliders, front pair first, named _L/_R; their fronts face the machine's back, since the
-        /// scripts aim for negative rpm on forward throttle. Wheeled machines get the visuals, the front ones under
-        /// a steering pivot.</summary>
+        /// scripts aim for negative rpm on forward throttle. Wheeled machines get the visuals, each under a pivot
+        /// (WheeledVehicle turns the front pair's to steer).</summary>
         static Transform[] Wheels(GameObject body, float radius, float width, float length, bool visuals)
         {
             Transform[] shown = new Transform[visuals ? 4 : 0];
