@@ -35,14 +35,13 @@ namespace Host
         static void HomeBase(int stage)
         {
             SiteMachines("Home0" + stage);
-            GameObject building = Build.Child(null, "Building_Stage" + stage);
             if (stage > upgradeCosts.Length)
             {
                 return;
             }
             AppearDisappear appearance = Build.Child(null, "UpgradeAppearance").AddComponent<AppearDisappear>();
             appearance.Apear = Build.Child(null, "Building_Stage" + (stage + 1));
-            appearance.Disapear = building;
+            appearance.Disapear = Build.Child(null, "Building_Stage" + stage);
             appearance.FadeTime = 2f;
             appearance.NotASubtsk = true;
             GameObject sign = Build.Child(null, "UpgradeHomeBase", new Vector3(0f, 1.5f, 0f));

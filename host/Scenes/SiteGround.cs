@@ -16,9 +16,9 @@ namespace Host
         const int ChunkCells = 16, ChunksX = 3, ChunksZ = 2;
 
         /// <summary>Where the dump area, a far dump site (for a drive to it) and the truck unloader lie.</summary>
-        public static readonly Vector3 DumpAreaSpot = new Vector3(-16f, 0f, 8f);
-        public static readonly Vector3 DumpSiteSpot = new Vector3(18f, 0f, -8f);
-        public static readonly Vector3 UnloaderSpot = new Vector3(18f, 0f, 8f);
+        static readonly Vector3 DumpAreaSpot = new Vector3(-16f, 0f, 8f);
+        static readonly Vector3 DumpSiteSpot = new Vector3(18f, 0f, -8f);
+        static readonly Vector3 UnloaderSpot = new Vector3(18f, 0f, 8f);
 
         static partial void SiteGround(string scene)
         {

@@ -70,7 +70,7 @@ namespace Host
         }
 
         /// <summary>The scene name of a machine: "Excavator XS" is XSmall_Excavator_Root, "Dumper M" HaulTruck_Medium_Root.</summary>
-        public static string SceneName(string dataName)
+        static string SceneName(string dataName)
         {
             string[] parts = dataName.Split(' ');
             string size = sizeWords[Array.IndexOf(sizeCodes, parts[1])];
