@@ -4,8 +4,8 @@
 // barrels subtask the barrels and their collection zone; for a placing subtask the finish popup's pipe, the final
 // and panning camera and the other fading pipe parts; the pulsing projection over a dump site; rocks on the XL
 // quarries; traffic where haul trucks drive. Every site has the fence that fines, the ambient and collision
-// sounds, a lamp, a fan, a floodlight, a dust cloud, the screenshot tool, the dig and dump sounds of its
-// diggers and the excavators' boom cylinders.
+// sounds, the site hut the camera keeps out of with its fan, floodlight and lamp, a dust cloud, the screenshot
+// tool, the dig and dump sounds of its diggers and the excavators' boom cylinders.
 using System.Collections.Generic;
 using UnityEngine;
 
