@@ -278,7 +278,7 @@ namespace Host
             help.objDisableOnFoot.AddComponent<UITexture>();
             foreach (string overlay in new[] { "MixedKeyboard", "SimpleKeyboard", "ShovelKeys", "ForwardBucketKeys", "WalkKeys", "ExcMixedKeyboard", "ExcSimpleKeyboard", "BulldozerKeys", "ExtrasKeyboard", "ExtrasController" })
             {
-                typeof(InputSchemeHelp).GetField("obj" + overlay).SetValue(help, Build.Child(controls, overlay));
+                Build.Serialized(help, "obj" + overlay, Build.Child(controls, overlay));
             }
             foreach (char key in "WASD")
             {

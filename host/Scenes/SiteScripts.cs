@@ -90,7 +90,7 @@ namespace Host
                 AudioShuffler shuffler = Build.Child(fx.gameObject, name).AddComponent<AudioShuffler>();
                 shuffler.gameObject.AddComponent<AudioSource>();
                 shuffler.clips = new[] { Clip("FX/" + name) };
-                typeof(FXHandlerScript).GetField("snd" + name).SetValue(fx, shuffler);
+                Build.Serialized(fx, "snd" + name, shuffler);
             }
 
             GameObject hut = Build.Child(null, "SiteHut", new Vector3(-30f, 0f, -30f));
