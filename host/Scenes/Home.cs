@@ -35,20 +35,17 @@ namespace Host
         static void HomeBase(int stage)
         {
             SiteMachines("Home0" + stage);
-            GameObject building = Build.Child(null, "Building_Stage" + stage);
             if (stage > upgradeCosts.Length)
             {
                 return;
             }
             AppearDisappear appearance = Build.Child(null, "UpgradeAppearance").AddComponent<AppearDisappear>();
             appearance.Apear = Build.Child(null, "Building_Stage" + (stage + 1));
-            appearance.Disapear = building;
+            appearance.Disapear = Build.Child(null, "Building_Stage" + stage);
             appearance.FadeTime = 2f;
             appearance.NotASubtsk = true;
             GameObject sign = Build.Child(null, "UpgradeHomeBase", new Vector3(0f, 1.5f, 0f));
-            BoxCollider trigger = sign.AddComponent<BoxCollider>();
-            trigger.isTrigger = true;
-            trigger.size = new Vector3(4f, 2f, 4f);
+            Build.Trigger(sign).size = new Vector3(4f, 2f, 4f);
             sign.AddComponent<Rigidbody>().isKinematic = true;
             UpgradeHomeBase upgrade = sign.AddComponent<UpgradeHomeBase>();
             upgrade.Cost = upgradeCosts[stage - 1];
