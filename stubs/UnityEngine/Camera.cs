@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
-
         public float depth { get; set; }
 
         public bool orthographic { get; set; }
@@ -66,7 +64,7 @@ namespace UnityEngine
 
         static List<Camera> Enabled()
         {
-            List<Camera> cameras = Engine.AllComponents<Camera>();
+            List<Camera> cameras = new List<Camera>(Engine.AllComponents<Camera>());
             cameras.RemoveAll(c => !c.enabled || !c.gameObject.activeInHierarchy);
             return cameras;
         }

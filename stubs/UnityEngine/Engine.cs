@@ -32,7 +32,6 @@ namespace UnityEngine
         static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
-        static int creationCounter;
         static int building;
         static bool inFrame;
         static int pendingLevel = -1;
@@ -40,7 +39,6 @@ namespace UnityEngine
         static float fixedAccumulator;
 
         internal static string loadedLevelName = "";
-        internal static int loadedLevel = -1;
 
         sealed class InvokeEntry
         {
@@ -81,7 +79,6 @@ namespace UnityEngine
             pendingOperation = null;
             fixedAccumulator = 0f;
             loadedLevelName = "";
-            loadedLevel = -1;
             QuitRequested = false;
             DebugBuild = debugBuild;
             DataFolder = dataFolder;
@@ -105,11 +102,6 @@ namespace UnityEngine
         {
             scenes.RemoveAll(s => s.Key == name);
             scenes.Add(new KeyValuePair<string, Action>(name, builder));
-        }
-
-        public static int SceneCount
-        {
-            get { return scenes.Count; }
         }
 
         /// <summary>Makes a GameObject tree an asset: out of the scene, kept across loads, never awake; Instantiate copies it.</summary>
@@ -198,7 +190,6 @@ namespace UnityEngine
 
         internal static void RegisterGameObject(GameObject go)
         {
-            go.creationOrder = ++creationCounter;
             gameObjects.Add(go);
         }
 
@@ -294,12 +285,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (go.GetComponent(require.m_Type0) == null)
                 {
-                    if (required != null && go.GetComponent(required) == null)
-                    {
-                        AddComponent(go, required);
-                    }
+                    AddComponent(go, require.m_Type0);
                 }
             }
             Component c = CreateComponent(go, type);
@@ -319,7 +307,6 @@ namespace UnityEngine
                 Cloner.FillSerializedDefaults(c);
             }
             c.go = go;
-            c.creationOrder = ++creationCounter;
             go.components.Add(c);
             if (!go.isPrefab)
             {
@@ -427,7 +414,7 @@ namespace UnityEngine
                         }
                         if (mb != null)
                         {
-                            StopCoroutines(mb, co => true);
+                            StopCoroutines(mb);
                         }
                     }
                 }
@@ -506,7 +493,7 @@ namespace UnityEngine
             IEnumerator routine = Run(mb, m, Arguments(m, arg)) as IEnumerator;
             if (routine != null && !mb.destroyed)
             {
-                StartCoroutine(mb, routine, name);
+                StartCoroutine(mb, routine);
             }
             return true;
         }
@@ -616,9 +603,9 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- coroutines and Invoke
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            Coroutine co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -718,11 +705,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (co.owner == (object)owner && match(co))
+                if (co.owner == (object)owner)
                 {
                     co.done = true;
                     coroutines.Remove(co);
@@ -738,11 +725,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(e => e.owner == (object)owner && (method == null || e.method == method));
         }
 
         static void RunInvokes()
@@ -851,7 +833,7 @@ namespace UnityEngine
                 if (mb != null)
                 {
                     behaviours.Remove(mb);
-                    StopCoroutines(mb, co => true);
+                    StopCoroutines(mb);
                 }
             }
             else
@@ -875,7 +857,7 @@ namespace UnityEngine
                     if (mb != null)
                     {
                         behaviours.Remove(mb);
-                        StopCoroutines(mb, co => true);
+                        StopCoroutines(mb);
                     }
                 }
             }
@@ -927,8 +909,6 @@ namespace UnityEngine
                 }
             }
             loadedLevelName = scenes[index].Key;
-            loadedLevel = index;
-            Time.LevelLoaded();
             BeginBuild();
             try
             {
