@@ -27,6 +27,9 @@ namespace Game.Tests
             Assert.Equal("EXCAVATOR S", game.Get("ShopGUI/PopupCongrats/Window/Clipboard/ShopVehicleName", "UILabel.text"));
             game.Run("click ShopGUI/PopupCongrats/PurchaseViewed\nclick ShopGUI/ToolLineBG/ScrollView/ToolLine/excavator_s/Tool2/Button_Buy\nframes 1\n"
                 + "click ShopGUI/PopupPurchase/PurchaseConfirmed\nframes 1");
+            // The pad: down focuses the tool strip at its first tool, owned (bundled): OK there is refused.
+            game.Run("axis MenuY -1\nframes 2\naxis MenuY 0\nkey JoystickButton0\nframes 2");
+            Assert.Equal(("True", "IDLE"), (game.Get("Shop", "Shop.toolFocused"), game.Get("Shop", "Shop.state")));
             // Next: Bulldozer S for 8000 with 100 left: refused.
             game.Run("click ShopGUI/Next\nframes 60\nclick ShopGUI/VehicleInfo/PurchaseVehicle\nframes 1");
             Assert.Equal(("IDLE", "Bulldozer S"), (game.Get("Shop", "Shop.state"), game.Get("ShopGUI/VehicleInfo/Name", "UILabel.text")));
