@@ -395,8 +395,9 @@ namespace Host
 
         // ---------------------------------------------------------------- tools
 
-        /// <summary>A bucket tool: tagged "Tool", its trigger box, the main tool point, the grab collider, and the
-        /// MeshDigger with its dig points; ResetTools puts it back when it falls.</summary>
+        /// <summary>A bucket tool: tagged "Tool", its trigger box and on it the main tool point (the coupler's detector
+        /// meets that box, which the tool switches off as it drops), the grab collider, and the MeshDigger with its dig
+        /// points; ResetTools puts it back when it falls.</summary>
         static GameObject BuildTool(string name)
         {
             float s = scales[Array.IndexOf(sizeWords, name.Substring(0, name.IndexOf('_')))];
@@ -410,10 +411,7 @@ namespace Host
             bucket.bucketCapacity = (name.Contains("Wide") ? 3f : 2.5f) * s;
             bucket.dumpCapacityScale = 5f;
             tool.AddComponent<ResetTools>();
-            GameObject point = Build.Child(tool, "ToolPoint");
-            point.layer = tool.layer;
-            point.AddComponent<SphereCollider>().isTrigger = true;
-            point.AddComponent<ToolPoint>();
+            tool.AddComponent<ToolPoint>();
             GameObject grab = Build.Child(tool, "GrabCollider");
             grab.tag = "Grab";
             grab.AddComponent<MeshCollider>();

@@ -97,7 +97,8 @@ namespace Game.Tests
         {
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
             Excavator excavator = Object.FindObjectOfType<Excavator>();
-            game.Run("key Return\nframes 2\nkey F9\nframes 2");
+            // Past the coupler's two seconds between couplings: the detector still meets the dropped tool's box.
+            game.Run("key Return\nframes 150\nkey F9\nframes 2");
             Assert.Null(excavator.CurrentTool);
             GameObject bucket = GameObject.Find("XSmall_General_Bucket");
             Assert.Null(bucket.transform.parent);
