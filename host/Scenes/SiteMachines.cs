@@ -37,6 +37,10 @@ namespace Host
             else
             {
                 List<string> machines = MissionMachines(scene);
+                // The player stands beside the first machine the chosen vehicle set keeps (DespawnVehicels removes the others).
+                Mission job = GameState.Instance.current_job;
+                string[] kept = job == null || GameState.Instance.playerName == null ? null : job.UsableVehicles;
+                int spawnAt = Mathf.Max(0, machines.FindIndex(name => kept == null || System.Array.IndexOf(kept, name) >= 0));
                 spawn = Vector3.zero;
                 for (int i = 0; i < machines.Count; i++)
                 {
@@ -47,7 +51,7 @@ namespace Host
                     {
                         Vehicles.Place(Vehicles.Tool(tools[t]), Slot(i, machines.Count) + new Vector3(2.5f * t, 0.5f, 6f), 0f);
                     }
-                    if (i == 0)
+                    if (i == spawnAt)
                     {
                         spawn = ChildNamed(machine, "FirstPersonSpawn").position;
                     }

@@ -29,6 +29,8 @@ namespace Game.Tests
             Assert.True(Exists(game, "XSmall_Excavator_Root"));
             Assert.False(Exists(game, "Small_Excavator_Root"), "DespawnVehicels removes the machines the set lacks");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.Player.name"));
+            // The player starts beside the machine the set keeps: its enter popup shows.
+            Assert.Equal("True", game.Get(UI + "PopupEnterVehicle", "Transform.gameObject.activeSelf"));
             Assert.Equal("True", game.Get("StartUpMustHave", "CameraHandler.enabled"));
             Assert.Equal("False", game.Get(Excavator + "/Cab/WorkLights", "Transform.gameObject.activeSelf"));
             Assert.Empty(Engine.Errors);
