@@ -66,9 +66,9 @@ public class MeshManipulator : MonoBehaviour {
             // up with subtasks.
             foreach (Mission.Task t in Singleton<GameState>.Instance.current_job.subtasks) {
                 if (t.type == task || t.type == altTask) {
-                    // Completed tasks stay fixed, except "loading", which keeps updating since the
-                    // load can change after completion.
-                    if (!Singleton<GameState>.Instance.is_task_complete[i] || t.type == "loading") {
+                    // Completed tasks stay fixed, except "loading", which still rises as the load
+                    // grows after completion; emptying the bed (the dump that follows) leaves it done.
+                    if (!Singleton<GameState>.Instance.is_task_complete[i] || (t.type == "loading" && value * 100 > Singleton<GameState>.Instance.task_progress[i])) {
                         float val = value * 100;
                         // Below 5 percent it rounds down, above it rounds up: 0.049 gives 4, 0.051
                         // gives 6.

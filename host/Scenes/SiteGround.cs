@@ -230,13 +230,12 @@ namespace Host
         }
 
         /// <summary>Where trucks tip, behind the truck where it is loaded or, for a drive to it, far off: a
-        /// DumpCounter area that dumps are not stopped by (tagged "DontStopDump"); with a drive subtask the
-        /// DumpTrigger of Mission_02_City_a, else a DumpCounterTask for the dump subtask.</summary>
+        /// DumpCounter area that dumps are not stopped by (tagged "DontStopDump"), standing higher than a truck's
+        /// hull; with a drive subtask the DumpTrigger of Mission_02_City_a, else a DumpCounterTask for the dump subtask.</summary>
         static void DumpSite(List<string> types, Vector3 position)
         {
-            GameObject site = Build.Child(null, "DumpSite", position, new Vector3(4f, 1f, 4f));
+            GameObject site = Zone(null, "DumpSite", position, new Vector3(4f, 4f, 4f));
             site.tag = "DontStopDump";
-            Build.Trigger(site);
             DumpCounter counter = site.AddComponent<DumpCounter>();
             if (types.Contains("drive"))
             {
@@ -257,12 +256,11 @@ namespace Host
             }
         }
 
-        /// <summary>A trigger a loaded truck drives into to be emptied; its child 0 faces the way in, and a
-        /// truck facing that way is turned to drive out.</summary>
+        /// <summary>A trigger higher than a truck's hull that a loaded truck drives into to be emptied; its child 0
+        /// faces the way in, and a truck facing that way is turned to drive out.</summary>
         static void TruckUnloaderStation()
         {
-            GameObject go = Build.Child(null, "TruckUnloader", UnloaderSpot, new Vector3(6f, 1f, 8f));
-            Build.Trigger(go);
+            GameObject go = Zone(null, "TruckUnloader", UnloaderSpot, new Vector3(6f, 4f, 8f));
             Build.Child(go, "WayIn");
             go.AddComponent<TruckUnloader>().removeGrass = false;
         }

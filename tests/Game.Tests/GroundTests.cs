@@ -72,6 +72,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATruckLoadedDrivenToTheDumpSiteAndTippedThereFinishesTheHaul()
+        {
+            // From the map (its subtasks followed as GameGUI runs a job), by a player who owns the two machines.
+            TestGame game = new TestGame();
+            game.Run(MenuTests.NewProfile(1));
+            GameState.Instance.tool_inventory.AddRange(GameGUI.Instance.tools.FindAll(t => t.name == "Excavator M" || t.name == "Dumper M"));
+            game.Run(MenuTests.StartJob("World_M/MISSION_M2") + "\nkey F8\nframes 1\nkey Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip + "\nkey Tab\nframes 2\n"
+                + "axis CarForward 1\naxis HaulTruckTurn 1\nframes 160\naxis HaulTruckTurn 0\nframes 50\naxis CarForward 0\nframes 60");
+            Assert.Equal(new[] { 100f, 100f, 0f }, GameState.Instance.task_progress);
+            // The bed tipped in the dump site's trigger empties: the dump is done and the loading stays done.
+            game.Run("axis Dumper 1\nframes 120\naxis Dumper 0\nframes 400");
+            Assert.Equal(new[] { 100f, 100f, 100f }, GameState.Instance.task_progress);
+            Assert.True(GameState.Instance.is_job_complete);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void ABoxDugToItsBandIsDone()
         {
             TestGame game = TestGame.Site("MISSION_L2", "Excavator L");
