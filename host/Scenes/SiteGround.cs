@@ -51,6 +51,11 @@ namespace Host
             {
                 ParkForLoading(truck, machines[0]);
             }
+            if (types.Contains("loading") && machines[0].GetComponentInChildren<WheelLoader>())
+            {
+                // The soil pile a wheel loader loads the truck from, ahead of its bucket.
+                MakePile(Build.Child(null, "SoilPile", Reach(machines[0]) + machines[0].GetComponentInChildren<Vehicle>().transform.forward * 5f), 2f, 0.3f);
+            }
             if (spot > 0)
             {
                 GameObject dumpArea = Box("DumpArea", DumpAreaSpot, new Vector3(6f, 1f, 6f));

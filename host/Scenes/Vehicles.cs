@@ -261,12 +261,14 @@ namespace Host
             Digger(body, blade, s, DigPointType.SHOVEL, false);
         }
 
-        /// <summary>The wheel loader's arms (Arm axis) and bucket (Grab axis), digging with its own Bucket and MeshDigger.</summary>
+        /// <summary>The wheel loader's arms (Arm axis) and bucket (Grab axis), digging with its own Bucket and MeshDigger;
+        /// the bucket hangs clear of the hull by more than its dump radius, so a dump on the ground meets no part of the
+        /// machine.</summary>
         static void LoaderArms(GameObject body, Vehicle vehicle, float s, float length)
         {
             GameObject arms = Build.Child(body, "LoaderArms", new Vector3(0f, 1.8f * s, length / 4f));
             Rotator(arms, "Arm", Vector3.right, -45f, 10f, body);
-            GameObject bucket = Build.Child(arms, "LoaderBucket", new Vector3(0f, -1.2f * s, 2.2f * s));
+            GameObject bucket = Build.Child(arms, "LoaderBucket", new Vector3(0f, -1.2f * s, 3.2f * s));
             Rotator(bucket, "Grab", Vector3.right, -60f, 45f, body);
             body.AddComponent<Bucket>().bucketCapacity = 1.5f * s;
             vehicle.lowestDiggingPoint = Build.Child(bucket, "LowestDiggingPoint", new Vector3(0f, -0.5f * s, 0f)).transform;
@@ -312,11 +314,13 @@ namespace Host
             Scenes.DigParts(owner, tool, claw && tool.name.Contains("General"));
         }
 
-        /// <summary>What every machine has: the selection trigger and the spot where the player gets out, the driver,
-        /// the in-cab camera, head, rear and night lights, exhaust smoke, the anti-jump collider and the painted hull.</summary>
+        /// <summary>What every machine has: the selection trigger (on "Ignore Raycast", out of the dump casts) and the
+        /// spot where the player gets out, the driver, the in-cab camera, head, rear and night lights, exhaust smoke,
+        /// the anti-jump collider and the painted hull.</summary>
         static void Fittings(GameObject body, GameObject cab, float s, float width, float length)
         {
             GameObject trigger = Build.Child(body, "VehicleSelectionTrigger", new Vector3(0f, 1.1f, 0f));
+            trigger.layer = LayerMask.NameToLayer("Ignore Raycast");
             Build.Trigger(trigger).size = new Vector3(width + 6f, 2f, length + 6f);
             trigger.AddComponent<VehicleSelectionTrigger>();
             Build.Child(body, "FirstPersonSpawn", new Vector3(-width / 2f - 1.5f, 1f, 0f));

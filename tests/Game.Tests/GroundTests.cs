@@ -55,6 +55,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALoaderFilledAtThePileTipsItOnTheGroundAsAPile()
+        {
+            TestGame game = TestGame.Site("MISSION_M4", "Wheelloader S", "Dumper M");
+            MeshDigger digger = Object.FindObjectOfType<WheelLoader>().GetComponent<MeshDigger>();
+            // Into the pile and back out; the bucket curled, the arms raised, the bucket tipped.
+            game.Run("key Return\nframes 2\naxis CarForward 1\nframes 60\naxis CarForward -1\nframes 60\naxis CarForward 0\nframes 60");
+            Assert.Equal(1.275f, digger.GetLoadedAmount(), 3);
+            game.Run("axis Grab -1\nframes 20\naxis Grab 0\naxis Arm -1\nframes 40\naxis Arm 0\naxis Grab 1\nframes 60\naxis Grab 0\nframes 200");
+            Vector3 claw = GameObject.Find("WheelLoader_Small_Root/WheelLoader/LoaderArms/LoaderBucket/ClawCenter").transform.position;
+            Assert.True(Height(Mathf.Round(claw.x * 2f) / 2f, Mathf.Round(claw.z * 2f) / 2f) > 0.1f, "the load builds a pile under the bucket");
+            Assert.Equal(1.275f, GameState.Instance.totalDigAmount, 3);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void AFullBedRaisedPoursItsLoadIntoTheDumpCounter()
         {
             TestGame game = TestGame.Site("MISSION_M3", "Excavator M", "Dumper M");
