@@ -278,7 +278,8 @@ namespace Host
             MeshDigger digger = owner.GetComponent<MeshDigger>();
             GameObject shower = Build.Child(tool, "EarthShower");
             digger.sanddropParticleSystem = shower.AddComponent<ParticleSystem>();
-            shower.AddComponent<EarthShowerController>();
+            // Its inspector list of colours by depth left empty: Start then takes the script's own soil palette.
+            shower.AddComponent<EarthShowerController>().ColorLevels = new Color[0];
             Build.Rendered(Build.Child(shower, "RockFall")).gameObject.AddComponent<RockFallColoriser>();
             if (bucket)
             {

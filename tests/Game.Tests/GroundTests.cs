@@ -43,6 +43,7 @@ namespace Game.Tests
             Assert.InRange(digger.GetRelativeLoadedAmount(), 0.5f, 1.75f);
             Assert.Equal(digger.GetLoadedAmount() / 1.75f, GameHandler.Instance.CurrentBucketLoad, 3);
             Assert.True(GameObject.Find(Bucket + "/LoadLayer0").activeSelf);
+            Assert.Equal(new Color(0.42745098f, 0.3647059f, 0.34117648f), GameObject.Find(Bucket + "/EarthShower").GetComponent<ParticleSystem>().startColor);
             Assert.Equal(0, GameObject.Find("Terrain").GetComponent<Terrain>().terrainData.GetDetailLayer(32, 22, 1, 1, 0)[0, 0]);
             game.Run(Hold + "\n" + Turn);
             float load = digger.GetLoadedAmount();
