@@ -135,6 +135,16 @@ namespace Host
         /// done.</summary>
         static void DriveScripts(int drive, List<Vehicle> trucks, Vector3 dumpSite)
         {
+            // The flower beds lie beyond the parked machines (selection triggers included), so only a machine driven
+            // onto one is fined.
+            float parked = float.MinValue;
+            foreach (Vehicle machine in Object.FindObjectsOfType<Vehicle>())
+            {
+                foreach (Collider part in machine.GetComponentsInChildren<Collider>())
+                {
+                    parked = Mathf.Max(parked, part.bounds.max.z);
+                }
+            }
             foreach (Vehicle truck in trucks)
             {
                 GameObject bay = Shown(Zone(null, "ParkingBay_" + truck.transform.parent.name, dumpSite, new Vector3(4f, 3f, 4f)));
@@ -157,7 +167,8 @@ namespace Host
                     zone.EnableSubtask = drive - 1;
                     zone.EnableProcent = 75f;
                 }
-                GameObject flowerbed = Zone(null, "Flowerbed_" + truck.transform.parent.name, (truck.transform.position + dumpSite) / 2f, new Vector3(2f, 1f, 2f));
+                Vector3 way = (truck.transform.position + dumpSite) / 2f;
+                GameObject flowerbed = Zone(null, "Flowerbed_" + truck.transform.parent.name, new Vector3(way.x, 0f, Mathf.Max(way.z, parked + 1f)), new Vector3(2f, 1f, 2f));
                 PointDeduction fine = Build.Child(null, "FlowerbedFine").AddComponent<PointDeduction>();
                 fine.deductionColider = flowerbed;
                 fine.deductionInPoint = 100f;

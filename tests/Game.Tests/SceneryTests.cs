@@ -31,6 +31,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J22_NoParkedMachineStandsOnAFlowerBed()
+        {
+            // M8's second set: the Excavator M and the Dumper L stand parked; nobody has driven yet.
+            TestGame game = TestGame.Site("MISSION_M8", "Excavator M", "Dumper L");
+            game.Run("frames 10");
+            Assert.Equal(10000, GameState.Instance.money);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void J22_TrenchDugSpaceLaysThePipeUnderTheFinalCamera()
         {
             TestGame game = Job("World_S/MISSION_S5", debug: true);
