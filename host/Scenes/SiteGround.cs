@@ -205,7 +205,8 @@ namespace Host
         }
 
         /// <summary>The box of a digging, filling or planing subtask and its band: dig one to two units deep;
-        /// fill the pond stamped under it up to the ground; plane the mounds in it down to the ground.</summary>
+        /// fill the pond stamped under it up to the ground; plane the mounds in it down to the ground. Pond and
+        /// mounds stay inside the box.</summary>
         static void JobBox(string type, int subtask, Vector3 position)
         {
             GameObject go = Box("DigRestriction" + subtask, position, new Vector3(2f, 1f, 2f));
@@ -217,12 +218,12 @@ namespace Host
             box.maxHeight = type == "filling" ? 0.5f : 0.3f;
             if (type == "filling")
             {
-                MakePile(Build.Child(go, "Pond"), 3f, -0.4f);
+                MakePile(Build.Child(go, "Pond"), 1f, -0.4f);
             }
             else if (type == "planing")
             {
-                MakePile(Build.Child(go, "Mound", new Vector3(-0.25f, 0f, 0f)), 1.5f, 0.2f);
-                MakePile(Build.Child(go, "Mound", new Vector3(0.25f, 0f, 0f)), 1.5f, 0.2f);
+                MakePile(Build.Child(go, "Mound", new Vector3(-0.2f, 0f, 0f)), 0.6f, 0.2f);
+                MakePile(Build.Child(go, "Mound", new Vector3(0.2f, 0f, 0f)), 0.6f, 0.2f);
             }
         }
 

@@ -118,6 +118,9 @@ namespace Game.Tests
         public void EachBoxIsScoredByTheRuleOfItsOwnSubtask()
         {
             TestGame game = TestGame.Site("MISSION_L7", "Bulldozer L", "Wheelloader M");
+            // The pond of the filling box and the mounds of the planing box lie inside them: nothing outside is sunk or raised.
+            ResultCalculator.Instance.GetDiggingCleanliness();
+            Assert.Equal((0f, 0f), (GameState.Instance.current_job.mess_dig, GameState.Instance.current_job.mess_dump));
             game.Run("key Tab\nframes 2\nkey Tab\nframes 300");
             Assert.Equal("WheelLoader", GameHandler.Instance.GetCurrentActor().name);
             Assert.Equal(0f, GameState.Instance.task_progress[0]);
