@@ -248,17 +248,30 @@ namespace Host
             rotate.sndShake = Sound(part, false);
         }
 
-        /// <summary>The bulldozer's blade (Shovel axis) with the machine's own Shovel and MeshDigger.</summary>
+        /// <summary>The bulldozer's blade (Shovel axis) with the machine's own Shovel and MeshDigger: the blade holds no
+        /// load (capacity 0), so it builds ahead of itself as it pushes, and behind its edge a point evens the ground.</summary>
         static void Blade(GameObject body, Vehicle vehicle, float s)
         {
             GameObject arm = Build.Child(body, "BladeArm", new Vector3(0f, 1f * s, 1.2f * s));
             Rotator(arm, "Shovel", Vector3.right, -20f, 15f, body);
             GameObject blade = Build.Child(arm, "Blade", new Vector3(0f, -0.5f * s, 1.6f * s));
             Shovel shovel = body.AddComponent<Shovel>();
+            shovel.bucketCapacity = 0f;
+            shovel.buildRadius = 0.8f * s;
             shovel.highestBuildPoint = Build.Child(blade, "HighestBuildPoint", new Vector3(0f, 1f * s, 0.3f * s)).transform;
             shovel.highestShovelPoint = Build.Child(blade, "HighestShovelPoint", new Vector3(0f, 0.8f * s, 0f)).transform;
             vehicle.lowestDiggingPoint = Build.Child(blade, "LowestDiggingPoint", new Vector3(0f, -0.4f * s, 0f)).transform;
             Digger(body, blade, s, DigPointType.SHOVEL, false);
+            GameObject even = Build.Child(blade.transform.Find("DigPoints").gameObject, "EvenPoint", new Vector3(0f, 0f, -0.3f * s));
+            even.AddComponent<DigPoint>().type = DigPointType.GROUND_EVENIZER;
+            Build.Child(even, "EvenLeft", new Vector3(-0.4f * s, 0f, 0f));
+            Build.Child(even, "EvenRight", new Vector3(0.4f * s, 0f, 0f));
+            // Driven blade first: the input is inverted (MeshDigger's push test reads it so) and the wheels face the front.
+            ((Excavator)vehicle).invertForwardDirection = true;
+            foreach (WheelCollider wheel in body.GetComponentsInChildren<WheelCollider>())
+            {
+                wheel.transform.localRotation = Quaternion.identity;
+            }
         }
 
         /// <summary>The wheel loader's arms (Arm axis) and bucket (Grab axis), digging with its own Bucket and MeshDigger;

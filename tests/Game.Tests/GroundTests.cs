@@ -71,6 +71,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABladeDrivenThroughTheMoundsPlanesTheirBox()
+        {
+            TestGame game = TestGame.Site("MISSION_S7", "Bulldozer S");
+            // Five seconds on (the box is first counted then), in the bulldozer: the blade lowered and pushed through,
+            // then a second pass five seconds later; the edge cuts the mounds, the evening points level what is left.
+            game.Run("frames 300\nkey Return\nframes 2\naxis Shovel 1\nframes 40\naxis Shovel 0\naxis Movement 1\nframes 150\naxis Movement 0\n"
+                + "axis Movement -1\nframes 150\naxis Movement 0\nframes 300\naxis Movement 1\nframes 150\naxis Movement 0\nframes 20");
+            Vector3 box = GameObject.Find("DigRestriction0").transform.position;
+            Assert.InRange(Height(box.x, box.z), -0.3f, 0.05f);
+            Assert.Equal(100f, GameState.Instance.task_progress[0]);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void AFullBedRaisedPoursItsLoadIntoTheDumpCounter()
         {
             TestGame game = TestGame.Site("MISSION_M3", "Excavator M", "Dumper M");
