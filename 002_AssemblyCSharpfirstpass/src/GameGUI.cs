@@ -504,7 +504,8 @@ public class GameGUI : Singleton<GameGUI>
 		
 		if(InGame)
         {
-			if(GameState.Instance.is_job_complete){
+			// A scene's finish popup still up takes the press first (AppearDisappear plays its fade-in).
+			if(GameState.Instance.is_job_complete && !GameState.Instance.GuiInfo.AppearPopUp){
 				// The joystick button is checked while held, not only on the press.
 				if(Input.GetKeyDown(KeyCode.Space) || Input.GetKey(KeyCode.JoystickButton2))
                 {

@@ -440,11 +440,13 @@ public class TutorialController : Singleton<TutorialController>
     }
     
     /// <summary>
-    /// Redraws the current step in the new language; this also reapplies the vehicle block.
+    /// Redraws the current step in the new language; this also reapplies the vehicle block. Past the
+    /// last step there is none to redraw.
     /// </summary>
     public void LanguageChanged()
     {
-        Display();
+        if(evaluationIndex < steps.Count)
+            Display();
     }
 
     void Display()
@@ -544,7 +546,7 @@ public class TutorialController : Singleton<TutorialController>
 
     void ControlSchemeChanged(ControlScheme scheme)
     {
-        if(continueLabel)
+        if(continueLabel && evaluationIndex < steps.Count)
         {
             continueLabel.text = Localization.Get(GetContinueString(steps[evaluationIndex].exitCondition));
         }

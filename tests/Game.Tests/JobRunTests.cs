@@ -33,7 +33,8 @@ namespace Game.Tests
                 Assert.Equal("True", game.Get(UI + "InGameGUI/InfoHolder/Icon_SubtaskCheck1", "UISprite.enabled"));
                 Assert.Equal("True", game.Get(UI + "CompleatMissionGUI", "Transform.gameObject.activeSelf"));
                 Assert.InRange(GameState.Instance.job_timer, 1f, 2f);
-                string results = game.Run("key Space\nframes 2\nshow");
+                // The tutorial scene's finish popup takes the first Space (its fade-in), the next one opens the results.
+                string results = game.Run("key Space\nframes 250\nkey Space\nframes 2\nshow");
                 Assert.Equal("Done within 15 minutes", Shown(results, "Result_time/Value"));
                 int pay = int.Parse(Shown(results, "JobComplete/Background/Total/Money"));
                 Assert.Equal(pay.ToString(), Shown(results, "JobComplete/Background/Task1/Money"));
@@ -140,6 +141,25 @@ namespace Game.Tests
             game.Run(Pause("btn_QuitJob") + "\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3");
             Assert.Null(Show(game, hint));
             Assert.Null(GameObject.Find("TutorialController"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J12_TheFirstTutorialEndsOnItsFinishPopupAndTakesChangesAfterItsLastStep()
+        {
+            TestGame game = new TestGame(debug: true);
+            string label = "Tutorial/Background/Label";
+            // In the excavator: a bucket dug, the machine turned and driven to the dump area, the bucket tipped there.
+            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\nkey U\nframes 2\nkey U\nframes 2\nkey U\nframes 2\nkey U\nframes 2\n"
+                + "key Return\nframes 3\nkey U\nframes 2\naxis Boom -1\nframes 60\naxis Boom 0\naxis Arm 1\nframes 70\naxis Arm 0\naxis Grab 1\nframes 30\n"
+                + "axis Grab 0\naxis Boom 1\nframes 80\naxis Boom 0\naxis Rotation 1\nframes 14\naxis Rotation 0\nframes 30\naxis Movement 1\nframes 600\n"
+                + "axis Movement 0\nframes 30\naxis Grab -1\nframes 80\naxis Arm -1\nframes 20\naxis Arm 0\naxis Grab 0\nframes 60\nkey N\nframes 5");
+            Assert.Equal("All tasks are complete. Finish the job now or keep working to improve your score.", Show(game, label));
+            // Space plays the finish popup: once it shows, the last step; past it a language or scheme change redraws nothing.
+            game.Run("key Space\nframes 250");
+            Assert.Equal("Well done! You have finished your first job.", Show(game, label));
+            game.Run("key U\nframes 2\nkey PageDown\nframes 2\naxis DPadX 1\nframes 1\naxis DPadX 0\nframes 1");
+            Assert.Null(Show(game, label));
             Assert.Empty(Engine.Errors);
         }
     }
