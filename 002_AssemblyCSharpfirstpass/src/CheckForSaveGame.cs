@@ -15,8 +15,7 @@ public class CheckForSaveGame : MonoBehaviour
 
     public void RunStart()
     {
-        // GetPlayerInfo gives an empty company name for an empty slot.
-        bool saved = !string.IsNullOrEmpty(GameState.Instance.GetPlayerInfo(this.SaveSlot, GameGUI.Instance.Missions).companyName);
+        bool saved = GameState.Instance.DoesSaveGameExist(this.SaveSlot);
         if (this.savedPlayer)
         {
             this.savedPlayer.SetActive(false);

@@ -171,7 +171,7 @@ namespace Game.Tests
                 + "click " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 2");
             string time = GameState.Instance.GetTotalTimeString(":");
             Assert.NotEqual("0:00:00", time);
-            game.Run("click " + UI + "LevelMap/Background/btn_Quit\nframes 2\n" + NewProfile(2, "Ann"));
+            game.Run("click " + UI + "LevelMap/Background/btn_Quit\nframes 2\n" + NewProfile(2, ""));
 
             game = game.Restart();
             string cards = game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nshow");
@@ -181,7 +181,8 @@ namespace Game.Tests
             Assert.Equal("Gravelton", Shown(cards, slot + "IndexCityName"));
             Assert.Equal(new[] { "10000", "0", time, "0" }, new[] { "profile_money/IndexPlayerMoney", "profile_stars/IndexPlayerStars", "profile_time/IndexPlayerTime",
                 "profile_jobs_completed/IndexPlayerLevelsCompleted" }.Select(label => Shown(cards, slot + label)));
-            Assert.Equal("Ann", Shown(cards, "PlayerCard_02/Saved/IndexCompanyName"));
+            // A player saved with an empty company name shows as saved.
+            Assert.Equal("", Shown(cards, "PlayerCard_02/Saved/IndexCompanyName"));
             Assert.NotNull(Shown(cards, "PlayerCard_03/Empty/profile_empty"));
             game.Run("click " + UI + "SelectProfile/Background/PlayerCard_01\nframes 2");
             Assert.Equal("Deep Holes", Show(game, "CreateProfile/Background/Card/CompanyName [input]"));
