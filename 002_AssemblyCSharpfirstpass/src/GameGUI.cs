@@ -938,6 +938,8 @@ public class GameGUI : Singleton<GameGUI>
 		GameState.Instance.isPaused = false;
         if (SandboxLevel)
         {
+            // As at the home base, no job runs here: the last one would keep only its vehicles.
+            GameState.Instance.current_job = null;
             // Sandbox levels get a company name texture rendered from an empty name.
             FontToTextureRendere fontToTextureRendere = new FontToTextureRendere();
             CompanyNameTexture2D = fontToTextureRendere.CreateNewTexture(string.Empty, CompanyNameFontFntFile, CompanyNameFontTexture);

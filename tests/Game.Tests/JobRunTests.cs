@@ -98,14 +98,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_SandboxHasNoJobHudAndSavesNothing()
+        public void J11_SandboxKeepsItsMachinesAfterAJobHasNoJobHudAndSavesNothing()
         {
             TestGame game = new TestGame();
-            game.Run(NewProfile(1) + "\nclick " + UI + "LevelMap/Background/btn_Quit\nframes 2\nclick " + UI + "MainMenu/Background/btn_Sandbox\nframes 2");
+            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\n" + Pause("btn_QuitJob") + "\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3\n"
+                + "click " + UI + "LevelMap/Background/btn_Quit\nframes 2\nclick " + UI + "MainMenu/Background/btn_Sandbox\nframes 2");
             string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "steam_cloud.json"));
             game.Run("click " + UI + "Sandbox/Background/btn_Sandbox_S\nframes 5");
             Assert.Equal(("Sandbox_S", "True", "Homebase"), (Application.loadedLevelName, game.Get("GUIController", "GameGUI.SandboxLevel"), game.Get("GUIController", "GameGUI.background")));
             Assert.Equal("512", game.Get("GUIController", "GameGUI.CompanyNameTexture2D.width"));
+            Assert.Equal("Small_Bulldozer", game.Get("Small_Bulldozer", "Transform.name"));
             game.Run("key Escape\nframes 2\nclick " + UI + "PauseGameNoSave/Background/btn_QuitJob\nframes 2\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3");
             Assert.Equal(("MainMenu", "Sandbox", "False"), (game.Get("GUIController", "GameGUI.background"), game.Get("GUIController", "GameGUI.forground"), game.Get("GUIController", "GameGUI.SandboxLevel")));
             Assert.Equal(saved, File.ReadAllText(Path.Combine(Application.persistentDataPath, "steam_cloud.json")));
