@@ -132,11 +132,18 @@ public class GameHandler : Singleton<GameHandler>
     }
 
     /// <summary>
-    /// The next machine tagged "Vehicle" after the current actor becomes the actor; on foot, the
-    /// first one.
+    /// The next machine tagged "Vehicle" after the current actor is entered; on foot, the first
+    /// one. It is entered through its selection trigger, as with Enter: a locked machine is
+    /// refused and the player will get out beside it. Nothing is entered while the walking
+    /// player may not enter.
     /// </summary>
     public void ToggleVehicles()
     {
+        Actor walker = this.Player ? this.Player.GetComponent<Actor>() : null;
+        if (!walker || !walker.AllowedToEnter)
+        {
+            return;
+        }
         List<GameObject> vehicles = new List<GameObject>();
         foreach (GameObject go in GameObject.FindGameObjectsWithTag("Vehicle"))
         {
@@ -147,7 +154,7 @@ public class GameHandler : Singleton<GameHandler>
         }
         if (vehicles.Count > 0)
         {
-            this.SetCurrentActor(vehicles[(vehicles.IndexOf(this.GetCurrentActor()) + 1) % vehicles.Count]);
+            vehicles[(vehicles.IndexOf(this.GetCurrentActor()) + 1) % vehicles.Count].GetComponentInChildren<VehicleSelectionTrigger>().EnterVehicle(walker);
         }
     }
 

@@ -119,7 +119,7 @@ namespace Game.Tests
         {
             TestGame game = new TestGame(debug: true);
             string label = "Tutorial/Background/Label", hint = "Tutorial/Background/ContinueLabel";
-            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\nkey Return\nframes 2");
+            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\nkey Return\nframes 2\nkey Tab\nframes 2");
             Assert.Equal("Welcome to Digger! This first job teaches you how to use an excavator.", Show(game, label));
             Assert.Equal("Press U to continue", Show(game, hint));
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));

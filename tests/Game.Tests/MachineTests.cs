@@ -64,6 +64,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TabEntersTheNextMachineAndLeavingPutsThePlayerBesideIt()
+        {
+            TestGame game = TestGame.Site("MISSION_M2", "Excavator M", "Dumper M");
+            game.Run("key Tab\nframes 2\nkey Tab\nframes 2");
+            Assert.Equal("HaulTruck", game.Get("GameHandler", "GameHandler.currentActor.name"));
+            game.Run("key Return\nframes 2");
+            Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
+            Assert.Equal(game.Get("HaulTruck_Medium_Root/HaulTruck/FirstPersonSpawn", "Transform.position.x"), game.Get("First Person Controller(Clone)", "Transform.position.x"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void TracksTakeTheirTorqueFromTheDriveAxes()
         {
             TestGame game = Job("World_S/MISSION_S1");
