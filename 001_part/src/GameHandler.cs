@@ -158,13 +158,18 @@ public class GameHandler : Singleton<GameHandler>
         }
     }
 
+    /// <summary>
+    /// The driven machine's head and rear lights go on or off together.
+    /// </summary>
     public void ToggleVehicleLights()
     {
         GameObject actor = this.GetCurrentActor();
         Vehicle vehicle = actor ? actor.GetComponent<Vehicle>() : null;
         if (vehicle)
         {
-            vehicle.EnableHeadLights(!vehicle.HeadLightsEnabled);
+            bool enable = !vehicle.HeadLightsEnabled;
+            vehicle.EnableHeadLights(enable);
+            vehicle.EnableRearLights(enable);
         }
     }
 

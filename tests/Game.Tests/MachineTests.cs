@@ -55,6 +55,9 @@ namespace Game.Tests
             Assert.Equal("True", game.Get(Excavator + "/Cab/Driver", "Transform.gameObject.activeSelf"));
             Assert.Equal("IDLE", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.engineState"));
             Assert.Equal("False", game.Get("First Person Controller(Clone)", "Transform.gameObject.activeSelf"));
+            // F7 switches the head and rear lights together.
+            game.Run("key F7\nframes 2");
+            Assert.Equal(("True", "True"), (game.Get(Excavator + "/HeadLights", "Transform.gameObject.activeSelf"), game.Get(Excavator + "/RearLamps", "Transform.gameObject.activeSelf")));
             game.Run("key Return\nframes 2");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Equal("False", game.Get(Excavator, "Excavator.enabled"));
