@@ -110,13 +110,6 @@ public class NonPhysicsRotateControl : MonoBehaviour
             if (inputAxis.Contains("Real"))
                 inputAxis = inputAxis.Replace("Real", string.Empty);
         }
-        else if (scheme == ControlScheme.KEYBOARD_REAL_TOGGLE)
-        {
-            if (inputAxis.Contains("OSX"))
-                inputAxis = inputAxis.Replace("OSX", string.Empty);
-            if (inputAxis.Contains("Real"))
-                inputAxis = inputAxis.Replace("Real", string.Empty);
-        }
         else
         {
             // The Contains("Real") check keeps the suffix from being appended twice on repeated
@@ -130,7 +123,7 @@ public class NonPhysicsRotateControl : MonoBehaviour
                     inputAxis = inputAxis.Replace("OSX", string.Empty);
 
                 // On a wheeled vehicle the Dumper axis keeps its plain name.
-                if (vehicle is WheeledVehicle && inputAxis == "Dumper")
+                if (vehicleGameObject.GetComponent<WheeledVehicle>() && inputAxis == "Dumper")
                     return;
 
                 string s = inputAxis;

@@ -254,6 +254,7 @@ namespace Game.Tests
             DiggerJointController[] joints = Object.FindObjectsOfType<DiggerJointController>();
             Assert.NotEmpty(joints);
             Assert.All(joints, joint => Assert.EndsWith("Real", joint.inputAxis));
+            Assert.Equal("CapReal", game.Get("XSmall_Excavator_Root/Excavator/Cab", "NonPhysicsRotateControl.inputAxis"));
             // Cancel puts back the AZERTY setting of when the chooser opened.
             game.Run("click " + UI + "Settings/Background/Options/btn_InputScheme\nframes 1\n"
                 + "click " + UI + "Settings/Background/Controls/CheckboxToggle/CheckboxOff\nframes 1");
