@@ -130,8 +130,11 @@ public class CameraHandler : Singleton<CameraHandler>
 	{
 		Debug.Log (camState);
 		currentCameraState = camState;
-		// Everything is disabled first, so only the new state's camera ends up active.
+		// Everything is disabled first, so only the new state's camera ends up active. The
+		// third-person camera keeps its own controller in every state but flying.
 		DisableAllInGameCameras();
+		thirdPersonDrivingCamera.gameObject.GetComponent<CameraController>().enabled = true;
+		thirdPersonDrivingCamera.gameObject.GetComponent<FlyingCamera>().enabled = false;
 		
 		// Activate new area of camera
 		switch (currentCameraState)
@@ -152,8 +155,7 @@ public class CameraHandler : Singleton<CameraHandler>
 				}
 				break;
 			case CameraState.FIRST_PERSON_FLYING:
-				// Flying reuses the third-person camera object with its controller swapped. The
-				// walking case swaps it back.
+				// Flying reuses the third-person camera object with its controller swapped.
 				thirdPersonDrivingCamera.gameObject.SetActive(true);
 				thirdPersonDrivingCamera.gameObject.GetComponent<CameraController>().enabled = false;
 				thirdPersonDrivingCamera.gameObject.GetComponent<FlyingCamera>().enabled = true;
@@ -176,8 +178,6 @@ public class CameraHandler : Singleton<CameraHandler>
 			break;
 			case CameraState.FIRST_PERSON_WALKING:
 				firstPersonCamera.transform.parent.gameObject.SetActive(true);
-				thirdPersonDrivingCamera.gameObject.GetComponent<CameraController>().enabled = true;
-				thirdPersonDrivingCamera.gameObject.GetComponent<FlyingCamera>().enabled = false;
 				break;
 			case CameraState.NONE:
 				DisableAllInGameCameras();

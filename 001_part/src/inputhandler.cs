@@ -16,6 +16,8 @@ public class InputHandler : Singleton<InputHandler>
 
 	private List<bool> dPadReleased = new List<bool>();
 
+	private CameraHandler.CameraState viewBeforeFlying;
+
 	public bool AZERTY
 	{
 		get;
@@ -235,6 +237,20 @@ public class InputHandler : Singleton<InputHandler>
 				{
 					component.SelectTool(null, null);
 				}
+			}
+		}
+		else if (Input.GetKeyDown(KeyCode.F10) && Debug.isDebugBuild)
+		{
+			// Debug builds only: F10 flies the camera free, and again brings back the view in use before.
+			CameraHandler cameras = Singleton<CameraHandler>.Instance;
+			if (cameras.CurrentCameraState != CameraHandler.CameraState.FIRST_PERSON_FLYING)
+			{
+				this.viewBeforeFlying = cameras.CurrentCameraState;
+				cameras.SelectCameraState(CameraHandler.CameraState.FIRST_PERSON_FLYING);
+			}
+			else
+			{
+				cameras.SelectCameraState(this.viewBeforeFlying);
 			}
 		}
 		else if (Input.GetKey(KeyCode.JoystickButton4))

@@ -55,9 +55,10 @@ namespace Game.Tests
             Assert.Equal("True", game.Get(Excavator + "/Cab/Driver", "Transform.gameObject.activeSelf"));
             Assert.Equal("IDLE", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.engineState"));
             Assert.Equal("False", game.Get("First Person Controller(Clone)", "Transform.gameObject.activeSelf"));
-            // F7 switches the head and rear lights together.
-            game.Run("key F7\nframes 2");
+            // F7 switches the head and rear lights together; F10 flies the camera only in a debug build.
+            game.Run("key F7\nframes 2\nkey F10\nframes 1");
             Assert.Equal(("True", "True"), (game.Get(Excavator + "/HeadLights", "Transform.gameObject.activeSelf"), game.Get(Excavator + "/RearLamps", "Transform.gameObject.activeSelf")));
+            Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING, CameraHandler.Instance.CurrentCameraState);
             game.Run("key Return\nframes 2");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Equal("False", game.Get(Excavator, "Excavator.enabled"));

@@ -52,9 +52,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J23_CamerasFollowTheActorAndF4CyclesTheDrivingViews()
+        public void J23_CamerasFollowTheActorAndF4CyclesTheDrivingViewsF10FliesInADebugBuild()
         {
-            TestGame game = Job("World_S/MISSION_S1");
+            TestGame game = Job("World_S/MISSION_S1", debug: true);
             CameraHandler cameras = CameraHandler.Instance;
             Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_WALKING, cameras.CurrentCameraState);
             game.Run("key Return\nframes 2");
@@ -71,6 +71,14 @@ namespace Game.Tests
             game.Run("key F4\nframes 2");
             Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING_FOLLOWING, cameras.CurrentCameraState);
             Assert.True(Camera.main.GetComponent<CameraController>().rotateToBackWhenDriving);
+            // F10 flies the camera with the movement axes; F10 again brings back the view in use.
+            Vector3 at = Camera.main.transform.position;
+            game.Run("key F10\nframes 1\naxis Horizontal 1\nframes 50\naxis Horizontal 0");
+            Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_FLYING, cameras.CurrentCameraState);
+            Assert.InRange(Vector3.Distance(at + Camera.main.transform.right * 10f, Camera.main.transform.position), 0f, 0.5f);
+            game.Run("key F10\nframes 1");
+            Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING_FOLLOWING, cameras.CurrentCameraState);
+            Assert.Equal((true, false), (Camera.main.GetComponent<CameraController>().enabled, Camera.main.GetComponent<FlyingCamera>().enabled));
             game.Run("key F4\nframes 2\nkey Return\nframes 2");
             Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_WALKING, cameras.CurrentCameraState);
             Assert.Equal("First Person Camera", Camera.main.name);
