@@ -90,7 +90,9 @@ public class SettingUpdates : MonoBehaviour
                         s.GetComponent<UIPopupList>().value = s.GetComponent<UIPopupList>().items[ind];
                     break;
                 case TypeOfSetting.GraphicsQuality:
-                    gfxQuality = Singleton<GameState>.Instance.GetKeyInt("setting_gfxquality");
+                    // With none stored, the quality level in force is shown.
+                    gfxQuality = (Singleton<GameState>.Instance.HasKey("setting_gfxquality")) ?
+                        Singleton<GameState>.Instance.GetKeyInt("setting_gfxquality") : QualitySettings.GetQualityLevel();
                     // An out-of-range stored quality leaves the popup on its current item.
                     if (gfxQuality >= 0 && gfxQuality < s.GetComponent<UIPopupList>().items.Count)
                         s.GetComponent<UIPopupList>().value = s.GetComponent<UIPopupList>().items[gfxQuality];
@@ -183,6 +185,7 @@ public class SettingUpdates : MonoBehaviour
 
         // AZERTY is already applied on click, so it is only saved here.
         Singleton<GameState>.Instance.SetKeyInt("setting_azerty", Singleton<InputHandler>.Instance.AZERTY ? 1 : 0);
+        QualitySettings.SetQualityLevel(gfxQuality, true);
         Singleton<GameState>.Instance.SetKeyInt("setting_gfxquality", gfxQuality);
 
         

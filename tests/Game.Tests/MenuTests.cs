@@ -206,12 +206,16 @@ namespace Game.Tests
         {
             TestGame game = new TestGame();
             string options = UI + "Settings/Background/Options/";
-            game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Settings\nframes 2\ntype " + options + "Volume 0.25\n"
+            game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Settings\nframes 2");
+            // With none saved, the quality shown is the level in force.
+            Assert.Equal("LowMemory", game.Get(options + "Graphics", "UIPopupList.value"));
+            game.Run("type " + options + "Volume 0.25\n"
                 + string.Concat(new[] { "InnerArm", "OuterArm", "Bucket" }.Select(row => "click " + options + row + "/ButtonOff\n"))
                 + "type " + options + "Language Deutsch\ntype " + options + "Graphics Good\nclick " + UI + "Settings/Background/Controls/CheckboxToggle/CheckboxOff\nframes 2");
             Assert.Equal("Z", Show(game, "Controls/WalkKeys/KeyW"));
             game.Run("click " + options + "btn_Apply\nframes 2");
             Assert.Equal("MainMenu", game.Get("GUIController", "GameGUI.background"));
+            Assert.Equal("Good", QualitySettings.names[QualitySettings.GetQualityLevel()]);
             Assert.Equal("Spielen", Show(game, "MainMenu/Background/btn_Play/Label"));
 
             game = game.Restart();
