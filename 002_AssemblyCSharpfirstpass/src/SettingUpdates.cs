@@ -85,7 +85,9 @@ public class SettingUpdates : MonoBehaviour
                 case TypeOfSetting.Language:
                     // The stored language value is 2 higher than the popup item index, e.g. a
                     // stored 3 selects items[1]. Out-of-range values leave the popup as it is.
-                    int ind = Singleton<GameState>.Instance.GetKeyInt("setting_language") - 2;
+                    // With none stored, the language in force is shown.
+                    int ind = (Singleton<GameState>.Instance.HasKey("setting_language") ?
+                        Singleton<GameState>.Instance.GetKeyInt("setting_language") : Localization.GetCurrentLanguageIndex()) - 2;
                     if (ind >= 0 && ind < s.GetComponent<UIPopupList>().items.Count)
                         s.GetComponent<UIPopupList>().value = s.GetComponent<UIPopupList>().items[ind];
                     break;

@@ -75,9 +75,10 @@ namespace Game.Tests
             game.Run("key PageDown\nframes 1");
             Assert.Equal("Jouer", Show(game, "MainMenu/Background/btn_Play/Label"));
             Assert.Equal("fr-FR", GameState.Instance.GetCurrentCultureInfo().Name);
-            // A language saved in the settings wins over Steam's.
-            game.Run("click " + UI + "MainMenu/Background/btn_Settings\nframes 2\ntype " + UI + "Settings/Background/Options/Language English\n"
-                + "click " + UI + "Settings/Background/Options/btn_Apply\nframes 2");
+            // With none saved, the settings show the language in force; one saved there wins over Steam's.
+            game.Run("click " + UI + "MainMenu/Background/btn_Settings\nframes 2");
+            Assert.Equal("Français", game.Get(UI + "Settings/Background/Options/Language", "UIPopupList.value"));
+            game.Run("type " + UI + "Settings/Background/Options/Language English\nframes 1\nclick " + UI + "Settings/Background/Options/btn_Apply\nframes 2");
             game = game.Restart();
             game.Run("frames 2");
             Assert.Equal("Play", Show(game, "MainMenu/Background/btn_Play/Label"));
