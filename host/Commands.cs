@@ -1,5 +1,5 @@
-// The host's commands (see README): frames, keys, axes, mouse, NGUI clicks and typing, IMGUI buttons,
-// level loads, and what `show` and `get` print.
+// The host's commands (see README): frames, keys, axes, mouse, a gamepad plugged in, NGUI clicks and typing,
+// IMGUI buttons and text fields, level loads, and what `show` and `get` print.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -21,13 +21,8 @@ namespace Host
 
         public void Run(string line)
         {
-            int comment = line.IndexOf('#');
-            if (comment >= 0)
-            {
-                line = line.Substring(0, comment);
-            }
             line = line.Trim();
-            if (line.Length == 0)
+            if (line.Length == 0 || line.StartsWith("#"))
             {
                 return;
             }
@@ -71,7 +66,18 @@ namespace Host
                     this.Type(rest);
                     break;
                 case "gui":
-                    GUI.PressButton(rest);
+                    int nth;
+                    if (args.Length > 1 && int.TryParse(args[0], out nth))
+                    {
+                        GUI.PressButton(rest.Substring(args[0].Length).Trim(), nth);
+                    }
+                    else
+                    {
+                        GUI.PressButton(rest, 1);
+                    }
+                    break;
+                case "joystick":
+                    Input.SetJoystickNames(rest.Length == 0 ? new string[0] : new[] { rest });
                     break;
                 case "load":
                     Application.LoadLevel(rest);
@@ -122,6 +128,12 @@ namespace Host
 
         void Type(string rest)
         {
+            if (rest.StartsWith("#"))
+            {
+                string[] field = rest.Substring(1).Split(new[] { ' ' }, 2);
+                GUI.TypeText(int.Parse(field[0]), field.Length > 1 ? field[1] : "");
+                return;
+            }
             int split = LongestPathPrefix(rest);
             GameObject go = Visible(rest.Substring(0, split));
             string text = split < rest.Length ? rest.Substring(split + 1) : "";

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.GUI (Unity 4 API): each OnGUI pass records what it would draw (GUI.Drawn); the host
-// presses a button or toggle by its text (PressButton) and types into a text field by number (TypeText).
+// presses a button or toggle by its text and rank among the matches (PressButton) and types into a text field by
+// number (TypeText).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,6 +36,8 @@ namespace UnityEngine
         static readonly List<Vector2> groups = new List<Vector2>();
         static string pendingPress;
         static string press;
+        static int pendingSkip;
+        static int pressSkip;
         static Dictionary<int, string> pendingTyped = new Dictionary<int, string>();
         static Dictionary<int, string> typed = new Dictionary<int, string>();
         static int fieldCount;
@@ -42,12 +45,13 @@ namespace UnityEngine
         /// <summary>What the last OnGUI pass drew, in drawing order.</summary>
         public static List<Entry> Drawn { get; private set; } = new List<Entry>();
 
-        /// <summary>On the next OnGUI pass the first button or toggle whose text contains `text` is clicked (the
-        /// button returns true, the toggle flips), once. True when the last pass drew such a button or toggle.</summary>
-        public static bool PressButton(string text)
+        /// <summary>On the next OnGUI pass the `nth` (from 1) button or toggle whose text contains `text` is clicked
+        /// (the button returns true, the toggle flips), once. True when the last pass drew that many.</summary>
+        public static bool PressButton(string text, int nth)
         {
             pendingPress = text;
-            return Drawn.Exists(e => (e.kind == "button" || e.kind == "toggle") && e.text != null && e.text.Contains(text));
+            pendingSkip = nth - 1;
+            return Drawn.FindAll(e => (e.kind == "button" || e.kind == "toggle") && e.text != null && e.text.Contains(text)).Count >= nth;
         }
 
         /// <summary>On the next OnGUI pass text field (or area) number `field` (see Entry.field) returns `text`,
@@ -109,7 +113,7 @@ namespace UnityEngine
 
         static bool Pressed(string text)
         {
-            if (press != null && text != null && text.Contains(press))
+            if (press != null && text != null && text.Contains(press) && pressSkip-- == 0)
             {
                 press = null;
                 return true;
@@ -160,6 +164,7 @@ namespace UnityEngine
             groups.Clear();
             fieldCount = 0;
             press = pendingPress;
+            pressSkip = pendingSkip;
             pendingPress = null;
             typed = pendingTyped;
             pendingTyped = new Dictionary<int, string>();

@@ -230,17 +230,21 @@ namespace Game.Tests
         public void J6_ControlSchemeChosenFromThePauseMenuAndByTheDeviceLastUsed()
         {
             TestGame game = new TestGame();
-            string popup = UI + "Settings/Background/Controls/SchemePopup/";
+            string popup = UI + "Settings/Background/Controls/SchemePopup/", next = "click " + popup + "btn_Next\nframes 1\n";
             game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\nkey Escape\nframes 2\nclick " + UI + "PauseGame/Background/btn_Controls\nframes 2");
             Assert.NotNull(Show(game, "SchemePopup/controls_title"));
             // Without a gamepad the chooser skips Controller: Simple, Mixed, Simple.
-            game.Run("click " + popup + "btn_Next\nframes 1");
+            game.Run(next);
             Assert.Equal(ControlScheme.Mixed, GameHandler.Instance.controlScheme);
             Assert.Equal("KEYBOARD_REAL_TOGGLE", game.Get("InputHandler", "InputHandler.selectedControlScheme"));
-            game.Run("click " + popup + "btn_Next\nframes 1");
+            game.Run(next);
             Assert.Equal(ControlScheme.Simple, GameHandler.Instance.controlScheme);
-            // With one, the stick browses without applying; Controller can't be selected (no Select button), Mixed can.
-            Input.SetJoystickNames("Gamepad");
+            // With one plugged in, Next steps on from Mixed to Controller and applies it; on again to Simple.
+            game.Run("joystick Gamepad\n" + next + next);
+            Assert.Equal(ControlScheme.Controller, GameHandler.Instance.controlScheme);
+            Assert.Equal("Controller", Show(game, "Controls/Scheme"));
+            game.Run(next);
+            // The stick browses without applying; Controller can't be selected (no Select button), Mixed can.
             string stick = "axis Horizontal {0}\nframes 1\naxis Horizontal 0\nframes 1\n";
             game.Run(string.Format(stick, 1) + string.Format(stick, 1));
             Assert.Equal(ControlScheme.Simple, GameHandler.Instance.controlScheme);

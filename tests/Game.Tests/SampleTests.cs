@@ -107,7 +107,12 @@ namespace Game.Tests
         public void JobBoardJobBoughtToolsWorkedThroughAndPaid()
         {
             TestGame game = new TestGame();
-            game.Run("load QuavanexTest\nframes 1\ngui Show details\nframes 1\ngui Show details\nframes 2");
+            // The third job's sheet (Basement): both its machines cost more than the player has, so it can't be taken.
+            string basement = game.Run("load QuavanexTest\nframes 1\ngui 3 Show details\nframes 2\nshow");
+            Assert.Contains("\"1. Dig out the basement\"", basement);
+            Assert.Equal(2, basement.Split("button \"x\"").Length - 1);
+            Assert.Contains("button \"N/A\"", basement);
+            game.Run("gui Show details\nframes 1\ngui Show details\nframes 2");
             Assert.Contains("button \"N/A\"", game.Run("show"));
             game.Run("gui Buy\nframes 1\ngui OK\nframes 1");
             Assert.Equal("2700", game.Get("JobBoard", "QuavanexTest.game_state.money"));

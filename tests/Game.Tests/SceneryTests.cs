@@ -1,5 +1,6 @@
 // Jobs J22-J25 on the job sites: a truck driven into its bay past a fine, the pipe-laying finish popup, the cameras
 // following the actor, a screenshot from the debug panel, and the traffic on the road beyond a night site.
+using System.Buffers.Binary;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -78,16 +79,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J24_PrintScreenPanelCapturesAPngWithTheLookOff()
+        public void J24_PrintScreenPanelCapturesAPngAtTheTypedWidthWithTheLookOff()
         {
             TestGame game = Job("World_S/MISSION_S1", debug: true);
             string shown = game.Run("key Print\nframes 2\nshow");
             Assert.Contains("\"Save Screen Shot\"", shown);
             Assert.All(Object.FindObjectsOfType<MouseLook>(), look => Assert.False(look.enabled));
-            game.Run("gui Save Screen Shot\nframes 2");
+            // The width typed (text field 0); the height follows at the screen's aspect.
+            game.Run("type #0 640\nframes 1\ngui Save Screen Shot\nframes 2");
             string[] files = Directory.GetFiles(Path.Combine(Application.dataPath, "Screenshots"), "*.png");
             Assert.Single(files);
-            Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(files[0])[..4]);
+            byte[] png = File.ReadAllBytes(files[0]);
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, png[..4]);
+            Assert.Equal((640, 360), (BinaryPrimitives.ReadInt32BigEndian(png[16..20]), BinaryPrimitives.ReadInt32BigEndian(png[20..24])));
             Assert.All(Object.FindObjectsOfType<MouseLook>(), look => Assert.True(look.enabled));
             Assert.Equal(1f, Time.timeScale);
             Assert.Empty(Engine.Errors);
