@@ -45,9 +45,9 @@ namespace Host
             var back = ("btn_Back", "btn_back", "ForgroundUnloadForground");
             var resume = ("btn_Resume", "pause_resume", "ForgroundUnloadForground");
             var quitJob = ("btn_QuitJob", "pause_quit_job", "OnClickQuitJob");
-            GameObject pause = Panel(camera, "PauseGame", new[] { "pause_title" }, resume, ("btn_Restart", "pause_restart", "OnClickRestartJob"),
+            GameObject pause = SandboxOrJob(Panel(camera, "PauseGame", new[] { "pause_title" }, resume, ("btn_Restart", "pause_restart", "OnClickRestartJob"),
                 quitJob, ("btn_ResetVehicle", "pause_reset_vehicle", "ResetVehicle"), ("btn_Controls", "pause_controls", "ForgroundLoadSettings"),
-                ("btn_QuitTutorial", "pause_quit_tutorial", "QuitTutorial"));
+                ("btn_QuitTutorial", "pause_quit_tutorial", "QuitTutorial")));
             GameObject loading = Panel(camera, "Loading", new[] { "loading" });
             Build.Child(loading.transform.GetChild(0).gameObject, "Spinner").AddComponent<LoadingSpinner>();
             GameObject settings = Settings(camera);
@@ -61,7 +61,7 @@ namespace Host
                 Panel(camera, "Help", new[] { "help_title", "help_text" }, back),
                 Panel(camera, "ConfirmQuitJob", new[] { "confirm_quit_job" }, ("btn_Yes", "btn_yes", "OnConfirmQuitJob"), ("btn_No", "btn_no", "OnCancelQuitJob")),
                 Panel(camera, "ConfirmRestartJob", new[] { "confirm_restart_job" }, ("btn_Yes", "btn_yes", "OnConfirmRestartJob"), ("btn_No", "btn_no", "OnCancelRestartJob")),
-                Panel(camera, "PauseGameNoSave", new[] { "pause_title" }, resume, ("btn_Settings", "menu_settings", "ForgroundLoadSettings"), quitJob),
+                SandboxOrJob(Panel(camera, "PauseGameNoSave", new[] { "pause_title" }, resume, ("btn_Settings", "menu_settings", "ForgroundLoadSettings"), quitJob)),
                 Panel(camera, "Credits", new[] { "credits_title", "credits_text" }, back),
                 Panel(camera, "PauseGameHome", new[] { "pause_title" }, resume, ("btn_Leave", "pause_leave_home_base", "OnClickQuitJob")),
             };
@@ -150,6 +150,22 @@ namespace Host
             info.playerInfo = kind;
             info.CurrentLevelDescriptionIndex = index;
             return info;
+        }
+
+        /// <summary>A child that ChangeLabelOnPlayerCard, on its parent, shows or hides by one kind (sandbox, German).</summary>
+        static void Switched(GameObject child, Kind kind)
+        {
+            child.transform.parent.gameObject.AddComponent<ChangeLabelOnPlayerCard>().playerInfo = kind;
+        }
+
+        /// <summary>The pause screens' heading: "Sandbox" in a sandbox level, else the job's name (a sandbox level
+        /// keeps the last job).</summary>
+        static GameObject SandboxOrJob(GameObject panel)
+        {
+            GameObject background = panel.transform.GetChild(0).gameObject;
+            Switched(Build.Text(Build.Child(background, "IfSandbox"), "Caption", "sandbox_title").gameObject, Kind.EnableChildIfSandbox);
+            Switched(Info(Build.Child(background, "IfJob"), "Name", Kind.CurrentLevelName).gameObject, Kind.DisableChildIfSandbox);
+            return panel;
         }
 
         /// <summary>Named children that are switched on to show something (stars, markers); UISprites, hidden.</summary>
@@ -285,6 +301,8 @@ namespace Host
                 Build.Label(help.objWalkKeys, "Key" + key, "").gameObject.AddComponent<QwertyKey>().key = key.ToString();
             }
             help.labelExtrasKeyboardTitle = Build.Label(help.objExtrasKeyboard, "Title", "");
+            // German keyboards label Ctrl "Strg": in German the controls picture gets that caption.
+            Switched(Build.Text(Build.Child(controls, "IfGerman"), "Ctrl", "controls_ctrl").gameObject, Kind.EnableChildIfGerman);
             help.objAzertyCheckBox = Build.Child(controls, "CheckboxToggle");
             Build.Text(help.objAzertyCheckBox, "Caption", "settings_azerty");
             OnOffPair(help.objAzertyCheckBox, "CheckboxOn", "CheckboxOff", Setting.AzertyCheckBox);

@@ -72,7 +72,7 @@ namespace Host
             Info(background, "TimeLimit", Kind.CurrentLevelTime);
             LevelStars(background, false);
             Build.Child(background, "Picture").AddComponent<UITexture>().gameObject.AddComponent<SetLevelTexture>();
-            List<string> vehicles = Build.JsonList("db_tools", "Vehicles").Select(vehicle => (string)vehicle["name"]).ToList();
+            List<Dictionary<string, object>> vehicles = Build.JsonList("db_tools", "Vehicles");
             VehicleCheck[] sets = new VehicleCheck[3];
             foreach (int number in new[] { 2, 1, 0 })
             {
@@ -93,10 +93,14 @@ namespace Host
                     GameObject[] marks = Marks(spot.gameObject, "Have", "Donthave");
                     spot.Have = marks[0];
                     spot.Donthave = marks[1];
-                    spot.TheOptions = vehicles.Select(name => Build.Label(spot.gameObject, name, name).gameObject).ToArray();
-                    foreach (GameObject option in spot.TheOptions)
+                    // Each vehicle the spot can list, with the sprite showing whether the player owns it.
+                    spot.TheOptions = new GameObject[vehicles.Count];
+                    for (int v = 0; v < vehicles.Count; v++)
                     {
-                        option.SetActive(false);
+                        string name = (string)vehicles[v]["name"];
+                        spot.TheOptions[v] = Build.Label(spot.gameObject, name, name).gameObject;
+                        Info(spot.TheOptions[v], "Acquired", Kind.VehicleAcquiredSprite).SpecifikLevel = (string)vehicles[v]["id"];
+                        spot.TheOptions[v].SetActive(false);
                     }
                 }
                 sets[number] = set;

@@ -106,7 +106,10 @@ namespace Game.Tests
             game.Run("click " + UI + "Sandbox/Background/btn_Sandbox_S\nframes 5");
             Assert.Equal(("Sandbox_S", "True", "Homebase"), (Application.loadedLevelName, game.Get("GUIController", "GameGUI.SandboxLevel"), game.Get("GUIController", "GameGUI.background")));
             Assert.Equal("512", game.Get("GUIController", "GameGUI.CompanyNameTexture2D.width"));
-            game.Run("key Escape\nframes 2\nclick " + UI + "PauseGameNoSave/Background/btn_QuitJob\nframes 2\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3");
+            // Its pause screen is headed "Sandbox", not by the last job's name (J3).
+            string pause = game.Run("key Escape\nframes 2\nshow");
+            Assert.Equal(("Sandbox", null), (Shown(pause, "PauseGameNoSave/Background/IfSandbox/Caption"), Shown(pause, "IfJob/Name")));
+            game.Run("click " + UI + "PauseGameNoSave/Background/btn_QuitJob\nframes 2\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3");
             Assert.Equal(("MainMenu", "Sandbox", "False"), (game.Get("GUIController", "GameGUI.background"), game.Get("GUIController", "GameGUI.forground"), game.Get("GUIController", "GameGUI.SandboxLevel")));
             Assert.Equal(saved, File.ReadAllText(Path.Combine(Application.persistentDataPath, "steam_cloud.json")));
             Assert.Empty(Engine.Errors);

@@ -138,7 +138,9 @@ namespace Game.Tests
             Assert.Equal("PauseMenu", game.Get("GUIController", "GameGUI.forground"));
             Assert.Equal(0.0001f, Time.timeScale);
             Assert.True(GameState.Instance.isPaused);
-            Assert.NotNull(Show(game, "PauseGame/Background/pause_title"));
+            // A job's pause screen is headed by the job's name, not by the sandbox's caption (J11).
+            string pause = game.Run("show");
+            Assert.Equal(("First Dig", null), (Shown(pause, "PauseGame/Background/IfJob/Name"), Shown(pause, "IfSandbox/Caption")));
             game.Run("key Escape\nframes 2");
             Assert.Equal("NONE", game.Get("GUIController", "GameGUI.forground"));
             Assert.Equal(1f, Time.timeScale);
@@ -208,7 +210,9 @@ namespace Game.Tests
             game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Settings\nframes 2\ntype " + options + "Volume 0.25\n"
                 + string.Concat(new[] { "InnerArm", "OuterArm", "Bucket" }.Select(row => "click " + options + row + "/ButtonOff\n"))
                 + "type " + options + "Language Deutsch\ntype " + options + "Graphics Good\nclick " + UI + "Settings/Background/Controls/CheckboxToggle/CheckboxOff\nframes 2");
-            Assert.Equal("Z", Show(game, "Controls/WalkKeys/KeyW"));
+            // The German caption over the controls picture shows only once German is applied.
+            string english = game.Run("show");
+            Assert.Equal(("Z", null), (Shown(english, "Controls/WalkKeys/KeyW"), Shown(english, "Controls/IfGerman/Ctrl")));
             game.Run("click " + options + "btn_Apply\nframes 2");
             Assert.Equal("MainMenu", game.Get("GUIController", "GameGUI.background"));
             Assert.Equal("Spielen", Show(game, "MainMenu/Background/btn_Play/Label"));
@@ -220,7 +224,7 @@ namespace Game.Tests
             Assert.Equal("German", Localization.language);
             string settings = game.Run("click " + UI + "MainMenu/Background/btn_Settings\nframes 2\nshow");
             Assert.Equal(3, settings.Split('\n').Count(line => line.Contains("/ButtonOn/Label")));
-            Assert.Equal("Q", Shown(settings, "Controls/WalkKeys/KeyA"));
+            Assert.Equal(("Q", "Strg"), (Shown(settings, "Controls/WalkKeys/KeyA"), Shown(settings, "Controls/IfGerman/Ctrl")));
             Assert.Equal("Good", game.Get(options + "Graphics", "UIPopupList.value"));
             Assert.Equal("0.25", game.Get(options + "Volume", "UISlider.value"));
             Assert.Empty(Engine.Errors);
@@ -293,6 +297,7 @@ namespace Game.Tests
             Assert.Equal("Garden Drain", Shown(shown, "JobBriefing/Background/Name"));
             Assert.Equal(new[] { "Excavator XS" }, GameState.Instance.current_job.UsableVehicles);
             Assert.Equal("Excavator S", Shown(shown, "VehicleSet1/Spot1/Excavator S"));
+            Assert.Equal("False", game.Get(briefing + "VehicleSet1/Spot1/Excavator S/Acquired", "UISprite.enabled"));
             Assert.NotNull(Shown(shown, "VehicleSet1/CantSelect"));
             game.Run("click " + briefing + "VehicleSet1\nframes 1");
             Assert.Equal(new[] { "Excavator XS" }, GameState.Instance.current_job.UsableVehicles);

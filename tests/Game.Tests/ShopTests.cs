@@ -35,6 +35,9 @@ namespace Game.Tests
             Assert.Equal(("IDLE", "Bulldozer S"), (game.Get("Shop", "Shop.state"), game.Get("ShopGUI/VehicleInfo/Name", "UILabel.text")));
             game.Run("click ShopGUI/Quit\nframes 3");
             Assert.Equal("Map", game.Get("GUIController", "GameGUI.background"));
+            // Bought: the S5 briefing lists the Excavator S as owned (J7: not before).
+            game.Run("click " + UI + "LevelMap/Scroll View/World_S/MISSION_S5\nframes 2");
+            Assert.Equal("True", game.Get(UI + "JobBriefing/Background/VehicleSet1/Spot1/Excavator S/Acquired", "UISprite.enabled"));
 
             game = game.Restart();
             game.Run(ToShop + "\nclick ShopGUI/Next\nframes 60");
