@@ -35,6 +35,7 @@ namespace Host
         static void HomeBase(int stage)
         {
             SiteMachines("Home0" + stage);
+            TextDecal(null, "CompanySign", RenderTextToTexture.TypeOfText.CompanyName, "");
             if (stage > upgradeCosts.Length)
             {
                 return;

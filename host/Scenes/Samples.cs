@@ -20,20 +20,20 @@ namespace Host
 
         static void TextDecals()
         {
-            Font font = new Font();
-            font.material = new Material(Shader.Find("GUI/Text Shader"));
-            font.material.mainTexture = Resources.Load<Texture2D>("fonts/decal_font");
-            TextDecal("CompanySign", font, RenderTextToTexture.TypeOfText.CompanyName, "");
-            TextDecal("DoorDecal", font, RenderTextToTexture.TypeOfText.CustomText, "NO ENTRY");
+            TextDecal(null, "CompanySign", RenderTextToTexture.TypeOfText.CompanyName, "");
+            TextDecal(null, "DoorDecal", RenderTextToTexture.TypeOfText.CustomText, "NO ENTRY");
         }
 
-        /// <summary>A board whose material gets the text; the atlas holds the printable ASCII set in 10x10 cells.</summary>
-        static void TextDecal(string name, Font font, RenderTextToTexture.TypeOfText type, string text)
+        /// <summary>A board whose material gets the text, drawn from the decal font: an atlas of the printable ASCII
+        /// set in 10x10 cells. The machines and the home base carry one with the company name.</summary>
+        public static void TextDecal(GameObject parent, string name, RenderTextToTexture.TypeOfText type, string text)
         {
-            GameObject board = new GameObject(name);
+            GameObject board = Build.Child(parent, name);
             Build.Rendered(board, "Transparent/Diffuse");
             RenderTextToTexture decal = board.AddComponent<RenderTextToTexture>();
-            decal.customFont = font;
+            decal.customFont = new Font();
+            decal.customFont.material = new Material(Shader.Find("GUI/Text Shader"));
+            decal.customFont.material.mainTexture = Resources.Load<Texture2D>("fonts/decal_font");
             decal.fontCountX = 10;
             decal.fontCountY = 10;
             decal.typeOfText = type;

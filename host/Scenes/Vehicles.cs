@@ -151,6 +151,7 @@ namespace Host
                     break;
             }
             Fittings(body, cab, s, width, length);
+            Scenes.TextDecal(cab, "CompanyName", RenderTextToTexture.TypeOfText.CompanyName, "");
             return root;
         }
 

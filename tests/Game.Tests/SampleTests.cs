@@ -10,37 +10,44 @@ namespace Game.Tests
 {
     public class SampleTests
     {
+        const string UI = "UI Root/Camera/";
+
         [Fact]
-        public void CompanySignDrawsTheLoadedProfilesCompanyName()
+        public void MachinesCarryTheLoadedProfilesCompanyName()
         {
             TestGame game = new TestGame();
-            game.Run(NewProfile(1, "Acme Digging"));
-            Assert.Equal("Acme Digging", DrawnText(game, "CompanySign"));
-            Assert.Equal("NO ENTRY", DrawnText(game, "DoorDecal"));
-            game.Run("click UI Root/Camera/LevelMap/Background/btn_Quit\nframes 2\n" + NewProfile(2, "Big Holes"));
-            Assert.Equal("Big Holes", DrawnText(game, "CompanySign"));
+            Engine.RegisterResource("fonts/decal_font", MarkedAtlas());
+            string decal = "XSmall_Excavator_Root/Excavator/Cab/CompanyName";
+            game.Run(NewProfile(1, "Acme Digging") + "\n" + StartJob("World_S/MISSION_S1"));
+            Assert.Equal("Acme Digging", DrawnText(decal));
+            game.Run("key Escape\nframes 2\nclick " + UI + "PauseGame/Background/btn_QuitJob\nframes 2\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 2\n"
+                + "click " + UI + "LevelMap/Background/btn_Quit\nframes 2\n" + NewProfile(2, "Big Holes") + "\n" + StartJob("World_S/MISSION_S1"));
+            Assert.Equal("Big Holes", DrawnText(decal));
+            game.Run("load TextDecals\nframes 1");
+            Assert.Equal("NO ENTRY", DrawnText("DoorDecal"));
             Assert.Empty(Engine.Errors);
         }
 
-        /// <summary>
-        /// Loads the decals with a marked atlas (each cell's left column holds its cell number in red, the rest
-        /// is clear), lets them draw, and reads the letters back from the marks along the text's top row.
-        /// </summary>
-        static string DrawnText(TestGame game, string decalPath)
+        /// <summary>The decal font's atlas, marked: each cell's left column holds its cell number in red, the rest is clear.</summary>
+        static Texture2D MarkedAtlas()
         {
-            game.Run("load TextDecals");
-            RenderTextToTexture decal = Commands.Find(decalPath).GetComponent<RenderTextToTexture>();
-            Texture2D atlas = (Texture2D)decal.customFont.material.mainTexture;
-            int cellWidth = atlas.width / decal.fontCountX, cellHeight = atlas.height / decal.fontCountY;
+            Texture2D atlas = new Texture2D(64, 64);
+            int cells = 10, cellWidth = atlas.width / cells, cellHeight = atlas.height / cells;
             atlas.SetPixels(new Color[atlas.width * atlas.height]);
-            for (int cell = 0; cell < decal.fontCountX * decal.fontCountY; cell++)
+            for (int cell = 0; cell < cells * cells; cell++)
             {
                 for (int y = 0; y < cellHeight; y++)
                 {
-                    atlas.SetPixel(cell % decal.fontCountX * cellWidth, atlas.height - 1 - cell / decal.fontCountX * cellHeight - y, new Color32((byte)(cell + 1), 0, 0, 255));
+                    atlas.SetPixel(cell % cells * cellWidth, atlas.height - 1 - cell / cells * cellHeight - y, new Color32((byte)(cell + 1), 0, 0, 255));
                 }
             }
-            game.Run("frames 1");
+            return atlas;
+        }
+
+        /// <summary>The letters a decal drew with the marked atlas, read back from the marks along the text's top row.</summary>
+        static string DrawnText(string decalPath)
+        {
+            RenderTextToTexture decal = Commands.Find(decalPath).GetComponent<RenderTextToTexture>();
             Texture2D drawn = (Texture2D)decal.renderer.material.mainTexture;
             StringBuilder text = new StringBuilder();
             Color32 previous = new Color32();
