@@ -1,7 +1,7 @@
 // The home base, one scene a stage ("Home01".."Home04": GameGUI loads "Home0" + stage) with the start-up of a job
 // site (the ground, the handlers and the walking player); below the last stage the upgrade sign (UpgradeHomeBase)
-// whose AppearDisappear shows the next stage's building in place of this one. No script of the game walks the
-// player (Unity's character motor did), so the player starts inside the sign's trigger.
+// whose AppearDisappear shows the next stage's building in place of this one; the player starts a few steps in
+// front of the sign's trigger.
 // And the sandbox: the levels the sandbox panel's buttons load, each with a few machines to dig with freely.
 using UnityEngine;
 
@@ -44,6 +44,7 @@ namespace Host
             appearance.Disapear = Build.Child(null, "Building_Stage" + stage);
             appearance.FadeTime = 2f;
             appearance.NotASubtsk = true;
+            GameObject.Find("StartUpMustHave").transform.position = new Vector3(0f, 0f, -3.5f);
             GameObject sign = Build.Child(null, "UpgradeHomeBase", new Vector3(0f, 1.5f, 0f));
             Build.Trigger(sign).size = new Vector3(4f, 2f, 4f);
             sign.AddComponent<Rigidbody>().isKinematic = true;
@@ -52,7 +53,8 @@ namespace Host
             upgrade.GOAppearanceScript = appearance.gameObject;
         }
 
-        /// <summary>A sandbox level: the ground to dig and its machines in a row, the player beside the first.</summary>
+        /// <summary>A sandbox level: the ground to dig and its machines in a row, the player a few steps from the
+        /// first.</summary>
         static void SandboxSite(string level, string[] machines)
         {
             SiteMachines(level);
@@ -62,7 +64,7 @@ namespace Host
                 GameObject machine = Vehicles.Place(Vehicles.Machine(machines[i]), Slot(i, machines.Length), 0f);
                 if (i == 0)
                 {
-                    GameObject.Find("StartUpMustHave").transform.position = ChildNamed(machine, "FirstPersonSpawn").position;
+                    GameObject.Find("StartUpMustHave").transform.position = StepsFrom(machine);
                 }
             }
         }

@@ -1,7 +1,8 @@
 // The machines of a job site and its start-up: the ground they stand on, GameHandler and InputHandler, every machine
 // of the mission's vehicle sets (each with DespawnVehicels naming it) and the tools that lie beside the excavators, or
 // for the test drive the weight-class spawners; then the StartUpMustHave spawn point with the walking player and the
-// main camera. Machines stand in a row at z = -12 facing +z, towards the middle of the site.
+// main camera. Machines stand in a row at z = -12 facing +z, towards the middle of the site; the player starts a few
+// steps to the left of the first.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -49,7 +50,7 @@ namespace Host
                     }
                     if (i == 0)
                     {
-                        spawn = ChildNamed(machine, "FirstPersonSpawn").position;
+                        spawn = StepsFrom(machine);
                     }
                 }
             }
@@ -100,6 +101,13 @@ namespace Host
             return Slot(0, weightClasses.Length) + new Vector3(-4f, 1f, 0f);
         }
 
+        /// <summary>Where the player starts by a machine: a few steps beyond its FirstPersonSpawn (its left side),
+        /// outside its selection trigger.</summary>
+        static Vector3 StepsFrom(GameObject machine)
+        {
+            return ChildNamed(machine, "FirstPersonSpawn").position - machine.transform.right * 3f;
+        }
+
         static Vector3 Slot(int index, int count)
         {
             return new Vector3((index - (count - 1) / 2f) * 10f, 0f, -12f);
@@ -117,13 +125,15 @@ namespace Host
             return null;
         }
 
-        /// <summary>The walking player: tagged "Player", the Actor that enters machines, PlayerSecurity, and the
-        /// look (MouseLook about y on the body, about x on the camera, HeadBobber on the camera).</summary>
+        /// <summary>The walking player: tagged "Player", its shape, the motor that walks it, the Actor that enters
+        /// machines, PlayerSecurity, and the look (MouseLook about y on the body, about x on the camera, HeadBobber
+        /// on the camera).</summary>
         static GameObject Player()
         {
             GameObject player = new GameObject("First Person Controller");
             player.tag = "Player";
             player.AddComponent<BoxCollider>().size = new Vector3(0.6f, 2f, 0.6f);
+            player.AddComponent<CharacterMotor>();
             player.AddComponent<Actor>();
             player.AddComponent<PlayerSecurity>();
             player.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;

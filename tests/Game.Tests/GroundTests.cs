@@ -37,7 +37,7 @@ namespace Game.Tests
         public void DiggingLowersTheGroundAndFillsTheBucketTippingItBuildsAPile()
         {
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
-            game.Run("key Return\nframes 2\n" + Dig);
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig);
             Assert.True(Height(0f, -9.5f) < -0.3f, "MeshDeformer lowers the chunk vertices under the dig points");
             MeshDigger digger = GameObject.Find(Bucket).GetComponent<MeshDigger>();
             Assert.InRange(digger.GetRelativeLoadedAmount(), 0.5f, 1.75f);
@@ -58,7 +58,7 @@ namespace Game.Tests
         public void AFullBedRaisedPoursItsLoadIntoTheDumpCounter()
         {
             TestGame game = TestGame.Site("MISSION_M3", "Excavator M", "Dumper M");
-            game.Run("key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip);
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip);
             MeshDepositor truck = Object.FindObjectOfType<MeshDepositor>();
             Assert.Equal(10f, truck.GetLoadedAmount());
             Assert.Equal(1f, GameHandler.Instance.CurrentTruckLoad);
@@ -75,7 +75,7 @@ namespace Game.Tests
         public void ABoxDugToItsBandIsDone()
         {
             TestGame game = TestGame.Site("MISSION_L2", "Excavator L");
-            game.Run("key Return\nframes 2\n" + Dig + "\n" + Hold);
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\n" + Hold);
             Assert.Equal(100f, GameState.Instance.task_progress[0]);
             Assert.Equal(0f, GameState.Instance.task_too_deep_or_high[0]);
             Assert.Empty(Engine.Errors);
@@ -97,7 +97,7 @@ namespace Game.Tests
         {
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
             Excavator excavator = Object.FindObjectOfType<Excavator>();
-            game.Run("key Return\nframes 2\nkey F9\nframes 2");
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\nkey F9\nframes 2");
             Assert.Null(excavator.CurrentTool);
             GameObject bucket = GameObject.Find("XSmall_General_Bucket");
             Assert.Null(bucket.transform.parent);

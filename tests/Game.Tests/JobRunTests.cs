@@ -62,7 +62,7 @@ namespace Game.Tests
             Assert.Equal("IngameGUI", game.Get("GUIController", "GameGUI.background"));
             Assert.Equal("NONE", game.Get("GUIController", "GameGUI.forground"));
             // F8 skipped the tutorial; in the excavator, drive off, then reset from the pause menu.
-            game.Run("key Return\nframes 2\naxis Movement 1\nframes 100\naxis Movement 0");
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Movement 1\nframes 100\naxis Movement 0");
             Assert.Null(Show(game, "Tutorial/Background/Label"));
             Assert.True(float.Parse(game.Get(excavator, "Transform.position.z"), CultureInfo.InvariantCulture) > -10f);
             game.Run(Pause("btn_ResetVehicle"));
@@ -82,7 +82,9 @@ namespace Game.Tests
             game.Run(NewProfile(1) + "\nclick " + UI + "LevelMap/Background/btn_HomeBase\nframes 5");
             Assert.Equal("Home01", Application.loadedLevelName);
             Assert.Equal("Homebase", game.Get("GUIController", "GameGUI.background"));
-            // The player stands in the sign's trigger: the prompt; Upgrade pays and fades the next building in.
+            // The player walks into the sign's trigger: the prompt; Upgrade pays and fades the next building in.
+            Assert.DoesNotContain("Upgrade", game.Run("show"));
+            game.Run(TestGame.WalkUp);
             Assert.Contains("label \"Do you want to upgrade your home base for: 5000\"", game.Run("show"));
             game.Run("gui Upgrade\nframes 120");
             Assert.Equal((5000, 2), (GameState.Instance.money, GameState.Instance.HomeBaseStage));
@@ -124,7 +126,7 @@ namespace Game.Tests
             // Four U presses reach the step that asks to get in (its key in its text), which Enter then meets.
             game.Run("key U\nframes 2\nkey U\nframes 2\nkey U\nframes 2\nkey U\nframes 2");
             Assert.Equal(("Walk up to the excavator and press Enter to get in.", "Get in the vehicle"), (Show(game, label), Show(game, hint)));
-            game.Run("key Return\nframes 3");
+            game.Run(TestGame.WalkUp + "key Return\nframes 3");
             Assert.Equal("Excavator", game.Get("GameHandler", "GameHandler.currentActor.name"));
             // A language change (PageDown, debug build) and a control scheme change (the pad) redo the texts.
             game.Run("key PageDown\nframes 2");

@@ -1,5 +1,5 @@
-// Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, driving on
-// tracks, and a joint turned by its axis.
+// Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, walking off the
+// ground's edge, driving on tracks, and a joint turned by its axis.
 using System.Globalization;
 using UnityEngine;
 using Xunit;
@@ -45,11 +45,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EnterGetsInAndEnterAgainGetsOutNextToTheMachine()
+        public void WalkingUpShowsThePopupEnterGetsInAndOutWalkingAwayHidesIt()
         {
             TestGame game = Job("World_S/MISSION_S1");
-            Assert.Equal("True", game.Get(UI + "PopupEnterVehicle", "Transform.gameObject.activeSelf"));
-            game.Run("key Return\nframes 2");
+            Assert.Equal("False", game.Get(UI + "PopupEnterVehicle", "Transform.gameObject.activeSelf"));
+            game.Run(TestGame.WalkUp + "key Return\nframes 2");
             Assert.Equal("Excavator", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Equal("True", game.Get(Excavator, "Excavator.enabled"));
             Assert.Equal("True", game.Get(Excavator + "/Cab/Driver", "Transform.gameObject.activeSelf"));
@@ -60,6 +60,19 @@ namespace Game.Tests
             Assert.Equal("False", game.Get(Excavator, "Excavator.enabled"));
             Assert.Equal("OFF", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.engineState"));
             Assert.Equal("True", game.Get(UI + "PopupEnterVehicle", "Transform.gameObject.activeSelf"));
+            game.Run("axis Vertical -1\nframes 60\naxis Vertical 0\nframes 1");
+            Assert.Equal("False", game.Get(UI + "PopupEnterVehicle", "Transform.gameObject.activeSelf"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void WalkingOffTheGroundFallsAndPlayerSecurityPutsThePlayerBack()
+        {
+            TestGame game = new TestGame();
+            game.Run(NewProfile(1) + "\nclick " + UI + "LevelMap/Background/btn_HomeBase\nframes 5\naxis Vertical -1\nframes 900\naxis Vertical 0");
+            Assert.True(Number(game, "First Person Controller(Clone)", "Transform.position.y") < -5f, "past the ground's edge the player falls");
+            game.Run("frames 300");
+            Assert.Equal("(0.0, 1.0, -3.5)", game.Get("First Person Controller(Clone)", "Transform.position"));
             Assert.Empty(Engine.Errors);
         }
 
@@ -67,7 +80,7 @@ namespace Game.Tests
         public void TracksTakeTheirTorqueFromTheDriveAxes()
         {
             TestGame game = Job("World_S/MISSION_S1");
-            game.Run("key Return\nframes 2\naxis Movement 1\nframes 5");
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Movement 1\nframes 5");
             Assert.True(Number(game, Excavator + "/Wheel_L1", "WheelCollider.motorTorque") < 0f);
             Assert.True(Number(game, Excavator + "/Wheel_R2", "WheelCollider.motorTorque") < 0f);
             game.Run("axis Movement 0\naxis Rotation 1\nframes 5");
@@ -80,7 +93,7 @@ namespace Game.Tests
         public void TheBoomTurnsByItsAxisUpToItsLimit()
         {
             TestGame game = Job("World_S/MISSION_S1");
-            game.Run("key Return\nframes 2\naxis Boom 1\nframes 20");
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Boom 1\nframes 20");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -29f, -1f);
             game.Run("frames 100");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -30.01f, -29.99f);

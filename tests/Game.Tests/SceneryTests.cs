@@ -57,7 +57,7 @@ namespace Game.Tests
             TestGame game = Job("World_S/MISSION_S1");
             CameraHandler cameras = CameraHandler.Instance;
             Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_WALKING, cameras.CurrentCameraState);
-            game.Run("key Return\nframes 2");
+            game.Run(TestGame.WalkUp + "key Return\nframes 2");
             Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING, cameras.CurrentCameraState);
             Assert.Equal("Main Camera(Clone)", Camera.main.name);
             // The mouse turns the camera round the machine, the wheel brings it closer.

@@ -49,6 +49,9 @@ namespace Game.Tests
             return line.Substring(line.IndexOf(" = ", StringComparison.Ordinal) + 3);
         }
 
+        /// <summary>The player walks forward a few steps: from the start, into the reach of the machine it faces.</summary>
+        public const string WalkUp = "axis Vertical 1\nframes 15\naxis Vertical 0\n";
+
         /// <summary>A job site as GameGUI.LoadCurrentLevel starts it (InitMission with one of the job's vehicle
         /// sets, then the load), on a fresh start; its tutorial, where it has one, skipped (F8), as its steps
         /// keep the player out of the machines.</summary>
