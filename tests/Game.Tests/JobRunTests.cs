@@ -100,14 +100,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_SandboxHasNoJobHudAndSavesNothing()
+        public void J11_SandboxKeepsItsMachinesAfterAJobHasNoJobHudAndSavesNothing()
         {
             TestGame game = new TestGame();
-            game.Run(NewProfile(1) + "\nclick " + UI + "LevelMap/Background/btn_Quit\nframes 2\nclick " + UI + "MainMenu/Background/btn_Sandbox\nframes 2");
+            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\n" + Pause("btn_QuitJob") + "\nclick " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 3\n"
+                + "click " + UI + "LevelMap/Background/btn_Quit\nframes 2\nclick " + UI + "MainMenu/Background/btn_Sandbox\nframes 2");
             string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "steam_cloud.json"));
             game.Run("click " + UI + "Sandbox/Background/btn_Sandbox_S\nframes 5");
             Assert.Equal(("Sandbox_S", "True", "Homebase"), (Application.loadedLevelName, game.Get("GUIController", "GameGUI.SandboxLevel"), game.Get("GUIController", "GameGUI.background")));
             Assert.Equal("512", game.Get("GUIController", "GameGUI.CompanyNameTexture2D.width"));
+            Assert.Equal("Small_Bulldozer", game.Get("Small_Bulldozer", "Transform.name"));
             // Its pause screen is headed "Sandbox", not by the last job's name (J3).
             string pause = game.Run("key Escape\nframes 2\nshow");
             Assert.Equal(("Sandbox", null), (Shown(pause, "PauseGameNoSave/Background/IfSandbox/Caption"), Shown(pause, "IfJob/Name")));
@@ -122,7 +124,7 @@ namespace Game.Tests
         {
             TestGame game = new TestGame(debug: true);
             string label = "Tutorial/Background/Label", hint = "Tutorial/Background/ContinueLabel";
-            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\nkey Return\nframes 2");
+            game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\nkey Return\nframes 2\nkey Tab\nframes 2");
             Assert.Equal("Welcome to Digger! This first job teaches you how to use an excavator.", Show(game, label));
             Assert.Equal("Press U to continue", Show(game, hint));
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));

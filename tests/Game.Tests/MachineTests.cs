@@ -55,6 +55,10 @@ namespace Game.Tests
             Assert.Equal("True", game.Get(Excavator + "/Cab/Driver", "Transform.gameObject.activeSelf"));
             Assert.Equal("IDLE", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.engineState"));
             Assert.Equal("False", game.Get("First Person Controller(Clone)", "Transform.gameObject.activeSelf"));
+            // F7 switches the head and rear lights together; F10 flies the camera only in a debug build.
+            game.Run("key F7\nframes 2\nkey F10\nframes 1");
+            Assert.Equal(("True", "True"), (game.Get(Excavator + "/HeadLights", "Transform.gameObject.activeSelf"), game.Get(Excavator + "/RearLamps", "Transform.gameObject.activeSelf")));
+            Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING, CameraHandler.Instance.CurrentCameraState);
             game.Run("key Return\nframes 2");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Equal("False", game.Get(Excavator, "Excavator.enabled"));
@@ -73,6 +77,18 @@ namespace Game.Tests
             Assert.True(Number(game, "First Person Controller(Clone)", "Transform.position.y") < -5f, "past the ground's edge the player falls");
             game.Run("frames 300");
             Assert.Equal("(0.0, 1.0, -3.5)", game.Get("First Person Controller(Clone)", "Transform.position"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void TabEntersTheNextMachineAndLeavingPutsThePlayerBesideIt()
+        {
+            TestGame game = TestGame.Site("MISSION_M2", "Excavator M", "Dumper M");
+            game.Run("key Tab\nframes 2\nkey Tab\nframes 2");
+            Assert.Equal("HaulTruck", game.Get("GameHandler", "GameHandler.currentActor.name"));
+            game.Run("key Return\nframes 2");
+            Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
+            Assert.Equal(game.Get("HaulTruck_Medium_Root/HaulTruck/FirstPersonSpawn", "Transform.position.x"), game.Get("First Person Controller(Clone)", "Transform.position.x"));
             Assert.Empty(Engine.Errors);
         }
 

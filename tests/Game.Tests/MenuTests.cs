@@ -75,9 +75,10 @@ namespace Game.Tests
             game.Run("key PageDown\nframes 1");
             Assert.Equal("Jouer", Show(game, "MainMenu/Background/btn_Play/Label"));
             Assert.Equal("fr-FR", GameState.Instance.GetCurrentCultureInfo().Name);
-            // A language saved in the settings wins over Steam's.
-            game.Run("click " + UI + "MainMenu/Background/btn_Settings\nframes 2\ntype " + UI + "Settings/Background/Options/Language English\n"
-                + "click " + UI + "Settings/Background/Options/btn_Apply\nframes 2");
+            // With none saved, the settings show the language in force; one saved there wins over Steam's.
+            game.Run("click " + UI + "MainMenu/Background/btn_Settings\nframes 2");
+            Assert.Equal("Français", game.Get(UI + "Settings/Background/Options/Language", "UIPopupList.value"));
+            game.Run("type " + UI + "Settings/Background/Options/Language English\nframes 1\nclick " + UI + "Settings/Background/Options/btn_Apply\nframes 2");
             game = game.Restart();
             game.Run("frames 2");
             Assert.Equal("Play", Show(game, "MainMenu/Background/btn_Play/Label"));
@@ -173,7 +174,7 @@ namespace Game.Tests
                 + "click " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 2");
             string time = GameState.Instance.GetTotalTimeString(":");
             Assert.NotEqual("0:00:00", time);
-            game.Run("click " + UI + "LevelMap/Background/btn_Quit\nframes 2\n" + NewProfile(2, "Ann"));
+            game.Run("click " + UI + "LevelMap/Background/btn_Quit\nframes 2\n" + NewProfile(2, ""));
 
             game = game.Restart();
             string cards = game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nshow");
@@ -183,7 +184,8 @@ namespace Game.Tests
             Assert.Equal("Gravelton", Shown(cards, slot + "IndexCityName"));
             Assert.Equal(new[] { "10000", "0", time, "0" }, new[] { "profile_money/IndexPlayerMoney", "profile_stars/IndexPlayerStars", "profile_time/IndexPlayerTime",
                 "profile_jobs_completed/IndexPlayerLevelsCompleted" }.Select(label => Shown(cards, slot + label)));
-            Assert.Equal("Ann", Shown(cards, "PlayerCard_02/Saved/IndexCompanyName"));
+            // A player saved with an empty company name shows as saved.
+            Assert.Equal("", Shown(cards, "PlayerCard_02/Saved/IndexCompanyName"));
             Assert.NotNull(Shown(cards, "PlayerCard_03/Empty/profile_empty"));
             game.Run("click " + UI + "SelectProfile/Background/PlayerCard_01\nframes 2");
             Assert.Equal("Deep Holes", Show(game, "CreateProfile/Background/Card/CompanyName [input]"));
@@ -207,7 +209,10 @@ namespace Game.Tests
         {
             TestGame game = new TestGame();
             string options = UI + "Settings/Background/Options/";
-            game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Settings\nframes 2\ntype " + options + "Volume 0.25\n"
+            game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Settings\nframes 2");
+            // With none saved, the quality shown is the level in force.
+            Assert.Equal("LowMemory", game.Get(options + "Graphics", "UIPopupList.value"));
+            game.Run("type " + options + "Volume 0.25\n"
                 + string.Concat(new[] { "InnerArm", "OuterArm", "Bucket" }.Select(row => "click " + options + row + "/ButtonOff\n"))
                 + "type " + options + "Language Deutsch\ntype " + options + "Graphics Good\nclick " + UI + "Settings/Background/Controls/CheckboxToggle/CheckboxOff\nframes 2");
             // The German caption over the controls picture shows only once German is applied.
@@ -215,6 +220,7 @@ namespace Game.Tests
             Assert.Equal(("Z", null), (Shown(english, "Controls/WalkKeys/KeyW"), Shown(english, "Controls/IfGerman/Ctrl")));
             game.Run("click " + options + "btn_Apply\nframes 2");
             Assert.Equal("MainMenu", game.Get("GUIController", "GameGUI.background"));
+            Assert.Equal("Good", QualitySettings.names[QualitySettings.GetQualityLevel()]);
             Assert.Equal("Spielen", Show(game, "MainMenu/Background/btn_Play/Label"));
 
             game = game.Restart();
@@ -261,6 +267,7 @@ namespace Game.Tests
             DiggerJointController[] joints = Object.FindObjectsOfType<DiggerJointController>();
             Assert.NotEmpty(joints);
             Assert.All(joints, joint => Assert.EndsWith("Real", joint.inputAxis));
+            Assert.Equal("CapReal", game.Get("XSmall_Excavator_Root/Excavator/Cab", "NonPhysicsRotateControl.inputAxis"));
             // Cancel puts back the AZERTY setting of when the chooser opened.
             game.Run("click " + UI + "Settings/Background/Options/btn_InputScheme\nframes 1\n"
                 + "click " + UI + "Settings/Background/Controls/CheckboxToggle/CheckboxOff\nframes 1");
