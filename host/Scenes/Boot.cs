@@ -158,8 +158,7 @@ namespace Host
             child.transform.parent.gameObject.AddComponent<ChangeLabelOnPlayerCard>().playerInfo = kind;
         }
 
-        /// <summary>The pause screens' heading: "Sandbox" in a sandbox level, else the job's name (a sandbox level
-        /// keeps the last job).</summary>
+        /// <summary>The pause screens' heading: "Sandbox" in a sandbox level, else the job's name.</summary>
         static GameObject SandboxOrJob(GameObject panel)
         {
             GameObject background = panel.transform.GetChild(0).gameObject;
