@@ -37,7 +37,7 @@ namespace Game.Tests
         public void DiggingLowersTheGroundAndFillsTheBucketTippingItBuildsAPile()
         {
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
-            game.Run("key Return\nframes 2\n" + Dig);
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig);
             Assert.True(Height(0f, -9.5f) < -0.3f, "MeshDeformer lowers the chunk vertices under the dig points");
             MeshDigger digger = GameObject.Find(Bucket).GetComponent<MeshDigger>();
             Assert.InRange(digger.GetRelativeLoadedAmount(), 0.5f, 1.75f);
@@ -61,7 +61,7 @@ namespace Game.Tests
             TestGame game = TestGame.Site("MISSION_M4", "Wheelloader S", "Dumper M");
             MeshDigger digger = Object.FindObjectOfType<WheelLoader>().GetComponent<MeshDigger>();
             // Into the pile and back out; the bucket curled, the arms raised, the bucket tipped.
-            game.Run("key Return\nframes 2\naxis CarForward 1\nframes 60\naxis CarForward -1\nframes 60\naxis CarForward 0\nframes 60");
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis CarForward 1\nframes 60\naxis CarForward -1\nframes 60\naxis CarForward 0\nframes 60");
             Assert.Equal(1.275f, digger.GetLoadedAmount(), 3);
             game.Run("axis Grab -1\nframes 20\naxis Grab 0\naxis Arm -1\nframes 40\naxis Arm 0\naxis Grab 1\nframes 60\naxis Grab 0\nframes 200");
             Vector3 claw = GameObject.Find("WheelLoader_Small_Root/WheelLoader/LoaderArms/LoaderBucket/ClawCenter").transform.position;
@@ -76,7 +76,7 @@ namespace Game.Tests
             TestGame game = TestGame.Site("MISSION_S7", "Bulldozer S");
             // Five seconds on (the box is first counted then), in the bulldozer: the blade lowered and pushed through,
             // then a second pass five seconds later; the edge cuts the mounds, the evening points level what is left.
-            game.Run("frames 300\nkey Return\nframes 2\naxis Shovel 1\nframes 40\naxis Shovel 0\naxis Movement 1\nframes 150\naxis Movement 0\n"
+            game.Run("frames 300\n" + TestGame.WalkUp + "key Return\nframes 2\naxis Shovel 1\nframes 40\naxis Shovel 0\naxis Movement 1\nframes 150\naxis Movement 0\n"
                 + "axis Movement -1\nframes 150\naxis Movement 0\nframes 300\naxis Movement 1\nframes 150\naxis Movement 0\nframes 20");
             Vector3 box = GameObject.Find("DigRestriction0").transform.position;
             Assert.InRange(Height(box.x, box.z), -0.3f, 0.05f);
@@ -88,7 +88,7 @@ namespace Game.Tests
         public void AFullBedRaisedPoursItsLoadIntoTheDumpCounter()
         {
             TestGame game = TestGame.Site("MISSION_M3", "Excavator M", "Dumper M");
-            game.Run("key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip);
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip);
             MeshDepositor truck = Object.FindObjectOfType<MeshDepositor>();
             Assert.Equal(10f, truck.GetLoadedAmount());
             Assert.Equal(1f, GameHandler.Instance.CurrentTruckLoad);
@@ -108,7 +108,7 @@ namespace Game.Tests
             TestGame game = new TestGame();
             game.Run(MenuTests.NewProfile(1));
             GameState.Instance.tool_inventory.AddRange(GameGUI.Instance.tools.FindAll(t => t.name == "Excavator M" || t.name == "Dumper M"));
-            game.Run(MenuTests.StartJob("World_M/MISSION_M2") + "\nkey F8\nframes 1\nkey Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip + "\nkey Tab\nframes 2\n"
+            game.Run(MenuTests.StartJob("World_M/MISSION_M2") + "\nkey F8\nframes 1\n" + TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip + "\nkey Tab\nframes 2\n"
                 + "axis CarForward 1\naxis HaulTruckTurn 1\nframes 160\naxis HaulTruckTurn 0\nframes 50\naxis CarForward 0\nframes 60");
             Assert.Equal(new[] { 100f, 100f, 0f }, GameState.Instance.task_progress);
             // The bed tipped in the dump site's trigger empties: the dump is done and the loading stays done.
@@ -122,7 +122,7 @@ namespace Game.Tests
         public void ABoxDugToItsBandIsDone()
         {
             TestGame game = TestGame.Site("MISSION_L2", "Excavator L");
-            game.Run("key Return\nframes 2\n" + Dig + "\n" + Hold);
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\n" + Hold);
             Assert.Equal(100f, GameState.Instance.task_progress[0]);
             Assert.Equal(0f, GameState.Instance.task_too_deep_or_high[0]);
             Assert.Empty(Engine.Errors);
@@ -148,7 +148,7 @@ namespace Game.Tests
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
             Excavator excavator = Object.FindObjectOfType<Excavator>();
             // Past the coupler's two seconds between couplings: the detector still meets the dropped tool's box.
-            game.Run("key Return\nframes 150\nkey F9\nframes 2");
+            game.Run(TestGame.WalkUp + "key Return\nframes 150\nkey F9\nframes 2");
             Assert.Null(excavator.CurrentTool);
             GameObject bucket = GameObject.Find("XSmall_General_Bucket");
             Assert.Null(bucket.transform.parent);

@@ -75,9 +75,10 @@ namespace Game.Tests
             game.Run("key PageDown\nframes 1");
             Assert.Equal("Jouer", Show(game, "MainMenu/Background/btn_Play/Label"));
             Assert.Equal("fr-FR", GameState.Instance.GetCurrentCultureInfo().Name);
-            // A language saved in the settings wins over Steam's.
-            game.Run("click " + UI + "MainMenu/Background/btn_Settings\nframes 2\ntype " + UI + "Settings/Background/Options/Language English\n"
-                + "click " + UI + "Settings/Background/Options/btn_Apply\nframes 2");
+            // With none saved, the settings show the language in force; one saved there wins over Steam's.
+            game.Run("click " + UI + "MainMenu/Background/btn_Settings\nframes 2");
+            Assert.Equal("Français", game.Get(UI + "Settings/Background/Options/Language", "UIPopupList.value"));
+            game.Run("type " + UI + "Settings/Background/Options/Language English\nframes 1\nclick " + UI + "Settings/Background/Options/btn_Apply\nframes 2");
             game = game.Restart();
             game.Run("frames 2");
             Assert.Equal("Play", Show(game, "MainMenu/Background/btn_Play/Label"));
@@ -138,7 +139,9 @@ namespace Game.Tests
             Assert.Equal("PauseMenu", game.Get("GUIController", "GameGUI.forground"));
             Assert.Equal(0.0001f, Time.timeScale);
             Assert.True(GameState.Instance.isPaused);
-            Assert.NotNull(Show(game, "PauseGame/Background/pause_title"));
+            // A job's pause screen is headed by the job's name, not by the sandbox's caption (J11).
+            string pause = game.Run("show");
+            Assert.Equal(("First Dig", null), (Shown(pause, "PauseGame/Background/IfJob/Name"), Shown(pause, "IfSandbox/Caption")));
             game.Run("key Escape\nframes 2");
             Assert.Equal("NONE", game.Get("GUIController", "GameGUI.forground"));
             Assert.Equal(1f, Time.timeScale);
@@ -171,7 +174,7 @@ namespace Game.Tests
                 + "click " + UI + "ConfirmQuitJob/Background/btn_Yes\nframes 2");
             string time = GameState.Instance.GetTotalTimeString(":");
             Assert.NotEqual("0:00:00", time);
-            game.Run("click " + UI + "LevelMap/Background/btn_Quit\nframes 2\n" + NewProfile(2, "Ann"));
+            game.Run("click " + UI + "LevelMap/Background/btn_Quit\nframes 2\n" + NewProfile(2, ""));
 
             game = game.Restart();
             string cards = game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Play\nframes 2\nshow");
@@ -181,7 +184,8 @@ namespace Game.Tests
             Assert.Equal("Gravelton", Shown(cards, slot + "IndexCityName"));
             Assert.Equal(new[] { "10000", "0", time, "0" }, new[] { "profile_money/IndexPlayerMoney", "profile_stars/IndexPlayerStars", "profile_time/IndexPlayerTime",
                 "profile_jobs_completed/IndexPlayerLevelsCompleted" }.Select(label => Shown(cards, slot + label)));
-            Assert.Equal("Ann", Shown(cards, "PlayerCard_02/Saved/IndexCompanyName"));
+            // A player saved with an empty company name shows as saved.
+            Assert.Equal("", Shown(cards, "PlayerCard_02/Saved/IndexCompanyName"));
             Assert.NotNull(Shown(cards, "PlayerCard_03/Empty/profile_empty"));
             game.Run("click " + UI + "SelectProfile/Background/PlayerCard_01\nframes 2");
             Assert.Equal("Deep Holes", Show(game, "CreateProfile/Background/Card/CompanyName [input]"));
@@ -205,12 +209,18 @@ namespace Game.Tests
         {
             TestGame game = new TestGame();
             string options = UI + "Settings/Background/Options/";
-            game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Settings\nframes 2\ntype " + options + "Volume 0.25\n"
+            game.Run("frames 2\nclick " + UI + "MainMenu/Background/btn_Settings\nframes 2");
+            // With none saved, the quality shown is the level in force.
+            Assert.Equal("LowMemory", game.Get(options + "Graphics", "UIPopupList.value"));
+            game.Run("type " + options + "Volume 0.25\n"
                 + string.Concat(new[] { "InnerArm", "OuterArm", "Bucket" }.Select(row => "click " + options + row + "/ButtonOff\n"))
                 + "type " + options + "Language Deutsch\ntype " + options + "Graphics Good\nclick " + UI + "Settings/Background/Controls/CheckboxToggle/CheckboxOff\nframes 2");
-            Assert.Equal("Z", Show(game, "Controls/WalkKeys/KeyW"));
+            // The German caption over the controls picture shows only once German is applied.
+            string english = game.Run("show");
+            Assert.Equal(("Z", null), (Shown(english, "Controls/WalkKeys/KeyW"), Shown(english, "Controls/IfGerman/Ctrl")));
             game.Run("click " + options + "btn_Apply\nframes 2");
             Assert.Equal("MainMenu", game.Get("GUIController", "GameGUI.background"));
+            Assert.Equal("Good", QualitySettings.names[QualitySettings.GetQualityLevel()]);
             Assert.Equal("Spielen", Show(game, "MainMenu/Background/btn_Play/Label"));
 
             game = game.Restart();
@@ -220,7 +230,7 @@ namespace Game.Tests
             Assert.Equal("German", Localization.language);
             string settings = game.Run("click " + UI + "MainMenu/Background/btn_Settings\nframes 2\nshow");
             Assert.Equal(3, settings.Split('\n').Count(line => line.Contains("/ButtonOn/Label")));
-            Assert.Equal("Q", Shown(settings, "Controls/WalkKeys/KeyA"));
+            Assert.Equal(("Q", "Strg"), (Shown(settings, "Controls/WalkKeys/KeyA"), Shown(settings, "Controls/IfGerman/Ctrl")));
             Assert.Equal("Good", game.Get(options + "Graphics", "UIPopupList.value"));
             Assert.Equal("0.25", game.Get(options + "Volume", "UISlider.value"));
             Assert.Empty(Engine.Errors);
@@ -230,17 +240,21 @@ namespace Game.Tests
         public void J6_ControlSchemeChosenFromThePauseMenuAndByTheDeviceLastUsed()
         {
             TestGame game = new TestGame();
-            string popup = UI + "Settings/Background/Controls/SchemePopup/";
+            string popup = UI + "Settings/Background/Controls/SchemePopup/", next = "click " + popup + "btn_Next\nframes 1\n";
             game.Run(NewProfile(1) + "\n" + StartJob("World_S/MISSION_S1") + "\nkey Escape\nframes 2\nclick " + UI + "PauseGame/Background/btn_Controls\nframes 2");
             Assert.NotNull(Show(game, "SchemePopup/controls_title"));
             // Without a gamepad the chooser skips Controller: Simple, Mixed, Simple.
-            game.Run("click " + popup + "btn_Next\nframes 1");
+            game.Run(next);
             Assert.Equal(ControlScheme.Mixed, GameHandler.Instance.controlScheme);
             Assert.Equal("KEYBOARD_REAL_TOGGLE", game.Get("InputHandler", "InputHandler.selectedControlScheme"));
-            game.Run("click " + popup + "btn_Next\nframes 1");
+            game.Run(next);
             Assert.Equal(ControlScheme.Simple, GameHandler.Instance.controlScheme);
-            // With one, the stick browses without applying; Controller can't be selected (no Select button), Mixed can.
-            Input.SetJoystickNames("Gamepad");
+            // With one plugged in, Next steps on from Mixed to Controller and applies it; on again to Simple.
+            game.Run("joystick Gamepad\n" + next + next);
+            Assert.Equal(ControlScheme.Controller, GameHandler.Instance.controlScheme);
+            Assert.Equal("Controller", Show(game, "Controls/Scheme"));
+            game.Run(next);
+            // The stick browses without applying; Controller can't be selected (no Select button), Mixed can.
             string stick = "axis Horizontal {0}\nframes 1\naxis Horizontal 0\nframes 1\n";
             game.Run(string.Format(stick, 1) + string.Format(stick, 1));
             Assert.Equal(ControlScheme.Simple, GameHandler.Instance.controlScheme);
@@ -253,6 +267,7 @@ namespace Game.Tests
             DiggerJointController[] joints = Object.FindObjectsOfType<DiggerJointController>();
             Assert.NotEmpty(joints);
             Assert.All(joints, joint => Assert.EndsWith("Real", joint.inputAxis));
+            Assert.Equal("CapReal", game.Get("XSmall_Excavator_Root/Excavator/Cab", "NonPhysicsRotateControl.inputAxis"));
             // Cancel puts back the AZERTY setting of when the chooser opened.
             game.Run("click " + UI + "Settings/Background/Options/btn_InputScheme\nframes 1\n"
                 + "click " + UI + "Settings/Background/Controls/CheckboxToggle/CheckboxOff\nframes 1");
@@ -289,6 +304,7 @@ namespace Game.Tests
             Assert.Equal("Garden Drain", Shown(shown, "JobBriefing/Background/Name"));
             Assert.Equal(new[] { "Excavator XS" }, GameState.Instance.current_job.UsableVehicles);
             Assert.Equal("Excavator S", Shown(shown, "VehicleSet1/Spot1/Excavator S"));
+            Assert.Equal("False", game.Get(briefing + "VehicleSet1/Spot1/Excavator S/Acquired", "UISprite.enabled"));
             Assert.NotNull(Shown(shown, "VehicleSet1/CantSelect"));
             game.Run("click " + briefing + "VehicleSet1\nframes 1");
             Assert.Equal(new[] { "Excavator XS" }, GameState.Instance.current_job.UsableVehicles);
