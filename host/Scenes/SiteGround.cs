@@ -249,8 +249,14 @@ namespace Host
                 mission.Gate = new GameObject("Gate");
                 mission.Gate.AddComponent<Animation>();
                 mission.Traffic = new GameObject("Traffic");
-                MeshDepositor truck = Object.FindObjectOfType<MeshDepositor>();
-                mission.Dumper = truck ? truck.gameObject : null;
+                // The truck the chosen set keeps (with a choice of trucks, the other set's is removed).
+                foreach (MeshDepositor truck in Object.FindObjectsOfType<MeshDepositor>())
+                {
+                    if (mission.Dumper == null && Kept(truck.transform.parent.GetComponent<DespawnVehicels>().VehicalName))
+                    {
+                        mission.Dumper = truck.gameObject;
+                    }
+                }
                 site.AddComponent<DumpTrigger>()._MissionController = mission.gameObject;
             }
             else if (types.Contains("dump"))

@@ -39,10 +39,8 @@ namespace Host
             else
             {
                 List<string> machines = MissionMachines(scene);
-                // The player starts by, and facing, the first machine the chosen set keeps (DespawnVehicels removes the others).
-                Mission job = GameState.Instance.current_job;
-                string[] kept = job == null || GameState.Instance.playerName == null ? null : job.UsableVehicles;
-                int spawnAt = Mathf.Max(0, machines.FindIndex(name => kept == null || System.Array.IndexOf(kept, name) >= 0));
+                // The player starts by, and facing, the first machine the chosen set keeps.
+                int spawnAt = Mathf.Max(0, machines.FindIndex(Kept));
                 spawn = Vector3.zero;
                 for (int i = 0; i < machines.Count; i++)
                 {
@@ -65,6 +63,14 @@ namespace Host
             startUp.MainCamera = Vehicles.Cached("Main Camera", MainCamera);
             startUp.DayLightType = scene == NightScene ? "Night" : "Day";
             startUp.firstPersonLookAt = lookAt;
+        }
+
+        /// <summary>Whether the job's chosen vehicle set keeps the machine of this data name (DespawnVehicels removes
+        /// the others); with no job or player, every machine stays.</summary>
+        static bool Kept(string machine)
+        {
+            Mission job = GameState.Instance.current_job;
+            return job == null || GameState.Instance.playerName == null || System.Array.IndexOf(job.UsableVehicles, machine) >= 0;
         }
 
         /// <summary>Every machine of the mission's vehicle sets (required_tools and diploma), in data order.</summary>

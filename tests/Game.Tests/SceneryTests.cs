@@ -34,10 +34,14 @@ namespace Game.Tests
         [Fact]
         public void J22_NoParkedMachineStandsOnAFlowerBed()
         {
-            // M8's second set: the Excavator M and the Dumper L stand parked; nobody has driven yet.
-            TestGame game = TestGame.Site("MISSION_M8", "Excavator M", "Dumper L");
-            game.Run("frames 10");
-            Assert.Equal(10000, GameState.Instance.money);
+            // M8's second set chosen on the briefing by a player who owns it: the Excavator M and the Dumper L stand
+            // parked (the first set's machines are removed); nobody has driven yet.
+            TestGame game = new TestGame();
+            game.Run(NewProfile(1));
+            GameState.Instance.tool_inventory.AddRange(GameGUI.Instance.tools.FindAll(t => t.name == "Excavator M" || t.name == "Dumper L"));
+            game.Run("click UI Root/Camera/LevelMap/Scroll View/World_M/MISSION_M8\nframes 2\nclick UI Root/Camera/JobBriefing/Background/VehicleSet2\n"
+                + "frames 1\nclick UI Root/Camera/JobBriefing/Background/btn_Continue\nframes 15");
+            Assert.Equal(("MISSION_M8", 10000), (Application.loadedLevelName, GameState.Instance.money));
             Assert.Empty(Engine.Errors);
         }
 
