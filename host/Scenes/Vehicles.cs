@@ -395,8 +395,9 @@ namespace Host
 
         // ---------------------------------------------------------------- tools
 
-        /// <summary>A bucket tool: tagged "Tool", its trigger box, the main tool point, the grab collider, and the
-        /// MeshDigger with its dig points; ResetTools puts it back when it falls.</summary>
+        /// <summary>A bucket tool: tagged "Tool", its trigger box, the main tool point, the grab collider (the solid
+        /// the loose tool lies on, a box the size of the trigger), and the MeshDigger with its dig points; ResetTools puts
+        /// it back when it falls.</summary>
         static GameObject BuildTool(string name)
         {
             float s = scales[Array.IndexOf(sizeWords, name.Substring(0, name.IndexOf('_')))];
@@ -416,9 +417,23 @@ namespace Host
             point.AddComponent<ToolPoint>();
             GameObject grab = Build.Child(tool, "GrabCollider");
             grab.tag = "Grab";
-            grab.AddComponent<MeshCollider>();
+            grab.AddComponent<MeshCollider>().sharedMesh = BoxMesh(Vector3.one * s);
             Digger(tool, tool, s, DigPointType.DIG, true);
             return tool;
+        }
+
+        /// <summary>A closed box mesh of `size` about the origin, its faces out: two triangles a face, -x, +x, -y, +y, -z, +z.</summary>
+        static Mesh BoxMesh(Vector3 size)
+        {
+            Vector3[] corners = new Vector3[8];
+            for (int i = 0; i < 8; i++)
+            {
+                corners[i] = new Vector3(((i & 1) - 0.5f) * size.x, ((i >> 1 & 1) - 0.5f) * size.y, ((i >> 2 & 1) - 0.5f) * size.z);
+            }
+            Mesh mesh = new Mesh();
+            mesh.vertices = corners;
+            mesh.triangles = new[] { 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6 };
+            return mesh;
         }
     }
 }

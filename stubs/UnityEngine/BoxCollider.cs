@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine.BoxCollider (Unity 4 API): an oriented box in the object's local space.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class BoxCollider : Collider
@@ -47,6 +49,59 @@ namespace UnityEngine
             localNormal[axis % 3] = axis < 3 ? -1f : 1f;
             normal = WorldNormal(toLocal, localNormal);
             point = origin + direction * distance - normal * radius;
+            return true;
+        }
+
+        internal override void Probes(List<Vector3> points, out float radius)
+        {
+            radius = 0f;
+            Matrix4x4 toWorld = this.transform.localToWorldMatrix;
+            Vector3 half = this.size * 0.5f;
+            for (int i = 0; i < 8; i++)
+            {
+                points.Add(toWorld.MultiplyPoint3x4(Corner(this.center - half, this.center + half, i)));
+            }
+        }
+
+        /// <summary>A ball outside the box but within its radius goes straight away from the nearest point of the box;
+        /// a centre inside it leaves by the nearest face.</summary>
+        internal override bool Inside(Vector3 point, float radius, out Vector3 push)
+        {
+            push = Vector3.zero;
+            Matrix4x4 toWorld = this.transform.localToWorldMatrix;
+            Vector3 offset = point - toWorld.MultiplyPoint3x4(this.center), outside = Vector3.zero, face = Vector3.zero;
+            float nearest = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                Vector3 axis = toWorld.GetColumn(i);
+                float scale = axis.magnitude;
+                if (scale == 0f)
+                {
+                    return false;
+                }
+                axis /= scale;
+                float along = Vector3.Dot(offset, axis), beyond = Mathf.Abs(along) - Mathf.Abs(this.size[i]) * 0.5f * scale;
+                if (beyond > 0f)
+                {
+                    outside += axis * (Mathf.Sign(along) * beyond);
+                }
+                else if (-beyond < nearest)
+                {
+                    nearest = -beyond;
+                    face = axis * Mathf.Sign(along);
+                }
+            }
+            float distance = outside.magnitude;
+            if (distance > 0f)
+            {
+                if (distance >= radius)
+                {
+                    return false;
+                }
+                push = outside / distance * (radius - distance);
+                return true;
+            }
+            push = face * (nearest + radius);
             return true;
         }
 

@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Collider (Unity 4 API): the base of the physics shapes that queries and contact
-// events look at; each shape answers ray and sphere casts in its own way.
+// events look at; each shape answers ray and sphere casts, and how a point leaves it, in its own way.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Collider : Component
@@ -100,6 +102,19 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>The points a body tests against the solids it may overlap, with the radius they have.</summary>
+        internal virtual void Probes(List<Vector3> points, out float radius)
+        {
+            radius = 0f;
+        }
+
+        /// <summary>Whether a ball (world centre, radius) overlaps the shape, and the shortest move that takes it out.</summary>
+        internal virtual bool Inside(Vector3 point, float radius, out Vector3 push)
+        {
+            push = Vector3.zero;
+            return false;
+        }
+
         /// <summary>Whether the shape reaches into a world box whose bounds already overlap its own (meshes check their triangles).</summary>
         internal virtual bool ReachesInto(Bounds box)
         {
@@ -169,10 +184,15 @@ namespace UnityEngine
             Bounds result = new Bounds(matrix.MultiplyPoint3x4(min), Vector3.zero);
             for (int i = 1; i < 8; i++)
             {
-                Vector3 corner = new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z);
-                result.Encapsulate(matrix.MultiplyPoint3x4(corner));
+                result.Encapsulate(matrix.MultiplyPoint3x4(Corner(min, max, i)));
             }
             return result;
+        }
+
+        /// <summary>Corner i (0 to 7) of a box (min, max): bits 0, 1 and 2 take max's x, y and z.</summary>
+        internal static Vector3 Corner(Vector3 min, Vector3 max, int i)
+        {
+            return new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z);
         }
 
         /// <summary>A local normal turned into world space (by the inverse transpose) and made unit length.</summary>

@@ -1,5 +1,8 @@
 // Stand-in for UnityEngine.MeshCollider (Unity 4 API): the triangles of a mesh, taken when sharedMesh is set (as
-// Unity bakes them then); rays hit front faces only (clockwise winding seen from the ray, as in Unity).
+// Unity bakes them then); rays hit front faces only (clockwise winding seen from the ray, as in Unity); what lies
+// under its front faces is inside it.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class MeshCollider : Collider
@@ -138,6 +141,28 @@ namespace UnityEngine
             distance = best;
             normal = WorldNormal(toLocal, bestNormal);
             return true;
+        }
+
+        internal override void Probes(List<Vector3> points, out float radius)
+        {
+            radius = 0f;
+            Matrix4x4 toWorld = this.transform.localToWorldMatrix;
+            foreach (Vector3 vertex in this.vertices)
+            {
+                points.Add(toWorld.MultiplyPoint3x4(vertex));
+            }
+        }
+
+        /// <summary>The mesh is solid under its front faces: a ball that a cast down from Reach above it finds under
+        /// the surface goes up onto it.</summary>
+        internal override bool Inside(Vector3 point, float radius, out Vector3 push)
+        {
+            const float Reach = 1f;
+            Vector3 above = point + Vector3.up * Reach, hit, normal;
+            float distance;
+            bool found = radius > 0f ? this.CastSphere(above, Vector3.down, radius, Reach, out distance, out hit, out normal) : this.CastRay(above, Vector3.down, Reach, out distance, out normal);
+            push = found && distance < Reach ? Vector3.up * (Reach - distance) : Vector3.zero;
+            return push != Vector3.zero;
         }
 
         internal override bool ReachesInto(Bounds box)

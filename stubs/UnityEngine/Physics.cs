@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Physics (Unity 4 API), plain: ray, sphere and capsule casts against the enabled box,
-// sphere and mesh colliders of active objects, layer filtering, and the physics step (wheels, bodies, joints, contacts).
+// sphere and mesh colliders of active objects, layer filtering, and the physics step (gravity, wheels, bodies, joints,
+// contacts).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -219,9 +220,18 @@ namespace UnityEngine
             Contacts.Clear();
         }
 
-        /// <summary>One physics step: wheels drive their bodies, bodies move, joints turn, then contact messages.</summary>
+        /// <summary>One physics step: free bodies fall, wheels drive their bodies (grounded ones keep them from
+        /// falling), bodies move, free bodies leave the solids they entered, joints turn, then contact messages.</summary>
         internal static void Simulate(float step)
         {
+            List<Rigidbody> free = Engine.AllComponents<Rigidbody>().FindAll(body => body.IsFree);
+            foreach (Rigidbody body in free)
+            {
+                if (body.useGravity)
+                {
+                    body.velocity += gravity * step;
+                }
+            }
             WheelCollider.StepAll(step);
             foreach (Rigidbody body in Engine.AllComponents<Rigidbody>())
             {
@@ -230,6 +240,7 @@ namespace UnityEngine
                     body.Step(step);
                 }
             }
+            free.ForEach(body => body.Settle());
             foreach (Joint joint in Engine.AllComponents<Joint>())
             {
                 if (joint.CanMove)

@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine.SphereCollider (Unity 4 API): a sphere around a local centre, grown by the largest scale.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class SphereCollider : Collider
@@ -29,6 +31,20 @@ namespace UnityEngine
         internal override Bounds WorldBounds()
         {
             return new Bounds(this.WorldCenter, Vector3.one * (this.WorldRadius * 2f));
+        }
+
+        internal override void Probes(List<Vector3> points, out float radius)
+        {
+            points.Add(this.WorldCenter);
+            radius = this.WorldRadius;
+        }
+
+        internal override bool Inside(Vector3 point, float radius, out Vector3 push)
+        {
+            Vector3 away = point - this.WorldCenter;
+            float reach = this.WorldRadius + radius, distance = away.magnitude;
+            push = distance < reach ? (distance > 0f ? away / distance : Vector3.up) * (reach - distance) : Vector3.zero;
+            return distance < reach;
         }
 
         internal override bool CastRay(Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)

@@ -93,7 +93,20 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void F9DropsTheToolOverTheDigAreaAndTheCouplerFastensItAgain()
+        public void ThrownDirtPiecesLandAndGoBackToThePool()
+        {
+            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
+            game.Run("key Return\nframes 2\n" + Dig + "\naxis Boom 1\nframes 30\naxis Boom 0\naxis Arm -1\nframes 30\naxis Arm 0\n" + Dig);
+            DirtPiece[] pieces = GameObject.Find("_DirtPieces").GetComponentsInChildren<DirtPiece>(true);
+            Assert.Contains(pieces, p => p.gameObject.activeSelf && p.IsRestingOnGround);
+            // Each goes back once it has lain its while, none by falling through the ground.
+            game.Run("frames 150");
+            Assert.All(pieces, p => Assert.True(!p.gameObject.activeSelf && p.transform.position.y > -1f));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void F9DropsTheToolToTheGroundAndTheCouplerLoweredOntoItFastensIt()
         {
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
             Excavator excavator = Object.FindObjectOfType<Excavator>();
@@ -102,7 +115,10 @@ namespace Game.Tests
             GameObject bucket = GameObject.Find("XSmall_General_Bucket");
             Assert.Null(bucket.transform.parent);
             Assert.False(TestGame.Achieved(AchievementID.ACHIEVEMENT_TOOL_CHANGED));
-            game.Run("axis Modifier 1\naxis Cap 1\nframes 60\naxis Cap 0\nframes 40\naxis Cap -1\nframes 60\naxis Cap 0\naxis Modifier 0\nframes 2");
+            // It falls from the raised coupler and lies on the ground (its grab box is 0.7 high).
+            game.Run("frames 100");
+            Assert.InRange(bucket.transform.position.y, 0.34f, 0.35f);
+            game.Run("axis Boom -1\nframes 20\naxis Boom 0\nframes 2");
             Assert.Equal(bucket, excavator.CurrentTool.gameObject);
             Assert.Equal("ToolDetector", bucket.transform.parent.name);
             Assert.True(TestGame.Achieved(AchievementID.ACHIEVEMENT_TOOL_CHANGED));

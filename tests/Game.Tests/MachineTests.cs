@@ -1,5 +1,5 @@
-// Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, driving on
-// tracks, and a joint turned by its axis.
+// Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, a truck's fall
+// reset, driving on tracks, and a joint turned by its axis.
 using System.Globalization;
 using UnityEngine;
 using Xunit;
@@ -60,6 +60,18 @@ namespace Game.Tests
             Assert.Equal("False", game.Get(Excavator, "Excavator.enabled"));
             Assert.Equal("OFF", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.engineState"));
             Assert.Equal("True", game.Get(UI + "PopupEnterVehicle", "Transform.gameObject.activeSelf"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ATruckDrivenOffTheGroundsEdgeFallsAndIsPutBack()
+        {
+            TestGame game = new TestGame();
+            game.Run("load Sandbox_L\nframes 3\nkey Tab\nframes 2\nkey Tab\nframes 2\naxis CarForward 1\nframes 1000");
+            Transform truck = Object.FindObjectOfType<MeshDepositor>().transform;
+            Assert.True(truck.position.z > 100f && truck.position.y < -5f, "past the edge (z 100) it falls");
+            game.Run("axis CarForward 0\nframes 200");
+            Assert.True(truck.position.z < 0f && Mathf.Abs(truck.position.y) < 0.01f, "100 below its start Vehicle puts it back");
             Assert.Empty(Engine.Errors);
         }
 
