@@ -652,6 +652,19 @@ public class Vehicle : Actor
 
     }
 
+    /// <summary>
+    /// A hit plays the scene's collision sound for what was hit, chosen by its name and mass.
+    /// </summary>
+    void OnCollisionEnter(Collision collision)
+    {
+        var fx = FindObjectOfType<FXHandlerScript>();
+        if (fx)
+        {
+            var contact = collision.contacts[0];
+            fx.DoCollisionEffect(collision.gameObject.name, contact.point, contact.normal, collision.rigidbody ? collision.rigidbody.mass : 0f, collision.relativeVelocity.magnitude);
+        }
+    }
+
     void OnDestroy()
     {
         GameHandler.OnSelectedVehicle -= VehicleSelected;

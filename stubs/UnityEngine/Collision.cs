@@ -4,6 +4,8 @@ namespace UnityEngine
     public class Collision
     {
         internal Collider colliderValue;
+        internal Vector3 relativeVelocityValue;
+        internal ContactPoint[] contactsValue;
 
         public Collider collider
         {
@@ -13,6 +15,21 @@ namespace UnityEngine
         public GameObject gameObject
         {
             get { return this.colliderValue == null ? null : this.colliderValue.gameObject; }
+        }
+
+        public Rigidbody rigidbody
+        {
+            get { return this.colliderValue == null ? null : this.colliderValue.attachedRigidbody; }
+        }
+
+        public Vector3 relativeVelocity
+        {
+            get { return this.relativeVelocityValue; }
+        }
+
+        public ContactPoint[] contacts
+        {
+            get { return this.contactsValue; }
         }
     }
 }

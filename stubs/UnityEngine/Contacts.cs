@@ -135,7 +135,7 @@ namespace UnityEngine
             {
                 return;
             }
-            object argument = trigger ? (object)other : new Collision { colliderValue = other };
+            object argument = trigger ? (object)other : Describe(self, other);
             GameObject own = self.gameObject;
             Rigidbody body = self.attachedRigidbody;
             Deliver(own, message, argument);
@@ -143,6 +143,22 @@ namespace UnityEngine
             {
                 Deliver(body.gameObject, message, argument);
             }
+        }
+
+        /// <summary>The other side, one contact at the middle of the bounds' overlap, its normal from the other's centre
+        /// to this one's, and the other body's velocity less this one's.</summary>
+        static Collision Describe(Collider self, Collider other)
+        {
+            Bounds mine = self.WorldBounds(), theirs = other.WorldBounds();
+            Vector3 normal = (mine.center - theirs.center).normalized;
+            Rigidbody selfBody = self.attachedRigidbody, otherBody = other.attachedRigidbody;
+            Vector3 velocity = (otherBody != null ? otherBody.velocity : Vector3.zero) - (selfBody != null ? selfBody.velocity : Vector3.zero);
+            ContactPoint contact = new ContactPoint
+            {
+                pointValue = (Vector3.Max(mine.min, theirs.min) + Vector3.Min(mine.max, theirs.max)) * 0.5f,
+                normalValue = normal == Vector3.zero ? Vector3.up : normal
+            };
+            return new Collision { colliderValue = other, relativeVelocityValue = velocity, contactsValue = new[] { contact } };
         }
 
         static void Deliver(GameObject target, string message, object argument)

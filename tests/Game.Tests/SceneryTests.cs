@@ -1,5 +1,6 @@
-// Jobs J22-J25 on the job sites: a truck driven into its bay past a fine, the pipe-laying finish popup, the cameras
-// following the actor, a screenshot from the debug panel, and the traffic on the road beyond a night site.
+// Jobs J22-J25 on the job sites: a truck driven into its bay past a fine, barrels pushed into their area (the hit's
+// sound), the pipe-laying finish popup, the cameras following the actor, a screenshot from the debug panel, and the
+// traffic on the road beyond a night site.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -27,6 +28,23 @@ namespace Game.Tests
             Assert.Equal(money - 100, GameState.Instance.money);
             Assert.Equal("False", game.Get(bay, "MeshRenderer.enabled"));
             Assert.Equal("False", game.Get("CutSceneCamera", "Camera.enabled"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J22_BarrelsPushedIntoTheirAreaByTheBulldozerCountAndJ25_TheHitPlaysItsSound()
+        {
+            TestGame game = TestGame.Site("MISSION_S4", "Bulldozer S");
+            AudioSource generic = GameObject.Find("FXHandler/Generic").GetComponent<AudioSource>();
+            // Turn right and drive to behind two barrels of the pile; turn left to face the marked area.
+            game.Run("key Return\nframes 2\naxis Rotation -1\nframes 20\naxis Rotation 0\nframes 30\naxis Movement 1\nframes 297\naxis Movement 0\nframes 30\n"
+                + "axis Rotation 1\nframes 41\naxis Rotation 0\nframes 30");
+            Assert.False(generic.isPlaying);
+            // The hull hits the first barrel (200 kg: the generic sound) and pushes both into the area.
+            game.Run("axis Movement 1\nframes 40");
+            Assert.True(generic.isPlaying);
+            game.Run("frames 353\naxis Movement 0\nframes 30");
+            Assert.Equal(40f, GameState.Instance.task_progress[0]);
             Assert.Empty(Engine.Errors);
         }
 
