@@ -1,6 +1,7 @@
 // Jobs J22-J25 on the job sites: a truck driven into its bay past a fine, barrels pushed into their area (the hit's
 // sound), the pipe-laying finish popup, the cameras following the actor, a screenshot from the debug panel, and the
 // traffic on the road beyond a night site.
+using System.Buffers.Binary;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -37,7 +38,7 @@ namespace Game.Tests
             TestGame game = TestGame.Site("MISSION_S4", "Bulldozer S");
             AudioSource generic = GameObject.Find("FXHandler/Generic").GetComponent<AudioSource>();
             // Turn right and drive to behind two barrels of the pile; turn left to face the marked area.
-            game.Run("key Return\nframes 2\naxis Rotation -1\nframes 20\naxis Rotation 0\nframes 30\naxis Movement 1\nframes 297\naxis Movement 0\nframes 30\n"
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Rotation -1\nframes 20\naxis Rotation 0\nframes 30\naxis Movement 1\nframes 297\naxis Movement 0\nframes 30\n"
                 + "axis Rotation 1\nframes 41\naxis Rotation 0\nframes 30");
             Assert.False(generic.isPlaying);
             // The hull hits the first barrel (200 kg: the generic sound) and pushes both into the area.
@@ -70,12 +71,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J23_CamerasFollowTheActorAndF4CyclesTheDrivingViews()
+        public void J23_CamerasFollowTheActorAndF4CyclesTheDrivingViewsF10FliesInADebugBuild()
         {
-            TestGame game = Job("World_S/MISSION_S1");
+            TestGame game = Job("World_S/MISSION_S1", debug: true);
             CameraHandler cameras = CameraHandler.Instance;
             Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_WALKING, cameras.CurrentCameraState);
-            game.Run("key Return\nframes 2");
+            game.Run(TestGame.WalkUp + "key Return\nframes 2");
             Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING, cameras.CurrentCameraState);
             Assert.Equal("Main Camera(Clone)", Camera.main.name);
             // The mouse turns the camera round the machine, the wheel brings it closer.
@@ -89,6 +90,14 @@ namespace Game.Tests
             game.Run("key F4\nframes 2");
             Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING_FOLLOWING, cameras.CurrentCameraState);
             Assert.True(Camera.main.GetComponent<CameraController>().rotateToBackWhenDriving);
+            // F10 flies the camera with the movement axes; F10 again brings back the view in use.
+            Vector3 at = Camera.main.transform.position;
+            game.Run("key F10\nframes 1\naxis Horizontal 1\nframes 50\naxis Horizontal 0");
+            Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_FLYING, cameras.CurrentCameraState);
+            Assert.InRange(Vector3.Distance(at + Camera.main.transform.right * 10f, Camera.main.transform.position), 0f, 0.5f);
+            game.Run("key F10\nframes 1");
+            Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING_FOLLOWING, cameras.CurrentCameraState);
+            Assert.Equal((true, false), (Camera.main.GetComponent<CameraController>().enabled, Camera.main.GetComponent<FlyingCamera>().enabled));
             game.Run("key F4\nframes 2\nkey Return\nframes 2");
             Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_WALKING, cameras.CurrentCameraState);
             Assert.Equal("First Person Camera", Camera.main.name);
@@ -96,16 +105,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J24_PrintScreenPanelCapturesAPngWithTheLookOff()
+        public void J24_PrintScreenPanelCapturesAPngAtTheTypedWidthWithTheLookOff()
         {
             TestGame game = Job("World_S/MISSION_S1", debug: true);
             string shown = game.Run("key Print\nframes 2\nshow");
             Assert.Contains("\"Save Screen Shot\"", shown);
             Assert.All(Object.FindObjectsOfType<MouseLook>(), look => Assert.False(look.enabled));
-            game.Run("gui Save Screen Shot\nframes 2");
+            // The width typed (text field 0); the height follows at the screen's aspect.
+            game.Run("type #0 640\nframes 1\ngui Save Screen Shot\nframes 2");
             string[] files = Directory.GetFiles(Path.Combine(Application.dataPath, "Screenshots"), "*.png");
             Assert.Single(files);
-            Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(files[0])[..4]);
+            byte[] png = File.ReadAllBytes(files[0]);
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, png[..4]);
+            Assert.Equal((640, 360), (BinaryPrimitives.ReadInt32BigEndian(png[16..20]), BinaryPrimitives.ReadInt32BigEndian(png[20..24])));
             Assert.All(Object.FindObjectsOfType<MouseLook>(), look => Assert.True(look.enabled));
             Assert.Equal(1f, Time.timeScale);
             Assert.Empty(Engine.Errors);
