@@ -1,5 +1,5 @@
 // Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, walking off the
-// ground's edge, driving on tracks, and a joint turned by its axis.
+// ground's edge, a truck's fall reset, driving on tracks, and a joint turned by its axis.
 using System.Globalization;
 using UnityEngine;
 using Xunit;
@@ -92,6 +92,18 @@ namespace Game.Tests
             game.Run("key Return\nframes 2");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Equal(game.Get("HaulTruck_Medium_Root/HaulTruck/FirstPersonSpawn", "Transform.position.x"), game.Get("First Person Controller(Clone)", "Transform.position.x"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ATruckDrivenOffTheGroundsEdgeFallsAndIsPutBack()
+        {
+            TestGame game = new TestGame();
+            game.Run("load Sandbox_L\nframes 3\nkey Tab\nframes 2\nkey Tab\nframes 2\naxis CarForward 1\nframes 1000");
+            Transform truck = Object.FindObjectOfType<MeshDepositor>().transform;
+            Assert.True(truck.position.z > 100f && truck.position.y < -5f, "past the edge (z 100) it falls");
+            game.Run("axis CarForward 0\nframes 200");
+            Assert.True(truck.position.z < 0f && Mathf.Abs(truck.position.y) < 0.01f, "100 below its start Vehicle puts it back");
             Assert.Empty(Engine.Errors);
         }
 
