@@ -51,6 +51,11 @@ namespace Host
             {
                 ParkForLoading(truck, machines[0]);
             }
+            if (types.Contains("loading") && machines[0].GetComponentInChildren<WheelLoader>())
+            {
+                // The soil pile a wheel loader loads the truck from, ahead of its bucket.
+                MakePile(Build.Child(null, "SoilPile", Reach(machines[0]) + machines[0].GetComponentInChildren<Vehicle>().transform.forward * 5f), 2f, 0.3f);
+            }
             if (spot > 0)
             {
                 GameObject dumpArea = Box("DumpArea", DumpAreaSpot, new Vector3(6f, 1f, 6f));
@@ -200,7 +205,8 @@ namespace Host
         }
 
         /// <summary>The box of a digging, filling or planing subtask and its band: dig one to two units deep;
-        /// fill the pond stamped under it up to the ground; plane the mounds in it down to the ground.</summary>
+        /// fill the pond stamped under it up to the ground; plane the mounds in it down to the ground. Pond and
+        /// mounds stay inside the box.</summary>
         static void JobBox(string type, int subtask, Vector3 position)
         {
             GameObject go = Box("DigRestriction" + subtask, position, new Vector3(2f, 1f, 2f));
@@ -212,12 +218,12 @@ namespace Host
             box.maxHeight = type == "filling" ? 0.5f : 0.3f;
             if (type == "filling")
             {
-                MakePile(Build.Child(go, "Pond"), 3f, -0.4f);
+                MakePile(Build.Child(go, "Pond"), 1f, -0.4f);
             }
             else if (type == "planing")
             {
-                MakePile(Build.Child(go, "Mound", new Vector3(-0.25f, 0f, 0f)), 1.5f, 0.2f);
-                MakePile(Build.Child(go, "Mound", new Vector3(0.25f, 0f, 0f)), 1.5f, 0.2f);
+                MakePile(Build.Child(go, "Mound", new Vector3(-0.2f, 0f, 0f)), 0.6f, 0.2f);
+                MakePile(Build.Child(go, "Mound", new Vector3(0.2f, 0f, 0f)), 0.6f, 0.2f);
             }
         }
 
@@ -230,13 +236,12 @@ namespace Host
         }
 
         /// <summary>Where trucks tip, behind the truck where it is loaded or, for a drive to it, far off: a
-        /// DumpCounter area that dumps are not stopped by (tagged "DontStopDump"); with a drive subtask the
-        /// DumpTrigger of Mission_02_City_a, else a DumpCounterTask for the dump subtask.</summary>
+        /// DumpCounter area that dumps are not stopped by (tagged "DontStopDump"), standing higher than a truck's
+        /// hull; with a drive subtask the DumpTrigger of Mission_02_City_a, else a DumpCounterTask for the dump subtask.</summary>
         static void DumpSite(List<string> types, Vector3 position)
         {
-            GameObject site = Build.Child(null, "DumpSite", position, new Vector3(4f, 1f, 4f));
+            GameObject site = Zone(null, "DumpSite", position, new Vector3(4f, 4f, 4f));
             site.tag = "DontStopDump";
-            Build.Trigger(site);
             DumpCounter counter = site.AddComponent<DumpCounter>();
             if (types.Contains("drive"))
             {
@@ -244,8 +249,14 @@ namespace Host
                 mission.Gate = new GameObject("Gate");
                 mission.Gate.AddComponent<Animation>();
                 mission.Traffic = new GameObject("Traffic");
-                MeshDepositor truck = Object.FindObjectOfType<MeshDepositor>();
-                mission.Dumper = truck ? truck.gameObject : null;
+                // The truck the chosen set keeps (with a choice of trucks, the other set's is removed).
+                foreach (MeshDepositor truck in Object.FindObjectsOfType<MeshDepositor>())
+                {
+                    if (mission.Dumper == null && Kept(truck.transform.parent.GetComponent<DespawnVehicels>().VehicalName))
+                    {
+                        mission.Dumper = truck.gameObject;
+                    }
+                }
                 site.AddComponent<DumpTrigger>()._MissionController = mission.gameObject;
             }
             else if (types.Contains("dump"))
@@ -257,12 +268,11 @@ namespace Host
             }
         }
 
-        /// <summary>A trigger a loaded truck drives into to be emptied; its child 0 faces the way in, and a
-        /// truck facing that way is turned to drive out.</summary>
+        /// <summary>A trigger higher than a truck's hull that a loaded truck drives into to be emptied; its child 0
+        /// faces the way in, and a truck facing that way is turned to drive out.</summary>
         static void TruckUnloaderStation()
         {
-            GameObject go = Build.Child(null, "TruckUnloader", UnloaderSpot, new Vector3(6f, 1f, 8f));
-            Build.Trigger(go);
+            GameObject go = Zone(null, "TruckUnloader", UnloaderSpot, new Vector3(6f, 4f, 8f));
             Build.Child(go, "WayIn");
             go.AddComponent<TruckUnloader>().removeGrass = false;
         }
@@ -275,7 +285,8 @@ namespace Host
             MeshDigger digger = owner.GetComponent<MeshDigger>();
             GameObject shower = Build.Child(tool, "EarthShower");
             digger.sanddropParticleSystem = shower.AddComponent<ParticleSystem>();
-            shower.AddComponent<EarthShowerController>();
+            // Its inspector list of colours by depth left empty: Start then takes the script's own soil palette.
+            shower.AddComponent<EarthShowerController>().ColorLevels = new Color[0];
             Build.Rendered(Build.Child(shower, "RockFall")).gameObject.AddComponent<RockFallColoriser>();
             if (bucket)
             {

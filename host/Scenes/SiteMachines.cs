@@ -31,6 +31,7 @@ namespace Host
             new GameObject("GameHandler").AddComponent<GameHandler>();
             new GameObject("InputHandler").AddComponent<InputHandler>();
             Vector3 spawn;
+            Transform lookAt = null;
             if (scene == TestDriveScene)
             {
                 spawn = TestDriveMachines();
@@ -38,6 +39,8 @@ namespace Host
             else
             {
                 List<string> machines = MissionMachines(scene);
+                // The player starts by, and facing, the first machine the chosen set keeps.
+                int spawnAt = Mathf.Max(0, machines.FindIndex(Kept));
                 spawn = Vector3.zero;
                 for (int i = 0; i < machines.Count; i++)
                 {
@@ -48,9 +51,10 @@ namespace Host
                     {
                         Vehicles.Place(Vehicles.Tool(tools[t]), Slot(i, machines.Count) + new Vector3(2.5f * t, 0.5f, 6f), 0f);
                     }
-                    if (i == 0)
+                    if (i == spawnAt)
                     {
                         spawn = StepsFrom(machine);
+                        lookAt = machine.GetComponentInChildren<Vehicle>().transform;
                     }
                 }
             }
@@ -58,6 +62,15 @@ namespace Host
             startUp.FirstPersonPlayer = Vehicles.Cached("First Person Controller", Player);
             startUp.MainCamera = Vehicles.Cached("Main Camera", MainCamera);
             startUp.DayLightType = scene == NightScene ? "Night" : "Day";
+            startUp.firstPersonLookAt = lookAt;
+        }
+
+        /// <summary>Whether the job's chosen vehicle set keeps the machine of this data name (DespawnVehicels removes
+        /// the others); with no job or player, every machine stays.</summary>
+        static bool Kept(string machine)
+        {
+            Mission job = GameState.Instance.current_job;
+            return job == null || GameState.Instance.playerName == null || System.Array.IndexOf(job.UsableVehicles, machine) >= 0;
         }
 
         /// <summary>Every machine of the mission's vehicle sets (required_tools and diploma), in data order.</summary>

@@ -249,25 +249,40 @@ namespace Host
             rotate.sndShake = Sound(part, false);
         }
 
-        /// <summary>The bulldozer's blade (Shovel axis) with the machine's own Shovel and MeshDigger.</summary>
+        /// <summary>The bulldozer's blade (Shovel axis) with the machine's own Shovel and MeshDigger: the blade holds no
+        /// load (capacity 0), so it builds ahead of itself as it pushes, and behind its edge a point evens the ground.</summary>
         static void Blade(GameObject body, Vehicle vehicle, float s)
         {
             GameObject arm = Build.Child(body, "BladeArm", new Vector3(0f, 1f * s, 1.2f * s));
             Rotator(arm, "Shovel", Vector3.right, -20f, 15f, body);
             GameObject blade = Build.Child(arm, "Blade", new Vector3(0f, -0.5f * s, 1.6f * s));
             Shovel shovel = body.AddComponent<Shovel>();
+            shovel.bucketCapacity = 0f;
+            shovel.buildRadius = 0.8f * s;
             shovel.highestBuildPoint = Build.Child(blade, "HighestBuildPoint", new Vector3(0f, 1f * s, 0.3f * s)).transform;
             shovel.highestShovelPoint = Build.Child(blade, "HighestShovelPoint", new Vector3(0f, 0.8f * s, 0f)).transform;
             vehicle.lowestDiggingPoint = Build.Child(blade, "LowestDiggingPoint", new Vector3(0f, -0.4f * s, 0f)).transform;
             Digger(body, blade, s, DigPointType.SHOVEL, false);
+            GameObject even = Build.Child(blade.transform.Find("DigPoints").gameObject, "EvenPoint", new Vector3(0f, 0f, -0.3f * s));
+            even.AddComponent<DigPoint>().type = DigPointType.GROUND_EVENIZER;
+            Build.Child(even, "EvenLeft", new Vector3(-0.4f * s, 0f, 0f));
+            Build.Child(even, "EvenRight", new Vector3(0.4f * s, 0f, 0f));
+            // Driven blade first: the input is inverted (MeshDigger's push test reads it so) and the wheels face the front.
+            ((Excavator)vehicle).invertForwardDirection = true;
+            foreach (WheelCollider wheel in body.GetComponentsInChildren<WheelCollider>())
+            {
+                wheel.transform.localRotation = Quaternion.identity;
+            }
         }
 
-        /// <summary>The wheel loader's arms (Arm axis) and bucket (Grab axis), digging with its own Bucket and MeshDigger.</summary>
+        /// <summary>The wheel loader's arms (Arm axis) and bucket (Grab axis), digging with its own Bucket and MeshDigger;
+        /// the bucket hangs clear of the hull by more than its dump radius, so a dump on the ground meets no part of the
+        /// machine.</summary>
         static void LoaderArms(GameObject body, Vehicle vehicle, float s, float length)
         {
             GameObject arms = Build.Child(body, "LoaderArms", new Vector3(0f, 1.8f * s, length / 4f));
             Rotator(arms, "Arm", Vector3.right, -45f, 10f, body);
-            GameObject bucket = Build.Child(arms, "LoaderBucket", new Vector3(0f, -1.2f * s, 2.2f * s));
+            GameObject bucket = Build.Child(arms, "LoaderBucket", new Vector3(0f, -1.2f * s, 3.2f * s));
             Rotator(bucket, "Grab", Vector3.right, -60f, 45f, body);
             body.AddComponent<Bucket>().bucketCapacity = 1.5f * s;
             vehicle.lowestDiggingPoint = Build.Child(bucket, "LowestDiggingPoint", new Vector3(0f, -0.5f * s, 0f)).transform;
@@ -313,11 +328,13 @@ namespace Host
             Scenes.DigParts(owner, tool, claw && tool.name.Contains("General"));
         }
 
-        /// <summary>What every machine has: the selection trigger and the spot where the player gets out, the driver,
-        /// the in-cab camera, head, rear and night lights, exhaust smoke, the anti-jump collider and the painted hull.</summary>
+        /// <summary>What every machine has: the selection trigger (on "Ignore Raycast", out of the dump casts) and the
+        /// spot where the player gets out, the driver, the in-cab camera, head, rear and night lights, exhaust smoke,
+        /// the anti-jump collider and the painted hull.</summary>
         static void Fittings(GameObject body, GameObject cab, float s, float width, float length)
         {
             GameObject trigger = Build.Child(body, "VehicleSelectionTrigger", new Vector3(0f, 1.1f, 0f));
+            trigger.layer = LayerMask.NameToLayer("Ignore Raycast");
             Build.Trigger(trigger).size = new Vector3(width + 6f, 2f, length + 6f);
             trigger.AddComponent<VehicleSelectionTrigger>();
             Build.Child(body, "FirstPersonSpawn", new Vector3(-width / 2f - 1.5f, 1f, 0f));
@@ -396,9 +413,10 @@ namespace Host
 
         // ---------------------------------------------------------------- tools
 
-        /// <summary>A bucket tool: tagged "Tool", its trigger box, the main tool point, the grab collider (the solid
-        /// the loose tool lies on, a box the size of the trigger), and the MeshDigger with its dig points; ResetTools puts
-        /// it back when it falls.</summary>
+        /// <summary>A bucket tool: tagged "Tool", its trigger box and on it the main tool point (the coupler's detector
+        /// meets that box, which the tool switches off as it drops), the grab collider (the solid the loose tool lies on,
+        /// a box the size of the trigger), and the MeshDigger with its dig points; ResetTools puts it back when it
+        /// falls.</summary>
         static GameObject BuildTool(string name)
         {
             float s = scales[Array.IndexOf(sizeWords, name.Substring(0, name.IndexOf('_')))];
@@ -412,10 +430,7 @@ namespace Host
             bucket.bucketCapacity = (name.Contains("Wide") ? 3f : 2.5f) * s;
             bucket.dumpCapacityScale = 5f;
             tool.AddComponent<ResetTools>();
-            GameObject point = Build.Child(tool, "ToolPoint");
-            point.layer = tool.layer;
-            point.AddComponent<SphereCollider>().isTrigger = true;
-            point.AddComponent<ToolPoint>();
+            tool.AddComponent<ToolPoint>();
             GameObject grab = Build.Child(tool, "GrabCollider");
             grab.tag = "Grab";
             grab.AddComponent<MeshCollider>().sharedMesh = BoxMesh(Vector3.one * s);

@@ -43,6 +43,7 @@ namespace Game.Tests
             Assert.InRange(digger.GetRelativeLoadedAmount(), 0.5f, 1.75f);
             Assert.Equal(digger.GetLoadedAmount() / 1.75f, GameHandler.Instance.CurrentBucketLoad, 3);
             Assert.True(GameObject.Find(Bucket + "/LoadLayer0").activeSelf);
+            Assert.Equal(new Color(0.42745098f, 0.3647059f, 0.34117648f), GameObject.Find(Bucket + "/EarthShower").GetComponent<ParticleSystem>().startColor);
             Assert.Equal(0, GameObject.Find("Terrain").GetComponent<Terrain>().terrainData.GetDetailLayer(32, 22, 1, 1, 0)[0, 0]);
             game.Run(Hold + "\n" + Turn);
             float load = digger.GetLoadedAmount();
@@ -51,6 +52,35 @@ namespace Game.Tests
             Assert.True(Height(Mathf.Round(claw.x * 2f) / 2f, Mathf.Round(claw.z * 2f) / 2f) > 0.1f, "the load builds a pile under the bucket");
             Assert.Equal(load, GameState.Instance.totalDigAmount, 3);
             Assert.Equal(0f, GameHandler.Instance.CurrentBucketLoad);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ALoaderFilledAtThePileTipsItOnTheGroundAsAPile()
+        {
+            TestGame game = TestGame.Site("MISSION_M4", "Wheelloader S", "Dumper M");
+            MeshDigger digger = Object.FindObjectOfType<WheelLoader>().GetComponent<MeshDigger>();
+            // Into the pile and back out; the bucket curled, the arms raised, the bucket tipped.
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis CarForward 1\nframes 60\naxis CarForward -1\nframes 60\naxis CarForward 0\nframes 60");
+            Assert.Equal(1.275f, digger.GetLoadedAmount(), 3);
+            game.Run("axis Grab -1\nframes 20\naxis Grab 0\naxis Arm -1\nframes 40\naxis Arm 0\naxis Grab 1\nframes 60\naxis Grab 0\nframes 200");
+            Vector3 claw = GameObject.Find("WheelLoader_Small_Root/WheelLoader/LoaderArms/LoaderBucket/ClawCenter").transform.position;
+            Assert.True(Height(Mathf.Round(claw.x * 2f) / 2f, Mathf.Round(claw.z * 2f) / 2f) > 0.1f, "the load builds a pile under the bucket");
+            Assert.Equal(1.275f, GameState.Instance.totalDigAmount, 3);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ABladeDrivenThroughTheMoundsPlanesTheirBox()
+        {
+            TestGame game = TestGame.Site("MISSION_S7", "Bulldozer S");
+            // Five seconds on (the box is first counted then), in the bulldozer: the blade lowered and pushed through,
+            // then a second pass five seconds later; the edge cuts the mounds, the evening points level what is left.
+            game.Run("frames 300\n" + TestGame.WalkUp + "key Return\nframes 2\naxis Shovel 1\nframes 40\naxis Shovel 0\naxis Movement 1\nframes 150\naxis Movement 0\n"
+                + "axis Movement -1\nframes 150\naxis Movement 0\nframes 300\naxis Movement 1\nframes 150\naxis Movement 0\nframes 20");
+            Vector3 box = GameObject.Find("DigRestriction0").transform.position;
+            Assert.InRange(Height(box.x, box.z), -0.3f, 0.05f);
+            Assert.Equal(100f, GameState.Instance.task_progress[0]);
             Assert.Empty(Engine.Errors);
         }
 
@@ -72,6 +102,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATruckLoadedDrivenToTheDumpSiteAndTippedThereFinishesTheHaul()
+        {
+            // From the map (its subtasks followed as GameGUI runs a job), by a player who owns the two machines.
+            TestGame game = new TestGame();
+            game.Run(MenuTests.NewProfile(1));
+            GameState.Instance.tool_inventory.AddRange(GameGUI.Instance.tools.FindAll(t => t.name == "Excavator M" || t.name == "Dumper M"));
+            game.Run(MenuTests.StartJob("World_M/MISSION_M2") + "\nkey F8\nframes 1\n" + TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip + "\nkey Tab\nframes 2\n"
+                + "axis CarForward 1\naxis HaulTruckTurn 1\nframes 160\naxis HaulTruckTurn 0\nframes 50\naxis CarForward 0\nframes 60");
+            Assert.Equal(new[] { 100f, 100f, 0f }, GameState.Instance.task_progress);
+            // The bed tipped in the dump site's trigger empties: the dump is done and the loading stays done.
+            game.Run("axis Dumper 1\nframes 120\naxis Dumper 0\nframes 400");
+            Assert.Equal(new[] { 100f, 100f, 100f }, GameState.Instance.task_progress);
+            Assert.True(GameState.Instance.is_job_complete);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void ABoxDugToItsBandIsDone()
         {
             TestGame game = TestGame.Site("MISSION_L2", "Excavator L");
@@ -85,6 +132,9 @@ namespace Game.Tests
         public void EachBoxIsScoredByTheRuleOfItsOwnSubtask()
         {
             TestGame game = TestGame.Site("MISSION_L7", "Bulldozer L", "Wheelloader M");
+            // The pond of the filling box and the mounds of the planing box lie inside them: nothing outside is sunk or raised.
+            ResultCalculator.Instance.GetDiggingCleanliness();
+            Assert.Equal((0f, 0f), (GameState.Instance.current_job.mess_dig, GameState.Instance.current_job.mess_dump));
             game.Run("key Tab\nframes 2\nkey Tab\nframes 300");
             Assert.Equal("WheelLoader", GameHandler.Instance.GetCurrentActor().name);
             Assert.Equal(0f, GameState.Instance.task_progress[0]);
@@ -110,7 +160,8 @@ namespace Game.Tests
         {
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
             Excavator excavator = Object.FindObjectOfType<Excavator>();
-            game.Run(TestGame.WalkUp + "key Return\nframes 2\nkey F9\nframes 2");
+            // Past the coupler's two seconds between couplings: the detector still meets the dropped tool's box.
+            game.Run(TestGame.WalkUp + "key Return\nframes 150\nkey F9\nframes 2");
             Assert.Null(excavator.CurrentTool);
             GameObject bucket = GameObject.Find("XSmall_General_Bucket");
             Assert.Null(bucket.transform.parent);

@@ -33,12 +33,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J22_NoParkedMachineStandsOnAFlowerBed()
+        {
+            // M8's second set chosen on the briefing by a player who owns it: the Excavator M and the Dumper L stand
+            // parked (the first set's machines are removed); nobody has driven yet.
+            TestGame game = new TestGame();
+            game.Run(NewProfile(1));
+            GameState.Instance.tool_inventory.AddRange(GameGUI.Instance.tools.FindAll(t => t.name == "Excavator M" || t.name == "Dumper L"));
+            game.Run("click UI Root/Camera/LevelMap/Scroll View/World_M/MISSION_M8\nframes 2\nclick UI Root/Camera/JobBriefing/Background/VehicleSet2\n"
+                + "frames 1\nclick UI Root/Camera/JobBriefing/Background/btn_Continue\nframes 15");
+            Assert.Equal(("MISSION_M8", 10000), (Application.loadedLevelName, GameState.Instance.money));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void J22_BarrelsPushedIntoTheirAreaByTheBulldozerCountAndJ25_TheHitPlaysItsSound()
         {
             TestGame game = TestGame.Site("MISSION_S4", "Bulldozer S");
             AudioSource generic = GameObject.Find("FXHandler/Generic").GetComponent<AudioSource>();
-            // Turn right and drive to behind two barrels of the pile; turn left to face the marked area.
-            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Rotation -1\nframes 20\naxis Rotation 0\nframes 30\naxis Movement 1\nframes 297\naxis Movement 0\nframes 30\n"
+            // The blade raised off the ground, turn right and drive to behind two barrels of the pile; turn left to face the marked area.
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Shovel -1\nframes 20\naxis Shovel 0\naxis Rotation -1\nframes 20\naxis Rotation 0\nframes 30\naxis Movement 1\nframes 297\naxis Movement 0\nframes 30\n"
                 + "axis Rotation 1\nframes 41\naxis Rotation 0\nframes 30");
             Assert.False(generic.isPlaying);
             // The hull hits the first barrel (200 kg: the generic sound) and pushes both into the area.
