@@ -253,8 +253,8 @@ public class CameraHandler : Singleton<CameraHandler>
     		return;
 		
 		Actor actor = Singleton<GameHandler>.Instance.GetCurrentActor().GetComponent<Actor>();
-    	// No view cycling while walking, or in a vehicle without a first-person controller.
-    	if (currentCameraState == CameraState.FIRST_PERSON_WALKING || !actor || (actor is Vehicle && !((Vehicle)actor).GetFirstPersonController()))
+    	// No view cycling on foot (walking or flying), or in a vehicle without a first-person controller.
+    	if (currentCameraState == CameraState.FIRST_PERSON_WALKING || !(actor is Vehicle) || !((Vehicle)actor).GetFirstPersonController())
 		    return;
     	
         // Depends on enum order: THIRD_PERSON_DRIVING → FIRST_PERSON_DRIVING →

@@ -245,8 +245,12 @@ public class InputHandler : Singleton<InputHandler>
 			CameraHandler cameras = Singleton<CameraHandler>.Instance;
 			if (cameras.CurrentCameraState != CameraHandler.CameraState.FIRST_PERSON_FLYING)
 			{
+				// The flying view starts where the view in use stands.
+				Transform inUse = Camera.main.transform;
 				this.viewBeforeFlying = cameras.CurrentCameraState;
 				cameras.SelectCameraState(CameraHandler.CameraState.FIRST_PERSON_FLYING);
+				cameras.GetThirdPersonDrivingCamera().transform.position = inUse.position;
+				cameras.GetThirdPersonDrivingCamera().transform.rotation = inUse.rotation;
 			}
 			else
 			{

@@ -250,7 +250,7 @@ namespace Host
         }
 
         /// <summary>The bulldozer's blade (Shovel axis) with the machine's own Shovel and MeshDigger: the blade holds no
-        /// load (capacity 0), so it builds ahead of itself as it pushes, and behind its edge a point evens the ground.</summary>
+        /// load (capacity 0); it levels the ground through the evening points behind its edge.</summary>
         static void Blade(GameObject body, Vehicle vehicle, float s)
         {
             GameObject arm = Build.Child(body, "BladeArm", new Vector3(0f, 1f * s, 1.2f * s));

@@ -90,6 +90,12 @@ namespace Game.Tests
             TestGame game = Job("World_S/MISSION_S1", debug: true);
             CameraHandler cameras = CameraHandler.Instance;
             Assert.Equal(CameraHandler.CameraState.FIRST_PERSON_WALKING, cameras.CurrentCameraState);
+            // On foot, F10 flies from the player's eye, F4 cycles no driving view, and F10 walks again.
+            Vector3 eye = Camera.main.transform.position;
+            game.Run("key F10\nframes 2\nkey F4\nframes 2");
+            Assert.Equal((CameraHandler.CameraState.FIRST_PERSON_FLYING, eye), (cameras.CurrentCameraState, Camera.main.transform.position));
+            game.Run("key F10\nframes 2");
+            Assert.Equal("First Person Camera", Camera.main.name);
             game.Run(TestGame.WalkUp + "key Return\nframes 2");
             Assert.Equal(CameraHandler.CameraState.THIRD_PERSON_DRIVING, cameras.CurrentCameraState);
             Assert.Equal("Main Camera(Clone)", Camera.main.name);
