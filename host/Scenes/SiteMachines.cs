@@ -2,7 +2,7 @@
 // of the mission's vehicle sets (each with DespawnVehicels naming it) and the tools that lie beside the excavators, or
 // for the test drive the weight-class spawners; then the StartUpMustHave spawn point with the walking player and the
 // main camera. Machines stand in a row at z = -12 facing +z, towards the middle of the site; the player starts a few
-// steps to the left of the first.
+// steps to the left of the first machine the chosen set keeps.
 using System.Collections.Generic;
 using UnityEngine;
 
