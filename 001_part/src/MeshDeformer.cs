@@ -211,8 +211,6 @@ public class MeshDeformer : Singleton<MeshDeformer>
     sjob.delay = delay;
     sjob.power = power;
     sjob.radius = radius;
-    // A reused job is already in the list, so adding it again makes it run twice per step.
-    smoothJobs.Add(sjob);
 
     sjob.spawnSurfacePieces = spawnSurfacePieces;
   }
@@ -530,7 +528,7 @@ public class MeshDeformer : Singleton<MeshDeformer>
 
                       if (heightValueNumberValueCount == 0)
                         limit++;
-                      if (job.type == SoilJobType.NORMAL || job.type == SoilJobType.SHOVEL)
+                      if ((job.type == SoilJobType.NORMAL || job.type == SoilJobType.SHOVEL) && vertexid < meshcolors.Length)
                       {
                         averageHeightUpdate = true;
 
@@ -665,7 +663,7 @@ public class MeshDeformer : Singleton<MeshDeformer>
           float bnd = Mathf.Log(sjob.radius) + 1.5f;
           bnd = Mathf.Clamp(bnd, 1.2f, bnd) * digArea.groundStiffness;
 
-          if ((highhv - lowhv) > bnd)
+          if (xpass == 0 && (highhv - lowhv) > bnd)
           {
             power = 6;
             
@@ -768,9 +766,10 @@ public class MeshDeformer : Singleton<MeshDeformer>
     GetSoilMapCoordinates(new Vector3(minMax.x, 0f, minMax.z), out xres1, out zres1);
     GetSoilMapCoordinates(new Vector3(minMax.y, 0f, minMax.w), out xres2, out zres2);
 
-    for (int x = xres1; x <= xres2; x++)
+    // Only the part of the rectangle inside the soil map has vertices to reset.
+    for (int x = Mathf.Max(xres1, 0); x <= Mathf.Min(xres2, soilmapXsz - 1); x++)
     {
-      for (int z = zres1; z <= zres2; z++)
+      for (int z = Mathf.Max(zres1, 0); z <= Mathf.Min(zres2, soilmapZsz - 1); z++)
       {
         List<VertexRef> lst = Singleton<MeshDeformer>.Instance.soilMap[x, z];
         foreach (VertexRef vr in lst)

@@ -52,6 +52,18 @@ namespace Game.Tests
             Assert.True(Height(Mathf.Round(claw.x * 2f) / 2f, Mathf.Round(claw.z * 2f) / 2f) > 0.1f, "the load builds a pile under the bucket");
             Assert.Equal(load, GameState.Instance.totalDigAmount, 3);
             Assert.Equal(0f, GameHandler.Instance.CurrentBucketLoad);
+            // A smooth job of half a second levels a bump, once a step, for all of that time.
+            Vector3 bump = new Vector3(-15f, 0f, 8f);
+            MeshDeformer.Instance.AddSoilJobRelative(bump, 0.1f, 0.4f, 1.5f, -1f, false);
+            game.Run("frames 10");
+            MeshDeformer.Instance.AddSmoothJob(bump, 0.5f, 0f, 1f, 1.5f);
+            game.Run("frames 15");
+            float smoothed = Height(-15f, 8f);
+            game.Run("frames 9");
+            Assert.True(Height(-15f, 8f) < smoothed - 0.01f, "still smoothing");
+            // A reset reaching past the dig area resets the part inside it.
+            MeshDeformer.Instance.ResetArea(new Vector4(-1f, 30f, -12f, -7f));
+            Assert.Equal(0f, Height(0f, -9.5f));
             Assert.Empty(Engine.Errors);
         }
 
@@ -122,6 +134,11 @@ namespace Game.Tests
         public void ABoxDugToItsBandIsDone()
         {
             TestGame game = TestGame.Site("MISSION_L2", "Excavator L");
+            // Chunks as meshes without vertex colours give them.
+            for (int i = 0; i < MeshDeformer.Instance.terrainChunkMeshColors.Length; i++)
+            {
+                MeshDeformer.Instance.terrainChunkMeshColors[i] = new Color[0];
+            }
             game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\n" + Hold);
             Assert.Equal(100f, GameState.Instance.task_progress[0]);
             Assert.Equal(0f, GameState.Instance.task_too_deep_or_high[0]);
