@@ -51,7 +51,7 @@ public class EarthSharedParticles : MonoBehaviour {
 	
 	ParticleSystem.Particle tmpPart = new ParticleSystem.Particle();
 	
-	void Start(){
+	void Awake(){
 
 		// Runs before the duplicate check, so a duplicate still tints its own colours before it is
 		// destroyed.
@@ -93,7 +93,7 @@ public class EarthSharedParticles : MonoBehaviour {
 	/// <summary>
 	/// Reads '_'-separated tokens as name/value pairs, in a fixed order: eight colours, then five
 	/// floats. The names are read but never checked. Loaded colours replace the lighting-tinted
-	/// ones set in Start. With no file, the current colours stay.
+	/// ones set in Awake. With no file, the current colours stay.
 	/// </summary>
 	IEnumerator LoadStoredColors() {
 		
@@ -255,6 +255,8 @@ public class EarthSharedParticles : MonoBehaviour {
 		DustColorB = (Color32) GetHuedColor(col, DustColorB);
 		
 		rubbleColorA = (Color32) GetHuedColor(col, rubbleColorA);
+		
+		rubbleColorB = (Color32) GetHuedColor(col, rubbleColorB);
 	}
 		
 		
@@ -276,7 +278,7 @@ public class EarthSharedParticles : MonoBehaviour {
 		
 		tmpPart.angularVelocity =(float) Random.Range(-360, 360);
 		tmpPart.rotation = (float) Random.Range(-360, 360);
-		tmpPart.size = (float) Random.Range(1, 2);
+		tmpPart.size = Random.Range(1f, 2f);
 		tmpPart.startLifetime = 2;
 		tmpPart.lifetime = 2;
 		tmpPart.velocity = Vector3.zero;

@@ -86,6 +86,8 @@ namespace Game.Tests
         public void ABladeDrivenThroughTheMoundsPlanesTheirBox()
         {
             TestGame game = TestGame.Site("MISSION_S7", "Bulldozer S");
+            // The shared soil particles, made on first use, emit at once.
+            EarthSharedParticles.instance.SpawnParticle("Soil", Vector3.zero);
             // Five seconds on (the box is first counted then), in the bulldozer: the blade lowered and pushed through,
             // then a second pass five seconds later; the edge cuts the mounds, the evening points level what is left.
             game.Run("frames 300\n" + TestGame.WalkUp + "key Return\nframes 2\naxis Shovel 1\nframes 40\naxis Shovel 0\naxis Movement 1\nframes 150\naxis Movement 0\n"
