@@ -180,8 +180,9 @@ public class DirtLoadLayers : MonoBehaviour
 				TweenLayer(loadLayers[i], 1.0f, 0.5f, true);
 			}
 			
-			if(i < tiltedLoadLayers.Count && tiltedLoadLayers[i] && tiltedLoadLayers[i].activeSelf && !inTween.Contains(tiltedLoadLayers[i]))
+			if(i < tiltedLoadLayers.Count && tiltedLoadLayers[i] && !tiltedLoadLayers[i].activeSelf && !inTween.Contains(tiltedLoadLayers[i]))
 			{
+				tiltedLoadLayers[i].SetActive(true);
 				TweenLayer(tiltedLoadLayers[i], 1.0f, 1.0f, true);
 			}
 		}

@@ -37,9 +37,14 @@ namespace Game.Tests
         public void DiggingLowersTheGroundAndFillsTheBucketTippingItBuildsAPile()
         {
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
+            // A tilted layer, hidden as the start hides the bucket's layers, shows with the first.
+            GameObject tilted = new GameObject("Tilted");
+            tilted.SetActive(false);
+            GameObject.Find(Bucket).GetComponent<DirtLoadLayers>().tiltedLoadLayers.Add(tilted);
             game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig);
             Assert.True(Height(0f, -9.5f) < -0.3f, "MeshDeformer lowers the chunk vertices under the dig points");
             MeshDigger digger = GameObject.Find(Bucket).GetComponent<MeshDigger>();
+            Assert.True(tilted.activeSelf);
             Assert.InRange(digger.GetRelativeLoadedAmount(), 0.5f, 1.75f);
             Assert.Equal(digger.GetLoadedAmount() / 1.75f, GameHandler.Instance.CurrentBucketLoad, 3);
             Assert.True(GameObject.Find(Bucket + "/LoadLayer0").activeSelf);
