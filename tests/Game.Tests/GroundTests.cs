@@ -170,7 +170,7 @@ namespace Game.Tests
         public void ThrownDirtPiecesLandAndGoBackToThePool()
         {
             TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
-            game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\naxis Boom 1\nframes 30\naxis Boom 0\naxis Arm -1\nframes 30\naxis Arm 0\n" + Dig);
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\naxis Boom 1\nframes 30\naxis Boom 0\naxis Arm -1\nframes 30\naxis Arm 0\nframes 15\n" + Dig);
             DirtPiece[] pieces = GameObject.Find("_DirtPieces").GetComponentsInChildren<DirtPiece>(true);
             Assert.Contains(pieces, p => p.gameObject.activeSelf && p.IsRestingOnGround);
             // Each goes back once it has lain its while, none by falling through the ground.
