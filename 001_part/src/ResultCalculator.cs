@@ -199,8 +199,10 @@ public class ResultCalculator : Singleton<ResultCalculator>
                 float progress = 0;
                 if (GameState.Instance.current_job.subtasks[dig.Key].type == "planing")
                 {
-                    // slightly redundant values will now be in range [0, 100] for planing
-                    progress = Mathf.CeilToInt(100 - ((float)dig.Value[3] / (float)maxUnfinishedVertices) * 100);
+                    // slightly redundant values will now be in range [0, 100] for planing; 0 until a
+                    // vertex has been over the limit
+                    if (maxUnfinishedVertices > 0)
+                        progress = Mathf.CeilToInt(100 - ((float)dig.Value[3] / (float)maxUnfinishedVertices) * 100);
                 }
                 else
                     progress = Mathf.CeilToInt(((float)dig.Value[0] / (float)dig.Value[1]) * 100);
@@ -212,10 +214,11 @@ public class ResultCalculator : Singleton<ResultCalculator>
                 GameState.Instance.task_too_deep_or_high[dig.Key] = Mathf.CeilToInt(((float)(dig.Value[2] + dig.Value[3]) / (float)dig.Value[1]) * 100);
 
                 float filledmat = ((float)dig.Value[4] / (float)dig.Value[1]) * 100;
-                // Material score is only written while under 99 percent, so a near-complete fill
-                // leaves the previous value.
+                // From 99 percent on the fill counts as complete.
                 if (filledmat < 99.0f)
                     GameState.Instance.correct_material[dig.Key] = Mathf.CeilToInt(filledmat);
+                else
+                    GameState.Instance.correct_material[dig.Key] = 100;
             }
         }
     }
