@@ -72,7 +72,7 @@ public class DigRestriction : Restriction
 		}
 		
 		// Uniforms are only rewritten when the open task type changes, not every frame.
-		if(Singleton<GameState>.Instance.current_job != null && i < Singleton<GameState>.Instance.current_job.subtasks.Length && TaskType != type && digArea)
+		if(Singleton<GameState>.Instance.current_job != null && TaskType != type && digArea)
 		{
 			TaskType = type;
 			

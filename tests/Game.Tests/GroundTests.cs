@@ -125,6 +125,10 @@ namespace Game.Tests
             game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\n" + Hold);
             Assert.Equal(100f, GameState.Instance.task_progress[0]);
             Assert.Equal(0f, GameState.Instance.task_too_deep_or_high[0]);
+            // Done (as GameGUI marks it in a job), the last open dig subtask leaves the dig area's shader in neither mode.
+            GameState.Instance.UpdateCurrentSubtask();
+            game.Run("frames 2");
+            Assert.Equal("0", game.Get("DigRestriction0", "DigRestriction.filling"));
             Assert.Empty(Engine.Errors);
         }
 
