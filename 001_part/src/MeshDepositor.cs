@@ -23,6 +23,8 @@ public class MeshDepositor : MeshManipulator
 
     private DirtLoadLayers layers;
 
+    private DumpCounter dumpCounter;
+
     private BedState bedState = BedState.HOLDING;
 
     protected override void Awake()
@@ -91,10 +93,12 @@ public class MeshDepositor : MeshManipulator
 
         RaycastHit[] hits = Physics.RaycastAll(unloadPoint.transform.position + new Vector3(0, 20, 0), Vector3.down, 100);
 
+        dumpCounter = null;
         foreach (RaycastHit hit in hits)
         {
             if (hit.collider.gameObject.GetComponent<DumpCounter>())
             {
+                dumpCounter = hit.collider.gameObject.GetComponent<DumpCounter>();
                 hit.collider.gameObject.GetComponent<DumpCounter>().AddAmount(loadedAmount);
                 break;
             }
@@ -140,7 +144,8 @@ public class MeshDepositor : MeshManipulator
                     if (dirtSpawnPoint)
                         Singleton<DirtPieceHandler>.Instance.SpawnAtPoint(dirtSpawnPoint.position + new Vector3(Random.insideUnitCircle.x, 0, Random.insideUnitCircle.x));
 
-                    layers.RemoveLayer(loadedAmount, 0.2f);
+                    if (layers)
+                        layers.RemoveLayer(loadedAmount, 0.2f);
 
                     Singleton<ParticleHandler>.Instance.PlaceDustParticles(hitInfo.point);
 
@@ -169,12 +174,14 @@ public class MeshDepositor : MeshManipulator
         }
 
         // Only a dump that ran to completion clears the remainder; if the bed was lowered mid-dump
-        // the leftover load stays in the bed.
+        // the leftover load stays in the bed and is taken back from the counter it was credited to.
         if (bedState == BedState.DUMPING)
         {
             loadedAmount = 0;
             amountBeforeDump = -1;
         }
+        else if (dumpCounter)
+            dumpCounter.AddAmount(-loadedAmount);
 
         bedState = BedState.HOLDING;
 
@@ -207,7 +214,8 @@ public class MeshDepositor : MeshManipulator
         }
         UpdateProgress("loading", loadedAmount / bedCapacity);
 
-        layers.AddLayers(loadedAmount, heightInLoad);
+        if (layers)
+            layers.AddLayers(loadedAmount, heightInLoad);
 
         Debug.Log("Loading");
 

@@ -102,6 +102,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABedLoweredMidDumpAndTippedAgainCountsItsLoadOnce()
+        {
+            TestGame game = TestGame.Site("MISSION_M3", "Excavator M", "Dumper M");
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\n" + Dig + "\n" + Hold + "\n" + Turn + "\n" + Tip
+                + "\nkey Tab\nframes 2\naxis Dumper 1\nframes 150\naxis Dumper -1\nframes 60\naxis Dumper 1\nframes 150\naxis Dumper 0\nframes 300");
+            Assert.Equal(0f, Object.FindObjectOfType<MeshDepositor>().GetLoadedAmount());
+            Assert.Equal(10f, GameObject.Find("DumpSite").GetComponent<DumpCounter>().GetAmount(), 3);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ABedWithoutLoadLayersTakesAndPoursItsLoad()
+        {
+            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
+            GameObject bed = new GameObject("Bed");
+            bed.transform.position = new Vector3(0f, 2f, -9.5f);
+            MeshDepositor depositor = bed.AddComponent<MeshDepositor>();
+            depositor.bedCapacity = 10f;
+            Host.Build.Serialized(depositor, "unloadPoint", bed.transform);
+            depositor.AddLoad(5f, 0f);
+            Assert.Equal(0.5f, GameHandler.Instance.CurrentTruckLoad);
+            // Tipped: the load pours onto the ground.
+            bed.transform.rotation = Quaternion.Euler(30f, 0f, 0f);
+            game.Run("frames 500");
+            Assert.Equal(0f, depositor.GetLoadedAmount());
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void ATruckLoadedDrivenToTheDumpSiteAndTippedThereFinishesTheHaul()
         {
             // From the map (its subtasks followed as GameGUI runs a job), by a player who owns the two machines.
