@@ -70,7 +70,10 @@ public class Restriction : MonoBehaviour
 		// at any height within that band still counts as inside.
 		soilBounds.extents = new Vector3(soilBounds.extents.x, 10, soilBounds.extents.z);
 		if (!soilBounds.Contains(transform.position))
+		{
+			newDigAreaSet = false;
 			return;
+		}
 
 		
 		// create chunk pixel area

@@ -179,7 +179,7 @@ public class TruckUnloader : Restriction
 	
 	void OnTriggerExit(Collider c)
 	{
-		if(c.gameObject.tag == "Truck" && turnState == TurnState.NONE)
+		if(c.gameObject.tag == "Truck")
 			truckInTrigger = false;
 	}
 	
