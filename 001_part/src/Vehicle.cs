@@ -405,8 +405,9 @@ public class Vehicle : Actor
             }
         }
 
-        // Skipped for vehicles not involved in the change, so they don't overwrite the manipulator
-        // of the new vehicle. A carried tool's manipulator wins over the vehicle's own.
+        // Skipped for vehicles not involved in the change; only the new vehicle sets the current
+        // manipulator, so the one left does not overwrite it. A carried tool's manipulator wins
+        // over the vehicle's own.
         if (wasActive || enabled)
         {
             MeshManipulator meshMan = null;
@@ -423,7 +424,10 @@ public class Vehicle : Actor
                 meshMan.enabled = enabled;
             }
 
-            GameHandler.Instance.CurrentMeshManipulator = meshMan;
+            if (enabled)
+            {
+                GameHandler.Instance.CurrentMeshManipulator = meshMan;
+            }
         }
     }
     

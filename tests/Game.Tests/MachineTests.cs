@@ -87,7 +87,10 @@ namespace Game.Tests
         public void TabEntersTheNextMachineAndLeavingPutsThePlayerBesideIt()
         {
             TestGame game = TestGame.Site("MISSION_M2", "Excavator M", "Dumper M");
-            game.Run("key Tab\nframes 2\nkey Tab\nframes 2");
+            game.Run("key Tab\nframes 2\nkey Tab\nframes 2\nkey Tab\nframes 2");
+            // Back in the excavator: it digs with its own tool's manipulator, not with that of the truck it left.
+            Assert.IsType<MeshDigger>(GameHandler.Instance.CurrentMeshManipulator);
+            game.Run("key Tab\nframes 2");
             Assert.Equal("HaulTruck", game.Get("GameHandler", "GameHandler.currentActor.name"));
             game.Run("key Return\nframes 2");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
