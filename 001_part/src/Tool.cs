@@ -92,8 +92,6 @@ public class Tool : MonoBehaviour
 	
 	public bool ReleaseTool()
 	{
-		mainFastened = false;
-		
 		if(pointList.Count == 0)
 			return true;
 		
@@ -101,6 +99,8 @@ public class Tool : MonoBehaviour
 		// stays attached in that case.
 		if(Singleton<GameHandler>.Instance.CurrentMeshManipulator && Singleton<GameHandler>.Instance.CurrentMeshManipulator is MeshDigger  && ((MeshDigger)Singleton<GameHandler>.Instance.CurrentMeshManipulator).DigPointsBelowGround())
 				return false;
+		
+		mainFastened = false;
 		
 		if(sndDetachTool) sndDetachTool.Play();
 		

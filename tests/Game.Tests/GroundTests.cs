@@ -175,5 +175,15 @@ namespace Game.Tests
             Assert.True(TestGame.Achieved(AchievementID.ACHIEVEMENT_TOOL_CHANGED));
             Assert.Empty(Engine.Errors);
         }
+
+        [Fact]
+        public void F9KeepsTheBucketFastenedWhileItIsInTheGround()
+        {
+            TestGame game = TestGame.Site("MISSION_S1", "Excavator XS");
+            game.Run(TestGame.WalkUp + "key Return\nframes 150\naxis Boom -1\nframes 60\naxis Boom 0\nkey F9\nframes 2");
+            Assert.Equal("ToolDetector", GameObject.Find(Bucket).transform.parent.name);
+            Assert.True(GameObject.Find(Bucket).GetComponent<Bucket>().IsAttached());
+            Assert.Empty(Engine.Errors);
+        }
     }
 }
