@@ -211,7 +211,7 @@ public class InputHandler : Singleton<InputHandler>
 		{
 			Singleton<GameHandler>.Instance.SetCurrentActor(Singleton<GameHandler>.Instance.Player);
 		}
-		else if (Input.GetKeyDown(KeyCode.Tab) || (Input.GetAxis("DPadX") > 0f && !Input.GetKey(KeyCode.JoystickButton1)))
+		else if (Input.GetKeyDown(KeyCode.Tab) || (Input.GetAxis("DPadX") > 0f && !Input.GetKey(KeyCode.JoystickButton1) && this.dPadReleased[1]))
 		{
 			Singleton<GameHandler>.Instance.ToggleVehicles();
 		}

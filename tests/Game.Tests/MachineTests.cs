@@ -95,6 +95,9 @@ namespace Game.Tests
             game.Run("key Return\nframes 2");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Equal(game.Get("HaulTruck_Medium_Root/HaulTruck/FirstPersonSpawn", "Transform.position.x"), game.Get("First Person Controller(Clone)", "Transform.position.x"));
+            // D-pad right held enters the first machine once.
+            game.Run("axis DPadX 1\nframes 4\naxis DPadX 0\nframes 1");
+            Assert.Equal("Excavator", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Empty(Engine.Errors);
         }
 
