@@ -21,8 +21,8 @@ public class BucketCollisionTest : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		// Trigger contact expires 0.5 s after the last enter or stay event, so a missed exit
-		// cannot leave it stuck true.
+		// Contact expires 0.5 s after the last enter or stay event, so a missed exit cannot leave
+		// it stuck true.
 		if(isColliding == true && (Time.time - lastCollisionTime > 0.5f)) //max 0.5s
 		{
 			isColliding = false;
@@ -60,11 +60,19 @@ public class BucketCollisionTest : MonoBehaviour
 	
 	void OnCollisionEnter(Collision c)
 	{
-		// Collision enter does not record a time, so the 0.5 s timeout can clear this contact even
-		// while the collision lasts.
 		if(c.collider.tag=="DigArea")
 		{
 			isColliding = true;
+			lastCollisionTime = Time.time;
+		}
+	}
+	
+	void OnCollisionStay(Collision c)
+	{
+		if(c.collider.tag=="DigArea")
+		{
+			isColliding = true;
+			lastCollisionTime = Time.time;
 		}
 	}
 	
