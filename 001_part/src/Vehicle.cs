@@ -463,8 +463,8 @@ public class Vehicle : Actor
     }
 
     /// <summary>
-    /// Resets every tool except the one carried, returns all recorded transforms to their start
-    /// poses, then resets the terrain under the machine.
+    /// Resets every tool except the one carried, returns the other recorded transforms to their
+    /// start poses, then resets the terrain under the machine.
     /// </summary>
     public void ResetToSafePosition()
     {
@@ -487,6 +487,11 @@ public class Vehicle : Actor
         //Move machines to default position
         foreach (var item in listStartTransforms)
         {
+            // A carried tool that started beside the machine stays on its coupler.
+            if (CurrentTool && item.t == CurrentTool.transform)
+            {
+                continue;
+            }
             item.t.position = item.pos;
             item.t.rotation = item.rot;
         }

@@ -63,11 +63,13 @@ namespace Game.Tests
             Assert.Equal("IngameGUI", game.Get("GUIController", "GameGUI.background"));
             Assert.Equal("NONE", game.Get("GUIController", "GameGUI.forground"));
             // F8 skipped the tutorial; in the excavator, drive off, then reset from the pause menu.
-            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Movement 1\nframes 100\naxis Movement 0");
+            game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Movement 1\nframes 100\naxis Movement 0\naxis Arm 1\nframes 40\naxis Arm 0");
             Assert.Null(Show(game, "Tutorial/Background/Label"));
             Assert.True(float.Parse(game.Get(excavator, "Transform.position.z"), CultureInfo.InvariantCulture) > -10f);
             game.Run(Pause("btn_ResetVehicle"));
             Assert.InRange(float.Parse(game.Get(excavator, "Transform.position.z"), CultureInfo.InvariantCulture), -12.05f, -11.95f);
+            // The carried bucket stays on its coupler.
+            Assert.Equal(Vector3.zero, GameObject.Find(excavator + "/Cab/Boom/Arm/Coupler/ToolDetector/XSmall_General_Bucket").transform.localPosition);
             Assert.Equal("NONE", game.Get("GUIController", "GameGUI.forground"));
             game.Run(Pause("btn_Restart") + "\nclick " + UI + "ConfirmRestartJob/Background/btn_Yes\nframes 6");
             Assert.Equal("IngameGUI", game.Get("GUIController", "GameGUI.background"));
