@@ -405,8 +405,9 @@ public class Vehicle : Actor
             }
         }
 
-        // Skipped for vehicles not involved in the change, so they don't overwrite the manipulator
-        // of the new vehicle. A carried tool's manipulator wins over the vehicle's own.
+        // Skipped for vehicles not involved in the change; only the new vehicle sets the current
+        // manipulator, so the one left does not overwrite it. A carried tool's manipulator wins
+        // over the vehicle's own.
         if (wasActive || enabled)
         {
             MeshManipulator meshMan = null;
@@ -423,7 +424,10 @@ public class Vehicle : Actor
                 meshMan.enabled = enabled;
             }
 
-            GameHandler.Instance.CurrentMeshManipulator = meshMan;
+            if (enabled)
+            {
+                GameHandler.Instance.CurrentMeshManipulator = meshMan;
+            }
         }
     }
     
@@ -459,8 +463,8 @@ public class Vehicle : Actor
     }
 
     /// <summary>
-    /// Resets every tool except the one carried, returns all recorded transforms to their start
-    /// poses, then resets the terrain under the machine.
+    /// Resets every tool except the one carried, returns the other recorded transforms to their
+    /// start poses, then resets the terrain under the machine.
     /// </summary>
     public void ResetToSafePosition()
     {
@@ -483,6 +487,11 @@ public class Vehicle : Actor
         //Move machines to default position
         foreach (var item in listStartTransforms)
         {
+            // A carried tool that started beside the machine stays on its coupler.
+            if (CurrentTool && item.t == CurrentTool.transform)
+            {
+                continue;
+            }
             item.t.position = item.pos;
             item.t.rotation = item.rot;
         }

@@ -87,11 +87,17 @@ namespace Game.Tests
         public void TabEntersTheNextMachineAndLeavingPutsThePlayerBesideIt()
         {
             TestGame game = TestGame.Site("MISSION_M2", "Excavator M", "Dumper M");
-            game.Run("key Tab\nframes 2\nkey Tab\nframes 2");
+            game.Run("key Tab\nframes 2\nkey Tab\nframes 2\nkey Tab\nframes 2");
+            // Back in the excavator: it digs with its own tool's manipulator, not with that of the truck it left.
+            Assert.IsType<MeshDigger>(GameHandler.Instance.CurrentMeshManipulator);
+            game.Run("key Tab\nframes 2");
             Assert.Equal("HaulTruck", game.Get("GameHandler", "GameHandler.currentActor.name"));
             game.Run("key Return\nframes 2");
             Assert.Equal("First Person Controller(Clone)", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Equal(game.Get("HaulTruck_Medium_Root/HaulTruck/FirstPersonSpawn", "Transform.position.x"), game.Get("First Person Controller(Clone)", "Transform.position.x"));
+            // D-pad right held enters the first machine once.
+            game.Run("axis DPadX 1\nframes 4\naxis DPadX 0\nframes 1");
+            Assert.Equal("Excavator", game.Get("GameHandler", "GameHandler.currentActor.name"));
             Assert.Empty(Engine.Errors);
         }
 
