@@ -283,6 +283,8 @@ public class DynamicEngineController : MonoBehaviour
 		
 		strainLooper.SendMessage("PlayStartAndLoop");
 		
+		straining = true;
+		currentStrainTweenPos = 0;
 	}
 	
 	public void StrainLevel (float level) 
@@ -308,6 +310,8 @@ public class DynamicEngineController : MonoBehaviour
 		intensityEaseTarget = Mathf.Clamp01( intensityEaseStart + 0.1f);
 		
 		valvesAudio.Stop();
+		straining = false;
+		currentStrainTweenPos = 0;
 	}
 	
 	public void TracksStart()

@@ -126,8 +126,13 @@ namespace Game.Tests
             TestGame game = Job("World_S/MISSION_S1");
             game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Boom 1\nframes 20");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -29f, -1f);
+            // The strain eases its sounds in while the boom works, and out once it stops.
+            Assert.Equal("True", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.straining"));
+            Assert.InRange(Number(game, Excavator + "/Audio/MiscAudioSources/valvesAudioObject", "AudioSource.volume"), 0.05f, 0.5f);
             game.Run("frames 100");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -30.01f, -29.99f);
+            game.Run("axis Boom 0\nframes 15");
+            Assert.Equal("False", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.straining"));
             Assert.Empty(Engine.Errors);
         }
     }
