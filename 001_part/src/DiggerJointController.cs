@@ -50,8 +50,8 @@ public class DiggerJointController : MonoBehaviour
 			Debug.LogWarning("'vehicle' not set on this hinge script");
 		}
 		
-		// Passing null disables the script until its own vehicle is selected; this needs vehicle
-		// set.
+		// Passing null disables the script until its own vehicle is selected; with no vehicle set
+		// it stays disabled.
 		VehicleSelected(null);
 		
 		GameHandler.OnSelectedVehicle += VehicleSelected;
@@ -205,14 +205,14 @@ public class DiggerJointController : MonoBehaviour
 	
 	private void VehicleSelected(GameObject _vehicle)
 	{
-		bool state = (_vehicle == vehicle.gameObject);
+		bool state = (vehicle != null && _vehicle == vehicle.gameObject);
 
 		if(state != this.enabled)
 		{
 			this.enabled = state;
 
 			// Freezes the joint at its present angle whenever the script is switched on or off.
-			SetHingeLimits(hingeJoint.angle, 0, 0, 0);
+			SetHingeLimits(hingeJoint ? hingeJoint.angle : currentAngle, 0, 0, 0);
 		}
 	}
 	
@@ -221,7 +221,7 @@ public class DiggerJointController : MonoBehaviour
 		if(vehicle)
 			vehicle.IsGettingJointInput = false;
 
-		if(inputAxis.Contains("Grab")){
+		if(inputAxis.Contains("Grab") && hingeJoint){
 			float res = (hingeJoint.connectedBody.transform.position - hingeJoint.transform.TransformPoint(hingeJoint.anchor)).magnitude;
 			
 			// A gap change over 0.08 blocks vehicle input until the joint settles back.
@@ -316,7 +316,7 @@ public class DiggerJointController : MonoBehaviour
 			}
 			else
 			{
-				desired_angle = hingeJoint.angle;
+				desired_angle = hingeJoint ? hingeJoint.angle : currentAngle;
 			         }
 		}
 		else if(input_amount > 0) {
@@ -345,7 +345,7 @@ public class DiggerJointController : MonoBehaviour
 		if(joint_speed != current_target_speed || input_amount != 0)
 		{
 			if(input_amount == 0)
-				desired_angle = hingeJoint.angle;
+				desired_angle = hingeJoint ? hingeJoint.angle : currentAngle;
 
 			SetHingeLimits(desired_angle,joint_speed,desired_force,input_amount);
 		}

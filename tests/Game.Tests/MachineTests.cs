@@ -124,8 +124,14 @@ namespace Game.Tests
         public void TheBoomTurnsByItsAxisUpToItsLimit()
         {
             TestGame game = Job("World_S/MISSION_S1");
+            // A joint on a ConfigurableJoint (no HingeJoint) sets up and runs with its machine too.
+            GameObject part = new GameObject("Part");
+            part.AddComponent<ConfigurableJoint>().connectedBody = GameObject.Find(Excavator + "/Cab").rigidbody;
+            DiggerJointController joint = part.AddComponent<DiggerJointController>();
+            (joint.inputAxis, joint.vehicle, joint.min_angle, joint.max_angle) = ("Boom", Object.FindObjectOfType<Excavator>(), -30f, 45f);
             game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Boom 1\nframes 20");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -29f, -1f);
+            Assert.True(joint.enabled);
             // The strain eases its sounds in while the boom works, and out once it stops.
             Assert.Equal("True", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.straining"));
             Assert.InRange(Number(game, Excavator + "/Audio/MiscAudioSources/valvesAudioObject", "AudioSource.volume"), 0.05f, 0.5f);
