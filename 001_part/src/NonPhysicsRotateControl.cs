@@ -340,7 +340,8 @@ public class NonPhysicsRotateControl : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Steps sk toward zero at 0.6 × realSpeed per second, one step per frame, until within 0.1.
+	/// Steps sk toward zero at 0.6 × realSpeed per second, one step per frame, until within 0.1;
+	/// a step never passes zero.
 	/// isResetting stops a second call from running alongside. Only this transform turns;
 	/// subTransform is left as it is.
 	/// </summary>
@@ -364,6 +365,8 @@ public class NonPhysicsRotateControl : MonoBehaviour
                 }
 
 				go = (posneg) * realSpeed * Time.deltaTime;
+				if (Mathf.Abs(go) > Mathf.Abs(sk))
+					go = -sk;
 				
 				if ((go < 0 && sk > min) || (go > 0 && sk < max))
 				{

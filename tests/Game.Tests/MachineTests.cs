@@ -141,5 +141,18 @@ namespace Game.Tests
             Assert.Equal("False", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.straining"));
             Assert.Empty(Engine.Errors);
         }
+
+        [Fact]
+        public void TheTrucksBedTipsByItsAxisAndAResetBringsItBackToRest()
+        {
+            TestGame game = new TestGame();
+            game.Run("load Sandbox_L\nframes 3\nkey Tab\nframes 2\nkey Tab\nframes 2\naxis Dumper 1\nframes 30\naxis Dumper 0\nframes 2");
+            const string bed = "HaulTruck_Large_Root/HaulTruck/Bed";
+            Assert.True(Number(game, bed, "NonPhysicsRotateControl.sk") > 5f);
+            GameObject.Find(bed).GetComponent<NonPhysicsRotateControl>().ResetToSafePosition();
+            game.Run("frames 60");
+            Assert.Equal(("0", "False"), (game.Get(bed, "NonPhysicsRotateControl.sk"), game.Get(bed, "NonPhysicsRotateControl.isResetting")));
+            Assert.Empty(Engine.Errors);
+        }
     }
 }
