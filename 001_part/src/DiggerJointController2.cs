@@ -48,7 +48,7 @@ public class DiggerJointController2 : MonoBehaviour
 	
 	private void VehicleSelected(GameObject vehicle)
 	{
-		bool state = (vehicle == excavator.gameObject);
+		bool state = (excavator != null && vehicle == excavator.gameObject);
 		
 		if(state != this.enabled)
 		{
@@ -176,5 +176,10 @@ public class DiggerJointController2 : MonoBehaviour
 		
 		current_target_speed = joint_speed;
 		current_force = desired_force;
+	}
+
+	private void OnDestroy()
+	{
+		GameHandler.OnSelectedVehicle -= VehicleSelected;
 	}
 }

@@ -1,6 +1,7 @@
 // Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, walking off the
 // ground's edge, a truck's fall reset, driving on tracks, and a joint turned by its axis.
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.MenuTests;
@@ -152,6 +153,17 @@ namespace Game.Tests
             GameObject.Find(bed).GetComponent<NonPhysicsRotateControl>().ResetToSafePosition();
             game.Run("frames 60");
             Assert.Equal(("0", "False"), (game.Get(bed, "NonPhysicsRotateControl.sk"), game.Get(bed, "NonPhysicsRotateControl.isResetting")));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void TheFrontShovelsJointsLetGoOfTheirMachineWhenTheSiteCloses()
+        {
+            TestGame game = TestGame.Site("MISSION_XL2", "Excavator XL");
+            new GameObject("Loose").AddComponent<DiggerJointController2>(); // no machine set: only its warning
+            game.Run("key Tab\nframes 2\nload Sandbox_L\nframes 3\nkey Tab\nframes 2");
+            System.Delegate selected = (System.Delegate)typeof(GameHandler).GetField("OnSelectedVehicle", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(selected.GetInvocationList(), h => h.Target is Object o && o == null);
             Assert.Empty(Engine.Errors);
         }
     }
