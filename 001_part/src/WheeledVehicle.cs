@@ -123,7 +123,7 @@ public class WheeledVehicle : Vehicle {
         bool isSteering = false;
 
         if(turnJointController) {
-             turnJointController.IsJointMoving();
+             isSteering = turnJointController.IsJointMoving();
         }
 
         if(y == 0 && !isSteering) {
