@@ -1,6 +1,7 @@
 // Jobs J13-J16 on the job sites: the start-up, walking up to a machine and getting in and out, walking off the
 // ground's edge, a truck's fall reset, driving on tracks, and a joint turned by its axis.
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.MenuTests;
@@ -130,10 +131,45 @@ namespace Game.Tests
         public void TheBoomTurnsByItsAxisUpToItsLimit()
         {
             TestGame game = Job("World_S/MISSION_S1");
+            // A joint on a ConfigurableJoint (no HingeJoint) sets up and runs with its machine too.
+            GameObject part = new GameObject("Part");
+            part.AddComponent<ConfigurableJoint>().connectedBody = GameObject.Find(Excavator + "/Cab").rigidbody;
+            DiggerJointController joint = part.AddComponent<DiggerJointController>();
+            (joint.inputAxis, joint.vehicle, joint.min_angle, joint.max_angle) = ("Boom", Object.FindObjectOfType<Excavator>(), -30f, 45f);
             game.Run(TestGame.WalkUp + "key Return\nframes 2\naxis Boom 1\nframes 20");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -29f, -1f);
+            Assert.True(joint.enabled);
+            // The strain eases its sounds in while the boom works, and out once it stops.
+            Assert.Equal("True", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.straining"));
+            Assert.InRange(Number(game, Excavator + "/Audio/MiscAudioSources/valvesAudioObject", "AudioSource.volume"), 0.05f, 0.5f);
             game.Run("frames 100");
             Assert.InRange(Number(game, Excavator + "/Cab/Boom", "HingeJoint.angle"), -30.01f, -29.99f);
+            game.Run("axis Boom 0\nframes 15");
+            Assert.Equal("False", game.Get(Excavator + "/Audio/EngineAudio", "DynamicEngineController.straining"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void TheTrucksBedTipsByItsAxisAndAResetBringsItBackToRest()
+        {
+            TestGame game = new TestGame();
+            game.Run("load Sandbox_L\nframes 3\nkey Tab\nframes 2\nkey Tab\nframes 2\naxis Dumper 1\nframes 30\naxis Dumper 0\nframes 2");
+            const string bed = "HaulTruck_Large_Root/HaulTruck/Bed";
+            Assert.True(Number(game, bed, "NonPhysicsRotateControl.sk") > 5f);
+            GameObject.Find(bed).GetComponent<NonPhysicsRotateControl>().ResetToSafePosition();
+            game.Run("frames 60");
+            Assert.Equal(("0", "False"), (game.Get(bed, "NonPhysicsRotateControl.sk"), game.Get(bed, "NonPhysicsRotateControl.isResetting")));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void TheFrontShovelsJointsLetGoOfTheirMachineWhenTheSiteCloses()
+        {
+            TestGame game = TestGame.Site("MISSION_XL2", "Excavator XL");
+            new GameObject("Loose").AddComponent<DiggerJointController2>(); // no machine set: only its warning
+            game.Run("key Tab\nframes 2\nload Sandbox_L\nframes 3\nkey Tab\nframes 2");
+            System.Delegate selected = (System.Delegate)typeof(GameHandler).GetField("OnSelectedVehicle", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(selected.GetInvocationList(), h => h.Target is Object o && o == null);
             Assert.Empty(Engine.Errors);
         }
     }
