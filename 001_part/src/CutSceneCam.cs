@@ -44,8 +44,9 @@ public class CutSceneCam : MonoBehaviour {
 	void StartCam(){
 		Debug.Log("StartingCam");
 		StartTime = Time.time;
-		if(CutSceenCamera!=null){
-			// The last enabled camera in allCameras is the one restored afterwards.
+		if(CutSceenCamera!=null && !CamStartet){
+			// The last enabled camera in allCameras is the one restored afterwards. It is picked only
+			// as the cut-scene starts: on a later M press it would be the cut-scene camera itself.
 			foreach(Camera c in Camera.allCameras){
 				if(c.enabled)
 					oldCam = c;
