@@ -74,10 +74,10 @@ public class GateOpener : MonoBehaviour
             curvePos = 1;
         }
         eulPos.y = offsetPos + OpeningAmount * Curve.Evaluate(curvePos);
-        eulNeg.y = offsetNeg + OpeningAmount * Curve.Evaluate(curvePos);
+        eulNeg.y = OpeningAmount * Curve.Evaluate(curvePos) - offsetNeg;
         PositiveGate.transform.localEulerAngles = eulPos;
-        // The whole vector is negated, offset included, so this gate turns the mirrored way:
-        // offset 90 and amount 80 at curve value 1 gives -170.
+        // The whole vector is negated, so this gate starts at its offset and turns the mirrored way:
+        // offset 90 and amount 80 at curve value 1 gives 10.
         NegativeGamte.transform.localEulerAngles = eulNeg * -1;
     }
 }
