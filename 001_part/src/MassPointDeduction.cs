@@ -43,7 +43,7 @@ public class MassPointDeduction : MonoBehaviour {
 
 	private Collider[] FindCollidersWithTag(string Tag){
 		GameObject[] tempObjcts = GameObject.FindGameObjectsWithTag(Tag);
-		// Holds at most 500 colliders. More than that throws an index error.
+		// Starts with room for 500 colliders and doubles when full.
 		Collider[] tempCOL = new Collider[500];
 		
 		int count = 0;
@@ -51,6 +51,8 @@ public class MassPointDeduction : MonoBehaviour {
 		foreach(GameObject temp in tempObjcts){
 			Collider[] allCols = temp.GetComponentsInChildren<Collider>();
 			foreach(Collider a in allCols){
+				if(count == tempCOL.Length)
+					System.Array.Resize(ref tempCOL, count * 2);
 				tempCOL[count] = a;
 				count++;
 			}

@@ -69,6 +69,8 @@ public class PointDeduction : MonoBehaviour {
 		foreach(GameObject temp in tempObjcts){
 			Collider[] allCols = temp.GetComponentsInChildren<Collider>();
 			foreach(Collider a in allCols){
+				if(count == tempCOL.Length)
+					System.Array.Resize(ref tempCOL, count * 2);
 				tempCOL[count] = a;
 				count++;
 			}
