@@ -129,7 +129,8 @@ public GameObject Apear;
 						
 					}
 				}
-			Disapear.SetActive(false);
+			if(AllDone)
+				Disapear.SetActive(false);
 		}
 	}
 }
