@@ -65,7 +65,11 @@ public class CollectionMissionScript : MonoBehaviour {
 			return;
 		}
 
-		broughtInside--;
+		// A barrel that started inside was never counted: it becomes one more to bring in.
+		if(collected.Contains(other.gameObject))
+			maxCollectablesOutside++;
+		else
+			broughtInside--;
 
 		// Check if something is removed
 		if(numberOfCollectables-broughtInside-collected.Count>maxCollectablesOutside) {
