@@ -3,7 +3,7 @@ using UnityEngine;
 public class PipeAppearing : MonoBehaviour {
 
     public GameObject Replacement;
-    public Shader AlphaShader = Shader.Find("DEVSHADER/Alpha Bumped Specular Ignore(A)");
+    public Shader AlphaShader;
     public float FadeTime;
 
     private bool AllDone = false;
