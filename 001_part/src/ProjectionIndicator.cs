@@ -50,8 +50,10 @@ public class ProjectionIndicator : MonoBehaviour {
         temp.y = 0.15f;
         Projection.transform.position = temp;
 
-        // Only the quaternion's y component is copied. x and z stay 0, so the plane never tilts.
+        // Only the quaternion's y and w components are copied, the turn about the vertical. x and z
+        // stay 0, so the plane never tilts.
         rot.y = transform.rotation.y;
+        rot.w = transform.rotation.w;
         Projection.transform.rotation = rot;
 
         Mesh tempMesh = Projection.GetComponent<MeshFilter>().mesh;
