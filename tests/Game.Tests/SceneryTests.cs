@@ -18,10 +18,12 @@ namespace Game.Tests
             const string bay = "ParkingBay_HaulTruck_Medium_Root";
             game.Run("frames 10");
             Assert.Equal("False", game.Get(bay, "MeshRenderer.enabled"));
-            // The debug cheat finishes the loading: the bay shows, the gate opens, the cut-scene camera circles it.
-            game.Run("key N\nframes 30");
+            GameObject.Find("SiteGate/GateRight").transform.localEulerAngles = new Vector3(0f, 30f, 0f);
+            // The debug cheat finishes the loading: the bay shows, the gates open (the right one from where it stood),
+            // the cut-scene camera circles it; M on it keeps the camera to go back to.
+            game.Run("key N\nframes 30\nkey M\nframes 1");
             Assert.Equal("True", game.Get(bay, "MeshRenderer.enabled"));
-            Assert.Equal("90", game.Get("SiteGate/GateLeft", "Transform.localEulerAngles.y"));
+            Assert.Equal(("90", "300"), (game.Get("SiteGate/GateLeft", "Transform.localEulerAngles.y"), game.Get("SiteGate/GateRight", "Transform.localEulerAngles.y")));
             Assert.Equal("True", game.Get("CutSceneCamera", "Camera.enabled"));
             int money = GameState.Instance.money;
             game.Run("key Tab\nframes 2\nkey Tab\nframes 2\naxis CarForward 1\naxis HaulTruckTurn 1\nframes 160\naxis HaulTruckTurn 0\nframes 50\naxis CarForward 0\nframes 60");
@@ -64,6 +66,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J22_ABarrelThatStartedInTheAreaLeavesAsOneMoreToBringIn()
+        {
+            TestGame game = TestGame.Site("MISSION_S4", "Bulldozer S");
+            GameObject[] barrels = GameObject.FindGameObjectsWithTag("Barrel");
+            GameObject inside = System.Array.Find(barrels, b => b.transform.position.x < 0f);
+            // One of the five in the pile brought in gives 20; the one that was there pushed out makes six to bring in.
+            System.Array.Find(barrels, b => b.transform.position.x > 0f).transform.position = new Vector3(-12f, 1f, 10f);
+            game.Run("frames 5");
+            Assert.Equal(20f, GameState.Instance.task_progress[0]);
+            inside.transform.position = new Vector3(-10f, 1f, -10f);
+            game.Run("frames 5");
+            Assert.Equal(17f, GameState.Instance.task_progress[0]);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J22_FinesAreSetUpAmongVehiclesOfMoreThan500Colliders()
+        {
+            TestGame game = new TestGame();
+            GameObject crowd = new GameObject("Crowd") { tag = "Vehicle" };
+            for (int i = 0; i < 501; i++)
+            {
+                crowd.AddComponent<BoxCollider>();
+            }
+            MassPointDeduction fines = new GameObject("Fines").AddComponent<MassPointDeduction>();
+            fines.deductionColliders = new[] { new GameObject("Fence") };
+            fines.deductionInPoint = new[] { 50f };
+            fines.timesYouCanDeduct = new[] { -1 };
+            game.Run("frames 1");
+            Assert.Contains(crowd.GetComponent<BoxCollider>(), fines.deductionColliders[0].GetComponent<PointDeduction>().ViechelColiders);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void J22_TrenchDugSpaceLaysThePipeUnderTheFinalCamera()
         {
             TestGame game = Job("World_S/MISSION_S5", debug: true);
@@ -81,6 +117,18 @@ namespace Game.Tests
             Assert.Equal("False", game.Get("PipeStack", "Transform.gameObject.activeSelf"));
             Assert.Equal("True", game.Get("FinalCamera", "CameraPan.started"));
             Assert.Equal(100f, GameState.Instance.task_progress[1]);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J22_TheManholeCoverFadesOutBeforeItGoes()
+        {
+            TestGame game = TestGame.Site("MISSION_S5", "Excavator S");
+            game.Run("key P\nframes 50");
+            Assert.Equal("True", game.Get("ManholeCover", "Transform.gameObject.activeSelf"));
+            Assert.Equal(0.5f, GameObject.Find("ManholeCover").renderer.material.color.a, 1);
+            game.Run("frames 60");
+            Assert.Equal("False", game.Get("ManholeCover", "Transform.gameObject.activeSelf"));
             Assert.Empty(Engine.Errors);
         }
 
