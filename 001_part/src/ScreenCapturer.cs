@@ -64,7 +64,8 @@ public class ScreenCapturer : Singleton<ScreenCapturer>
         {
             // A near-zero time scale stalls the simulation while IMGUI keeps responding to input.
             Time.timeScale = 0.000001f;
-            mouseWasLocked = Singleton<GameHandler>.Instance.CursorIsLocked;
+            // Kept over the later GUI calls, which find the cursor already freed.
+            mouseWasLocked |= Singleton<GameHandler>.Instance.CursorIsLocked;
             Singleton<GameHandler>.Instance.CursorIsLocked = false;
             Screen.lockCursor = false;
 
@@ -148,13 +149,15 @@ public class ScreenCapturer : Singleton<ScreenCapturer>
         else
         {
             // This branch runs on every GUI event while the panel is closed. The fields are nulled
-            // so stored components are re-enabled only once.
+            // and mouseWasLocked cleared so stored components are re-enabled and the cursor locked
+            // again only once.
             Time.timeScale = 1.0f;
 
             if (mouseWasLocked)
             {
                 Singleton<GameHandler>.Instance.CursorIsLocked = true;
                 Screen.lockCursor = true;
+                mouseWasLocked = false;
             }
 
             if (mc)
@@ -235,6 +238,7 @@ public class ScreenCapturer : Singleton<ScreenCapturer>
         Destroy(rt);
 
         byte[] bytes = ss.EncodeToPNG();
+        Destroy(ss);
         // The file name only resolves to the second, so two captures in the same second write to
         // the same path.
         string path = Application.dataPath + "/Screenshots/" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".png";

@@ -140,6 +140,8 @@ namespace Game.Tests
             Assert.Equal((640, 360), (BinaryPrimitives.ReadInt32BigEndian(png[16..20]), BinaryPrimitives.ReadInt32BigEndian(png[20..24])));
             Assert.All(Object.FindObjectsOfType<MouseLook>(), look => Assert.True(look.enabled));
             Assert.Equal(1f, Time.timeScale);
+            // The cursor, locked on foot before the panel opened, is locked again.
+            Assert.True(Screen.lockCursor);
             Assert.Empty(Engine.Errors);
         }
 
