@@ -98,8 +98,8 @@ public class StartLoopStopScript : MonoBehaviour
 		
 		// Schedules the loop on the DSP clock to start crossfadeOverlap seconds before the intro
 		// ends. For a 2 s intro it starts at 1.95 s. If PlayIntro returned early, this uses the
-		// clip left on audio1.
-		audio2.PlayScheduled(AudioSettings.dspTime + audio1.clip.length - crossfadeOverlap);
+		// clip left on audio1, or starts the loop at once when audio1 has none.
+		audio2.PlayScheduled(AudioSettings.dspTime + (audio1.clip ? audio1.clip.length - crossfadeOverlap : 0));
 		isPlaying = true;
 		timerToPLayEnd = 0;
 	}
@@ -108,7 +108,7 @@ public class StartLoopStopScript : MonoBehaviour
 	{
 		PlayIntro(intro_idx);
 		
-		audio2.PlayScheduled(AudioSettings.dspTime + audio1.clip.length - crossfadeOverlap);
+		audio2.PlayScheduled(AudioSettings.dspTime + (audio1.clip ? audio1.clip.length - crossfadeOverlap : 0));
 		isPlaying = true;
 		
 		timerToPLayEnd = 0;

@@ -146,6 +146,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J25_ALoopSoundWithoutStartClipsPlaysItsLoopAtOnce()
+        {
+            TestGame game = new TestGame();
+            StartLoopStopScript loop = Host.Vehicles.Loop(null, "Loop");
+            loop.audioStarts = new AudioClip[0];
+            loop.transform.Find("audio_startloopend_source_1").GetComponent<AudioSource>().clip = null;
+            game.Run("frames 1");
+            loop.PlayStartAndLoop();
+            Assert.True(loop.IsPlaying() && loop.transform.Find("audio_startloopend_source_2").GetComponent<AudioSource>().isPlaying);
+        }
+
+        [Fact]
         public void J25_NightTrafficSpawnsCarsWithLightsAndRemovesThemAtTheRoadsEnd()
         {
             TestGame game = TestGame.Site(Host.Scenes.NightScene, "Excavator L", "Dumper L");
