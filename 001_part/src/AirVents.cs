@@ -15,10 +15,7 @@ public class AirVents : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		// Sin(5 radians) is about -0.96, so the inspector value is replaced and the fan turns a
-		// fixed angle each frame.
-		fanSpeed = Mathf.Sin(5);
-
-		transform.Rotate(new Vector3(0, 0, fanSpeed));
+		// fanSpeed is in degrees a second.
+		transform.Rotate(new Vector3(0, 0, fanSpeed * Time.deltaTime));
 	}
 }

@@ -239,9 +239,10 @@ public class CameraController : MonoBehaviour
 		
 		RaycastHit terrainHitForHeight;
 		// This moves the pivot object itself to terrain height plus targetHeight. It happens
-		// before the final position, which is therefore computed from the adjusted pivot.
-		Physics.Raycast(target.transform.position, Vector3.down, out terrainHitForHeight, Mathf.Infinity,1<<LayerMask.NameToLayer("Terrain"));
-		target.transform.position = new Vector3(target.transform.position.x, terrainHitForHeight.point.y + targetHeight, target.transform.position.z);
+		// before the final position, which is therefore computed from the adjusted pivot. With no
+		// terrain below, the pivot stays where it is.
+		if (Physics.Raycast(target.transform.position, Vector3.down, out terrainHitForHeight, Mathf.Infinity,1<<LayerMask.NameToLayer("Terrain")))
+			target.transform.position = new Vector3(target.transform.position.x, terrainHitForHeight.point.y + targetHeight, target.transform.position.z);
 		position = target.transform.position - (rotation * Vector3.forward * currentDistance + targetOffset);
 		transform.rotation = rotation;
 		transform.position = position;
@@ -273,14 +274,14 @@ public class CameraController : MonoBehaviour
 				startShake = false;
 			}
 			else{
-				xShake = position.x;
-				yShake = position.y;
+				xShake = UnityEngine.Random.value*2.0f - 1.0f;
+				yShake = UnityEngine.Random.value*2.0f - 1.0f;
 			}
 			// Set the strength of the shake (lerp to the damper value)
 			xShake *= shakeIntensity * damper;
 			yShake *= shakeIntensity * damper;
 			
-			transform.position = new Vector3(position.x, position.y + yShake, position.z);
+			transform.position = new Vector3(position.x + xShake, position.y + yShake, position.z);
 		}
 		else if (shaking)
 		{
@@ -335,8 +336,8 @@ public class CameraController : MonoBehaviour
 			}
 			if (newMinCamDist > 0.01f && newMaxCamDist > 0.01f)
 			{
-				// For example, min 2 and max 10 give 4. This field is read only in Start.
-				distance = (maxDistance - minDistance)/2.0f;	// starts the camera halfway between
+				// For example, min 2 and max 10 give 6. This field is read only in Start.
+				distance = (maxDistance + minDistance)/2.0f;	// starts the camera halfway between
 			}
 			if (newCamHeight > 0.01f)
 			{

@@ -33,6 +33,7 @@ public class RenderTextToTexture : MonoBehaviour
     
     public float lineSpacing = 1;
 	private Material mat;
+	private Texture written;
     public bool useSharedMaterial = true;
     public int decalTextureSize = 1024;
     public float characterSize = 1;
@@ -74,11 +75,13 @@ public class RenderTextToTexture : MonoBehaviour
         // Reading renderer.material gives this object its own material instance, so other users of
         // the material keep their texture.
         mat = renderer.material;
-	    // Every write builds a new TextToTexture and a new texture.
+	    // Every write builds a new TextToTexture and a new texture; the one the last write built is destroyed.
 	    TextToTexture t = new TextToTexture(customFont, fontCountX, fontCountY, perCharacterKerning, false);
 
+	    Destroy(written);
 	    mat.mainTexture = t.CreateTextToTexture(text, posX, textPlacementY, decalTextureSize, characterSize,
 	        lineSpacing);
+	    written = mat.mainTexture;
 	}
 
     /// <summary>

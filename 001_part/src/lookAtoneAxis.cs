@@ -8,18 +8,23 @@ public class lookAtoneAxis : MonoBehaviour {
     public float DistanceActivate;
     LensFlare flare;
     SpriteRenderer sprite;
+    bool followMainCamera;
 
     void Start() {
         if(targetObj == null) {
-            targetObj = Camera.main.transform;
+            followMainCamera = true;
+            targetObj = Camera.main != null ? Camera.main.transform : null;
         }
         flare = this.GetComponent<LensFlare>();
         sprite = this.GetComponent<SpriteRenderer>();
     }
 
     void Update() {
-        // The main camera is read again every frame and replaces any target set in the inspector.
-        targetObj = Camera.main.transform;
+        // Without a target set in the inspector, the main camera is read again every frame, as the
+        // camera in use changes; with no main camera, nothing is done.
+        if(followMainCamera) {
+            targetObj = Camera.main != null ? Camera.main.transform : null;
+        }
         if(targetObj != null) {
             if(Lookat) {
                 // Using its own height keeps the object turning only about the vertical axis.
