@@ -150,8 +150,11 @@ public class ScreenCapturer : Singleton<ScreenCapturer>
         {
             // This branch runs on every GUI event while the panel is closed. The fields are nulled
             // and mouseWasLocked cleared so stored components are re-enabled and the cursor locked
-            // again only once.
-            Time.timeScale = 1.0f;
+            // again only once. Only the panel's own time scale is undone, so a pause screen's stays.
+            if (Time.timeScale == 0.000001f)
+            {
+                Time.timeScale = 1.0f;
+            }
 
             if (mouseWasLocked)
             {

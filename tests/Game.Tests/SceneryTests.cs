@@ -142,6 +142,9 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             // The cursor, locked on foot before the panel opened, is locked again.
             Assert.True(Screen.lockCursor);
+            // The closed panel leaves the pause menu's time scale.
+            game.Run("key Escape\nframes 2");
+            Assert.Equal(0.0001f, Time.timeScale);
             Assert.Empty(Engine.Errors);
         }
 
