@@ -188,7 +188,24 @@ namespace Game.Tests
             Assert.Equal((640, 360), (BinaryPrimitives.ReadInt32BigEndian(png[16..20]), BinaryPrimitives.ReadInt32BigEndian(png[20..24])));
             Assert.All(Object.FindObjectsOfType<MouseLook>(), look => Assert.True(look.enabled));
             Assert.Equal(1f, Time.timeScale);
+            // The cursor, locked on foot before the panel opened, is locked again.
+            Assert.True(Screen.lockCursor);
+            // The closed panel leaves the pause menu's time scale.
+            game.Run("key Escape\nframes 2");
+            Assert.Equal(0.0001f, Time.timeScale);
             Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void J25_ALoopSoundWithoutStartClipsPlaysItsLoopAtOnce()
+        {
+            TestGame game = new TestGame();
+            StartLoopStopScript loop = Host.Vehicles.Loop(null, "Loop");
+            loop.audioStarts = new AudioClip[0];
+            loop.transform.Find("audio_startloopend_source_1").GetComponent<AudioSource>().clip = null;
+            game.Run("frames 1");
+            loop.PlayStartAndLoop();
+            Assert.True(loop.IsPlaying() && loop.transform.Find("audio_startloopend_source_2").GetComponent<AudioSource>().isPlaying);
         }
 
         [Fact]
