@@ -47,8 +47,8 @@ public class KerningInfo
 			OldChar = c;
 		}
 		
-		// Split Data into subsections
-		string[] SubSections = finalString.Substring(5).Split(null);
+		// Split Data into subsections; the eleventh, the letter, is kept whole, so a quoted space stays in it.
+		string[] SubSections = finalString.Substring(5).Split((char[])null, 11);
 		foreach(string s in SubSections)
 		{
 			// Keeps the text after '='. A token without '=' is kept whole, since IndexOf gives -1
@@ -67,7 +67,7 @@ public class KerningInfo
 		xadvance= int.Parse(values[7]);
 		page 	= int.Parse(values[8]);
 		chnl	= int.Parse(values[9]);
-		letter  = values[10].Replace("\"", string.Empty);
+		letter  = values[10].Trim().Replace("\"", string.Empty);
 	}
 }
 
@@ -91,6 +91,7 @@ public class FontToTextureRendere
 		FontTexture = fontTexture;
 		FontFntFile = fontFntFile;
 
+		Kernings.Clear();
 		ReadFontIntoKerning();
 
 		List<char> charList = new List<char>();
@@ -155,13 +156,13 @@ public class FontToTextureRendere
 					{
 						for(int y = 0; y<k.height ; y++)
 						{
-							// The source row is flipped, measured from FontTexture.width, because
+							// The source row is flipped, measured from FontTexture.height, because
 							// glyph y counts from the top while Texture2D rows count from the
 							// bottom.
 							newTex.SetPixel(		x+startpoint,
 													y+StartPointHeight, 
 													FontTexture.GetPixel(	x + k.x,
-																			y + FontTexture.width - k.y - k.height ));
+																			y + FontTexture.height - k.y - k.height ));
 						}
 					}
 					newTex.Apply();
@@ -196,8 +197,8 @@ public class FontToTextureRendere
 		int lineCounter = 0;
 		FullText = string.Empty;
 		foreach(string line in TextArray){
-            // The first four lines are header; every later line is parsed as a glyph.
-            if (lineCounter >= 4)
+            // The first four lines are header; every later line that is not empty is parsed as a glyph.
+            if (lineCounter >= 4 && line.Trim() != string.Empty)
             {
                 Kernings.Add(new KerningInfo(line));
 

@@ -101,6 +101,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J11_CompanyNameTextureDrawsTheNameWithTheFontsGlyphs()
+        {
+            TestGame game = new TestGame();
+            GameGUI gui = Host.Commands.Find("GUIController").GetComponent<GameGUI>();
+            // The font file ends in a newline, its space's letter is a quoted space; the atlas is wider than tall, D's glyph red.
+            gui.CompanyNameFontFntFile = TestGame.Text(gui.CompanyNameFontFntFile.text.Replace("\"space\"", "\" \"") + "\n");
+            Texture2D atlas = gui.CompanyNameFontTexture = new Texture2D(256, 160);
+            for (int i = 0; i < 21 * 32; i++)
+            {
+                atlas.SetPixel(103 + i % 21, 160 - 65 + i / 21, Color.red);
+            }
+            game.Run(NewProfile(1, "d d"));
+            Texture2D drawn = gui.CompanyNameTexture2D;
+            int[] red = Enumerable.Range(0, drawn.width).Where(x => Enumerable.Range(0, drawn.height).Count(y => drawn.GetPixel(x, y) == Color.red) == 32).ToArray();
+            // Two D's 21 wide with the space's 8 between them, centred in 512.
+            Assert.Equal((42, 231, 280), (red.Length, red.FirstOrDefault(), red.LastOrDefault()));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void J11_SandboxKeepsItsMachinesAfterAJobHasNoJobHudAndSavesNothing()
         {
             TestGame game = new TestGame();

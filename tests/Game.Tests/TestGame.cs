@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Text;
 using Host;
 using MiniJSON;
 using UnityEngine;
@@ -40,6 +42,12 @@ namespace Game.Tests
                 this.commands.Run(line);
             }
             return this.printed.GetStringBuilder().ToString(start, this.printed.GetStringBuilder().Length - start);
+        }
+
+        /// <summary>A text asset holding the text, as Resources.Load gives a text file.</summary>
+        public static TextAsset Text(string text)
+        {
+            return (TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { Encoding.UTF8.GetBytes(text) }, null);
         }
 
         /// <summary>The value `get PATH COMPONENT.MEMBER` prints.</summary>
