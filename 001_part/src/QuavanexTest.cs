@@ -147,8 +147,8 @@ public class QuavanexTest : MonoBehaviour
 		public string description;
 		public Task[] subtasks;
 		/// <summary>
-		/// Split on ',' with no trimming, so "Digger1, Shovel" yields " Shovel", which matches no
-		/// tool name.
+		/// Split on ',' with each name trimmed and empty names dropped, so "Digger1, Shovel" yields
+		/// "Shovel".
 		/// </summary>
 		public string required_tools; // comma-separated list
 		public float time_limit;
@@ -277,10 +277,10 @@ public class QuavanexTest : MonoBehaviour
 
 			// Show tool requirements
 			bool have_tools = true;
-			// An empty required_tools string splits into one empty name. That name matches no
-			// tool, so the job can never be started.
-			string[] required_tools_str = job.required_tools.Split(',');
+			// An empty required_tools string gives no names, so the job needs no tool.
+			string[] required_tools_str = job.required_tools.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			for (int i=0; i < required_tools_str.Length; i++) {
+				required_tools_str[i] = required_tools_str[i].Trim();
 
 				// Ownership is checked before any purchase this frame, so a tool bought now only
 				// enables OK on the next repaint.
@@ -357,9 +357,9 @@ public class QuavanexTest : MonoBehaviour
 			GUI.Label(new Rect(10,  30, 200, 20), "Job completed!");
 			GUI.Label(new Rect(10,  50, 200, 20), "Money earned: $" + game_state.current_job.price);
 			GUI.Label(new Rect(10, 70, 200, 20), "Time: " + ConvertSecondsToTimeString(game_state.job_timer));
-			// job_timer is in seconds but is compared with time_limit, which is shown in minutes.
-			// The bonus is displayed here but never added to money.
-			if (game_state.job_timer <= game_state.current_job.time_limit) {
+			// job_timer is in seconds, time_limit in minutes. The bonus shown here was paid with
+			// the price.
+			if (game_state.job_timer <= game_state.current_job.time_limit * 60) {
 				GUI.Label(new Rect(10, 90, 200, 20), "Time bonus: $" + game_state.current_job.time_bonus);
 			}
 			else {
@@ -491,8 +491,10 @@ public class QuavanexTest : MonoBehaviour
 					if (game_state.current_subtask >= game_state.current_job.subtasks.Length)
 					{
 						current_screen = InterfaceScreens.RESULTS;
-						// Only the base price is paid; quitting pays nothing.
+						// The price is paid, and the time bonus within the time limit; quitting pays nothing.
 						game_state.money += game_state.current_job.price;
+						if (game_state.job_timer <= game_state.current_job.time_limit * 60)
+							game_state.money += game_state.current_job.time_bonus;
 					}
 				}
 			}

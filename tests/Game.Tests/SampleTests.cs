@@ -1,5 +1,6 @@
 // The helpers and samples (J26-J29) in the host's sample scenes: text decals, mesh combining, the NGUI
 // inventory example and the prototype job board.
+using System.Linq;
 using System.Text;
 using Host;
 using UnityEngine;
@@ -129,7 +130,15 @@ namespace Game.Tests
             }
             game.Run("frames 1");
             Assert.Contains("label \"Job completed!\"", game.Run("show"));
-            Assert.Equal("3500", game.Get("JobBoard", "QuavanexTest.game_state.money"));
+            // The price and the time bonus, the job done within its 15 minutes.
+            Assert.Equal("3650", game.Get("JobBoard", "QuavanexTest.game_state.money"));
+            // A tool list with a space after its comma, and an empty one; the job with none done in 12 s of its 10 minutes.
+            game.Run("load QuavanexTest");
+            Commands.Find("JobBoard").GetComponent<QuavanexTest>().db_jobs = TestGame.Text(Resources.Load<TextAsset>("quavanex/db_jobs").text.Replace("Digger1,", "Digger1, ").Replace("\"Digger1\"", "\"\""));
+            Assert.Contains("box \"Bucket2\"", game.Run("frames 1\ngui 2 Show details\nframes 2\nshow"));
+            game.Run("gui 1 Show details\nframes 2\ngui OK\nframes 600" + string.Concat(Enumerable.Repeat("\ngui Click to work\nframes 1", 5)));
+            Assert.Contains("label \"Time bonus: $100\"", game.Run("frames 1\nshow"));
+            Assert.Equal(("3600", 0), (game.Get("JobBoard", "QuavanexTest.game_state.money"), Engine.Errors.Count));
         }
     }
 }
