@@ -134,7 +134,7 @@ public class Mission {
 		}
 
 		// Needs currency_scale and the WFH values, so ReadEconomy must run before jobs are built.
-		tex_image = Resources.Load("interface/img_" + scene + ".png") as Texture;
+		tex_image = Resources.Load("interface/img_" + scene) as Texture;
 
 		time_bonus =			ConvertObjectToFloat(dict["time_bonus"]);
 		time_limit =			ConvertObjectToFloat(dict["time_limit"]);
