@@ -171,12 +171,12 @@ public class GameState : Singleton<GameState>
     }
 
     /// <summary>
-    /// Formatted with the current culture. GetKeyFloat parses back with the current culture too, so
-    /// the same locale must be active on both sides.
+    /// Formatted with a point as the decimal separator, whatever the locale. GetKeyFloat reads a point
+    /// or a comma, so a save written under a comma locale reads the same anywhere.
     /// </summary>
     public void SetKeyFloat(string key, float val)
     {
-        this.SetKeyString(key, val.ToString());
+        this.SetKeyString(key, val.ToString(CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -231,7 +231,7 @@ public class GameState : Singleton<GameState>
         {
             return PlayerPrefs.GetFloat(key);
         }
-        return (float)Convert.ToDouble(this.SaveGame[key]);
+        return (float)Convert.ToDouble(this.SaveGame[key].Replace(',', '.'), CultureInfo.InvariantCulture);
     }
 
     public string GetKeyString(string key)
