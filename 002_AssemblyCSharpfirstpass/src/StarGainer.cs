@@ -40,9 +40,10 @@ public class StarGainer : MonoBehaviour
                 progressAverage += currentJob;
             }
         }
-        // Divides by the count of non-placing subtasks. If every subtask is placing, this is float
-        // division by zero, so the average becomes NaN and fails every threshold below.
-        progressAverage = progressAverage / taskWithoutPlacing;
+        // Divides by the count of non-placing subtasks. If every subtask is placing, there is none
+        // to average: it stays 0 and fails every threshold below.
+        if (taskWithoutPlacing > 0)
+            progressAverage = progressAverage / taskWithoutPlacing;
         
         //check if we are using gameplay features
         bool requiresBarrel = false;
@@ -200,8 +201,8 @@ public class StarGainer : MonoBehaviour
         // other tasks. For example, payout 1000 with 1 placing and 3 other tasks gives basic 100
         // and performance (1000-100)/3 = 300.
         int basicMoneyPerJob = (int)(Singleton<GameState>.Instance.current_job.payout * 0.1f);
-        // Integer division by taskWithoutPlacing throws if every subtask is placing.
-        int performanceMoneyPerJob = (Singleton<GameState>.Instance.current_job.payout - (basicMoneyPerJob * taskWithPlacing)) / taskWithoutPlacing;
+        // If every subtask is placing, there is no other task to share the rest.
+        int performanceMoneyPerJob = taskWithoutPlacing > 0 ? (Singleton<GameState>.Instance.current_job.payout - (basicMoneyPerJob * taskWithPlacing)) / taskWithoutPlacing : 0;
         for (int i = 0; i< taskCount; i++)
         {
             int moneyEarned = basicMoneyPerJob;

@@ -55,6 +55,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J10_AJobOfPlacingTasksOnlyPaysTheirFlatShare()
+        {
+            TestGame game = new TestGame(debug: true);
+            game.Run(NewProfile(1));
+            GameGUI.Instance.Missions[0].subtasks[0].type = "placing";
+            string results = game.Run(StartJob("World_S/MISSION_S1") + "\nframes 50\nkey N\nframes 2\nkey Space\nframes 250\nkey Space\nframes 2\nshow");
+            // A tenth of S1's 800.
+            Assert.Equal(("80", 10080), (Shown(results, "JobComplete/Background/Total/Money"), GameState.Instance.money));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void J10_QuitCancelledResetPutsTheMachineBackAndRestartStartsTheJobAndItsTutorialAgain()
         {
             TestGame game = Job("World_S/MISSION_S1");
