@@ -149,8 +149,7 @@ public class VehicleCheck : MonoBehaviour
                     ','
                 });
             }
-            // IsTrue is rebuilt each update, so CanBeSelected reflects the latest inventory. With
-            // an empty tool list, IsTrue keeps its old value.
+            // IsTrue is rebuilt each update, so CanBeSelected reflects the latest inventory.
             IsTrue = new bool[VechicalStrings.Length];
             // Always four spots. Vehicles past the fourth are unchecked in the UI, but their
             // IsTrue entries stay false, which blocks selection.
@@ -178,6 +177,9 @@ public class VehicleCheck : MonoBehaviour
         }
         else
         {
+            // Nothing required: no vehicles are listed or missing, whatever the last job needed.
+            VechicalStrings = new string[0];
+            IsTrue = new bool[0];
             VehicalSpots[0].UpdateLook("none", true);
             VehicalSpots[1].UpdateLook("none", true);
             VehicalSpots[2].UpdateLook("none", true);

@@ -309,11 +309,15 @@ namespace Game.Tests
             game.Run("click " + briefing + "VehicleSet1\nframes 1");
             Assert.Equal(new[] { "Excavator XS" }, GameState.Instance.current_job.UsableVehicles);
             // S4 needs a Bulldozer S and S2 a star on S1: Continue is off and does nothing.
-            foreach (string level in new[] { "MISSION_S4", "MISSION_S2" })
+            foreach (string level in new[] { "MISSION_S2", "MISSION_S4" })
             {
                 game.Run("key Escape\nframes 2\nclick " + map + "Scroll View/World_S/" + level + "\nframes 2\nclick " + briefing + "btn_Continue\nframes 5");
                 Assert.Equal("JobBreafing", game.Get("GUIController", "GameGUI.forground"));
             }
+            // After S4, which lacks its bulldozer, a job that needs no vehicle (S7's list emptied) can be chosen.
+            Mission.FindJobBySceneName("MISSION_S7", GameGUI.Instance.Missions).required_tools = "";
+            game.Run("key Escape\nframes 2\nclick " + map + "Scroll View/World_S/MISSION_S7\nframes 2");
+            Assert.Equal(("False", "True"), (game.Get(briefing + "VehicleSet0/CantSelect", "Transform.gameObject.activeSelf"), game.Get(briefing + "btn_Continue", "UIButton.isEnabled")));
             game.Run("key Escape\nframes 2\nclick " + map + "Scroll View/World_S/MISSION_S1\nframes 2\nclick " + briefing + "btn_Continue\nframes 1");
             Assert.Equal("Loading", game.Get("GUIController", "GameGUI.forground"));
             game.Run("frames 5");
