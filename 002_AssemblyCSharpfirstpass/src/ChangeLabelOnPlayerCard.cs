@@ -538,9 +538,10 @@ public class ChangeLabelOnPlayerCard : MonoBehaviour
 				{
 					isActive = false;
 				}
-				// The first subtask alone decides whether the bucket readout is shown.
+				// The first subtask alone decides whether the bucket readout is shown; a job with no
+				// subtasks shows it.
 				int currSubtaskIdx = 0;
-				string type = GameState.Instance.current_job.subtasks[currSubtaskIdx].type.ToLower();
+				string type = GameState.Instance.current_job.subtasks.Length > 0 ? GameState.Instance.current_job.subtasks[currSubtaskIdx].type.ToLower() : string.Empty;
 				if (type == "planing" || type == "barrels")
 				{
 					isActive = false;
