@@ -194,9 +194,6 @@ public class InputSchemeHelp : UnityEngine.MonoBehaviour
 		{
 			this.objExtrasController.SetActive(!flag2);
 		}
-		// Recorded here so OnCancelInputScheme can restore the AZERTY value that was in effect
-		// before the popup changed it.
-		SettingUpdates.azertyInitialValue = Singleton<InputHandler>.Instance.AZERTY;
 		UnityEngine.Transform transform = base.transform.Find("CheckboxToggle/CheckboxOff");
 		if (transform)
 		{
@@ -298,6 +295,9 @@ public class InputSchemeHelp : UnityEngine.MonoBehaviour
 	{
 		this.objInputSchemePopup.SetActive(true);
 		this.objOtherSettingsPopup.SetActive(false);
+		// Recorded here, not on each browse, so OnCancelInputScheme can restore the AZERTY value
+		// that was in effect before the popup changed it.
+		SettingUpdates.azertyInitialValue = Singleton<InputHandler>.Instance.AZERTY;
 		// Freezes auto refresh while the popup is open so Update does not undo browsing.
 		InputSchemeHelp.autoUpdateScheme = false;
 		this.Refresh(this.GetCurrentVehicle(), Singleton<GameHandler>.Instance.controlScheme);
