@@ -120,7 +120,7 @@ namespace Game.Tests
             TestGame game = new TestGame();
             GameGUI gui = Host.Commands.Find("GUIController").GetComponent<GameGUI>();
             // The font file ends in a newline, its space's letter is a quoted space; the atlas is wider than tall, D's glyph red.
-            gui.CompanyNameFontFntFile = TestGame.Text(gui.CompanyNameFontFntFile.text.Replace("\"space\"", "\" \"") + "\n");
+            gui.CompanyNameFontFntFile = TestGame.Text(gui.CompanyNameFontFntFile.text + "\n");
             Texture2D atlas = gui.CompanyNameFontTexture = new Texture2D(256, 160);
             for (int i = 0; i < 21 * 32; i++)
             {
