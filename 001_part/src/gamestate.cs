@@ -104,13 +104,12 @@ public class GameState : Singleton<GameState>
     /// </summary>
     public string TranslateString(string key)
     {
-        string[] strArrays = null;
+        string[] row = null;
         if (this.dictTranslation != null)
         {
-            bool flag = this.dictTranslation.TryGetValue(key, out strArrays);
-            if (flag && this.currentLanguageIndex >= 0 && (int)strArrays.Length > this.currentLanguageIndex)
+            if (this.dictTranslation.TryGetValue(key, out row) && this.currentLanguageIndex >= 0 && row.Length > this.currentLanguageIndex)
             {
-                return strArrays[this.currentLanguageIndex];
+                return row[this.currentLanguageIndex];
             }
         }
         return string.Concat("<", key, "> Missing translation!");
@@ -130,9 +129,9 @@ public class GameState : Singleton<GameState>
         {
             this.SetKeyFloat("setting_vol", 1f);
         }
-        float keyFloat = (this.HasKey("setting_vol") ? this.GetKeyFloat("setting_vol") : 1f);
-        UnityEngine.Debug.Log(string.Concat("vol=", keyFloat));
-        AudioListener.volume = keyFloat;
+        float volume = (this.HasKey("setting_vol") ? this.GetKeyFloat("setting_vol") : 1f);
+        UnityEngine.Debug.Log(string.Concat("vol=", volume));
+        AudioListener.volume = volume;
         base.Awake();
     }
 
@@ -142,9 +141,9 @@ public class GameState : Singleton<GameState>
     /// </summary>
     public void UnlockAchievementIfNotAlready(AchievementID achievement_id)
     {
-        bool flag = false;
-        Singleton<Steamworks>.Instance.IsAchievementAchieved(achievement_id, ref flag);
-        if (!flag)
+        bool achieved = false;
+        Singleton<Steamworks>.Instance.IsAchievementAchieved(achievement_id, ref achieved);
+        if (!achieved)
         {
             Singleton<Steamworks>.Instance.AwardAchievement(achievement_id);
         }
@@ -249,8 +248,8 @@ public class GameState : Singleton<GameState>
     /// </summary>
     public bool DoesSaveGameExist(int playerID)
     {
-        string str = string.Concat("player", playerID);
-        return this.HasKey(string.Concat(str, "_version"));
+        string prefix = string.Concat("player", playerID);
+        return this.HasKey(string.Concat(prefix, "_version"));
     }
 
     /// <summary>
@@ -258,29 +257,29 @@ public class GameState : Singleton<GameState>
     /// </summary>
     public GameState.ShortInfo GetPlayerInfo(int playerID, List<Mission> jobs)
     {
-        string str = string.Concat("player", playerID);
+        string prefix = string.Concat("player", playerID);
         GameState.ShortInfo shortInfo = new GameState.ShortInfo();
-        if (this.HasKey(string.Concat(str, "_version")))
+        if (this.HasKey(string.Concat(prefix, "_version")))
         {
-            shortInfo.companyName = this.GetKeyString(string.Concat(str, "_company"));
-            shortInfo.playerName = this.GetKeyString(string.Concat(str, "_name"));
-            shortInfo.cityName = this.GetKeyString(string.Concat(str, "_city"));
-            shortInfo.stars = this.GetKeyInt(string.Concat(str, "_num_stars"));
-            shortInfo.money = this.GetKeyInt(string.Concat(str, "_money"));
-            string keyString = this.GetKeyString(string.Concat(str, "_time"));
+            shortInfo.companyName = this.GetKeyString(string.Concat(prefix, "_company"));
+            shortInfo.playerName = this.GetKeyString(string.Concat(prefix, "_name"));
+            shortInfo.cityName = this.GetKeyString(string.Concat(prefix, "_city"));
+            shortInfo.stars = this.GetKeyInt(string.Concat(prefix, "_num_stars"));
+            shortInfo.money = this.GetKeyInt(string.Concat(prefix, "_money"));
+            string storedTime = this.GetKeyString(string.Concat(prefix, "_time"));
             // Time is stored as "h-mm-ss" and shown as "h:mm:ss", for example "2-05-09" becomes
             // "2:05:09".
-            shortInfo.time = keyString.Replace('-', ':');
+            shortInfo.time = storedTime.Replace('-', ':');
             shortInfo.photoNum = 1;
-            if (this.HasKey(string.Concat(str, "_photonum")))
+            if (this.HasKey(string.Concat(prefix, "_photonum")))
             {
-                shortInfo.photoNum = this.GetKeyInt(string.Concat(str, "_photonum"));
+                shortInfo.photoNum = this.GetKeyInt(string.Concat(prefix, "_photonum"));
             }
             shortInfo.numLevelsCompleted = 0;
             // A mission counts once if it was completed at least once, however many times.
             for (int i = 0; i < jobs.Count; i++)
             {
-                if (this.GetKeyInt(string.Concat(str, "_mission", i, "_num_completions")) > 0)
+                if (this.GetKeyInt(string.Concat(prefix, "_mission", i, "_num_completions")) > 0)
                 {
                     shortInfo.numLevelsCompleted++;
                 }
@@ -300,24 +299,24 @@ public class GameState : Singleton<GameState>
     /// </summary>
     public void DeleteSaveGame(int playerID)
     {
-        string str = string.Concat("player", playerID);
-        this.DeleteKey(string.Concat(str, "_version"));
-        this.DeleteKey(string.Concat(str, "_money"));
-        this.DeleteKey(string.Concat(str, "_num_stars"));
-        this.DeleteKey(string.Concat(str, "_home_base_stage"));
-        this.DeleteKey(string.Concat(str, "_name"));
-        this.DeleteKey(string.Concat(str, "_company"));
-        this.DeleteKey(string.Concat(str, "_city"));
-        this.DeleteKey(string.Concat(str, "_num_certificates"));
-        this.DeleteKey(string.Concat(str, "_num_tools"));
-        this.DeleteKey(string.Concat(str, "_color"));
-        this.DeleteKey(string.Concat(str, "_photonum"));
-        this.DeleteKey(string.Concat(str, "_total_dig_amount"));
+        string prefix = string.Concat("player", playerID);
+        this.DeleteKey(string.Concat(prefix, "_version"));
+        this.DeleteKey(string.Concat(prefix, "_money"));
+        this.DeleteKey(string.Concat(prefix, "_num_stars"));
+        this.DeleteKey(string.Concat(prefix, "_home_base_stage"));
+        this.DeleteKey(string.Concat(prefix, "_name"));
+        this.DeleteKey(string.Concat(prefix, "_company"));
+        this.DeleteKey(string.Concat(prefix, "_city"));
+        this.DeleteKey(string.Concat(prefix, "_num_certificates"));
+        this.DeleteKey(string.Concat(prefix, "_num_tools"));
+        this.DeleteKey(string.Concat(prefix, "_color"));
+        this.DeleteKey(string.Concat(prefix, "_photonum"));
+        this.DeleteKey(string.Concat(prefix, "_total_dig_amount"));
         // A gap in mission indices ends the loop early, leaving the later missions' keys in place.
-        for (int i = 0; this.DeleteKey(string.Concat(str, "_mission", i, "_unlocked")); i++)
+        for (int i = 0; this.DeleteKey(string.Concat(prefix, "_mission", i, "_unlocked")); i++)
         {
-            this.DeleteKey(string.Concat(str, "_mission", i, "_num_completions"));
-            this.DeleteKey(string.Concat(str, "_mission", i, "_num_stars"));
+            this.DeleteKey(string.Concat(prefix, "_mission", i, "_num_completions"));
+            this.DeleteKey(string.Concat(prefix, "_mission", i, "_num_stars"));
         }
         this.SaveAll();
     }
@@ -328,39 +327,39 @@ public class GameState : Singleton<GameState>
     /// </summary>
     public void Save(List<Mission> jobs)
     {
-        string str = string.Concat("player", this.currentPlayerID);
-        this.SetKeyInt(string.Concat(str, "_version"), 1);
-        this.SetKeyInt(string.Concat(str, "_money"), this.money);
-        this.SetKeyInt(string.Concat(str, "_num_stars"), this.num_stars);
-        this.SetKeyInt(string.Concat(str, "_home_base_stage"), this.HomeBaseStage);
-        this.SetKeyString(string.Concat(str, "_name"), this.playerName);
-        this.SetKeyString(string.Concat(str, "_company"), this.companyName);
-        this.SetKeyString(string.Concat(str, "_city"), this.cityName);
+        string prefix = string.Concat("player", this.currentPlayerID);
+        this.SetKeyInt(string.Concat(prefix, "_version"), 1);
+        this.SetKeyInt(string.Concat(prefix, "_money"), this.money);
+        this.SetKeyInt(string.Concat(prefix, "_num_stars"), this.num_stars);
+        this.SetKeyInt(string.Concat(prefix, "_home_base_stage"), this.HomeBaseStage);
+        this.SetKeyString(string.Concat(prefix, "_name"), this.playerName);
+        this.SetKeyString(string.Concat(prefix, "_company"), this.companyName);
+        this.SetKeyString(string.Concat(prefix, "_city"), this.cityName);
         // The colour is packed as 0xRRGGBB. For example, the default (1, 0.764, 0) gives r=255,
         // g=194, b=0, which packs to 16761344.
-        int num = (int)(this.companyColor.r * 255f);
-        int num1 = (int)(this.companyColor.g * 255f);
-        int num2 = (int)(this.companyColor.b * 255f);
-        this.SetKeyInt(string.Concat(str, "_color"), (num << 16) | (num1 << 8) | num2);
-        this.SetKeyInt(string.Concat(str, "_photonum"), this.photoNum);
+        int red = (int)(this.companyColor.r * 255f);
+        int green = (int)(this.companyColor.g * 255f);
+        int blue = (int)(this.companyColor.b * 255f);
+        this.SetKeyInt(string.Concat(prefix, "_color"), (red << 16) | (green << 8) | blue);
+        this.SetKeyInt(string.Concat(prefix, "_photonum"), this.photoNum);
         string totalTimeString = this.GetTotalTimeString("-");
-        this.SetKeyString(string.Concat(str, "_time"), totalTimeString);
+        this.SetKeyString(string.Concat(prefix, "_time"), totalTimeString);
         // The dig total is truncated to a whole number when stored.
-        this.SetKeyInt(string.Concat(str, "_total_dig_amount"), (int)this.totalDigAmount);
+        this.SetKeyInt(string.Concat(prefix, "_total_dig_amount"), (int)this.totalDigAmount);
         // The tool count is written so Load knows how many "_tool<i>" keys to read. Stale higher
         // indices from a larger earlier inventory are left behind but never read.
-        this.SetKeyInt(string.Concat(str, "_num_tools"), this.tool_inventory.Count);
+        this.SetKeyInt(string.Concat(prefix, "_num_tools"), this.tool_inventory.Count);
         for (int i = 0; i < this.tool_inventory.Count; i++)
         {
-            this.SetKeyString(string.Concat(str, "_tool", i), this.tool_inventory[i].id);
+            this.SetKeyString(string.Concat(prefix, "_tool", i), this.tool_inventory[i].id);
         }
         if (jobs != null)
         {
             for (int j = 0; j < jobs.Count; j++)
             {
-                this.SetKeyString(string.Concat(str, "_mission", j, "_unlocked"), (jobs[j].is_unlocked ? "true" : "false"));
-                this.SetKeyInt(string.Concat(str, "_mission", j, "_num_completions"), jobs[j].num_previous_completions);
-                this.SetKeyInt(string.Concat(str, "_mission", j, "_num_stars"), jobs[j].num_stars);
+                this.SetKeyString(string.Concat(prefix, "_mission", j, "_unlocked"), (jobs[j].is_unlocked ? "true" : "false"));
+                this.SetKeyInt(string.Concat(prefix, "_mission", j, "_num_completions"), jobs[j].num_previous_completions);
+                this.SetKeyInt(string.Concat(prefix, "_mission", j, "_num_stars"), jobs[j].num_stars);
             }
         }
         this.SaveAll();
@@ -383,10 +382,10 @@ public class GameState : Singleton<GameState>
             {
                 // Subtools are listed as a comma-separated id string, with whitespace trimmed
                 // around each id.
-                string[] strArrays = diggerTool.comes_with_subtools.Split(new char[] { ',' });
-                for (int j = 0; j < (int)strArrays.Length; j++)
+                string[] subtoolIds = diggerTool.comes_with_subtools.Split(new char[] { ',' });
+                for (int j = 0; j < subtoolIds.Length; j++)
                 {
-                    Singleton<GameState>.Instance.tool_inventory.Add(DiggerTool.FindToolByID(strArrays[j].Trim(), tools));
+                    Singleton<GameState>.Instance.tool_inventory.Add(DiggerTool.FindToolByID(subtoolIds[j].Trim(), tools));
                 }
             }
         }
@@ -415,26 +414,26 @@ public class GameState : Singleton<GameState>
     /// </summary>
     public void Load(List<Mission> jobs, List<DiggerTool> tools)
     {
-        string str = string.Concat("player", this.currentPlayerID);
-        int keyInt = this.GetKeyInt(string.Concat(str, "_version"));
-        this.money = this.GetKeyInt(string.Concat(str, "_money"));
-        this.num_stars = this.GetKeyInt(string.Concat(str, "_num_stars"));
-        this.HomeBaseStage = this.GetKeyInt(string.Concat(str, "_home_base_stage"));
-        this.playerName = this.GetKeyString(string.Concat(str, "_name"));
-        this.companyName = this.GetKeyString(string.Concat(str, "_company"));
-        this.cityName = this.GetKeyString(string.Concat(str, "_city"));
-        int keyInt1 = this.GetKeyInt(string.Concat(str, "_color"));
+        string prefix = string.Concat("player", this.currentPlayerID);
+        int version = this.GetKeyInt(string.Concat(prefix, "_version"));
+        this.money = this.GetKeyInt(string.Concat(prefix, "_money"));
+        this.num_stars = this.GetKeyInt(string.Concat(prefix, "_num_stars"));
+        this.HomeBaseStage = this.GetKeyInt(string.Concat(prefix, "_home_base_stage"));
+        this.playerName = this.GetKeyString(string.Concat(prefix, "_name"));
+        this.companyName = this.GetKeyString(string.Concat(prefix, "_company"));
+        this.cityName = this.GetKeyString(string.Concat(prefix, "_city"));
+        int packedColor = this.GetKeyInt(string.Concat(prefix, "_color"));
         // Unpacks the 0xRRGGBB value written by Save, with alpha always opaque.
-        this.companyColor = new Color32((byte)(keyInt1 >> 16 & 255), (byte)(keyInt1 >> 8 & 255), (byte)(keyInt1 & 255), 255);
+        this.companyColor = new Color32((byte)(packedColor >> 16 & 255), (byte)(packedColor >> 8 & 255), (byte)(packedColor & 255), 255);
         this.photoNum = 1;
-        if (this.HasKey(string.Concat(str, "_photonum")))
+        if (this.HasKey(string.Concat(prefix, "_photonum")))
         {
-            this.photoNum = this.GetKeyInt(string.Concat(str, "_photonum"));
+            this.photoNum = this.GetKeyInt(string.Concat(prefix, "_photonum"));
         }
         // The time string must split into exactly three parts. Anything else, including an empty
         // string, resets the clock to zero.
-        string[] strArrays = this.GetKeyString(string.Concat(str, "_time")).Split(new char[] { '-' });
-        if ((int)strArrays.Length != 3)
+        string[] timeParts = this.GetKeyString(string.Concat(prefix, "_time")).Split(new char[] { '-' });
+        if (timeParts.Length != 3)
         {
             this.hours = 0;
             this.minutes = 0;
@@ -442,20 +441,20 @@ public class GameState : Singleton<GameState>
         }
         else
         {
-            this.hours = int.Parse(strArrays[0]);
-            this.minutes = int.Parse(strArrays[1]);
+            this.hours = int.Parse(timeParts[0]);
+            this.minutes = int.Parse(timeParts[1]);
             // Seconds are parsed with the current culture. The saved value is written as an
             // integer, so there is no decimal separator to mismatch.
-            this.seconds = float.Parse(strArrays[2]);
+            this.seconds = float.Parse(timeParts[2]);
         }
-        this.totalDigAmount = (float)this.GetKeyInt(string.Concat(str, "_total_dig_amount"));
+        this.totalDigAmount = (float)this.GetKeyInt(string.Concat(prefix, "_total_dig_amount"));
         this.tool_inventory.Clear();
-        int num = this.GetKeyInt(string.Concat(str, "_num_tools"));
-        for (int i = 0; i < num; i++)
+        int numTools = this.GetKeyInt(string.Concat(prefix, "_num_tools"));
+        for (int i = 0; i < numTools; i++)
         {
             // Tool ids that are no longer defined are dropped silently, so the inventory can
             // shrink on load.
-            DiggerTool diggerTool = DiggerTool.FindToolByID(this.GetKeyString(string.Concat(str, "_tool", i)), tools);
+            DiggerTool diggerTool = DiggerTool.FindToolByID(this.GetKeyString(string.Concat(prefix, "_tool", i)), tools);
             if (diggerTool != null)
             {
                 this.tool_inventory.Add(diggerTool);
@@ -463,35 +462,35 @@ public class GameState : Singleton<GameState>
         }
         for (int j = 0; j < jobs.Count; j++)
         {
-            jobs[j].is_unlocked = this.GetKeyString(string.Concat(str, "_mission", j, "_unlocked")) == "true";
-            jobs[j].num_previous_completions = this.GetKeyInt(string.Concat(str, "_mission", j, "_num_completions"));
-            jobs[j].num_stars = this.GetKeyInt(string.Concat(str, "_mission", j, "_num_stars"));
+            jobs[j].is_unlocked = this.GetKeyString(string.Concat(prefix, "_mission", j, "_unlocked")) == "true";
+            jobs[j].num_previous_completions = this.GetKeyInt(string.Concat(prefix, "_mission", j, "_num_completions"));
+            jobs[j].num_stars = this.GetKeyInt(string.Concat(prefix, "_mission", j, "_num_stars"));
         }
     }
 
     public string GetTotalTimeString(string sep)
     {
-        string str = this.hours.ToString();
+        string hoursText = this.hours.ToString();
         // Minutes and seconds are padded to two digits and hours are not. For example, 1 h 5 min
         // 9.7 s gives "1-05-09".
-        string str1 = (this.minutes < 10 ? string.Concat("0", this.minutes.ToString()) : this.minutes.ToString());
-        int num = (int)this.seconds;
-        string str2 = (num < 10 ? string.Concat("0", num.ToString()) : num.ToString());
-        return string.Concat(str, sep, str1, sep, str2);
+        string minutesText = (this.minutes < 10 ? string.Concat("0", this.minutes.ToString()) : this.minutes.ToString());
+        int wholeSeconds = (int)this.seconds;
+        string secondsText = (wholeSeconds < 10 ? string.Concat("0", wholeSeconds.ToString()) : wholeSeconds.ToString());
+        return string.Concat(hoursText, sep, minutesText, sep, secondsText);
     }
 
     public int GetNumCompletedLevels(List<Mission> jobs, int starsRequired)
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < jobs.Count; i++)
         {
             if (jobs[i].num_stars < starsRequired)
             {
                 continue;
             }
-            num++;
+            count++;
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -500,16 +499,16 @@ public class GameState : Singleton<GameState>
     /// </summary>
     public int GetNumAcquiredToolsOrVehicles(bool vehicles, string must_contain)
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < this.tool_inventory.Count; i++)
         {
-            bool flag = (double)this.tool_inventory[i].fuel_capacity > 0;
-            if (flag == vehicles && this.tool_inventory[i].id.Contains(must_contain))
+            bool isVehicle = this.tool_inventory[i].fuel_capacity > 0;
+            if (isVehicle == vehicles && this.tool_inventory[i].id.Contains(must_contain))
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -597,8 +596,7 @@ public class GameState : Singleton<GameState>
         {
             return true;
         }
-        DiggerTool diggerTool = DiggerTool.FindToolByID(id, this.tool_inventory);
-        return diggerTool != null;
+        return DiggerTool.FindToolByID(id, this.tool_inventory) != null;
     }
 
     /// <summary>
@@ -611,14 +609,14 @@ public class GameState : Singleton<GameState>
         this.job_timer = 0f;
         this.current_subtask = 0;
         this.is_job_complete = false;
-        this.is_task_complete = new bool[(int)this.current_job.subtasks.Length];
-        this.is_task_unlocked = new bool[(int)this.current_job.subtasks.Length];
-        this.is_task_done = new bool[(int)this.current_job.subtasks.Length];
-        this.task_progress = new float[(int)this.current_job.subtasks.Length];
-        this.task_too_deep_or_high = new float[(int)this.current_job.subtasks.Length];
-        this.cleanup_needed = new float[(int)this.current_job.subtasks.Length];
-        this.correct_material = new float[(int)this.current_job.subtasks.Length];
-        for (int i = 0; i < (int)this.current_job.subtasks.Length; i++)
+        this.is_task_complete = new bool[this.current_job.subtasks.Length];
+        this.is_task_unlocked = new bool[this.current_job.subtasks.Length];
+        this.is_task_done = new bool[this.current_job.subtasks.Length];
+        this.task_progress = new float[this.current_job.subtasks.Length];
+        this.task_too_deep_or_high = new float[this.current_job.subtasks.Length];
+        this.cleanup_needed = new float[this.current_job.subtasks.Length];
+        this.correct_material = new float[this.current_job.subtasks.Length];
+        for (int i = 0; i < this.current_job.subtasks.Length; i++)
         {
             this.is_task_complete[i] = false;
             // Sequential subtasks start locked and all others start unlocked.
@@ -654,22 +652,22 @@ public class GameState : Singleton<GameState>
             return;
         }
         this.current_subtask = 0;
-        while (this.current_subtask < (int)this.current_job.subtasks.Length)
+        while (this.current_subtask < this.current_job.subtasks.Length)
         {
-            this.is_task_complete[this.current_subtask] = (double)this.task_progress[this.current_subtask] >= 75;
+            this.is_task_complete[this.current_subtask] = this.task_progress[this.current_subtask] >= 75f;
             this.current_subtask++;
         }
-        bool flag = true;
-        bool[] boolArrays = this.is_task_complete;
-        for (int i = 0; i < (int)boolArrays.Length; i++)
+        bool allComplete = true;
+        bool[] completed = this.is_task_complete;
+        for (int i = 0; i < completed.Length; i++)
         {
-            if (!boolArrays[i])
+            if (!completed[i])
             {
-                this.current_subtask = flag ? i : this.current_subtask;
-                flag = false;
+                this.current_subtask = allComplete ? i : this.current_subtask;
+                allComplete = false;
             }
         }
-        this.is_job_complete = flag;
+        this.is_job_complete = allComplete;
     }
 
     /// <summary>
@@ -677,12 +675,12 @@ public class GameState : Singleton<GameState>
     /// </summary>
     public void ForceCompleteMission()
     {
-        for (int i = 0; i < (int)this.current_job.subtasks.Length; i++)
+        for (int i = 0; i < this.current_job.subtasks.Length; i++)
         {
             this.is_task_complete[i] = true;
             this.task_progress[i] = 100f;
         }
-        this.current_subtask = (int)this.current_job.subtasks.Length;
+        this.current_subtask = this.current_job.subtasks.Length;
     }
 
     /// <summary>
@@ -695,9 +693,9 @@ public class GameState : Singleton<GameState>
         {
             return false;
         }
-        for (int i = 0; i < (int)this.current_job.subtasks.Length; i++)
+        for (int i = 0; i < this.current_job.subtasks.Length; i++)
         {
-            this.is_task_complete[i] = (double)this.task_progress[i] >= 75;
+            this.is_task_complete[i] = this.task_progress[i] >= 75f;
             if (!this.is_task_complete[i])
             {
                 return false;
