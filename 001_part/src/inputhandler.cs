@@ -29,10 +29,10 @@ public class InputHandler : Singleton<InputHandler>
 		get
         {
             float axis;
-            float single = (Singleton<InputHandler>.Instance.StickInverted ? -1f : 1f);
+            float sign = (Singleton<InputHandler>.Instance.StickInverted ? -1f : 1f);
             // With AZERTY and the no-toggle keyboard scheme the arm axis is flipped again, on top
             // of any stick inversion.
-            single = single * (Singleton<InputHandler>.Instance.AZERTY && Singleton<InputHandler>.Instance.selectedControlScheme == ControlScheme.KEYBOARD_NO_TOGGLE ? -1f : 1f);
+            sign = sign * (Singleton<InputHandler>.Instance.AZERTY && Singleton<InputHandler>.Instance.selectedControlScheme == ControlScheme.KEYBOARD_NO_TOGGLE ? -1f : 1f);
 
             if (this.selectedControlScheme == ControlScheme.KEYBOARD_REAL_TOGGLE)
             {
@@ -43,7 +43,7 @@ public class InputHandler : Singleton<InputHandler>
                 axis = Input.GetAxis("Arm");
             }
 
-            return axis * single;
+            return axis * sign;
         }
 	}
 
@@ -52,7 +52,7 @@ public class InputHandler : Singleton<InputHandler>
 		get
         {
             float axis;
-            float single = (Singleton<InputHandler>.Instance.BoomInverted ? -1f : 1f);
+            float sign = (Singleton<InputHandler>.Instance.BoomInverted ? -1f : 1f);
             
             if (this.selectedControlScheme == ControlScheme.KEYBOARD_REAL_TOGGLE)
             {
@@ -62,7 +62,7 @@ public class InputHandler : Singleton<InputHandler>
             {
                 axis = Input.GetAxis("Boom");
             }
-            return axis * single;
+            return axis * sign;
 		}
 	}
 
@@ -83,7 +83,7 @@ public class InputHandler : Singleton<InputHandler>
 		get
         {
             float axis;
-            float single = (Singleton<InputHandler>.Instance.GrabInverted ? -1f : 1f);
+            float sign = (Singleton<InputHandler>.Instance.GrabInverted ? -1f : 1f);
             
             if (this.selectedControlScheme == ControlScheme.KEYBOARD_REAL_TOGGLE)
             {
@@ -93,7 +93,7 @@ public class InputHandler : Singleton<InputHandler>
             {
                 axis = Input.GetAxis("Grab");
             }
-            return axis * single;
+            return axis * sign;
 		}
 	}
 
@@ -232,10 +232,10 @@ public class InputHandler : Singleton<InputHandler>
 			GameObject currentActor = Singleton<GameHandler>.Instance.GetCurrentActor();
 			if (currentActor && currentActor.GetComponent<Excavator>() != null)
 			{
-				Excavator component = currentActor.GetComponent<Excavator>();
-				if (component)
+				Excavator excavator = currentActor.GetComponent<Excavator>();
+				if (excavator)
 				{
-					component.SelectTool(null, null);
+					excavator.SelectTool(null, null);
 				}
 			}
 		}
@@ -313,23 +313,23 @@ public class InputHandler : Singleton<InputHandler>
 
 	private void UpdateDPadState()
 	{
-		float axis = Input.GetAxis("DPadX");
-		float single = Input.GetAxis("DPadY");
-		bool flag = false;
+		float dPadX = Input.GetAxis("DPadX");
+		float dPadY = Input.GetAxis("DPadY");
+		bool released = false;
 		// A dead zone of ±0.001 counts as released. Both directions on an axis share one latch.
-		if (axis > -0.001f && axis < 0.001f)
+		if (dPadX > -0.001f && dPadX < 0.001f)
 		{
-			flag = true;
+			released = true;
 		}
-		this.dPadReleased[0] = flag;
-		this.dPadReleased[1] = flag;
-		flag = false;
-		if (single > -0.001f && single < 0.001f)
+		this.dPadReleased[0] = released;
+		this.dPadReleased[1] = released;
+		released = false;
+		if (dPadY > -0.001f && dPadY < 0.001f)
 		{
-			flag = true;
+			released = true;
 		}
-		this.dPadReleased[2] = flag;
-		this.dPadReleased[3] = flag;
+		this.dPadReleased[2] = released;
+		this.dPadReleased[3] = released;
 	}
 
     /// <summary>
@@ -346,33 +346,33 @@ public class InputHandler : Singleton<InputHandler>
 	/// </summary>
 	private void ToggleInGameGUI()
 	{
-        Transform transform = GameObject.Find("UI Root").transform.Find("Camera/InGameGUI");
-		if (transform)
+        Transform inGameGUI = GameObject.Find("UI Root").transform.Find("Camera/InGameGUI");
+		if (inGameGUI)
 		{
-			Transform transforms = transform.Find("Sheet_Status");
-			Transform transforms1 = transform.Find("Sheet_Help");
-			bool flag = transforms.gameObject.activeInHierarchy;
-			bool flag1 = transforms1.gameObject.activeInHierarchy;
-			if (flag)
+			Transform statusSheet = inGameGUI.Find("Sheet_Status");
+			Transform helpSheet = inGameGUI.Find("Sheet_Help");
+			bool statusShown = statusSheet.gameObject.activeInHierarchy;
+			bool helpShown = helpSheet.gameObject.activeInHierarchy;
+			if (statusShown)
 			{
-				if (flag1)
+				if (helpShown)
 				{
-					transforms.gameObject.SetActive(false);
-					transforms1.gameObject.SetActive(false);
+					statusSheet.gameObject.SetActive(false);
+					helpSheet.gameObject.SetActive(false);
 				}
 				else
 				{
-					transforms1.gameObject.SetActive(true);
+					helpSheet.gameObject.SetActive(true);
 				}
 			}
-			else if (flag1)
+			else if (helpShown)
 			{
-				transforms.gameObject.SetActive(true);
-				transforms1.gameObject.SetActive(false);
+				statusSheet.gameObject.SetActive(true);
+				helpSheet.gameObject.SetActive(false);
 			}
 			else
 			{
-				transforms1.gameObject.SetActive(true);
+				helpSheet.gameObject.SetActive(true);
 			}
 		}
 	}
