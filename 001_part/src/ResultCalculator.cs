@@ -28,9 +28,9 @@ public class ResultCalculator : Singleton<ResultCalculator>
         List<GameObject> digbox = area.GetDigRestrictionBoxes();
         bool multitask = false;
 
-        foreach (GameObject obj in digbox)
+        foreach (GameObject box in digbox)
         {
-            var rest = obj.GetComponent<DigRestriction>();
+            var rest = box.GetComponent<DigRestriction>();
             // A box with subtask -1 belongs to every subtask, so all boxes are then scored against
             // the first digging, filling or planing subtask.
             if (rest && rest.subtask == -1)
@@ -62,7 +62,7 @@ public class ResultCalculator : Singleton<ResultCalculator>
 
         Dictionary<int, int[]> digresult = new Dictionary<int, int[]>();
 
-        int maxD = 0;
+        int reached = 0;
         int maxDnS = 0;
         int tooDsU = 0;
         int total = 0;
@@ -72,9 +72,9 @@ public class ResultCalculator : Singleton<ResultCalculator>
         numVerticesInDigRestrictions = 0;
 
         Mission.Task task_frame = null;
-        foreach (GameObject obj in digbox)
+        foreach (GameObject box in digbox)
         {
-            DigRestriction rest = obj.GetComponent<DigRestriction>();
+            DigRestriction rest = box.GetComponent<DigRestriction>();
             float decalFillMat = -1;
             var digR = rest as DigRestriction;
             if (digR is DigRestriction)
@@ -123,8 +123,8 @@ public class ResultCalculator : Singleton<ResultCalculator>
 						var md_colors = MeshDeformer.Instance.terrainChunkMeshColors[vr.meshFilterIdx];
 						int idx = vr.vertexid;
                         // need global coords
-                        Vector3 glb_v = obj.transform.InverseTransformPoint(md_verts[idx]);
-                        glb_v = new Vector3(glb_v.x * obj.transform.localScale.x, 0, glb_v.z * obj.transform.localScale.z);
+                        Vector3 glb_v = box.transform.InverseTransformPoint(md_verts[idx]);
+                        glb_v = new Vector3(glb_v.x * box.transform.localScale.x, 0, glb_v.z * box.transform.localScale.z);
 						// Bounds are exclusive, so vertices exactly on a box edge are not counted.
 						if (glb_v.x > minO.x && glb_v.x < maxO.x && glb_v.z > minO.z && glb_v.z < maxO.z)
                         {
@@ -132,7 +132,7 @@ public class ResultCalculator : Singleton<ResultCalculator>
                             {
                                 case "digging":
                                     if (md_verts[idx].y < minDepth)
-                                        ++maxD;
+                                        ++reached;
                                     if (md_verts[idx].y < maxDepth)
                                         ++maxDnS;
                                     if (md_verts[idx].y > minDepth)
@@ -140,7 +140,7 @@ public class ResultCalculator : Singleton<ResultCalculator>
                                     break;
                                 case "filling":
                                     if (md_verts[idx].y > minHeight)
-                                        ++maxD;
+                                        ++reached;
                                     if (md_verts[idx].y > maxHeight)
                                         ++tooDsU;
                                     if (md_verts[idx].y < minHeight)
@@ -148,7 +148,7 @@ public class ResultCalculator : Singleton<ResultCalculator>
                                     break;
                                 case "planing":
                                     if (md_verts[idx].y > minHeight && md_verts[idx].y < maxHeight)
-                                        ++maxD;
+                                        ++reached;
                                     if (md_verts[idx].y > maxHeight)
                                         ++tooDsU;
                                     break;
@@ -171,21 +171,21 @@ public class ResultCalculator : Singleton<ResultCalculator>
             // too-shallow side, too-far side, correct material].
             if (digresult.ContainsKey(which))
             {
-                digresult[which][0] += maxD;
+                digresult[which][0] += reached;
                 digresult[which][1] += total;
                 digresult[which][2] += maxDnS;
                 digresult[which][3] += tooDsU;
                 digresult[which][4] += correctMat;
             }
             else
-                digresult.Add(which, new int[] { maxD, total, maxDnS, tooDsU, correctMat });
+                digresult.Add(which, new int[] { reached, total, maxDnS, tooDsU, correctMat });
 
             // Only planing boxes set the planing denominator.
             if (task_frame.type == "planing" && digresult[which][3] > maxUnfinishedVertices)
                 maxUnfinishedVertices = digresult[which][3];
 
             total = 0;
-            maxD = 0;
+            reached = 0;
             maxDnS = 0;
             tooDsU = 0;
             correctMat = 0;
@@ -235,8 +235,8 @@ public class ResultCalculator : Singleton<ResultCalculator>
             return;
         }
         
-        List<int> r = new List<int>(new int[] {0, 0});
-        int num = 0;
+        List<int> sums = new List<int>(new int[] {0, 0});
+        int outOfBand = 0;
         int tot = 0;
         
         List<int> meshfilter_idxs = new List<int>();
@@ -283,20 +283,20 @@ public class ResultCalculator : Singleton<ResultCalculator>
                             {
                                 if (md_verts[idx].y < maxDepth)
                                 {
-                                    ++num;
+                                    ++outOfBand;
                                     // Moves the vertex to the band edge. Filling errors are only
                                     // counted, never moved.
                                     md_verts[idx].y = maxDepth;
                                 }
                                 else if (md_verts[idx].y > minDepth)
                                 {
-                                    ++num;
+                                    ++outOfBand;
                                     md_verts[idx].y = minDepth;
                                 }
                             }
                             else if (md_verts[idx].y > maxHeight || md_verts[idx].y < minHeight)
                             {
-                                ++num;
+                                ++outOfBand;
                             }
                             ++tot;
                         }
@@ -304,11 +304,11 @@ public class ResultCalculator : Singleton<ResultCalculator>
                    
                 }
 
-            r[0] += num;
-            r[1] += tot;
+            sums[0] += outOfBand;
+            sums[1] += tot;
 
             tot = 0;
-            num = 0;
+            outOfBand = 0;
         }
 
         // Each touched mesh is rebuilt once after all edits, not per vertex.
@@ -321,8 +321,8 @@ public class ResultCalculator : Singleton<ResultCalculator>
         }
 
         // With no vertices inside, cleanup_needed keeps its old value.
-        if (r[1] > 0)
-            GameState.Instance.cleanup_needed[_subtask] = (((float)r[0] / (float)r[1]) * 100);       
+        if (sums[1] > 0)
+            GameState.Instance.cleanup_needed[_subtask] = (((float)sums[0] / (float)sums[1]) * 100);       
     }
 
     /// <summary>
@@ -368,9 +368,9 @@ public class ResultCalculator : Singleton<ResultCalculator>
         int total = 0;
 
         List<Restriction> restrictions = new List<Restriction>();
-        foreach (GameObject obj in allBoxes)
+        foreach (GameObject box in allBoxes)
         {
-            Restriction rest = obj.GetComponent<Restriction>();
+            Restriction rest = box.GetComponent<Restriction>();
             restrictions.Add(rest);
         }
         List<Vector4> minMax = new List<Vector4>();
