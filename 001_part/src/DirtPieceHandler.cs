@@ -94,24 +94,24 @@ public class DirtPieceHandler : Singleton<DirtPieceHandler>
         }
 
 
-        foreach (GameObject item in this.dirtPiecePrefabs)
+        foreach (GameObject prefab in this.dirtPiecePrefabs)
         {
             // The pool holds dirtCount instances per prefab, e.g. 2 prefabs x 50 = 100 pieces.
             for (int i = 0; i < this.dirtCount; i++)
             {
-                GameObject obj2 = (GameObject)Instantiate(item);
-                obj2.gameObject.transform.parent = this.DirtPieceParent.transform;
-                obj2.SetActive(false);
+                GameObject pieceObject = (GameObject)Instantiate(prefab);
+                pieceObject.gameObject.transform.parent = this.DirtPieceParent.transform;
+                pieceObject.SetActive(false);
 
                 if (texture) // Pieces use the texture of the current dig area
                 {
-                    obj2.renderer.material.SetTexture("_MainTex", texture);
+                    pieceObject.renderer.material.SetTexture("_MainTex", texture);
                 }
 
-                var piece = obj2.GetComponent<DirtPiece>();
+                var piece = pieceObject.GetComponent<DirtPiece>();
                 // Each piece keeps a random size fixed for its lifetime, e.g. prefab scale 1 x
                 // 0.4..1.4.
-                piece.OriginalSize = obj2.transform.localScale * Random.Range(this.dirtPieceScaleRange.x, this.dirtPieceScaleRange.y);
+                piece.OriginalSize = pieceObject.transform.localScale * Random.Range(this.dirtPieceScaleRange.x, this.dirtPieceScaleRange.y);
 
                 this.dirtPieces.Add(piece);
             }
