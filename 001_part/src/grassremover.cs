@@ -15,11 +15,11 @@ public class GrassRemover : MonoBehaviour
 		if (base.renderer)
 		{
 			Bounds bound = base.gameObject.renderer.bounds;
-			RemoveGrass objectOfType = UnityEngine.Object.FindObjectOfType<RemoveGrass>();
+			RemoveGrass remover = UnityEngine.Object.FindObjectOfType<RemoveGrass>();
 			// Does nothing if no RemoveGrass exists in the scene.
-			if (objectOfType)
+			if (remover)
 			{
-				objectOfType.CutGrass(base.transform.position, bound.extents.x, bound.extents.z);
+				remover.CutGrass(base.transform.position, bound.extents.x, bound.extents.z);
 			}
 		}
 	}
