@@ -49,10 +49,10 @@ public class CleanupScript : MonoBehaviour {
 				// Only a vehicle's first collider to enter is stored, and only that collider's
 				// exit removes the amount.
 				if(!IsEntered[i]){
-					Collider[] c2 = g.GetComponentsInChildren<Collider>();
-					foreach(Collider c3 in c2){
-						if(c3 == other){
-							EnterColider[i] = c3;
+					Collider[] vehicleColliders = g.GetComponentsInChildren<Collider>();
+					foreach(Collider vehicleCollider in vehicleColliders){
+						if(vehicleCollider == other){
+							EnterColider[i] = vehicleCollider;
 							IsEntered[i] = true;
 							Singleton<GameState>.Instance.task_progress[Suptask] += CompleationAmount;
 							break;
