@@ -36,11 +36,11 @@ public class ExhaustSmokeController : MonoBehaviour {
 		
 		float remainder = PowerController - Mathf.Floor(PowerController);
 		
-		int val1 = int.Parse(Mathf.Floor(PowerController).ToString());
-		int val2 = int.Parse(Mathf.Floor(PowerController + 1).ToString());
+		int lowerIndex = int.Parse(Mathf.Floor(PowerController).ToString());
+		int upperIndex = int.Parse(Mathf.Floor(PowerController + 1).ToString());
 		
-		particleSystem.startLifetime = Lifetime[val1] + (Lifetime[val2] - Lifetime[val1])*remainder;
-		particleSystem.startSpeed = Speed[val1] + (Speed[val2] - Speed[val1])*remainder;
-		particleSystem.startSize = Size[val1] + (Size[val2] - Size[val1])*remainder;
+		particleSystem.startLifetime = Lifetime[lowerIndex] + (Lifetime[upperIndex] - Lifetime[lowerIndex])*remainder;
+		particleSystem.startSpeed = Speed[lowerIndex] + (Speed[upperIndex] - Speed[lowerIndex])*remainder;
+		particleSystem.startSize = Size[lowerIndex] + (Size[upperIndex] - Size[lowerIndex])*remainder;
 	}
 }
