@@ -189,12 +189,12 @@ public class Excavator : Vehicle {
     }
 	
     // Handle movement
-    private void HandleMovement(float movement0, float movement1) {
+    private void HandleMovement(float leftMovement, float rightMovement) {
 		
 		// With no input, brake torque grows by half of brakeForce per second (full after 2 s).
 		// Friction stiffness climbs 5 per second from 1 to a cap of 10. Any input resets both at
 		// once.
-		if(movement0 == 0 && movement1 == 0) {
+		if(leftMovement == 0 && rightMovement == 0) {
 			
 			currentBrakeTorque_L = Mathf.Min(brakeForce, currentBrakeTorque_L + Time.fixedDeltaTime*brakeForce*0.5f);
 			currentBrakeTorque_R = Mathf.Min(brakeForce, currentBrakeTorque_R + Time.fixedDeltaTime*brakeForce*0.5f);
@@ -244,12 +244,12 @@ public class Excavator : Vehicle {
 			// four per side (0–3 left, 4–7 right), so at most four colliders fit per side.
 			if(col.name.Contains("_L")) {
 				// Positive input targets negative rpm.
-				machine_speed_rpm = (movement0 * movementSpeed_inRealWorldKPH) * -RPM_per_kph;
+				machine_speed_rpm = (leftMovement * movementSpeed_inRealWorldKPH) * -RPM_per_kph;
 				wheel_rpm[rpm_left_count++] = col.rpm;
 				rpm_left_sum += col.rpm;
 				col.brakeTorque = currentBrakeTorque_L;
 			} else {
-				machine_speed_rpm = (movement1 * movementSpeed_inRealWorldKPH) * -RPM_per_kph;
+				machine_speed_rpm = (rightMovement * movementSpeed_inRealWorldKPH) * -RPM_per_kph;
 				wheel_rpm[4 + rpm_right_count++] = col.rpm;
 				rpm_right_sum += col.rpm;
 				col.brakeTorque = currentBrakeTorque_R;
@@ -267,7 +267,7 @@ public class Excavator : Vehicle {
         if(dynamicEngine) {
  
             // Only the sign matters: any track input starts the track sound engine.
-            float totalFactor = (Mathf.Abs(movement0)+Mathf.Abs(movement1))/(10f);
+            float totalFactor = (Mathf.Abs(leftMovement)+Mathf.Abs(rightMovement))/(10f);
 
             if(totalFactor > 0) {
                 dynamicEngine.TracksStart();
@@ -278,7 +278,7 @@ public class Excavator : Vehicle {
 
 		if(sndDrive_StartLoopStop != null) {
 
-            bool drive = (movement0 != 0 || movement1 != 0);
+            bool drive = (leftMovement != 0 || rightMovement != 0);
 
             if(drive) {
                 if(!sndDrive_StartLoopStop.IsPlaying()) {
@@ -295,7 +295,7 @@ public class Excavator : Vehicle {
 		float tmpCurrentActivity = 0.0f;
 		
 		// Engine activity is 0.5 while any track is commanded, else 0.
-		if(Mathf.Abs(movement0) != 0.0f || Mathf.Abs(movement1) != 0.0f) {
+		if(Mathf.Abs(leftMovement) != 0.0f || Mathf.Abs(rightMovement) != 0.0f) {
 			tmpCurrentActivity = 0.5f;
 		}
 		
@@ -359,7 +359,7 @@ public class Excavator : Vehicle {
         Excavator.InputData data = new Excavator.InputData();
 			
         // In NONE mode every value is 0, which HandleMovement treats as braking.
-        if ((int) Singleton<InputHandler>.Instance.InputMode == (int) InputMode.NONE) {
+        if (Singleton<InputHandler>.Instance.InputMode == InputMode.NONE) {
  
 			return data;
 		}
