@@ -107,7 +107,7 @@ public class CameraController : MonoBehaviour
 		// for that frame.
 		if(GUIUtility.hotControl == 0)
 		{
-			if((int)Singleton<InputHandler>.Instance.InputMode == (int)InputMode.KEYBOARD_AND_MOUSE && Singleton<GameHandler>.Instance.controlScheme == ControlScheme.XBOX_CONTROLLER_TOGGLE)
+			if(Singleton<InputHandler>.Instance.InputMode == InputMode.KEYBOARD_AND_MOUSE && Singleton<GameHandler>.Instance.controlScheme == ControlScheme.XBOX_CONTROLLER_TOGGLE)
 			{
 				xDeg += Input.GetAxis( "JoystickCamX") * xSpeed * Time.deltaTime *0.5f;
 				yDeg -= Input.GetAxis( "JoystickCamY") * ySpeed * Time.deltaTime *0.5f;
@@ -144,7 +144,7 @@ public class CameraController : MonoBehaviour
 		// set camera rotation 
 		Quaternion rotation = Quaternion.Euler(yDeg, xDeg, 0);
 		Vector3 targetOffset;
-		if((int)Singleton<InputHandler>.Instance.InputMode == (int)InputMode.KEYBOARD_AND_MOUSE)
+		if(Singleton<InputHandler>.Instance.InputMode == InputMode.KEYBOARD_AND_MOUSE)
 		{
 		 	// Zoom scales with the current distance, so each step is proportional. At 10 m with
 		 	// axis 1, dt 0.02 and zoomRate 40: 1*0.02*40*10*0.2 = 1.6 m.
