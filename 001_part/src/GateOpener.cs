@@ -29,8 +29,7 @@ public class GateOpener : MonoBehaviour
 	{
         // Turns the duration into a rate: x / (x*x) = 1/x, so 0.5 seconds becomes 2 per second.
         // TimeToOpen must be non-zero.
-        float temp = TimeToOpen / (TimeToOpen*TimeToOpen);
-        TimeToOpen = temp;
+        TimeToOpen = TimeToOpen / (TimeToOpen*TimeToOpen);
 	}
 	
 	// Update is called once per frame
