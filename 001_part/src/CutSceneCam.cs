@@ -63,10 +63,10 @@ public class CutSceneCam : MonoBehaviour {
 		
 		
 		// A new OrbitScript is added on every call, including each M press.
-		OrbitScript or = CutSceenCamera.gameObject.AddComponent<OrbitScript>() as OrbitScript;
-		or.xSpeed = RotSpeed;
-    	or.target = CenterPoint.transform;
-    	or.distance = Distance;
+		OrbitScript orbit = CutSceenCamera.gameObject.AddComponent<OrbitScript>();
+		orbit.xSpeed = RotSpeed;
+    	orbit.target = CenterPoint.transform;
+    	orbit.distance = Distance;
 			
 		CamStartet = true;
 		
