@@ -84,7 +84,7 @@ public class CombineChildren : MonoBehaviour {
 				// Identity local transform, because vertices are already in this object's local
 				// space.
 				var go = new GameObject ("Combined mesh");
-				(go.transform as Transform).parent = transform;
+				go.transform.parent = transform;
 				go.transform.localScale = Vector3.one;
 				go.transform.localRotation = Quaternion.identity;
 				go.transform.localPosition = Vector3.zero;
