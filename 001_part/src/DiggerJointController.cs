@@ -222,10 +222,10 @@ public class DiggerJointController : MonoBehaviour
 			vehicle.IsGettingJointInput = false;
 
 		if(inputAxis.Contains("Grab") && hingeJoint){
-			float res = (hingeJoint.connectedBody.transform.position - hingeJoint.transform.TransformPoint(hingeJoint.anchor)).magnitude;
+			float anchorGap = (hingeJoint.connectedBody.transform.position - hingeJoint.transform.TransformPoint(hingeJoint.anchor)).magnitude;
 			
 			// A gap change over 0.08 blocks vehicle input until the joint settles back.
-			if(Mathf.Abs(originalMagnitude - res) > 0.08)
+			if(Mathf.Abs(originalMagnitude - anchorGap) > 0.08)
 				vehicle.CanRecieveInput = false;
 			else
 				vehicle.CanRecieveInput = true;
