@@ -102,8 +102,8 @@ public class AppearDisappear : MonoBehaviour {
 		foreach(int i in subtaskNeeded){
 			// Progress of Procent (75) or more counts as ready before the subtask is marked
 			// complete.
-			bool b = (Singleton<GameState>.Instance.task_progress[i] >= Procent) || Singleton<GameState>.Instance.is_task_complete[i];
-			if(!b)
+			bool subtaskReady = (Singleton<GameState>.Instance.task_progress[i] >= Procent) || Singleton<GameState>.Instance.is_task_complete[i];
+			if(!subtaskReady)
 				ready = false;
 		}
 			}
@@ -165,14 +165,14 @@ public class AppearDisappear : MonoBehaviour {
 		}
 		if(!NotASubtsk){
 			// Fade percent: CurrentDifference 191.25 gives ceil(75) = 75.
-			int s = Mathf.CeilToInt((CurrentDifference/255) * 100);
+			int percent = Mathf.CeilToInt((CurrentDifference/255) * 100);
 			// For the last subtask progress jumps to 100 past 75 percent; otherwise it mirrors the
 			// fade percent.
-			if(s >= 75 && Singleton<GameState>.Instance.task_progress.Length-1 == subtaskToCompleteWhenFadeInFinishes){
+			if(percent >= 75 && Singleton<GameState>.Instance.task_progress.Length-1 == subtaskToCompleteWhenFadeInFinishes){
 				FinishSubtask();
 			}
 			else if(Singleton<GameState>.Instance.task_progress != null){
-				Singleton<GameState>.Instance.task_progress[subtaskToCompleteWhenFadeInFinishes] = s;
+				Singleton<GameState>.Instance.task_progress[subtaskToCompleteWhenFadeInFinishes] = percent;
 			}
 		}
 		
