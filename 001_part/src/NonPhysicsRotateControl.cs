@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// Turns this transform about rotAxis from an input axis without physics. The total turned so far
-/// is kept in sk, and each step must leave it strictly inside (min, max).
+/// is kept in totalTurn, and each step must leave it strictly inside (min, max).
 /// </summary>
 public class NonPhysicsRotateControl : MonoBehaviour
 {	
@@ -25,11 +25,11 @@ public class NonPhysicsRotateControl : MonoBehaviour
     private float shakeTime = 1.5f;
 
     /// <summary>
-    /// sk is the accumulated rotation along rotAxis. Limits and Reset read this value, not the
+    /// totalTurn is the accumulated rotation along rotAxis. Limits and Reset read this value, not the
     /// transform's real angle.
     /// </summary>
-    private float sk;
-    private float go;
+    private float totalTurn;
+    private float turnStep;
 	private float lastInput;
 	private float speedFactor;
 	private bool run;
@@ -219,17 +219,17 @@ public class NonPhysicsRotateControl : MonoBehaviour
 		{
             // speedFactor adds a second ramp from 0 to 1 over 0.5 s of held input. Example: 1 × 20
             // × 0.02 × 0.5 = 0.2 per step.
-            go = rotValue * realSpeed * Time.deltaTime * speedFactor;
+            turnStep = rotValue * realSpeed * Time.deltaTime * speedFactor;
 						
 			// A step that would reach or pass a limit is skipped entirely. The joint punches once,
 			// and alreadyReachedLimit blocks repeats until input is released.
-			if (sk + go > min && sk + go < max)
+			if (totalTurn + turnStep > min && totalTurn + turnStep < max)
 			{
-                transform.Rotate(rotAxis * go);
-                sk += go;
+                transform.Rotate(rotAxis * turnStep);
+                totalTurn += turnStep;
 
                 if (subTransform != null)
-                    subTransform.Rotate(rotAxis * go * subMultiplier);
+                    subTransform.Rotate(rotAxis * turnStep * subMultiplier);
 
                 if (axisMightBeShovel)
                     GameHandler.Instance.ShovelMoved = true;
@@ -340,7 +340,7 @@ public class NonPhysicsRotateControl : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Steps sk toward zero at 0.6 × realSpeed per second, one step per frame, until within 0.1;
+	/// Steps totalTurn toward zero at 0.6 × realSpeed per second, one step per frame, until within 0.1;
 	/// a step never passes zero.
 	/// isResetting stops a second call from running alongside. Only this transform turns;
 	/// subTransform is left as it is.
@@ -351,27 +351,27 @@ public class NonPhysicsRotateControl : MonoBehaviour
 		{			
 			isResetting = true;
 			
-			while (Mathf.Abs(sk) > 0.1f)
+			while (Mathf.Abs(totalTurn) > 0.1f)
 			{
                 float posneg = 0;
 
-                if (sk > 0)
+                if (totalTurn > 0)
                 {
                     posneg = -0.6f;
                 }
-                else if (sk < 0)
+                else if (totalTurn < 0)
                 {
                     posneg = 0.6f;
                 }
 
-				go = (posneg) * realSpeed * Time.deltaTime;
-				if (Mathf.Abs(go) > Mathf.Abs(sk))
-					go = -sk;
+				turnStep = (posneg) * realSpeed * Time.deltaTime;
+				if (Mathf.Abs(turnStep) > Mathf.Abs(totalTurn))
+					turnStep = -totalTurn;
 				
-				if ((go < 0 && sk > min) || (go > 0 && sk < max))
+				if ((turnStep < 0 && totalTurn > min) || (turnStep > 0 && totalTurn < max))
 				{
-					transform.Rotate (rotAxis * go);
-					sk += go;
+					transform.Rotate (rotAxis * turnStep);
+					totalTurn += turnStep;
 				}
 				
 				yield return null;

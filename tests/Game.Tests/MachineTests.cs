@@ -155,10 +155,10 @@ namespace Game.Tests
             TestGame game = new TestGame();
             game.Run("load Sandbox_L\nframes 3\nkey Tab\nframes 2\nkey Tab\nframes 2\naxis Dumper 1\nframes 30\naxis Dumper 0\nframes 2");
             const string bed = "HaulTruck_Large_Root/HaulTruck/Bed";
-            Assert.True(Number(game, bed, "NonPhysicsRotateControl.sk") > 5f);
+            Assert.True(Number(game, bed, "NonPhysicsRotateControl.totalTurn") > 5f);
             GameObject.Find(bed).GetComponent<NonPhysicsRotateControl>().ResetToSafePosition();
             game.Run("frames 60");
-            Assert.Equal(("0", "False"), (game.Get(bed, "NonPhysicsRotateControl.sk"), game.Get(bed, "NonPhysicsRotateControl.isResetting")));
+            Assert.Equal(("0", "False"), (game.Get(bed, "NonPhysicsRotateControl.totalTurn"), game.Get(bed, "NonPhysicsRotateControl.isResetting")));
             Assert.Empty(Engine.Errors);
         }
 
