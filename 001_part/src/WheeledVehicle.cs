@@ -73,32 +73,32 @@ public class WheeledVehicle : Vehicle {
     private void FixedUpdate() {
 
         //handling joystick control
-        float y = 0f;
+        float throttle = 0f;
 
         if(Application.platform == RuntimePlatform.OSXEditor
             || Application.platform == RuntimePlatform.OSXPlayer) {//Mac OS
             if(Singleton<GameHandler>.Instance.controlScheme == ControlScheme.XBOX_CONTROLLER_TOGGLE) {
-                y = Mathf.Clamp(Input.GetAxis("CarBackwardOSX"), 0.0f, 1.0f) - Mathf.Clamp(Input.GetAxis("CarForwardOSX"), 0.0f, 1.0f);
+                throttle = Mathf.Clamp(Input.GetAxis("CarBackwardOSX"), 0.0f, 1.0f) - Mathf.Clamp(Input.GetAxis("CarForwardOSX"), 0.0f, 1.0f);
             } else {
-                y = Input.GetAxis(driveAxis);
+                throttle = Input.GetAxis(driveAxis);
             }
         } else {
-            y = Input.GetAxis(driveAxis);
+            throttle = Input.GetAxis(driveAxis);
         }
 
         if((Input.GetAxis("Modifier") != 0.0f && (Application.platform != RuntimePlatform.OSXEditor && Application.platform != RuntimePlatform.OSXPlayer))
             || Input.GetAxis("ModifierOSX") != 0.0f || Singleton<InputHandler>.Instance.InputMode == InputMode.MENU
             || !CanRecieveInput) {
-            y = 0.0f;
+            throttle = 0.0f;
         }
 
         // While stopping, throttle decays by 10% each physics step (1.0, 0.9, 0.81, ...) instead
         // of dropping straight to zero.
         if(ShouldStop) {
-            y = lastThrottle * 0.9f;
-            lastThrottle = y;
+            throttle = lastThrottle * 0.9f;
+            lastThrottle = throttle;
         } else {
-            lastThrottle = y;
+            lastThrottle = throttle;
         }
 
         if(CollidedWithBucket) { // Prevent vehicle from repeatedly moving up and down when touching bucket
@@ -106,17 +106,17 @@ public class WheeledVehicle : Vehicle {
             // sign is zeroed, so only reversing away moves the truck. If the recorded throttle was
             // zero, all throttle is zeroed.
             if(!lastThrottleSet) {
-                lastThrottleBucketCollision = y;
+                lastThrottleBucketCollision = throttle;
                 lastThrottleSet = true;
             }
-            if(Mathf.Sign(y) == Mathf.Sign(lastThrottleBucketCollision) || lastThrottleBucketCollision == 0.0f)
-                y = 0.0f;
+            if(Mathf.Sign(throttle) == Mathf.Sign(lastThrottleBucketCollision) || lastThrottleBucketCollision == 0.0f)
+                throttle = 0.0f;
         } else {
             lastThrottleSet = false;
             lastThrottleBucketCollision = 0.0f;
         }
 
-        if(Mathf.Abs(y) > 0.0001f) {
+        if(Mathf.Abs(throttle) > 0.0001f) {
             IsGettingMovementInput = true;
         }
 
@@ -126,7 +126,7 @@ public class WheeledVehicle : Vehicle {
              isSteering = turnJointController.IsJointMoving();
         }
 
-        if(y == 0 && !isSteering) {
+        if(throttle == 0 && !isSteering) {
             // With no throttle, brake torque grows by 1 per step and caps at 10 after ten steps.
             brake_force = Mathf.Min(10, brake_force + 1.0f);
         } else {
@@ -161,7 +161,7 @@ public class WheeledVehicle : Vehicle {
 
             // Idle wheels get eight times their friction stiffness so the parked truck resists
             // sliding. Driving or a snapping joint restores the values stored in Start.
-            if(y != 0f || (turnJointController && turnJointController.IsSnapping)) {
+            if(throttle != 0f || (turnJointController && turnJointController.IsSnapping)) {
                 sideways.stiffness = initialSidewaysFriction[index];
                 forward.stiffness = initialForwardFriction[index];
             } else {
@@ -185,7 +185,7 @@ public class WheeledVehicle : Vehicle {
             }
 
             // The target rpm has the opposite sign to the throttle axis.
-            trackForceApply = y * localMovementSpeed * -rpmPerSpeed;
+            trackForceApply = throttle * localMovementSpeed * -rpmPerSpeed;
             // Torque is proportional to the rpm error and clamped to plus or minus maxForce. An
             // error of 100 rpm with a 0.02 s step and trackForce 50 gives a torque of 100.
             float flImpulse = (trackForceApply - currRpm) * (Time.fixedDeltaTime * trackForce);
@@ -248,7 +248,7 @@ public class WheeledVehicle : Vehicle {
         if(sndDrive_StartLoopStop != null) {
 
             // The drive sound follows throttle input, not actual wheel speed.
-            bool isMoving = (y != 0f);
+            bool isMoving = (throttle != 0f);
 
             if(isMoving) {
                 if(!sndDrive_StartLoopStop.IsPlaying()) {
@@ -272,13 +272,13 @@ public class WheeledVehicle : Vehicle {
         #endregion
 
         // allow the engine activity to start small, this way throttling plays a factor in how much the engine revs
-        if(y != 0f) {
+        if(throttle != 0f) {
             if(currentEngineActivity == 0f) {
-                currentEngineActivity = Mathf.Abs(y * 3f);
+                currentEngineActivity = Mathf.Abs(throttle * 3f);
             }
-            // Engine activity stays between 1 and 3. It starts at 3|y| from rest, and while
-            // throttling it cannot fall below 1 + |y|.
-            currentEngineActivity = Mathf.Clamp(currentEngineActivity - Time.deltaTime, 1f + Mathf.Abs(y), 3f);
+            // Engine activity stays between 1 and 3. It starts at 3|throttle| from rest, and while
+            // throttling it cannot fall below 1 + |throttle|.
+            currentEngineActivity = Mathf.Clamp(currentEngineActivity - Time.deltaTime, 1f + Mathf.Abs(throttle), 3f);
         } else {
             currentEngineActivity = Mathf.Clamp(currentEngineActivity - Time.deltaTime, 1f, 3f);
         }
