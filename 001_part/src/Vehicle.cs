@@ -485,15 +485,15 @@ public class Vehicle : Actor
         }
 
         //Move machines to default position
-        foreach (var item in listStartTransforms)
+        foreach (var start in listStartTransforms)
         {
             // A carried tool that started beside the machine stays on its coupler.
-            if (CurrentTool && item.t == CurrentTool.transform)
+            if (CurrentTool && start.t == CurrentTool.transform)
             {
                 continue;
             }
-            item.t.position = item.pos;
-            item.t.rotation = item.rot;
+            start.t.position = start.pos;
+            start.t.rotation = start.rot;
         }
 
         // make a bounding box on dig area under the machine
@@ -533,7 +533,7 @@ public class Vehicle : Actor
                 // A drop needs a DigArea hit whose transform is lower than 0.5 above the tool,
                 // measured at the collider's transform position, not at the hit point.
                 var hits = Physics.RaycastAll(CurrentTool.transform.position, Vector3.down);
-                var three = false;
+                var overDigArea = false;
 
                 foreach (var hit in hits)
                 {
@@ -542,13 +542,13 @@ public class Vehicle : Actor
                     {
                         if (hit.collider.transform.position.y < CurrentTool.transform.position.y + 0.5f)
                         {
-                            three = true;
+                            overDigArea = true;
                             break;
                         }
                     }
                 }
 
-                if (three)
+                if (overDigArea)
                 {
                     if (!CurrentTool.ReleaseTool())
                     {
