@@ -12,15 +12,15 @@ public class OrbitScript : MonoBehaviour
 
     public float xSpeed;
 
-    private float x;
+    private float yaw;
 
-    private float y;
+    private float pitch;
 
     private void Start()
     {
         Vector3 angles = this.transform.eulerAngles;
-        this.x = angles.y;
-        this.y = angles.x;
+        this.yaw = angles.y;
+        this.pitch = angles.x;
     }
 
     private void LateUpdate()
@@ -29,8 +29,8 @@ public class OrbitScript : MonoBehaviour
         {
             return;
         }
-        this.x += this.xSpeed * Time.deltaTime;
-        Quaternion rotation = Quaternion.Euler(this.y, this.x, 0f);
+        this.yaw += this.xSpeed * Time.deltaTime;
+        Quaternion rotation = Quaternion.Euler(this.pitch, this.yaw, 0f);
         this.transform.rotation = rotation;
         this.transform.position = rotation * new Vector3(0f, 0f, -this.distance) + this.target.position;
     }
