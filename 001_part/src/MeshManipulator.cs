@@ -51,10 +51,10 @@ public class MeshManipulator : MonoBehaviour {
     protected float GetHoldingAngle(Transform holder) {
         Vector3 planeNormal=holder.forward;
         Debug.DrawLine(holder.position, holder.position + planeNormal * 2, Color.red);
-        float angle2 = Vector3.Dot(planeNormal, Vector3.up);
+        float dot = Vector3.Dot(planeNormal, Vector3.up);
         // Angle in radians between the holder's forward axis and world up: 0 when pointing up,
         // pi/2 when level, pi when pointing down.
-        float angle = Mathf.Acos(angle2/planeNormal.magnitude);
+        float angle = Mathf.Acos(dot/planeNormal.magnitude);
         return angle;
     }
 

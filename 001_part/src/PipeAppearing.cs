@@ -20,13 +20,13 @@ public class PipeAppearing : MonoBehaviour {
             AlphaShader = Shader.Find("DEVSHADER/Alpha Bumped Specular Ignore(A)");
 
         renderer.material.shader = AlphaShader;
-        Color blaa = renderer.material.color;
-        blaa.a = 0;
-        renderer.material.color = blaa;
+        Color color = renderer.material.color;
+        color.a = 0;
+        renderer.material.color = color;
 
         Replacement.renderer.material.shader = AlphaShader;
-        blaa.a = 255;
-        Replacement.renderer.material.color = blaa;
+        color.a = 255;
+        Replacement.renderer.material.color = color;
 
         // Progress is kept on a 0 to 255 scale: FadeTime 2 gives 127.5 per second. FadeTime must
         // be non-zero.
