@@ -472,7 +472,7 @@ public class MeshDeformer : Singleton<MeshDeformer>
                           {
                             // The level target sits 0.02 below the chunk's last recorded average,
                             // and the clamps stop vertices from overshooting it from either side.
-                            float avg = terrainChunkMeshAvg[(int)useTerrainIdx] - 0.02f;
+                            float avg = terrainChunkMeshAvg[useTerrainIdx] - 0.02f;
                             float vertexDistTarg = avg - meshvertices[vertexid].y;
 
                             if (meshvertices[vertexid].y > avg)
@@ -555,19 +555,19 @@ public class MeshDeformer : Singleton<MeshDeformer>
           }
         }
       }
-      int yy = 0;
+      int chunkIdx = 0;
       foreach(float lh in largestHeightByChunk)
       {
-        if (yy >= terrainChunks.Length)
+        if (chunkIdx >= terrainChunks.Length)
           break;
         if(lh > 0.01f)
         {
-          Mesh mesh = terrainChunks[yy].GetComponent<MeshFilter>().mesh;
+          Mesh mesh = terrainChunks[chunkIdx].GetComponent<MeshFilter>().mesh;
           // Vertical bounds are stretched to twice the largest absolute height so deformed chunks
           // are not culled while the centre stays unchanged.
           mesh.bounds = new Bounds(mesh.bounds.center, new Vector3(mesh.bounds.size.x, lh * 2, mesh.bounds.size.z));
         }
-        yy++;
+        chunkIdx++;
       }
       // The running sum keeps accumulating across steps while a manipulator listens and is only
       // cleared on a step without NORMAL or SHOVEL vertex changes.
