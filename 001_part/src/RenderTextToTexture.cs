@@ -90,28 +90,28 @@ public class RenderTextToTexture : MonoBehaviour
     /// </summary>
     private void FilleKerning()
     {
-        float[] arr;
+        float[] widths;
         switch (PresetFontSettigns)
         {
             case FONTCHOSEN.Custom:
-                arr = DefaultCharacterKerning();
+                widths = DefaultCharacterKerning();
                 break;
             case FONTCHOSEN.DroidSansBold:
-                arr = DefaultCharacterKerning();
+                widths = DefaultCharacterKerning();
                 break;
             case FONTCHOSEN.HLCH:
-                arr = DefaultCharacterKerningHLCH();
+                widths = DefaultCharacterKerningHLCH();
                 break;
             case FONTCHOSEN.Apex:
-                arr = DefaultCharacterKerningApex();
+                widths = DefaultCharacterKerningApex();
                 break;
             default:
-                arr = DefaultCharacterKerning();
+                widths = DefaultCharacterKerning();
                 break;
         }
-        if (arr != null)
+        if (widths != null)
         {
-            perCharacterKerning = new PerCharacterKerning[arr.Length];
+            perCharacterKerning = new PerCharacterKerning[widths.Length];
             // Only an empty string gets the default set, printable ASCII from space to tilde. A
             // null value still reaches the foreach.
             if (CustomFontLetters == string.Empty)
@@ -121,7 +121,7 @@ public class RenderTextToTexture : MonoBehaviour
             int i = 0;
             foreach (var c in CustomFontLetters)
             {
-                perCharacterKerning[i] = new PerCharacterKerning(c, arr[i]);
+                perCharacterKerning[i] = new PerCharacterKerning(c, widths[i]);
                 i++;
             }
         }
@@ -134,35 +134,35 @@ public class RenderTextToTexture : MonoBehaviour
     /// </summary>
     private float[] DefaultCharacterKerning()
     {
-        var a1 = new double[] { 0.201, 0.201, 0.256, 0.401, 0.401, 0.641, 0.481, 0.138, 0.24, 0.24, 0.281, 0.421, 0.201, 0.24, 0.201, 0.201, 0.401, 0.353, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.201, 0.201, 0.421, 0.421, 0.421, 0.401, 0.731, 0.481, 0.481, 0.52, 0.481, 0.481, 0.44, 0.561, 0.52, 0.201, 0.36, 0.481, 0.401, 0.6, 0.52, 0.561, 0.481, 0.561, 0.52, 0.481, 0.44, 0.52, 0.481, 0.68, 0.481, 0.481, 0.44, 0.201, 0.201, 0.201, 0.338, 0.401, 0.24, 0.401, 0.401, 0.36, 0.401, 0.401, 0.189, 0.401, 0.401, 0.16, 0.26, 0.46, 0.26, 0.6, 0.401, 0.401, 0.401, 0.401, 0.24, 0.36, 0.201, 0.401, 0.36, 0.52, 0.36, 0.36, 0.36, 0.241, 0.188, 0.241, 0.421 };
-        float[] a2 = new float[a1.Length];
-        for (int i = 0; i < a2.Length; i++)
+        var doubleWidths = new double[] { 0.201, 0.201, 0.256, 0.401, 0.401, 0.641, 0.481, 0.138, 0.24, 0.24, 0.281, 0.421, 0.201, 0.24, 0.201, 0.201, 0.401, 0.353, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.201, 0.201, 0.421, 0.421, 0.421, 0.401, 0.731, 0.481, 0.481, 0.52, 0.481, 0.481, 0.44, 0.561, 0.52, 0.201, 0.36, 0.481, 0.401, 0.6, 0.52, 0.561, 0.481, 0.561, 0.52, 0.481, 0.44, 0.52, 0.481, 0.68, 0.481, 0.481, 0.44, 0.201, 0.201, 0.201, 0.338, 0.401, 0.24, 0.401, 0.401, 0.36, 0.401, 0.401, 0.189, 0.401, 0.401, 0.16, 0.26, 0.46, 0.26, 0.6, 0.401, 0.401, 0.401, 0.401, 0.24, 0.36, 0.201, 0.401, 0.36, 0.52, 0.36, 0.36, 0.36, 0.241, 0.188, 0.241, 0.421 };
+        float[] widths = new float[doubleWidths.Length];
+        for (int i = 0; i < widths.Length; i++)
         {
-            a2[i] = (float)a1[i];
+            widths[i] = (float)doubleWidths[i];
         }
-        return a2;
+        return widths;
     }
 	
 	private float[] DefaultCharacterKerningHLCH()
 	{
-        var a1 = new double[] { 0.201, 0.201, 0.256, 0.401, 0.401, 0.641, 0.481, 0.138, 0.24, 0.24, 0.281, 0.421, 0.201, 0.24, 0.201, 0.201, 0.401, 0.353, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.201, 0.201, 0.421, 0.421, 0.421, 0.401, 0.731, 0.481, 0.481, 0.52, 0.481, 0.481, 0.44, 0.561, 0.52, 0.201, 0.36, 0.481, 0.401, 0.6, 0.52, 0.561, 0.481, 0.561, 0.52, 0.481, 0.44, 0.52, 0.481, 0.68, 0.481, 0.481, 0.44, 0.201, 0.201, 0.201, 0.338, 0.401, 0.24, 0.401, 0.401, 0.36, 0.401, 0.401, 0.189, 0.401, 0.401, 0.16, 0.26, 0.46, 0.26, 0.6, 0.401, 0.401, 0.401, 0.401, 0.24, 0.36, 0.201, 0.401, 0.36, 0.52, 0.36, 0.36, 0.36, 0.241, 0.188, 0.241, 0.421 };
-        float[] a2 = new float[a1.Length];
-        for (int i = 0; i < a2.Length; i++)
+        var doubleWidths = new double[] { 0.201, 0.201, 0.256, 0.401, 0.401, 0.641, 0.481, 0.138, 0.24, 0.24, 0.281, 0.421, 0.201, 0.24, 0.201, 0.201, 0.401, 0.353, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.201, 0.201, 0.421, 0.421, 0.421, 0.401, 0.731, 0.481, 0.481, 0.52, 0.481, 0.481, 0.44, 0.561, 0.52, 0.201, 0.36, 0.481, 0.401, 0.6, 0.52, 0.561, 0.481, 0.561, 0.52, 0.481, 0.44, 0.52, 0.481, 0.68, 0.481, 0.481, 0.44, 0.201, 0.201, 0.201, 0.338, 0.401, 0.24, 0.401, 0.401, 0.36, 0.401, 0.401, 0.189, 0.401, 0.401, 0.16, 0.26, 0.46, 0.26, 0.6, 0.401, 0.401, 0.401, 0.401, 0.24, 0.36, 0.201, 0.401, 0.36, 0.52, 0.36, 0.36, 0.36, 0.241, 0.188, 0.241, 0.421 };
+        float[] widths = new float[doubleWidths.Length];
+        for (int i = 0; i < widths.Length; i++)
         {
-            a2[i] = (float)a1[i];
+            widths[i] = (float)doubleWidths[i];
         }
-        return a2;
+        return widths;
 
     }
 
     private float[] DefaultCharacterKerningApex()
     {
-        var a1 = new double[] { 0.201, 0.201, 0.256, 0.401, 0.401, 0.641, 0.481, 0.138, 0.24, 0.24, 0.281, 0.421, 0.201, 0.24, 0.201, 0.201, 0.401, 0.353, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.201, 0.201, 0.421, 0.421, 0.421, 0.401, 0.731, 0.481, 0.481, 0.52, 0.481, 0.481, 0.44, 0.561, 0.52, 0.201, 0.36, 0.481, 0.401, 0.6, 0.52, 0.561, 0.481, 0.561, 0.52, 0.481, 0.44, 0.52, 0.481, 0.68, 0.481, 0.481, 0.44, 0.201, 0.201, 0.201, 0.338, 0.401, 0.24, 0.401, 0.401, 0.36, 0.401, 0.401, 0.189, 0.401, 0.401, 0.16, 0.26, 0.46, 0.26, 0.6, 0.401, 0.401, 0.401, 0.401, 0.24, 0.36, 0.201, 0.401, 0.36, 0.52, 0.36, 0.36, 0.36, 0.241, 0.188, 0.241, 0.421 };
-        float[] a2 = new float[a1.Length];
-        for (int i = 0; i < a2.Length; i++)
+        var doubleWidths = new double[] { 0.201, 0.201, 0.256, 0.401, 0.401, 0.641, 0.481, 0.138, 0.24, 0.24, 0.281, 0.421, 0.201, 0.24, 0.201, 0.201, 0.401, 0.353, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.401, 0.201, 0.201, 0.421, 0.421, 0.421, 0.401, 0.731, 0.481, 0.481, 0.52, 0.481, 0.481, 0.44, 0.561, 0.52, 0.201, 0.36, 0.481, 0.401, 0.6, 0.52, 0.561, 0.481, 0.561, 0.52, 0.481, 0.44, 0.52, 0.481, 0.68, 0.481, 0.481, 0.44, 0.201, 0.201, 0.201, 0.338, 0.401, 0.24, 0.401, 0.401, 0.36, 0.401, 0.401, 0.189, 0.401, 0.401, 0.16, 0.26, 0.46, 0.26, 0.6, 0.401, 0.401, 0.401, 0.401, 0.24, 0.36, 0.201, 0.401, 0.36, 0.52, 0.36, 0.36, 0.36, 0.241, 0.188, 0.241, 0.421 };
+        float[] widths = new float[doubleWidths.Length];
+        for (int i = 0; i < widths.Length; i++)
         {
-            a2[i] = (float)a1[i];
+            widths[i] = (float)doubleWidths[i];
         }
-        return a2;
+        return widths;
     }
 }
