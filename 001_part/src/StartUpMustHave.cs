@@ -75,16 +75,16 @@ public class StartUpMustHave : MonoBehaviour
         {
             //Turn on all the night gameobject.
             Transform[] allTransforms = FindObjectsOfType(typeof(Transform)) as Transform[];
-            foreach (Transform allTransform in allTransforms)
+            foreach (Transform sceneTransform in allTransforms)
             {
-                if (allTransform.gameObject.tag == "Night")
+                if (sceneTransform.gameObject.tag == "Night")
                 {
-                    allTransform.gameObject.SetActive(true);
+                    sceneTransform.gameObject.SetActive(true);
                 }
-                if (allTransform.gameObject.GetComponent<CarSystem>())
+                if (sceneTransform.gameObject.GetComponent<CarSystem>())
                 {
-                    allTransform.gameObject.GetComponent<CarSystem>().Night = true;
-                    allTransform.gameObject.GetComponent<CarSystem>().Business *= 2;
+                    sceneTransform.gameObject.GetComponent<CarSystem>().Night = true;
+                    sceneTransform.gameObject.GetComponent<CarSystem>().Business *= 2;
                 }
             }
             
@@ -142,15 +142,15 @@ public class StartUpMustHave : MonoBehaviour
         else {
             //Turn off all intended night assets
             Transform[] allTransforms = FindObjectsOfType(typeof(Transform)) as Transform[];
-            foreach (Transform allTransform in allTransforms)
+            foreach (Transform sceneTransform in allTransforms)
             {
-                if (allTransform.gameObject.tag == "Night")
+                if (sceneTransform.gameObject.tag == "Night")
                 {
-                    allTransform.gameObject.SetActive(false);
+                    sceneTransform.gameObject.SetActive(false);
                 }
-                if (allTransform.gameObject.GetComponent<CarSystem>())
+                if (sceneTransform.gameObject.GetComponent<CarSystem>())
                 {
-                    allTransform.gameObject.GetComponent<CarSystem>().Night = false;
+                    sceneTransform.gameObject.GetComponent<CarSystem>().Night = false;
                 }
             }
 
@@ -213,15 +213,15 @@ public class StartUpMustHave : MonoBehaviour
             foreach (Vehicle v in FindObjectsOfType<Vehicle>())
             {
                 bool remove = true;
-                string vehicle = v.VehicleType.ToString();
+                string vehicleType = v.VehicleType.ToString();
                 
-                foreach (string allowedVehicles in Singleton<GameState>.Instance.current_job.UsableVehicles)
+                foreach (string allowedEntry in Singleton<GameState>.Instance.current_job.UsableVehicles)
                 {
-                    int spaceIndex = allowedVehicles.IndexOf(' ');
+                    int spaceIndex = allowedEntry.IndexOf(' ');
                     // Only the text before the first space is compared, case-sensitively. The
                     // entry "Type Extra" matches type name "Type".
-                    string allowedType = spaceIndex < 0 ? allowedVehicles : allowedVehicles.Substring(0, spaceIndex);
-                    if (allowedType == vehicle)
+                    string allowedType = spaceIndex < 0 ? allowedEntry : allowedEntry.Substring(0, spaceIndex);
+                    if (allowedType == vehicleType)
                     {
                         remove = false;
                         break;
