@@ -151,12 +151,12 @@ public class EarthDropController : MonoBehaviour{
 
 		//now lets spawn some rubble and grass at the dig areas for next sample update
 		grubbleEmitAccum += Time.deltaTime * pwr;
-		int wd = 0;
+		int spawned = 0;
 		
 		// Each rubble piece costs 0.02 x rubbleAmountFactor of the accumulator; at factor 1 and
 		// full power that is 50 per second. The cap of 1000 stops a zero or tiny factor from
 		// looping forever.
-		while(grubbleEmitAccum>0 && wd<1000 ){
+		while(grubbleEmitAccum>0 && spawned<1000 ){
 			Vector3 particlePos = Vector3.zero;
 			// A point inside the unit cube, mapped into the emit area's world space.
 			particlePos.x = Random.Range(-.5f, .5f);
@@ -170,9 +170,9 @@ public class EarthDropController : MonoBehaviour{
 
 			SpawnGrubble(grubbleLevel0, particlePos, Vector3.zero, sizeModS * EarthSharedParticles.instance.rubbleScaleFactor);
 			grubbleEmitAccum -= 0.02f * EarthSharedParticles.instance.rubbleAmountFactor;
-			wd++;
+			spawned++;
 		}
-		if(wd >= 1000){ 
+		if(spawned >= 1000){ 
 			Debug.LogWarning("EarthDropController rubbleAmountFactor is way to small -* might even be zero"); 
 		}
 
@@ -180,9 +180,9 @@ public class EarthDropController : MonoBehaviour{
 
 		//and then a few particles
 		partEmitAccum += Time.deltaTime * pwr;
-		wd = 0;
+		spawned = 0;
 		
-		while(partEmitAccum>0 && wd<1000){
+		while(partEmitAccum>0 && spawned<1000){
 			Vector3 particlePos = Vector3.zero;
 			particlePos.x = Random.Range(-.5f, .5f);
 			particlePos.y = Random.Range(-.5f, .5f);
@@ -197,9 +197,9 @@ public class EarthDropController : MonoBehaviour{
 			// Each particle costs 1/(100 x soilParticleAmountFactor), so factor 1 gives 100
 			// particles per second.
 			partEmitAccum -= 1f/(100f * EarthSharedParticles.instance.soilParticleAmountFactor);
-			wd++;
+			spawned++;
 		}
-		if(wd >= 1000){ 
+		if(spawned >= 1000){ 
 			Debug.LogWarning("EarthDropController soilparticleamountfactyor is way to small -* might even be zero");  
 		}
 	}
@@ -358,9 +358,9 @@ public class EarthParticleCollideHandler : MonoBehaviour {
 		int numCollisionEvents = particleSystem.GetCollisionEvents(other, collisionEvents);
 		int i = 0;
 
-		int hasgrabLayer = LayerMask.NameToLayer("GrabCollisionDirt");
+		int grabLayer = LayerMask.NameToLayer("GrabCollisionDirt");
 		while (i < numCollisionEvents) {
-			if(collisionEvents[i].collider.gameObject.layer != hasgrabLayer){
+			if(collisionEvents[i].collider.gameObject.layer != grabLayer){
 				//see if we are above the ground - then spawn, grab the dotproduct of the normalized gravity and the parts velocity then
 				Vector3 vel = collisionEvents[i].velocity;
 				float dot = Vector3.Dot(Physics.gravity.normalized, vel.normalized);
