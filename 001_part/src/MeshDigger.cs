@@ -544,12 +544,12 @@ public class MeshDigger : MeshManipulator
 							float heightDifference = 1;
 							if(highestBuildPoint)
 							{
-							float start2 =start.y;
+							float baseHeight =start.y;
 								if((vehicle is WheelLoader)){
-								start2 = ((WheelLoader)vehicle).lowestDiggingPoint.position.y;
+								baseHeight = ((WheelLoader)vehicle).lowestDiggingPoint.position.y;
 								}
 								
-								heightDifference = highestBuildPoint.position.y - start2;
+								heightDifference = highestBuildPoint.position.y - baseHeight;
 							}
 							float newAmount = buildAmount;
 							foreach(Transform bp in buildPoints)

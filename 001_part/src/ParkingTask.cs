@@ -82,10 +82,10 @@ public class ParkingTask : MonoBehaviour {
 		if(enabled == true) {
 			if(other.tag == "Vehicle") {
 				
-				Vehicle tempVec = other.GetComponent<Vehicle>();
+				Vehicle vehicle = other.GetComponent<Vehicle>();
 				// Only vehicles in the list count. An object without a Vehicle component matches
 				// nothing.
-				if(this.vehiclesToPark.Contains(tempVec)){
+				if(this.vehiclesToPark.Contains(vehicle)){
 					this.vehiclesParked++;
 					if(Singleton<GameState>.Instance.task_progress != null) {
 						Singleton<GameState>.Instance.task_progress[subtaskNumber] += completionAmountToAdd;
@@ -105,8 +105,8 @@ public class ParkingTask : MonoBehaviour {
 		if(enabled == true) {
 			if(other.tag == "Vehicle") {
 				
-				Vehicle tempVec = other.GetComponent<Vehicle>();
-				if(this.vehiclesToPark.Contains(tempVec)){
+				Vehicle vehicle = other.GetComponent<Vehicle>();
+				if(this.vehiclesToPark.Contains(vehicle)){
 					this.vehiclesParked--;
 					// Leaving takes back the same share, so progress drops below 100 and the
 					// marker shows again.

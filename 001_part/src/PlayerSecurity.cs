@@ -25,10 +25,10 @@ public class PlayerSecurity : MonoBehaviour {
 	/// with no vehicle.
 	/// </summary>
 	public bool CheckForBoundery(Transform SpawnPos){
-		GameObject g = GameObject.FindGameObjectWithTag("Vehicle");
+		GameObject vehicle = GameObject.FindGameObjectWithTag("Vehicle");
 		bool OutOfBounds = false;
-		if(g){
-			Vector3 targetPosition = g.transform.position;
+		if(vehicle){
+			Vector3 targetPosition = vehicle.transform.position;
 				Vector3 targetDirection = (targetPosition - SpawnPos.position).normalized;
 				float dist = Vector3.Distance(SpawnPos.position, targetPosition);
 				RaycastHit hit;

@@ -230,18 +230,18 @@ public class ScreenCapturer : Singleton<ScreenCapturer>
         Camera camera = Camera.main;
         RenderTexture rt = new RenderTexture(resWidth, resHeight, 24);
         camera.targetTexture = rt;
-        Texture2D ss = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
+        Texture2D screenshot = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
         // Order matters: ReadPixels copies from RenderTexture.active after the render. Both
         // references are cleared before the texture is destroyed.
         camera.Render();
         RenderTexture.active = rt;
-        ss.ReadPixels(new Rect(0f, 0f, resWidth, resHeight), 0, 0);
+        screenshot.ReadPixels(new Rect(0f, 0f, resWidth, resHeight), 0, 0);
         camera.targetTexture = null;
         RenderTexture.active = null;
         Destroy(rt);
 
-        byte[] bytes = ss.EncodeToPNG();
-        Destroy(ss);
+        byte[] bytes = screenshot.EncodeToPNG();
+        Destroy(screenshot);
         // The file name only resolves to the second, so two captures in the same second write to
         // the same path.
         string path = Application.dataPath + "/Screenshots/" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".png";

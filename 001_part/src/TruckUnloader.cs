@@ -197,12 +197,12 @@ public class TruckUnloader : Restriction
 	{
 		if(meshDepositor)
 		{
-			Transform truck = transform.GetChild(0);
-			if(truck)
+			Transform firstChild = transform.GetChild(0);
+			if(firstChild)
 			{
 				Vector3 vectorTruck = meshDepositor.gameObject.transform.forward;
 				
-				float dot = Vector3.Dot(vectorTruck, truck.forward);
+				float dot = Vector3.Dot(vectorTruck, firstChild.forward);
 				// Acos gives 0 to PI; dividing by magnitude only normalises the truck vector, so
 				// the child's forward is taken as unit length.
 				float angle = Mathf.Acos(dot/vectorTruck.magnitude);
