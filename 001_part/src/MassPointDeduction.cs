@@ -42,18 +42,18 @@ public class MassPointDeduction : MonoBehaviour {
 	}
 
 	private Collider[] FindCollidersWithTag(string Tag){
-		GameObject[] tempObjcts = GameObject.FindGameObjectsWithTag(Tag);
+		GameObject[] taggedObjects = GameObject.FindGameObjectsWithTag(Tag);
 		// Starts with room for 500 colliders and doubles when full.
 		Collider[] tempCOL = new Collider[500];
 		
 		int count = 0;
 		
-		foreach(GameObject temp in tempObjcts){
-			Collider[] allCols = temp.GetComponentsInChildren<Collider>();
-			foreach(Collider a in allCols){
+		foreach(GameObject tagged in taggedObjects){
+			Collider[] allCols = tagged.GetComponentsInChildren<Collider>();
+			foreach(Collider col in allCols){
 				if(count == tempCOL.Length)
 					System.Array.Resize(ref tempCOL, count * 2);
-				tempCOL[count] = a;
+				tempCOL[count] = col;
 				count++;
 			}
 		}

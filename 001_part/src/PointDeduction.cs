@@ -27,15 +27,15 @@ public class PointDeduction : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter(Collider other){
-		foreach(Collider i in ViechelColiders){
-			if( other == i){
+		foreach(Collider vehicleCollider in ViechelColiders){
+			if( other == vehicleCollider){
 				// One charge per entry. Other vehicle colliders entering before the exit do not
 				// charge again.
 				if(!DeductionDone){
 					// The cast truncates, so 12.9 costs 12.
 					Singleton<GameState>.Instance.money -= (int)deductionInPoint;
 					DeductionDone = true;
-					HitCollider = i;
+					HitCollider = vehicleCollider;
 				}
 			}
 		}
@@ -61,17 +61,17 @@ public class PointDeduction : MonoBehaviour {
 	public Collider[] ViechelColiders {get;set;}
 
 	private Collider[] FindCollidersWithTag(string Tag){
-		GameObject[] tempObjcts = GameObject.FindGameObjectsWithTag(Tag);
+		GameObject[] taggedObjects = GameObject.FindGameObjectsWithTag(Tag);
 		Collider[] tempCOL = new Collider[500];
 		
 		int count = 0;
 		
-		foreach(GameObject temp in tempObjcts){
-			Collider[] allCols = temp.GetComponentsInChildren<Collider>();
-			foreach(Collider a in allCols){
+		foreach(GameObject tagged in taggedObjects){
+			Collider[] allCols = tagged.GetComponentsInChildren<Collider>();
+			foreach(Collider col in allCols){
 				if(count == tempCOL.Length)
 					System.Array.Resize(ref tempCOL, count * 2);
-				tempCOL[count] = a;
+				tempCOL[count] = col;
 				count++;
 			}
 		}
