@@ -942,8 +942,8 @@ public class GameGUI : Singleton<GameGUI>
             // As at the home base, no job runs here: the last one would keep only its vehicles.
             GameState.Instance.current_job = null;
             // Sandbox levels get a company name texture rendered from an empty name.
-            FontToTextureRendere fontToTextureRendere = new FontToTextureRendere();
-            CompanyNameTexture2D = fontToTextureRendere.CreateNewTexture(string.Empty, CompanyNameFontFntFile, CompanyNameFontTexture);
+            FontToTextureRenderer fontRenderer = new FontToTextureRenderer();
+            CompanyNameTexture2D = fontRenderer.CreateNewTexture(string.Empty, CompanyNameFontFntFile, CompanyNameFontTexture);
         }
         else
         {
@@ -1457,8 +1457,8 @@ public class GameGUI : Singleton<GameGUI>
         // it is rendered through the camera into the RenderTexture.
         if (camCompanyText == null)
         {
-            FontToTextureRendere fontToTextureRendere = new FontToTextureRendere();
-            CompanyNameTexture2D = fontToTextureRendere.CreateNewTexture(GameState.Instance.companyName, CompanyNameFontFntFile, CompanyNameFontTexture);
+            FontToTextureRenderer fontRenderer = new FontToTextureRenderer();
+            CompanyNameTexture2D = fontRenderer.CreateNewTexture(GameState.Instance.companyName, CompanyNameFontFntFile, CompanyNameFontTexture);
         }
         else
         {

@@ -71,7 +71,7 @@ public class KerningInfo
 	}
 }
 
-public class FontToTextureRendere 
+public class FontToTextureRenderer 
 {
 
 	public Texture2D FontTexture;
