@@ -68,14 +68,14 @@ public class InputSchemeHelp : UnityEngine.MonoBehaviour
 		// found.
 		if (!vehicle && this.showLastVehicleIfOnFoot)
 		{
-			Vehicle[] array = UnityEngine.Object.FindObjectsOfType<Vehicle>();
-			for (int i = 0; i < array.Length; i++)
+			Vehicle[] vehicles = UnityEngine.Object.FindObjectsOfType<Vehicle>();
+			for (int i = 0; i < vehicles.Length; i++)
 			{
-				Vehicle vehicle2 = array[i];
-				if (vehicle2.gameObject.activeInHierarchy)
+				Vehicle candidate = vehicles[i];
+				if (candidate.gameObject.activeInHierarchy)
 				{
-					vehicle = vehicle2;
-					if (vehicle2.VehicleType == Vehicle.VehicleTypes.Excavator)
+					vehicle = candidate;
+					if (candidate.VehicleType == Vehicle.VehicleTypes.Excavator)
 					{
 						break;
 					}
@@ -83,17 +83,16 @@ public class InputSchemeHelp : UnityEngine.MonoBehaviour
 			}
 		}
 		this.objDisableOnFoot.SetActive(true);
-		string text = string.Empty;
-		string text2 = string.Empty;
-		bool flag = vehicle || this.showLastVehicleIfOnFoot;
-		if (flag)
+		string vehiclePart = string.Empty;
+		string schemePart = string.Empty;
+		if (vehicle || this.showLastVehicleIfOnFoot)
 		{
 			// With showLastVehicleIfOnFoot the image is always exc_xs, whatever vehicle was found
 			// or passed in.
 			if (this.showLastVehicleIfOnFoot)
 			{
 				vehicleTypes = Vehicle.VehicleTypes.Excavator;
-				text = "exc_xs";
+				vehiclePart = "exc_xs";
 			}
 			else
 			{
@@ -102,77 +101,77 @@ public class InputSchemeHelp : UnityEngine.MonoBehaviour
 				switch (vehicleTypes)
 				{
 				case Vehicle.VehicleTypes.Excavator:
-					text += "exc_";
+					vehiclePart += "exc_";
 					break;
 				case Vehicle.VehicleTypes.Bulldozer:
-					text += "bull_";
+					vehiclePart += "bull_";
 					break;
 				case Vehicle.VehicleTypes.Hauler:
-					text += "haul_";
+					vehiclePart += "haul_";
 					break;
 				case Vehicle.VehicleTypes.BackWheel:
-					text += "wheel_";
+					vehiclePart += "wheel_";
 					break;
 				}
-				string text3 = "m";
+				string size = "m";
 				if (vehicle)
 				{
-					text3 = vehicle.vehicleSize;
+					size = vehicle.vehicleSize;
 				}
-				text += text3;
+				vehiclePart += size;
 			}
-			// Any other scheme leaves text2 empty, so the path ends in "_".
+			// Any other scheme leaves schemePart empty, so the path ends in "_".
 			if (scheme == ControlScheme.Simple)
 			{
-				text2 = "keyboard_s";
+				schemePart = "keyboard_s";
 			}
 			else if (scheme == ControlScheme.Mixed)
 			{
-				text2 = "keyboard_m";
+				schemePart = "keyboard_m";
 			}
 			else if (scheme == ControlScheme.Controller)
 			{
-				text2 = "controller_m";
+				schemePart = "controller_m";
 			}
 		}
 		else
 		{
-			text = "walk";
+			vehiclePart = "walk";
 			if (scheme == ControlScheme.Simple || scheme == ControlScheme.Mixed)
 			{
-				text2 = "keyboard";
+				schemePart = "keyboard";
 			}
 			else if (scheme == ControlScheme.Controller)
 			{
-				text2 = "controller";
+				schemePart = "controller";
 			}
 		}
-		UITexture component = this.objDisableOnFoot.GetComponent<UITexture>();
+		UITexture controlsImage = this.objDisableOnFoot.GetComponent<UITexture>();
 		UnityEngine.Texture mainTexture = UnityEngine.Resources.Load<UnityEngine.Texture>(string.Concat(new string[]
 		{
 			"Interface/GUI_v2/controls_",
-			text,
+			vehiclePart,
 			"_",
-			text2
+			schemePart
 		}));
-		component.mainTexture = mainTexture;
+		controlsImage.mainTexture = mainTexture;
 		// These substring tests rely on the prefixes built above; "exc" matches every excavator
 		// size.
-		this.objMixedKeyboard.SetActive(scheme == ControlScheme.Mixed && (text.Contains("exc") || text.Contains("bull")));
-		this.objSimpleKeyboard.SetActive(scheme == ControlScheme.Simple && text.Contains("exc"));
-		this.objExcMixedKeyboard.SetActive(scheme == ControlScheme.Mixed && text.Contains("exc"));
-		this.objExcSimpleKeyboard.SetActive(scheme == ControlScheme.Simple && text.Contains("exc"));
-		bool flag2 = scheme == ControlScheme.Mixed || scheme == ControlScheme.Simple;
-		this.objBulldozerKeys.SetActive(flag2 && (text.Contains("bull") || text.Contains("wheel")));
+		this.objMixedKeyboard.SetActive(scheme == ControlScheme.Mixed && (vehiclePart.Contains("exc") || vehiclePart.Contains("bull")));
+		this.objSimpleKeyboard.SetActive(scheme == ControlScheme.Simple && vehiclePart.Contains("exc"));
+		this.objExcMixedKeyboard.SetActive(scheme == ControlScheme.Mixed && vehiclePart.Contains("exc"));
+		this.objExcSimpleKeyboard.SetActive(scheme == ControlScheme.Simple && vehiclePart.Contains("exc"));
+		bool isKeyboard = scheme == ControlScheme.Mixed || scheme == ControlScheme.Simple;
+		this.objBulldozerKeys.SetActive(isKeyboard && (vehiclePart.Contains("bull") || vehiclePart.Contains("wheel")));
 		// Shovel keys apply only to the two smallest excavators and to haulers, and forward-bucket
 		// keys only to exc_xl.
-		bool flag3 = text == "exc_xs" || text == "exc_s" || text.Contains("haul");
-		this.objShovelKeys.SetActive(flag3 && flag2);
-		bool flag4 = text == "exc_xl";
-		this.objForwardBucketKeys.SetActive(flag4 && flag2);
+		bool hasShovelKeys = vehiclePart == "exc_xs" || vehiclePart == "exc_s" || vehiclePart.Contains("haul");
+		this.objShovelKeys.SetActive(hasShovelKeys && isKeyboard);
+		bool hasForwardBucketKeys = vehiclePart == "exc_xl";
+		this.objForwardBucketKeys.SetActive(hasForwardBucketKeys && isKeyboard);
 		if (this.objWalkKeys)
 		{
-			this.objWalkKeys.SetActive(text == "walk" && scheme != ControlScheme.Controller);
+			this.objWalkKeys.SetActive(vehiclePart == "walk" && scheme != ControlScheme.Controller);
 		}
 		if (this.objInfoHolder)
 		{
@@ -180,37 +179,37 @@ public class InputSchemeHelp : UnityEngine.MonoBehaviour
 		}
 		if (this.objAzertyCheckBox)
 		{
-			this.objAzertyCheckBox.SetActive(flag2);
+			this.objAzertyCheckBox.SetActive(isKeyboard);
 		}
 		if (this.objExtrasKeyboard)
 		{
-			this.objExtrasKeyboard.SetActive(flag2);
-			if (flag2)
+			this.objExtrasKeyboard.SetActive(isKeyboard);
+			if (isKeyboard)
 			{
 				this.labelExtrasKeyboardTitle.text = Singleton<GameState>.Instance.TranslateString("settings_input_scheme_" + ((scheme != ControlScheme.Simple) ? "mixed" : "simple"));
 			}
 		}
 		if (this.objExtrasController)
 		{
-			this.objExtrasController.SetActive(!flag2);
+			this.objExtrasController.SetActive(!isKeyboard);
 		}
-		UnityEngine.Transform transform = base.transform.Find("CheckboxToggle/CheckboxOff");
-		if (transform)
+		UnityEngine.Transform checkboxOff = base.transform.Find("CheckboxToggle/CheckboxOff");
+		if (checkboxOff)
 		{
-			transform.gameObject.SetActive(!Singleton<InputHandler>.Instance.AZERTY);
+			checkboxOff.gameObject.SetActive(!Singleton<InputHandler>.Instance.AZERTY);
 		}
-		UnityEngine.Transform transform2 = base.transform.Find("CheckboxToggle/CheckboxOn");
-		if (transform2)
+		UnityEngine.Transform checkboxOn = base.transform.Find("CheckboxToggle/CheckboxOn");
+		if (checkboxOn)
 		{
-			transform2.gameObject.SetActive(Singleton<InputHandler>.Instance.AZERTY);
+			checkboxOn.gameObject.SetActive(Singleton<InputHandler>.Instance.AZERTY);
 		}
 		// This needs a parent transform; without one it throws.
-		UnityEngine.Transform transform3 = base.transform.parent.Find("btn_Select");
-		if (transform3)
+		UnityEngine.Transform selectButton = base.transform.parent.Find("btn_Select");
+		if (selectButton)
 		{
 			// The Select button is shown only for a keyboard preview while the live scheme is not
 			// Controller.
-			transform3.gameObject.SetActive(flag2 && Singleton<GameHandler>.Instance.controlScheme != ControlScheme.Controller);
+			selectButton.gameObject.SetActive(isKeyboard && Singleton<GameHandler>.Instance.controlScheme != ControlScheme.Controller);
 		}
 		// Update compares against these two fields, so Refresh runs again only when the scheme or
 		// the vehicle changes.
@@ -265,8 +264,8 @@ public class InputSchemeHelp : UnityEngine.MonoBehaviour
 		}
 		if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.JoystickButton3))
 		{
-			SettingUpdates[] componentsInChildren = base.GetComponentsInChildren<SettingUpdates>();
-			foreach (SettingUpdates settingUpdates in componentsInChildren)
+			SettingUpdates[] settingControls = base.GetComponentsInChildren<SettingUpdates>();
+			foreach (SettingUpdates settingUpdates in settingControls)
 			{
 				// Toggles AZERTY only while its checkbox is active, which Refresh allows only for
 				// keyboard schemes.
