@@ -36,8 +36,8 @@ public class StarGainer : MonoBehaviour
         {
             if (Singleton<GameState>.Instance.current_job.subtasks[i].type.ToLower() != "placing")
             {
-                float currentJob = Singleton<GameState>.Instance.task_progress[i];
-                progressAverage += currentJob;
+                float taskProgress = Singleton<GameState>.Instance.task_progress[i];
+                progressAverage += taskProgress;
             }
         }
         // Divides by the count of non-placing subtasks. If every subtask is placing, there is none
@@ -114,36 +114,36 @@ public class StarGainer : MonoBehaviour
                 // IsAchievementAchieved guards against a second award.
                 if (starCount == 1)
                 {
-                    bool flag = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_1, ref flag);
-                    if (!flag)
+                    bool alreadyAchieved = false;
+                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_1, ref alreadyAchieved);
+                    if (!alreadyAchieved)
                     {
                         Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.FIRST_JOB_1);
                     }
                 }
                 if (starCount == 5)
                 {
-                    bool flag2 = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIVE_JOBS_1, ref flag2);
-                    if (!flag2)
+                    bool alreadyAchieved = false;
+                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIVE_JOBS_1, ref alreadyAchieved);
+                    if (!alreadyAchieved)
                     {
                         Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.FIVE_JOBS_1);
                     }
                 }
                 if (starCount == 10)
                 {
-                    bool flag3 = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.TEN_JOBS_1, ref flag3);
-                    if (!flag3)
+                    bool alreadyAchieved = false;
+                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.TEN_JOBS_1, ref alreadyAchieved);
+                    if (!alreadyAchieved)
                     {
                         Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.TEN_JOBS_1);
                     }
                 }
                 if (starCount == 29)
                 {
-                    bool flag4 = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.ALL_JOBS_1, ref flag4);
-                    if (!flag4)
+                    bool alreadyAchieved = false;
+                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.ALL_JOBS_1, ref alreadyAchieved);
+                    if (!alreadyAchieved)
                     {
                         Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.ALL_JOBS_1);
                     }
@@ -156,36 +156,36 @@ public class StarGainer : MonoBehaviour
                 int num_completed = Singleton<GameState>.Instance.GetNumCompletedLevels(Singleton<GameGUI>.Instance.Missions, 1);
                 if (num_completed == 1)
                 {
-                    bool flag = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_0, ref flag);
-                    if (!flag)
+                    bool alreadyAchieved = false;
+                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_0, ref alreadyAchieved);
+                    if (!alreadyAchieved)
                     {
                         Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.FIRST_JOB_0);
                     }
                 }
                 if (num_completed == 5)
                 {
-                    bool flag2 = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIVE_JOBS_0, ref flag2);
-                    if (!flag2)
+                    bool alreadyAchieved = false;
+                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIVE_JOBS_0, ref alreadyAchieved);
+                    if (!alreadyAchieved)
                     {
                         Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.FIVE_JOBS_0);
                     }
                 }
                 if (num_completed == 10)
                 {
-                    bool flag3 = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.TEN_JOBS_0, ref flag3);
-                    if (!flag3)
+                    bool alreadyAchieved = false;
+                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.TEN_JOBS_0, ref alreadyAchieved);
+                    if (!alreadyAchieved)
                     {
                         Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.TEN_JOBS_0);
                     }
                 }
                 if (num_completed == 29)
                 {
-                    bool flag4 = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.ALL_JOBS_0, ref flag4);
-                    if (!flag4)
+                    bool alreadyAchieved = false;
+                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.ALL_JOBS_0, ref alreadyAchieved);
+                    if (!alreadyAchieved)
                     {
                         Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.ALL_JOBS_0);
                     }
@@ -312,20 +312,20 @@ public class StarGainer : MonoBehaviour
         // accuracy.
         tooDeep /= Singleton<GameState>.Instance.task_too_deep_or_high.Length;
         float cleanupRequired = 0;
-        int counter = 0;
-        int counter2 = 0;
+        int subtaskIdx = 0;
+        int nonPlacingCount = 0;
         foreach (float f in Singleton<GameState>.Instance.cleanup_needed)
         {
             // cleanup_needed is indexed in step with subtasks. This comparison is case-sensitive,
             // unlike the ToLower checks in OnEnable.
-            if (Singleton<GameState>.Instance.current_job.subtasks[counter].type != "placing")
+            if (Singleton<GameState>.Instance.current_job.subtasks[subtaskIdx].type != "placing")
             {
                 cleanupRequired += f;
-                counter2++;
+                nonPlacingCount++;
             }
-            counter++;
+            subtaskIdx++;
         }
-        cleanupRequired /= counter2;
+        cleanupRequired /= nonPlacingCount;
         if (tooDeep > 25f || cleanupRequired > 25f)
             accurate = false;
         return accurate;
