@@ -382,8 +382,8 @@ public class ChangeLabelOnPlayerCard : MonoBehaviour
 			// current_subtask is the subtask in hand (the count once all are done), so the one before
 			// it is the subtask just finished, whose button text the popup shows.
 			int idx = GameState.Instance.current_subtask-1;
-			string text = "level_"+GameState.Instance.current_job.scene+"_task"+idx+"_btn";
-			string label = Localization.Exists(text) ? Localization.Get(text) : text;
+			string taskKey = "level_"+GameState.Instance.current_job.scene+"_task"+idx+"_btn";
+			string label = Localization.Exists(taskKey) ? Localization.Get(taskKey) : taskKey;
 			string btnToUse = GameState.Instance.TranslateString("controls_space");
 			// With a controller the button name is a literal "X" rather than a translated string.
 			if(GameHandler.Instance.controlScheme == ControlScheme.Controller)
@@ -491,9 +491,9 @@ public class ChangeLabelOnPlayerCard : MonoBehaviour
 		{
 			// The mission is looked up by the name of this object's grandparent, so the label has
 			// to sit two levels under an object named after the mission's scene.
-			Transform obj = this.transform.parent.parent;
-			Mission objJob = Mission.FindJobBySceneName(obj.name, GameGUI.Instance.Missions);
-			this.gameObject.GetComponent<UILabel>().text = objJob.payout.ToString();
+			Transform missionObject = this.transform.parent.parent;
+			Mission mission = Mission.FindJobBySceneName(missionObject.name, GameGUI.Instance.Missions);
+			this.gameObject.GetComponent<UILabel>().text = mission.payout.ToString();
 			break;
 		}
 		
@@ -631,8 +631,8 @@ public class ChangeLabelOnPlayerCard : MonoBehaviour
 			// The index is checked against the completion array length before it is read.
 			if (GameState.Instance.current_job != null && GameState.Instance.is_task_complete.Length > CurrentLevelDescriptionIndex)
 			{
-				bool enabled = GameState.Instance.is_task_complete[CurrentLevelDescriptionIndex];
-				this.gameObject.GetComponent<UISprite>().enabled = enabled;
+				bool isComplete = GameState.Instance.is_task_complete[CurrentLevelDescriptionIndex];
+				this.gameObject.GetComponent<UISprite>().enabled = isComplete;
 			}
 		}
 		
