@@ -516,10 +516,10 @@ public class GameGUI : Singleton<GameGUI>
 					CompleteMission();
 					GameState.Instance.is_job_complete = false;
 					
-					TutorialController comp = FindObjectOfType(typeof(TutorialController)) as TutorialController;
-					if(comp)
+					TutorialController tutorial = FindObjectOfType(typeof(TutorialController)) as TutorialController;
+					if(tutorial)
                     {
-						Destroy(comp.gameObject);
+						Destroy(tutorial.gameObject);
 					}
 				}
 			}
@@ -792,10 +792,10 @@ public class GameGUI : Singleton<GameGUI>
         }
 		// Clearing this flag makes GameGUIWorkaround keep popup element 3 hidden on later frames.
 		GameState.Instance.GuiInfo.AppearPopUp = false;
-        AppearDisappear[] app_disap = UnityEngine.Object.FindObjectsOfType(typeof(AppearDisappear)) as AppearDisappear[];
-        foreach (AppearDisappear item in app_disap)
+        AppearDisappear[] appearDisappears = UnityEngine.Object.FindObjectsOfType(typeof(AppearDisappear)) as AppearDisappear[];
+        foreach (AppearDisappear appearDisappear in appearDisappears)
         {
-            item.GUIReady = false;
+            appearDisappear.GUIReady = false;
         }
         popupTimer = 0.0f;
 	}// End "setActive"
@@ -975,10 +975,10 @@ public class GameGUI : Singleton<GameGUI>
                 // TutorialController exists.
                 if(element == 0)
                 {
-                    GameObject go = GameObject.Find("TutorialController");
-                    GameObject go2 = GameObject.Find("UI Root");
-                    Transform quiteTutoria = go2.transform.Find("Camera/PauseGame/Background/btn_QuitTutorial");
-                    quiteTutoria.gameObject.SetActive((go != null));
+                    GameObject tutorialController = GameObject.Find("TutorialController");
+                    GameObject uiRoot = GameObject.Find("UI Root");
+                    Transform quitTutorialButton = uiRoot.transform.Find("Camera/PauseGame/Background/btn_QuitTutorial");
+                    quitTutorialButton.gameObject.SetActive((tutorialController != null));
                 }
 				// Opening any foreground screen pauses the game.
 				Time.timeScale = 0.0001f;
@@ -1191,11 +1191,11 @@ public class GameGUI : Singleton<GameGUI>
 	
 	public void QuitTutorial()
     {
-        TutorialController comp = FindObjectOfType(typeof(TutorialController)) as TutorialController;
+        TutorialController tutorial = FindObjectOfType(typeof(TutorialController)) as TutorialController;
 
-        if (comp)
+        if (tutorial)
         {
-            Destroy(comp.gameObject);
+            Destroy(tutorial.gameObject);
         }
         GameObject QuitTouorial = GameObject.Find("btn_QuitTutorial");
         if(QuitTouorial)
@@ -1298,26 +1298,26 @@ public class GameGUI : Singleton<GameGUI>
 	public void ResetVehicle()
     {
 		forground = ForgroundGUI.NONE;
-		GameObject go = GameHandler.Instance.GetCurrentActor();
+		GameObject actor = GameHandler.Instance.GetCurrentActor();
 		
-		if(go == GameHandler.Instance.Player)
+		if(actor == GameHandler.Instance.Player)
         {
 			// Only the player actor is moved to its safe position. All digger joints and vehicles
 			// are reset regardless of which actor is current.
-			if(go.GetComponent<PlayerSecurity>())
-				go.GetComponent<PlayerSecurity>().ResetToSafePosition();
+			if(actor.GetComponent<PlayerSecurity>())
+				actor.GetComponent<PlayerSecurity>().ResetToSafePosition();
 		}
 		
-		DiggerJointController[] djc = UnityEngine.Object.FindObjectsOfType(typeof(DiggerJointController)) as DiggerJointController[];
-        foreach (DiggerJointController item in djc)
+		DiggerJointController[] jointControllers = UnityEngine.Object.FindObjectsOfType(typeof(DiggerJointController)) as DiggerJointController[];
+        foreach (DiggerJointController jointController in jointControllers)
         {
-			item.Reset();
+			jointController.Reset();
 		}
 		
-		Vehicle[] vec = UnityEngine.Object.FindObjectsOfType(typeof(Vehicle)) as Vehicle[];
-        foreach (Vehicle item in vec)
+		Vehicle[] vehicles = UnityEngine.Object.FindObjectsOfType(typeof(Vehicle)) as Vehicle[];
+        foreach (Vehicle vehicle in vehicles)
         {
-			item.ResetToSafePosition();
+			vehicle.ResetToSafePosition();
 		}
 	}
 	#endregion
