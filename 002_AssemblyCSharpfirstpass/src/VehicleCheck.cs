@@ -65,8 +65,8 @@ public class VehicleCheck : MonoBehaviour
         CantSelectError.SetActive(!CanBeSelected());
 
         // Expects a sibling named btn_Continue under the same parent.
-        UIButton bw = transform.parent.Find("btn_Continue").GetComponent<UIButton>();
-        bw.isEnabled = true;
+        UIButton continueButton = transform.parent.Find("btn_Continue").GetComponent<UIButton>();
+        continueButton.isEnabled = true;
         
         // Only sets 0 and 1 make the selection. Set 1 falls back to OtherSet, and set 2 is then
         // only updated through it.
@@ -74,12 +74,12 @@ public class VehicleCheck : MonoBehaviour
         {
             if (CanBeSelected())
             {
-                bw.isEnabled = true;
+                continueButton.isEnabled = true;
                 Activate();
             }
             else
             {
-                bw.isEnabled = false;
+                continueButton.isEnabled = false;
                 // Clearing UsableVehicles means no set is chosen while Continue is disabled.
                 Singleton<GameState>.Instance.current_job.UsableVehicles = null;
                 Deactivate();
@@ -89,7 +89,7 @@ public class VehicleCheck : MonoBehaviour
         {
             if (CanBeSelected())
             {
-                bw.isEnabled = true;
+                continueButton.isEnabled = true;
                 Activate();
             }
             else
@@ -97,12 +97,12 @@ public class VehicleCheck : MonoBehaviour
                 OtherSet.GUIUpdate();
                 if (OtherSet.CanBeSelected())
                 {
-                    bw.isEnabled = true;
+                    continueButton.isEnabled = true;
                     OtherSet.Activate();
                 }
                 else
                 {
-                    bw.isEnabled = false;
+                    continueButton.isEnabled = false;
                     Singleton<GameState>.Instance.current_job.UsableVehicles = null;
                     Deactivate();
                     OtherSet.Deactivate();
@@ -116,7 +116,7 @@ public class VehicleCheck : MonoBehaviour
         {
             if (Mission.FindJobBySceneName("MISSION_S1", Singleton<GameGUI>.Instance.Missions).num_stars == 0)
             {
-                bw.isEnabled = false;
+                continueButton.isEnabled = false;
             }
         }
         
