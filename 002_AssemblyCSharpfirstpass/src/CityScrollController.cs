@@ -83,11 +83,11 @@ public class CityScrollController : MonoBehaviour {
 
 	public static void OnSelectMap () {
 		// Does nothing when no "UI Root" object exists.
-		GameObject obj_ui_cam = GameObject.Find ("UI Root");
-		if (obj_ui_cam) {
-			Transform panelCity = obj_ui_cam.transform.Find("Camera/LevelMap/Scroll View");
-			CityScrollController cs = panelCity.GetComponent<CityScrollController>();
-			cs.OnEnable();
+		GameObject uiRoot = GameObject.Find ("UI Root");
+		if (uiRoot) {
+			Transform panelCity = uiRoot.transform.Find("Camera/LevelMap/Scroll View");
+			CityScrollController scrollController = panelCity.GetComponent<CityScrollController>();
+			scrollController.OnEnable();
 		}
 		
 	}
