@@ -22,15 +22,15 @@ public class ColorPicker : MonoBehaviour {
 		Vector3 wpos = UICamera.mainCamera.ScreenToWorldPoint(mpos);
 		localPos = texColorPicker.transform.worldToLocalMatrix.MultiplyPoint(wpos);
 		if(Input.GetMouseButton(0)){
-			Texture2D col = texColorPicker.mainTexture as Texture2D;
+			Texture2D pickerTexture = texColorPicker.mainTexture as Texture2D;
 			// The picker spans 430 by 62 local units, with v growing downward from a top-left
 			// origin. Example: local (215, -31) gives u 0.5, v 0.5.
 			float u = localPos.x/(430);
 			if( u>=0 && u<=1 ){
 				float v = -localPos.y/(62);
 				if( v>=0 && v<=1 ){
-					Color colu = col.GetPixelBilinear(u,-v);
-					Singleton<GameState>.Instance.companyColor = colu;
+					Color pickedColor = pickerTexture.GetPixelBilinear(u,-v);
+					Singleton<GameState>.Instance.companyColor = pickedColor;
 				}
 			}
 		}

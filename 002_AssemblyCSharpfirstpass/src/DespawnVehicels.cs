@@ -12,9 +12,9 @@ public class DespawnVehicels : MonoBehaviour {
 	{
 		if (Singleton<GameState>.Instance.playerName != null && Singleton<GameState>.Instance.current_job != null) {
 			bool match = false;
-			foreach (string i in Singleton<GameState>.Instance.current_job.UsableVehicles) 
+			foreach (string usableVehicle in Singleton<GameState>.Instance.current_job.UsableVehicles) 
 			{
-				if (i == VehicalName) {
+				if (usableVehicle == VehicalName) {
 					match = true;
 				}
 			}

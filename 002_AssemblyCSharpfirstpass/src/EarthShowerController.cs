@@ -47,20 +47,20 @@ public class EarthShowerController : MonoBehaviour
         }
         int count = 0;
         // Room for at most 50 RockFall children; a 51st throws IndexOutOfRangeException.
-        GameObject[] transforms = new GameObject[50];
+        GameObject[] rockFalls = new GameObject[50];
         foreach (Transform t in this.gameObject.GetComponentsInChildren<Transform>())
         {
             // Matched by exact object name; the list includes this object itself.
             if (t.gameObject.name == "RockFall")
             {
-                transforms[count] = t.gameObject;
+                rockFalls[count] = t.gameObject;
                 count++;
             }
         }
         RockScripts = new RockFallColoriser[count];
         for (int i = 0; i < count; i++)
         {
-            RockScripts[i] = transforms[i].GetComponent<RockFallColoriser>();
+            RockScripts[i] = rockFalls[i].GetComponent<RockFallColoriser>();
         }
 
         // Sand shrinks rock particles to 30%, once, at start.

@@ -12,16 +12,16 @@ public class KeepRigidBodiesAwake : UnityEngine.MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		UnityEngine.GameObject[] array = UnityEngine.GameObject.FindGameObjectsWithTag("Barrel");
-		foreach (UnityEngine.GameObject gameObject in array)
+		UnityEngine.GameObject[] barrels = UnityEngine.GameObject.FindGameObjectsWithTag("Barrel");
+		foreach (UnityEngine.GameObject barrel in barrels)
 		{
-			UnityEngine.Rigidbody rigidbody = gameObject.GetComponent<UnityEngine.Rigidbody>();
+			UnityEngine.Rigidbody rigidbody = barrel.GetComponent<UnityEngine.Rigidbody>();
 			if (rigidbody == null)
 			{
-				UnityEngine.GameObject gameObject2 = (!gameObject.transform.parent) ? null : gameObject.transform.parent.gameObject;
-				if (gameObject2)
+				UnityEngine.GameObject parent = (!barrel.transform.parent) ? null : barrel.transform.parent.gameObject;
+				if (parent)
 				{
-					rigidbody = gameObject2.GetComponent<UnityEngine.Rigidbody>();
+					rigidbody = parent.GetComponent<UnityEngine.Rigidbody>();
 				}
 			}
 			if (rigidbody)
@@ -37,17 +37,17 @@ public class KeepRigidBodiesAwake : UnityEngine.MonoBehaviour
 	private void FixedUpdate()
 	{
 		UnityEngine.Vector3 force = new UnityEngine.Vector3(0f, -this.extraGravity, 0f);
-		foreach (UnityEngine.Rigidbody current in this.bodies)
+		foreach (UnityEngine.Rigidbody body in this.bodies)
 		{
 			if (this.extraGravity == 0f)
 			{
-				current.WakeUp();
+				body.WakeUp();
 			}
 			else
 			{
 				// Dividing by fixedDeltaTime makes the velocity change per step extraGravity/mass
 				// whatever the step length.
-				current.AddForce(force / UnityEngine.Time.fixedDeltaTime);
+				body.AddForce(force / UnityEngine.Time.fixedDeltaTime);
 			}
 		}
 	}

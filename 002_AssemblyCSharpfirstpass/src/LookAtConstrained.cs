@@ -11,13 +11,13 @@ public class LookAtConstrained : UnityEngine.MonoBehaviour
 		// Target direction in parent space. Zeroing x limits the turn to the parent's x axis, and
 		// mirroring y keeps the look from dropping below the parent's horizontal. Requires a
 		// parent.
-		UnityEngine.Vector3 vector = base.transform.parent.worldToLocalMatrix.MultiplyVector(this.target.position - base.transform.position);
-		vector.x = 0f;
-		if (vector.y < 0f)
+		UnityEngine.Vector3 direction = base.transform.parent.worldToLocalMatrix.MultiplyVector(this.target.position - base.transform.position);
+		direction.x = 0f;
+		if (direction.y < 0f)
 		{
-			vector.y = -vector.y;
+			direction.y = -direction.y;
 		}
-		UnityEngine.Vector3 vector2 = base.transform.parent.localToWorldMatrix.MultiplyVector(vector) + base.transform.position;
-		base.transform.LookAt(vector2, base.transform.up);
+		UnityEngine.Vector3 lookPoint = base.transform.parent.localToWorldMatrix.MultiplyVector(direction) + base.transform.position;
+		base.transform.LookAt(lookPoint, base.transform.up);
 	}
 }

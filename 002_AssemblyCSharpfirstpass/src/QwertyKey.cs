@@ -6,33 +6,33 @@ public class QwertyKey : UnityEngine.MonoBehaviour
 	{
 		// Rewritten every frame, so an AZERTY toggle shows at once. Only the Q/A and W/Z pairs
 		// swap. A UILabel is required.
-		UILabel component = base.GetComponent<UILabel>();
+		UILabel label = base.GetComponent<UILabel>();
 		if (Singleton<InputHandler>.Instance.AZERTY)
 		{
 			if (this.key == "Q")
 			{
-				component.text = "A";
+				label.text = "A";
 			}
 			else if (this.key == "A")
 			{
-				component.text = "Q";
+				label.text = "Q";
 			}
 			else if (this.key == "W")
 			{
-				component.text = "Z";
+				label.text = "Z";
 			}
 			else if (this.key == "Z")
 			{
-				component.text = "W";
+				label.text = "W";
 			}
 			else
 			{
-				component.text = this.key;
+				label.text = this.key;
 			}
 		}
 		else
 		{
-			component.text = this.key;
+			label.text = this.key;
 		}
 	}
 }

@@ -11,9 +11,9 @@ public class StarCalculator : MonoBehaviour
 	{
 		if (!this.NotLevelBreafing)
 		{
-			foreach (GameObject gameObject in this.Stars)
+			foreach (GameObject star in this.Stars)
 			{
-				gameObject.SetActive(false);
+				star.SetActive(false);
 			}
 			if (Singleton<GameState>.Instance.current_job == null)
 			{
@@ -30,9 +30,9 @@ public class StarCalculator : MonoBehaviour
 	
 	public void CalcStars(string LevelName, Mission m)
 	{
-		foreach (GameObject gameObject in this.Stars)
+		foreach (GameObject star in this.Stars)
 		{
-			gameObject.SetActive(false);
+			star.SetActive(false);
 		}
 		// LevelName is not read; only m.num_stars decides how many stars light.
 		for (int i = 0; i < m.num_stars; i++)

@@ -25,16 +25,16 @@ public class VehicleSpot : MonoBehaviour
         // An unknown vehicle name, such as "none", hides both the owned and missing markers and
         // all options.
         bool found = false;
-        foreach (GameObject Gao in TheOptions)
+        foreach (GameObject option in TheOptions)
         {
-            if (Gao.name == TypeOfVehicle)
+            if (option.name == TypeOfVehicle)
             {
-                Gao.SetActive(true);
+                option.SetActive(true);
                 found = true;
             }
             else
             {
-                Gao.SetActive(false);
+                option.SetActive(false);
             }
         }  
         if (!found)
