@@ -166,12 +166,12 @@ public class Shop : MonoBehaviour
         int closestIdx = -1;
         for (int i = 0; i < currentToolLine.childCount; i++)
         {
-            Transform item = currentToolLine.FindChild("Tool" + (i+1));
-            float dist = Vector3.SqrMagnitude(item.position - center);
+            Transform tool = currentToolLine.FindChild("Tool" + (i+1));
+            float dist = Vector3.SqrMagnitude(tool.position - center);
             if (dist < minDist)
             {
                 minDist = dist;
-                closest = item;
+                closest = tool;
                 closestIdx = i;
             }
         }
@@ -393,23 +393,23 @@ public class Shop : MonoBehaviour
 
                     toolTransform.gameObject.SetActive(true);
 
-                    Transform label = toolTransform.Find("ToolName");
-                    UILabel toolNameLabel = label.GetComponent<UILabel>();
+                    Transform child = toolTransform.Find("ToolName");
+                    UILabel toolNameLabel = child.GetComponent<UILabel>();
                     string toolName = Localization.Get(equipment.id+"_name");
                     toolNameLabel.text = toolName;
 
-                    label = toolTransform.Find("ToolDesc");
-                    UILabel toolDescLabel = label.GetComponent<UILabel>();
+                    child = toolTransform.Find("ToolDesc");
+                    UILabel toolDescLabel = child.GetComponent<UILabel>();
                     string toolDesc = Localization.Get(equipment.id+"_desc");
                     toolDescLabel.text = toolDesc;
                                         
-                    label = toolTransform.Find("Button_Buy");
+                    child = toolTransform.Find("Button_Buy");
 
                     Transform ownTransform = toolTransform.Find("Owned");
 
                     bool toolOwned = Singleton<GameState>.Instance.tool_inventory.Contains(equipment);
 
-                    label.gameObject.SetActive(!toolOwned);
+                    child.gameObject.SetActive(!toolOwned);
                     ownTransform.gameObject.SetActive(toolOwned);
                     
                     if (!toolOwned)
@@ -523,18 +523,18 @@ public class Shop : MonoBehaviour
     void TransitionTo(int idx)
     {
         Transform vehicle = transform.Find("Vehicle" + (idx+1));
-        Vector3 newTransform = vehicle.position;
-        newTransform.z -= 10.0f;
-        newTransform.y += 2.0f;
+        Vector3 camPosition = vehicle.position;
+        camPosition.z -= 10.0f;
+        camPosition.y += 2.0f;
 
         Transform camPivot = vehicle.Find("CamPivot");
 
         if (camPivot)
         {
-            newTransform = camPivot.position;
+            camPosition = camPivot.position;
         }
 
-        iTween.MoveTo(Camera.main.gameObject, iTween.Hash("position", newTransform, "time", transitionTime));
+        iTween.MoveTo(Camera.main.gameObject, iTween.Hash("position", camPosition, "time", transitionTime));
     }
 
     public void Prev()
