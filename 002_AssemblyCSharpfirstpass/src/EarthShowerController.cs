@@ -112,8 +112,8 @@ public class EarthShowerController : MonoBehaviour
 
     public void UpdateColor(Color newCol)
     {
-        ParticleSystem es = this.GetComponent<ParticleSystem>();
-        es.startColor = newCol;
+        ParticleSystem shower = this.GetComponent<ParticleSystem>();
+        shower.startColor = newCol;
         
         foreach (ParticleCollorChanger pcc in this.gameObject.GetComponentsInChildren<ParticleCollorChanger>())
         {

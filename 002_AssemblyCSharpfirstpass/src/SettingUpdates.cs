@@ -142,9 +142,9 @@ public class SettingUpdates : MonoBehaviour
                 language = GetComponent<UIPopupList>().value;
                 break;
             case TypeOfSetting.GraphicsQuality:
-                UIPopupList pl = GetComponent<UIPopupList>();
+                UIPopupList popupList = GetComponent<UIPopupList>();
                 // IndexOf gives -1 when the value is not among the items.
-                gfxQuality = pl.items.IndexOf(pl.value);
+                gfxQuality = popupList.items.IndexOf(popupList.value);
 		        break;
             case TypeOfSetting.FinalButton:                
                 break;
