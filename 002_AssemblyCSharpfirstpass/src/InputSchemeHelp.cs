@@ -313,10 +313,9 @@ public class InputSchemeHelp : UnityEngine.MonoBehaviour
 	public void OnSelectInputScheme()
 	{
 		Singleton<GameHandler>.Instance.controlScheme = this.current_scheme;
-		bool flag = this.current_scheme == ControlScheme.Mixed || this.current_scheme == ControlScheme.Simple;
 		// Only keyboard schemes are remembered in selectedControlScheme; choosing Controller
 		// leaves it as it was.
-		if (flag)
+		if (this.current_scheme == ControlScheme.Mixed || this.current_scheme == ControlScheme.Simple)
 		{
 			Singleton<GameHandler>.Instance.selectedControlScheme = this.current_scheme;
 		}
