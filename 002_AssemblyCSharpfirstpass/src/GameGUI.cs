@@ -459,19 +459,19 @@ public class GameGUI : Singleton<GameGUI>
 
 		if (InGame)
         {
-            GameState as_info = GameState.Instance;
-            as_info.seconds += Time.deltaTime;
+            GameState gameState = GameState.Instance;
+            gameState.seconds += Time.deltaTime;
             // The carry loops handle a large delta in one frame. Example: 59.5 s plus a 1.0 s
             // frame gives 0.5 s and one more minute.
-            while (as_info.seconds >= 60)
+            while (gameState.seconds >= 60)
             {
-                as_info.seconds -= 60;
-                as_info.minutes++;
+                gameState.seconds -= 60;
+                gameState.minutes++;
 
-                while (as_info.minutes >= 60)
+                while (gameState.minutes >= 60)
                 {
-                    as_info.minutes -= 60;
-                    as_info.hours++;
+                    gameState.minutes -= 60;
+                    gameState.hours++;
                 }
             }
             // The job timer keeps running while paused, but only at timeScale 0.0001, so it barely
