@@ -111,42 +111,22 @@ public class StarGainer : MonoBehaviour
                 int starCount = Singleton<GameState>.Instance.GetNumCompletedLevels(Singleton<GameGUI>.Instance.Missions, 3);
                 
                 // Equality checks: each threshold fires only on the exact count reached.
-                // IsAchievementAchieved guards against a second award.
+                // UnlockAchievementIfNotAlready guards against a second award.
                 if (starCount == 1)
                 {
-                    bool alreadyAchieved = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_1, ref alreadyAchieved);
-                    if (!alreadyAchieved)
-                    {
-                        Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.FIRST_JOB_1);
-                    }
+                    Singleton<GameState>.Instance.UnlockAchievementIfNotAlready(AchievementID.FIRST_JOB_1);
                 }
                 if (starCount == 5)
                 {
-                    bool alreadyAchieved = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIVE_JOBS_1, ref alreadyAchieved);
-                    if (!alreadyAchieved)
-                    {
-                        Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.FIVE_JOBS_1);
-                    }
+                    Singleton<GameState>.Instance.UnlockAchievementIfNotAlready(AchievementID.FIVE_JOBS_1);
                 }
                 if (starCount == 10)
                 {
-                    bool alreadyAchieved = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.TEN_JOBS_1, ref alreadyAchieved);
-                    if (!alreadyAchieved)
-                    {
-                        Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.TEN_JOBS_1);
-                    }
+                    Singleton<GameState>.Instance.UnlockAchievementIfNotAlready(AchievementID.TEN_JOBS_1);
                 }
                 if (starCount == 29)
                 {
-                    bool alreadyAchieved = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.ALL_JOBS_1, ref alreadyAchieved);
-                    if (!alreadyAchieved)
-                    {
-                        Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.ALL_JOBS_1);
-                    }
+                    Singleton<GameState>.Instance.UnlockAchievementIfNotAlready(AchievementID.ALL_JOBS_1);
                 }
             }
             
@@ -156,39 +136,19 @@ public class StarGainer : MonoBehaviour
                 int num_completed = Singleton<GameState>.Instance.GetNumCompletedLevels(Singleton<GameGUI>.Instance.Missions, 1);
                 if (num_completed == 1)
                 {
-                    bool alreadyAchieved = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIRST_JOB_0, ref alreadyAchieved);
-                    if (!alreadyAchieved)
-                    {
-                        Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.FIRST_JOB_0);
-                    }
+                    Singleton<GameState>.Instance.UnlockAchievementIfNotAlready(AchievementID.FIRST_JOB_0);
                 }
                 if (num_completed == 5)
                 {
-                    bool alreadyAchieved = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.FIVE_JOBS_0, ref alreadyAchieved);
-                    if (!alreadyAchieved)
-                    {
-                        Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.FIVE_JOBS_0);
-                    }
+                    Singleton<GameState>.Instance.UnlockAchievementIfNotAlready(AchievementID.FIVE_JOBS_0);
                 }
                 if (num_completed == 10)
                 {
-                    bool alreadyAchieved = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.TEN_JOBS_0, ref alreadyAchieved);
-                    if (!alreadyAchieved)
-                    {
-                        Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.TEN_JOBS_0);
-                    }
+                    Singleton<GameState>.Instance.UnlockAchievementIfNotAlready(AchievementID.TEN_JOBS_0);
                 }
                 if (num_completed == 29)
                 {
-                    bool alreadyAchieved = false;
-                    Singleton<Steamworks>.Instance.IsAchievementAchieved(AchievementID.ALL_JOBS_0, ref alreadyAchieved);
-                    if (!alreadyAchieved)
-                    {
-                        Singleton<Steamworks>.Instance.AwardAchievement(AchievementID.ALL_JOBS_0);
-                    }
+                    Singleton<GameState>.Instance.UnlockAchievementIfNotAlready(AchievementID.ALL_JOBS_0);
                 }
             }
             Singleton<GameState>.Instance.current_job.num_previous_completions++;
